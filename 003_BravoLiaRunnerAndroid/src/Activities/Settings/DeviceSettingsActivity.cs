@@ -1,0 +1,69 @@
+using System.Globalization;
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using AndroidX.AppCompat.App;
+using AndroidX.AppCompat.Widget;
+using BravoLia.Runner.Commons.ViewModels.Settings;
+using BravoLia.Runner.Commons.Views.Interfaces.Settings;
+using Google.Android.Material.FloatingActionButton;
+using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
+
+namespace BravoLia.Runner.Android.Activities.Settings
+{
+    /// <summary>
+    /// Settings page for the device, with a titled toolbar and back navigation.
+    /// </summary>
+    [Activity(
+        Label = "devicesettings",
+        Theme = "@style/AppTheme",
+        LaunchMode = LaunchMode.SingleTop,
+        Name = "bravoLia.Runner.Android.Activities.Settings.DeviceSettingsActivity")]
+    public class DeviceSettingsActivity : BaseActivity<DeviceSettingsViewModel>
+    {
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+            this.SetContentView(Resource.Layout.DeviceSettingsScreen);
+            Toolbar toolbar = this.FindViewById<Toolbar>(Resource.Id.toolbarTop);
+            // The layout's toolbar becomes the action bar, so the up arrow reports the Home item.
+            this.SetSupportActionBar(toolbar);
+            this.SupportActionBar.SetDisplayHomeAsUpEnabled(true);
+            this.SupportActionBar.SetDisplayShowHomeEnabled(true);
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            // The title is set on each resume, so it is applied again when the page returns.
+            this.SetToolBar();
+        }
+
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            // The up arrow is handled the same as the back key.
+            if (item.ItemId == global::Android.Resource.Id.Home)
+            {
+                this.OnBackPressed();
+                return true;
+            }
+
+            return base.OnOptionsItemSelected(item);
+        }
+
+        /// <summary>
+        /// Set Activity Toolbar
+        /// </summary>
+        private void SetToolBar()
+        {
+            // The localized text is lowered and then title-cased in the current culture for the
+            // toolbar title.
+            this.SupportActionBar.Title = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(this.ViewModel.TextSource.GetText("String_Device").ToLower());
+            this.SupportActionBar.Subtitle = string.Empty;
+            this.FindViewById(Resource.Id.iconsLayout).Visibility = ViewStates.Gone;
+        }
+    }
+}

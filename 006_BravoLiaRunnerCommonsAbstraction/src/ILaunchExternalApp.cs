@@ -1,0 +1,7 @@
+namespace BravoLia.Runner.Commons.Abstractions
+{
+    public interface ILaunchExternalApp
+    {
+        void WhatsappSendMessage(string message);
+    }
+}
