@@ -67,7 +67,7 @@ namespace BravoLia.Commons.ExternalProviders.RunKeeper
                 return loadedProfile;
             }
 
-            User _profile = await RunkeeperCloudProxy.GetUserProfile(authorizationToken);
+            Models.User _profile = await RunkeeperCloudProxy.GetUserProfile(authorizationToken);
             if (_profile != null)
             {
                 // The profile field is the display name when the service sends no name.
@@ -96,7 +96,7 @@ namespace BravoLia.Commons.ExternalProviders.RunKeeper
                 // The tick count makes each request URL unique, so no cached response is reused.
                 // The resource must be a path starting with "/", because it is appended directly
                 // to the host.
-                Uri uri = new Uri("https://api.runkeeper.com" + resource + "?t=" + DateTime.Now.Ticks.ToString() );
+                Uri uri = new Uri(RunkeeperCloudApiUrls.RunkeeperCloudUri + resource + "?t=" + DateTime.Now.Ticks.ToString() );
 
                 using (HttpClient hc = new HttpClient())
                 {
@@ -215,7 +215,7 @@ namespace BravoLia.Commons.ExternalProviders.RunKeeper
             {
                 var newRunKeeperFA = ToNewRunKeeperActivity(fa);
 
-                Uri uri = new Uri("https://api.runkeeper.com/fitnessActivities");
+                Uri uri = new Uri(RunkeeperCloudApiUrls.RunkeeperCloudUri + "/fitnessActivities");
 
                 string sUri = "";
 
@@ -260,7 +260,7 @@ namespace BravoLia.Commons.ExternalProviders.RunKeeper
             {
                 bool deleted = false;
 
-                Uri uri = new Uri("https://api.runkeeper.com" + resource);
+                Uri uri = new Uri(RunkeeperCloudApiUrls.RunkeeperCloudUri + resource);
 
                 using (HttpClient hc = new HttpClient())
                 {
@@ -292,13 +292,13 @@ namespace BravoLia.Commons.ExternalProviders.RunKeeper
         /// <summary>
         /// Builds the body for Update (PUT). ToNewRunKeeperActivity builds the body for Create.
         /// </summary>
-        FitnessActivity ToRunKeeperActivity(Commons.Models.FitnessActivity fa)
+        internal FitnessActivity ToRunKeeperActivity(Commons.Models.FitnessActivity fa)
         {
             var f = new RunKeeper.FitnessActivity()
             {
                 type = FitnessActivityType.GetTypeById(fa.FitnessActivityTypeId).InternalName,
                 secondary_type = fa.FitnessActivityTypeOtherName,
-                equipment = EquipmentType.GetEquipmentTypeById(fa.FitnessActivityTypeId).InternalName,
+                equipment = EquipmentType.GetEquipmentTypeById(fa.FitnessEquipmentTypeId ?? 0).InternalName,
                 start_time_DateTime = fa.StartDate.DateTime,
                 duration = fa.TotalSeconds.ToString(),
                 total_distance = fa.TotalDistance.ToString(),
@@ -352,13 +352,13 @@ namespace BravoLia.Commons.ExternalProviders.RunKeeper
             return f;
         }
 
-        NewFitnessActivity ToNewRunKeeperActivity(Commons.Models.FitnessActivity fa)
+        internal NewFitnessActivity ToNewRunKeeperActivity(Commons.Models.FitnessActivity fa)
         {
             var f = new RunKeeper.NewFitnessActivity()
             {
                 type = FitnessActivityType.GetTypeById(fa.FitnessActivityTypeId).InternalName,
                 secondary_type = fa.FitnessActivityTypeOtherName,
-                equipment = EquipmentType.GetEquipmentTypeById(fa.FitnessActivityTypeId).InternalName,
+                equipment = EquipmentType.GetEquipmentTypeById(fa.FitnessEquipmentTypeId ?? 0).InternalName,
                 start_time_DateTime = fa.StartDate.DateTime,
                 duration = fa.TotalSeconds,
                 total_distance = fa.TotalDistance,
@@ -439,7 +439,7 @@ namespace BravoLia.Commons.ExternalProviders.RunKeeper
             {
                 var rkActivity = ToRunKeeperActivity(fa);
 
-                Uri uri = new Uri("https://api.runkeeper.com" + resource);
+                Uri uri = new Uri(RunkeeperCloudApiUrls.RunkeeperCloudUri + resource);
 
                 bool success = false;
 
@@ -485,7 +485,7 @@ namespace BravoLia.Commons.ExternalProviders.RunKeeper
                 var feed = new List<Commons.Models.FitnessActivity>();
 
                 // index is sent as the page number and count as the page size, both unchanged.
-                Uri uri = new Uri(string.Format("https://api.runkeeper.com/fitnessActivities?page={0}&pageSize={1}", index, count));
+                Uri uri = new Uri(string.Format(RunkeeperCloudApiUrls.RunkeeperCloudUri + "/fitnessActivities?page={0}&pageSize={1}", index, count));
 
                 using (HttpClient hc = new HttpClient())
                 {
@@ -544,7 +544,7 @@ namespace BravoLia.Commons.ExternalProviders.RunKeeper
         {
             try
             {
-                Uri uri = new Uri("https://api.runkeeper.com/fitnessActivities");
+                Uri uri = new Uri(RunkeeperCloudApiUrls.RunkeeperCloudUri + "/fitnessActivities");
 
                 string sUri = "";
 
@@ -577,7 +577,7 @@ namespace BravoLia.Commons.ExternalProviders.RunKeeper
         {
             try
             {
-                Uri uri = new Uri("https://api.runkeeper.com" + resource);
+                Uri uri = new Uri(RunkeeperCloudApiUrls.RunkeeperCloudUri + resource);
                 
                 using (HttpClient hc = new HttpClient())
                 {
@@ -606,7 +606,7 @@ namespace BravoLia.Commons.ExternalProviders.RunKeeper
         {
             try
             {
-                Uri uri = new Uri("https://api.runkeeper.com" + resource);
+                Uri uri = new Uri(RunkeeperCloudApiUrls.RunkeeperCloudUri + resource);
 
                 using (HttpClient hc = new HttpClient())
                 {

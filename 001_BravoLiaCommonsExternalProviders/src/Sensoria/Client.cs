@@ -54,7 +54,7 @@ namespace BravoLia.Commons.ExternalProviders.Sensoria
             return rid;
         }
 
-        private Session ToNewSensoriaFitnessActivity(FitnessActivity fa)
+        internal Session ToNewSensoriaFitnessActivity(FitnessActivity fa)
         {
             var nfa = new Session();
             nfa.Category = SessionCategory.Personal;
@@ -69,8 +69,8 @@ namespace BravoLia.Commons.ExternalProviders.Sensoria
             nfa.MetaData.Tags.Add("prinovo");
             nfa.MetaData.Tags.Add("windowsphone");
 
-            nfa.Splits = new List<Split>(1);
-            var _split = new Split();
+            nfa.Splits = new List<Models.Split>(1);
+            var _split = new Models.Split();
             _split.Start = fa.StartDate;
             _split.End = fa.StartDate.AddSeconds(fa.TotalSeconds);
             nfa.Splits.Add(_split);

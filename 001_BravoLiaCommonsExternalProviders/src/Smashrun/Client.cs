@@ -79,7 +79,7 @@ namespace BravoLia.Commons.ExternalProviders.Smashrun
         /// </summary>
         /// <param name="fa"></param>
         /// <returns></returns>
-        private Session ToNewSmashrunFitnessActivity(BravoLia.Commons.Models.FitnessActivity fa)
+        internal Session ToNewSmashrunFitnessActivity(BravoLia.Commons.Models.FitnessActivity fa)
         {
             // Convierte la actividad a json model de smashrun
             var newFitnessActivity = new Session();

@@ -4,7 +4,7 @@ namespace BravoLia.Commons.ExternalProviders.Facebook.Helpers
 {
     public static class FacebookCloudApiUrls
     {
-        public const string FacebookCloudUri = "https://graph.facebook.com";
+        public static readonly string FacebookCloudUri = Environment.GetEnvironmentVariable("BRAVOLIA_FACEBOOK_URL")?.TrimEnd('/') ?? "https://graph.facebook.com";
         /// <summary>
         /// redirect=false asks for JSON with the picture URL instead of the image itself.
         /// </summary>
@@ -14,14 +14,14 @@ namespace BravoLia.Commons.ExternalProviders.Facebook.Helpers
             {
                 // The query string is already present here, so callers append further parameters
                 // with "&".
-                return new Uri(new Uri(FacebookCloudUri), "/v2.2/me/picture?type=large&redirect=false");
+                return new Uri(FacebookCloudUri + "/v2.2/me/picture?type=large&redirect=false");
             }
         }
         public static Uri ProfileUri
         {
             get
             {
-                return new Uri(new Uri(FacebookCloudUri), "/v2.2/me");
+                return new Uri(FacebookCloudUri + "/v2.2/me");
             }
         }
     }

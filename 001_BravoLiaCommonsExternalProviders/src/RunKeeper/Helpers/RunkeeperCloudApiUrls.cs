@@ -6,15 +6,16 @@ namespace BravoLia.Commons.ExternalProviders.RunKeeper.Helpers
     {
         /// <summary>
         /// Base address without a trailing slash; paths are joined as absolute paths.
+        /// BRAVOLIA_RUNKEEPER_URL replaces it (a trailing slash is dropped).
         /// </summary>
-        public const string RunkeeperCloudUri = "https://api.runkeeper.com";
+        public static readonly string RunkeeperCloudUri = Environment.GetEnvironmentVariable("BRAVOLIA_RUNKEEPER_URL")?.TrimEnd('/') ?? "https://api.runkeeper.com";
 
         public static Uri ProfileUri
         {
             get
             {
-                // The leading slash makes the path replace any path on the base address.
-                return new Uri(new Uri(RunkeeperCloudUri), "/profile");
+                // Appended to the whole base address, keeping any path it has.
+                return new Uri(RunkeeperCloudUri + "/profile");
             }
         }
     }

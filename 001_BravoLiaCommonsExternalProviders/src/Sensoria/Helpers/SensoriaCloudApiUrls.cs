@@ -10,7 +10,7 @@ namespace BravoLia.Commons.ExternalProviders.Sensoria.Helpers
         /// <summary>
         /// The sensoria server URI
         /// </summary>
-        public const string SensoriaCloudUri = "https://api.sensoriafitness.com";
+        public static readonly string SensoriaCloudUri = Environment.GetEnvironmentVariable("BRAVOLIA_SENSORIA_URL") ?? "https://api.sensoriafitness.com";
 
         /// <summary>
         /// The fitness activities URI

@@ -15,7 +15,7 @@ namespace BravoLia.Commons.ExternalProviders.Sensoria.Models
 
         public DateTimeOffset RecordedDateTime { get; set; }
 
-        public IEnumerable<Split> Splits { get; set; }
+        public List<Split> Splits { get; set; }
 
         [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
         public SessionMetaData MetaData { get; set; }

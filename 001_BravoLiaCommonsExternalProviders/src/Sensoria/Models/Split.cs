@@ -14,6 +14,6 @@ namespace BravoLia.Commons.ExternalProviders.Sensoria.Models
 
         public DateTimeOffset End { get; set; }
 
-        public IEnumerable<Segment> Segments { get; set; }
+        public List<Segment> Segments { get; set; }
     }
 }

@@ -4,7 +4,7 @@ namespace BravoLia.Commons.ExternalProviders.Smashrun.Helpers
 {
     public static class SmashrunCloudApiUrls
     {
-        public const string SmashrunCloudUri = "https://api.smashrun.com";
+        public static readonly string SmashrunCloudUri = Environment.GetEnvironmentVariable("BRAVOLIA_SMASHRUN_URL") ?? "https://api.smashrun.com";
 
         public static Uri FitnessActivitiesUri
         {
