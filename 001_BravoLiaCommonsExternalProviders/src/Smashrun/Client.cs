@@ -206,7 +206,7 @@ namespace BravoLia.Commons.ExternalProviders.Smashrun
                     }
 
                     // is a segment end point?
-                    if (currentPoint.PointType == (short)FitnessActivityPointTypes.SegmentEnd)
+                    if (currentPoint.PointType == (short)FitnessActivityPointType.Pause)
                         isNewSegment = true;
 
                     // Almacena last point
