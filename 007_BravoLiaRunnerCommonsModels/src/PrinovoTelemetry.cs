@@ -59,7 +59,7 @@ namespace BravoLia.Runner.Commons.Models
             Instance.SendEvent(category, action, label);
         }
 
-        public static void SendException(Exception e, IDictionary<string, string> properties, IDictionary<string, string> attachments_in)
+        public static void SendException(Exception e, IDictionary<string, string> properties = null, IDictionary<string, string> attachments_in = null)
         {
             Instance.SendException(e, properties, attachments_in);
         }

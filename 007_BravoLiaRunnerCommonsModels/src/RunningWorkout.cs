@@ -1,6 +1,5 @@
 using BravoLia.Commons.Models;
 using BravoLia.Commons.Models.Utilities;
-using BravoLia.Commons.Models.DBEntities;
 
 namespace BravoLia.Runner.Commons.Models
 {

@@ -8,7 +8,6 @@ using BravoLia.Runner.Commons.Models.Database;
 using BravoLia.Runner.Commons.Models.Exceptions;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.Models.Utilities;
-using BravoLia.Runner.Commons.Models.WaitHandlers;
 using MvvmCross;
 
 namespace BravoLia.Runner.Commons.Models.CloudSync

@@ -5,7 +5,7 @@ namespace BravoLia.Runner.Commons.Models.Proxies
 {
     public static class ApiUrls
     {
-        public const string PrinovoCloudUri = "https://api.fitcloud.example";
+        public static readonly string PrinovoCloudUri = Environment.GetEnvironmentVariable("BRAVOLIA_CLOUD_URL") ?? "https://api.fitcloud.example";
         private static Uri _RootUrl = new Uri(PrinovoCloudUri);
         private static Uri _RootUriContent = new Uri(PrinovoCloudUri);
 

@@ -14,7 +14,7 @@ namespace BravoLia.Runner.Commons.Models.Proxies
         /// Returns defaultValue in three cases: the file is missing or empty, the JSON does not
         /// parse, or it deserializes to null (for example, the literal "null").
         /// </summary>
-        public static T LoadObject(string fileName, T defaultValue)
+        public static T LoadObject(string fileName, T defaultValue = default)
         {
             try
             {

@@ -680,7 +680,7 @@ namespace BravoLia.Runner.Commons.Models.Proxies
         /// reported as 500 whatever the real code was. A 410 throws, and other exceptions are not
         /// caught.
         /// </summary>
-        public static async Task<(bool, int)> UpsertUserActivity(FitnessActivity fitnessActivity)
+        public static async Task<(bool success, int status)> UpsertUserActivity(FitnessActivity fitnessActivity)
         {
             var url = ApiUrls.FitnessActivitiesUpsertUri;
             using (HttpClient client = new HttpClient())

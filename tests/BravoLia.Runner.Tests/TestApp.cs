@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using BravoLia.Commons.Abstractions;
+using BravoLia.Runner.Commons.Abstractions;
+using BravoLia.Runner.Commons.Models.Utilities;
+using MvvmCross;
+using SQLite;
+using Xunit;
+
+// The tests share process-wide state (Mvx.IoCProvider, the singletons of 007), so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BravoLia.Runner.Tests
+{
+    /// <summary>
+    /// One process-wide start for the tests, as the program registers its services (003 Setup, 008 App):
+    /// the real 007 LanguageManager, and small doubles of the device for the 006 platform interfaces that only
+    /// 004 implements. HOME points at a fresh temporary folder, so PortableStorage and the database stay there.
+    /// It starts when the test assembly loads, before any test touches a type list or a singleton; Start is
+    /// idempotent.
+    /// </summary>
+    public static class TestApp
+    {
+        private static readonly object Gate = new object();
+        private static bool _started;
+
+        public static string Home { get; private set; }
+        public static TestDevice Device { get; } = new TestDevice();
+        public static TestSpeech Speech { get; } = new TestSpeech();
+
+        [ModuleInitializer]
+        internal static void StartWithTheAssembly()
+        {
+            Start();
+        }
+
+        public static void Start()
+        {
+            lock (Gate)
+            {
+                if (_started)
+                {
+                    return;
+                }
+                Home = Path.Combine(Path.GetTempPath(), "bravolia-tests-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(Path.Combine(Home, "Documents"));
+                Environment.SetEnvironmentVariable("HOME", Home);
+                AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(Home, true);
+
+                Mvx.IoCProvider.RegisterSingleton<IDeviceInformation>(Device);
+                Mvx.IoCProvider.RegisterSingleton<ISQLitePlatformSpecific>(new TestSQLite(Path.Combine(Home, "runner.sqlite")));
+                Mvx.IoCProvider.RegisterSingleton<ITelemetry>(new TestTelemetry());
+                Mvx.IoCProvider.RegisterSingleton<IText2Speech>(Speech);
+                Mvx.IoCProvider.RegisterSingleton<ILanguageManager>(new LanguageManager());
+                _started = true;
+            }
+        }
+    }
+
+    public class TestDevice : IDeviceInformation
+    {
+        public string DevicePlatform { get; set; } = "Android";
+        public string DeviceLanguage { get; set; } = "en";
+        public string ImageRepositoryBasePath { get; set; } = "";
+        public string CurrentApplicationVersion { get; set; } = "1.0";
+        public string CurrentMajorVersion { get; set; } = "1";
+        public string CurrentBuildVersion { get; set; } = "1";
+        public string DeviceManufacturer { get; set; } = "Test";
+        public int AndroidMajorVersion { get; set; } = 10;
+        public void RedirectToOfflineMapsSettings() { }
+        public void RedirectToAccessLocationSettings() { }
+        public void DisplayRequestRequestActive() { }
+        public void DisplayRequestRequestRelease() { }
+        public void DisableBatteryOptimization() { }
+        public bool IsBatteryOptimizationDisabled() { return true; }
+    }
+
+    /// <summary>A database file in the test folder; a new connection after DeleteFile, as the device's one.</summary>
+    public class TestSQLite : ISQLitePlatformSpecific
+    {
+        private SQLiteConnection _connection;
+
+        public TestSQLite(string path)
+        {
+            Path = path;
+        }
+
+        public string Path { get; }
+
+        public SQLiteConnection Connection => _connection ??= new SQLiteConnection(Path, storeDateTimeAsTicks: true);
+
+        public void DeleteFile()
+        {
+            _connection = null;
+            File.Delete(Path);
+        }
+    }
+
+    public class TestTelemetry : ITelemetry
+    {
+        public void SetUserId(string userId) { }
+        public void SendEvent(string eventName) { }
+        public void SendEvent(string eventName, string dimName1, string dimValue1) { }
+        public void SendEvent(string eventName, string dimName1, string dimValue1, string dimName2, string dimValue2) { }
+        public void SendView(string screenName) { }
+        public void SendException(Exception e, IDictionary<string, string> properties, IDictionary<string, string> attachments) { }
+    }
+
+    /// <summary>Keeps what would be spoken, newest last.</summary>
+    public class TestSpeech : IText2Speech
+    {
+        public List<string> Spoken { get; } = new List<string>();
+        public void Initialize() { }
+        public void SetLanguage(string language) { }
+        public string GetCurrentLanguage() { return "en-US"; }
+        public Task<bool> Speak(bool playWarningSound, string message)
+        {
+            Spoken.Add(message);
+            return Task.FromResult(true);
+        }
+        public bool IsSpeaking() { return false; }
+    }
+}
