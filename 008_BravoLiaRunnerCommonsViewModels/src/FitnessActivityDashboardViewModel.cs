@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BravoLia.Commons.Models.TypeLists;
 using BravoLia.Commons.Models.Utilities;
-using BravoLia.Commons.ViewModels.Utilities;
 using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models.Detail;
 using BravoLia.Runner.Commons.Models.Proxies;

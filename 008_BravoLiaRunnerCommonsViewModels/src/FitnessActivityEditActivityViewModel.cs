@@ -5,9 +5,7 @@ using Xamarin.Essentials;
 using MvvmCross;
 using MvvmCross.Navigation;
 using BravoLia.Commons.Models;
-using BravoLia.Commons.Models.ManualInput;
 using BravoLia.Commons.Models.Utilities;
-using BravoLia.Runner.Commons.Protocol;
 using BravoLia.Commons.Models.TypeLists;
 using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models.CloudSync;
@@ -16,9 +14,6 @@ using BravoLia.Runner.Commons.Models.Database;
 using MvvmCross.ViewModels;
 using MvvmCross.Commands;
 using BravoLia.Runner.Commons.Models;
-using BravoLia.Runner.Commons.Protocol.Models;
-using BravoLia.Runner.Commons.Abstractions.ViewModel;
-using BravoLia.Runner.Commons.Abstractions.ViewModel.Parameters;
 
 namespace BravoLia.Runner.Commons.ViewModels
 {
@@ -88,7 +83,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             else
             {
                 // Edit Activity
-                activity = DataContext.Instance.GetFitnessActivity(parameter.ItemId, specialQuery: true);
+                activity = DataContext.Instance.GetFitnessActivity(parameter.ItemId, allDetails: true);
                 // Stays true for new workouts, which tells Save to create rather than update and
                 // tells Delete to skip the database.
                 IsNewActivity = false;
@@ -287,7 +282,7 @@ namespace BravoLia.Runner.Commons.ViewModels
         public string Distance
         {
             // Stored distance is shown in the user's units with three decimals.
-            get => Converters.Distance_ToUnits(UnitType.Units, activity.TotalDistance).ToString("F3");
+            get => Converters.Distance_ToUnits((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, activity.TotalDistance).ToString("F3");
             set // km
             {
                 try
@@ -296,7 +291,7 @@ namespace BravoLia.Runner.Commons.ViewModels
                     // rules, so "5,2" and "5.2" both mean 5.2 of the user's unit before
                     // conversion.
                     var espCulture = new System.Globalization.CultureInfo("en-us");
-                    Units units = UserManager.Instance.User.Units;
+                    UnitType.UnitsTypeEnum units = (UnitType.UnitsTypeEnum)UserManager.Instance.User.Units;
                     // Negative values are made positive.
                     double totalDistance = Math.Abs(Converters.Distance_FromUnits(units, double.Parse(value.Replace(",", "."), espCulture)));
 
@@ -332,7 +327,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             set => activity.Notes = value;
         }
 
-        public string Unit => Converters.Unit_ToDistanceString(UnitType.Units);
+        public string Unit => Converters.Unit_ToDistanceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
 
         /// <summary>
         /// True when the workout has no GPS points.

@@ -1,12 +1,8 @@
 using System;
-using BravoLia.Commons.Models.ExternalProviders;
 using BravoLia.Commons.Models.TypeLists;
 using BravoLia.Runner.Commons.Models;
 using BravoLia.Runner.Commons.ViewModels.Utilities;
-using BravoLia.Commons.Models.ExternalProviders.MapLocation;
 using BravoLia.Commons.Models.Utilities;
-using BravoLia.Commons.ViewModels.Utilities;
-using BravoLia.Runner.Commons.Models.Cache;
 using BravoLia.Runner.Commons.Models.Detail;
 using BravoLia.Runner.Commons.Models.Proxies;
 using FluentDateTime;

@@ -5,7 +5,6 @@ using BravoLia.Runner.Commons.Models;
 using BravoLia.Runner.Commons.Models.Detail;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.Models.Utilities;
-using BravoLia.Runner.Commons.Protocol;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
@@ -96,7 +95,7 @@ namespace BravoLia.Runner.Commons.ViewModels
                                 // Steps per minute. For example, 30 steps in 10 seconds gives 180.
                                 var cadence = (a.StepCount - speedLast5.FirstOrDefault().StepCount) * 60f / seconds;
 
-                                _speedchartlist.Add(new Tuple<int, float>((int)a.ActivityTimestamp, (float)Converters.Speed_ToUnits(UserManager.Instance.User.Units, speed)));
+                                _speedchartlist.Add(new Tuple<int, float>((int)a.ActivityTimestamp, (float)Converters.Speed_ToUnits((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, speed)));
                                 // Cadence is cut to a whole number before it is stored as a float.
                                 _cadencechartlist.Add(new Tuple<int, float>((int)a.ActivityTimestamp, (float)(int)cadence));
                             }
@@ -153,7 +152,7 @@ namespace BravoLia.Runner.Commons.ViewModels
 
         public IEnumerable<Tuple<int, float>> AltitudeChartList => _altitudechartlist;
 
-        public string TotalClimb => Converters.Elevation_ToUnits_ToString(UserManager.Instance.User.Units, activity.TotalClimb) ?? "";
+        public string TotalClimb => Converters.Elevation_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, activity.TotalClimb) ?? "";
 
         public string AveragePace
         {
@@ -161,7 +160,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             {
                 // Seconds per unit of distance, or 0 when there is no distance.
                 var seconds = activity.TotalDistance != 0 ? activity.TotalSeconds / activity.TotalDistance : 0;
-                return Converters.Pace_ToUnits_ToString(UserManager.Instance.User.Units, seconds) ?? "";
+                return Converters.Pace_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, seconds) ?? "";
             }
         }
 
@@ -170,7 +169,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             get
             {
                 var seconds = activity.TotalSeconds != 0 ? activity.TotalDistance / activity.TotalSeconds : 0;
-                return Converters.Speed_ToUnits_ToString(UserManager.Instance.User.Units, seconds) ?? "";
+                return Converters.Speed_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, seconds) ?? "";
             }
         }
 
@@ -185,13 +184,13 @@ namespace BravoLia.Runner.Commons.ViewModels
 
         public string AverageHeartRate => activity.AverageHeartRate == null || activity.AverageHeartRate == 0 ? "-" : activity.AverageHeartRate.ToString();
 
-        public string Unit => Converters.Unit_ToDistanceString(UserManager.Instance.User.Units);
+        public string Unit => Converters.Unit_ToDistanceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
 
-        public string ClimbUnits => Converters.Unit_ToClimbString(UserManager.Instance.User.Units);
+        public string ClimbUnits => Converters.Unit_ToClimbString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
 
-        public string SpeedUnits => Converters.Unit_ToSpeedString(UserManager.Instance.User.Units);
+        public string SpeedUnits => Converters.Unit_ToSpeedString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
 
-        public string PaceUnits => Converters.Unit_ToPaceString(UserManager.Instance.User.Units);
+        public string PaceUnits => Converters.Unit_ToPaceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
 
         public string HeartRateUnits => TextSource.GetText("String_Bpm");
 

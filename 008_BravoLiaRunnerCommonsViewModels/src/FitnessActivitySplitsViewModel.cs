@@ -5,10 +5,7 @@ using BravoLia.Commons.Models;
 using BravoLia.Commons.Models.TypeLists;
 using BravoLia.Commons.Models.Utilities;
 using BravoLia.Runner.Commons.Models.Detail;
-using BravoLia.Runner.Commons.Models.History;
-using BravoLia.Runner.Commons.Models.MemoryCache;
 using BravoLia.Runner.Commons.Models.Proxies;
-using BravoLia.Runner.Commons.Models.TypeLists;
 using Xamarin.Forms.Internals;
 
 namespace BravoLia.Runner.Commons.ViewModels
@@ -51,12 +48,12 @@ namespace BravoLia.Runner.Commons.ViewModels
 
         #region units
 
-        public string Unit => Localization.Converters.Unit_ToDistanceString (UserManager.Instance.User.Units);
-        public string ClimbUnits => Localization.Converters.Unit_ToClimbString (UserManager.Instance.User.Units);
-        public string SpeedUnits => Localization.Converters.Unit_ToSpeedString (UserManager.Instance.User.Units);
-        public string PaceUnits => Localization.Converters.Unit_ToPaceString (UserManager.Instance.User.Units);
-        public string HeartRateUnits => TextSource.GetText (TranslationId.String_Bpm);
-        public string CadenceUnits => TextSource.GetText (TranslationId.String_StepsMinute);
+        public string Unit => Converters.Unit_ToDistanceString ((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
+        public string ClimbUnits => Converters.Unit_ToClimbString ((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
+        public string SpeedUnits => Converters.Unit_ToSpeedString ((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
+        public string PaceUnits => Converters.Unit_ToPaceString ((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
+        public string HeartRateUnits => TextSource.GetText ("String_Bpm");
+        public string CadenceUnits => TextSource.GetText ("String_StepsMinute");
 
         public bool IsPremium => UserManager.Instance.User.IsPremium;
 
@@ -72,11 +69,11 @@ namespace BravoLia.Runner.Commons.ViewModels
 		        // Seconds per distance unit; a zero distance yields 0 instead of a division by
 		        // zero.
 		        double averagePace = activity.TotalDistance != 0 ? activity.TotalSeconds / activity.TotalDistance : 0;
-		        return Localization.Converters.Pace_ToUnits_ToString (UserManager.Instance.User.Units, averagePace);
+		        return Converters.Pace_ToUnits_ToString ((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, averagePace);
 	        }
         }
 
-        public bool IsRun => activity.FitnessActivityTypeId == (int)ActivityTypesEnum.Running;
+        public bool IsRun => activity.FitnessActivityTypeId == FitnessActivityType.TYPEID_RUNNING;
 
 
         private ObservableCollection<GenericItem> _splitsChartList = new ObservableCollection<GenericItem>();
@@ -115,7 +112,7 @@ namespace BravoLia.Runner.Commons.ViewModels
         {
 	        if (activity != null && activity.FitnessActivityPoints != null)
 	        {
-		        var splits = Split.SplitsFromActivity(activity, Localization.Converters.Unit_ToStepSize(UserManager.Instance.User.Units));
+		        var splits = Split.SplitsFromActivity(activity, Converters.Unit_ToStepSize((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units));
 
 		        // A new collection is assigned rather than cleared, so the SplitsChartList change
 		        // notification below is what makes bound views pick it up.
@@ -124,7 +121,7 @@ namespace BravoLia.Runner.Commons.ViewModels
 		        {
 			        GenericItem item = new GenericItem();
 			        item.String1 = Unit + " " + split.split;
-			        item.String2 = Localization.Converters.Pace_ToString(split.time);
+			        item.String2 = Converters.Pace_ToString(split.time);
 			        // Converts seconds per unit into units per hour, e.g. 300 s gives 60 / 5 =
 			        // 12.0; the value is only shown to premium users.
 			        item.String3 = UserManager.Instance.User.IsPremium ? (60.0 / (split.time / 60.0)).ToString("0.0") : "--";

@@ -129,7 +129,7 @@ namespace BravoLia.Runner.Commons.ViewModels
 
             switch (result)
             {
-                case Proxy.AuthenticateWithFacebookResponse.Success:
+                case Proxy.AuthenticateWithFacebookResponse.ok:
 
                     ErrorMessage = "";
 
@@ -154,15 +154,15 @@ namespace BravoLia.Runner.Commons.ViewModels
                     }
 
                     break;
-                case Proxy.AuthenticateWithFacebookResponse.NoConnectedAccount:
+                case Proxy.AuthenticateWithFacebookResponse.userNotValid:
                     // The Facebook login is valid but has no linked app account; this shows an
                     // alert and leaves ErrorMessage unchanged.
                     await Mvx.IoCProvider.Resolve<IUserInteraction>().AlertAsync(TextSource.GetText("String_NotConnected"), "", "OK");
                     break;
-                case Proxy.AuthenticateWithFacebookResponse.WrongAccessToken:
+                case Proxy.AuthenticateWithFacebookResponse.wrongAccessToken:
                     ErrorMessage = "wrongAccessToken";
                     break;
-                case Proxy.AuthenticateWithFacebookResponse.UnknownError:
+                case Proxy.AuthenticateWithFacebookResponse.unknownError:
                     ErrorMessage = "unknownError";
                     break;
                 default:

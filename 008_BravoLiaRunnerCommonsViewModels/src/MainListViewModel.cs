@@ -14,7 +14,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using Utilities = BravoLia.Commons.Models.Utilities;
+using BravoLia.Commons.Models.Utilities;
 
 namespace BravoLia.Runner.Commons.ViewModels
 {
@@ -517,20 +517,20 @@ namespace BravoLia.Runner.Commons.ViewModels
                 if (fitnessActivityType.DistanceMeasure)
                 {
 
-                    var _distance = Utilities.Converters.Distance_ToUnits((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, activity.TotalDistance);
+                    var _distance = Converters.Distance_ToUnits((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, activity.TotalDistance);
                     // Precision drops as the distance grows. For example, 5.432 shows as "5.43",
                     // 42.195 as "42.2" and 150.4 as "150".
                     if (_distance < 10)
                     {
-                        itemResult.String1 = _distance.ToString("F2") + Utilities.Converters.Unit_ToDistanceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units).ToLower() ?? "";
+                        itemResult.String1 = _distance.ToString("F2") + Converters.Unit_ToDistanceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units).ToLower() ?? "";
                     }
                     else if (_distance < 100)
                     {
-                        itemResult.String1 = _distance.ToString("F1") + Utilities.Converters.Unit_ToDistanceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units).ToLower() ?? "";
+                        itemResult.String1 = _distance.ToString("F1") + Converters.Unit_ToDistanceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units).ToLower() ?? "";
                     }
                     else if (_distance < 999)
                     {
-                        itemResult.String1 = _distance.ToString("F0") + Utilities.Converters.Unit_ToDistanceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units).ToLower(); ;
+                        itemResult.String1 = _distance.ToString("F0") + Converters.Unit_ToDistanceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units).ToLower(); ;
                     }
                     else
                     {
@@ -556,25 +556,25 @@ namespace BravoLia.Runner.Commons.ViewModels
 
                 switch (fitnessActivityType.MotionMeasure)
                 {
-                    case PreferredMotionMeasureType.Pace:
+                    case PreferredMotionMeasureType.MOTION_MEASURE_NONE:
                         itemResult.String5 = "";
                         itemResult.String6 = "";
                         break;
-                    case PreferredMotionMeasureType.Pace_per_Km:
+                    case PreferredMotionMeasureType.MOTION_MEASURE_PACE:
                         // Seconds per distance unit, with 0 when the distance is 0 so there is no
                         // division by zero. For example, 1800 s over 6000 gives 0.3.
                         var totalTimePerDistance = activity.TotalDistance != 0 ? (double)activity.TotalSeconds / activity.TotalDistance : 0;
-                        var motionPace = Utilities.Converters.Pace_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, totalTimePerDistance) ?? "";
-                        var motionPaceType = Utilities.Converters.Unit_ToPaceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
+                        var motionPace = Converters.Pace_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, totalTimePerDistance) ?? "";
+                        var motionPaceType = Converters.Unit_ToPaceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
                         itemResult.String5 = motionPace;
                         itemResult.String6 = motionPaceType;
                         break;
-                    case PreferredMotionMeasureType.Speed:
+                    case PreferredMotionMeasureType.MOTION_MEASURE_SPEED:
                         // Distance per second, with 0 when the duration is 0. For example, 6000
                         // over 1800 s gives about 3.33.
                         double totalDistancePerSeconds = activity.TotalSeconds != 0 ? activity.TotalDistance / (double)activity.TotalSeconds : 0.0;
-                        var motionSpeed = Utilities.Converters.Speed_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, totalDistancePerSeconds) ?? "";
-                        var motionSpeedType = Utilities.Converters.Unit_ToSpeedString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
+                        var motionSpeed = Converters.Speed_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, totalDistancePerSeconds) ?? "";
+                        var motionSpeedType = Converters.Unit_ToSpeedString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
                         itemResult.String5 = motionSpeed;
                         itemResult.String6 = motionSpeedType;
                         break;
@@ -589,19 +589,19 @@ namespace BravoLia.Runner.Commons.ViewModels
                 switch (activity.FitnessActivityTypeId % 5)
                 {
                     case 1:
-                        itemResult.Color1 = Utilities.Converters.ColorYellowPrinovo;
+                        itemResult.Color1 = Converters.ColorYellowPrinovo;
                         break;
                     case 2:
-                        itemResult.Color1 = Utilities.Converters.ColorRedPrinovo;
+                        itemResult.Color1 = Converters.ColorRedPrinovo;
                         break;
                     case 3:
-                        itemResult.Color1 = Utilities.Converters.ColorOrangePrinovo;
+                        itemResult.Color1 = Converters.ColorOrangePrinovo;
                         break;
                     case 4:
-                        itemResult.Color1 = Utilities.Converters.ColorGrey;
+                        itemResult.Color1 = Converters.ColorGrey;
                         break;
                     default:
-                        itemResult.Color1 = Utilities.Converters.ColorGreenPrinovo;
+                        itemResult.Color1 = Converters.ColorGreenPrinovo;
                         break;
                 }
 

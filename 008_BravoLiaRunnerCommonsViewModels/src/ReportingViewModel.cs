@@ -17,7 +17,6 @@ using BravoLia.Commons.Models.Utilities;
 using BravoLia.Commons.Models.TypeLists;
 using BravoLia.Runner.Commons.Models.Database;
 using Syncfusion.XForms.Buttons;
-using BravoLia.Runner.Commons.Models.Resources;
 using Trace = System.Diagnostics.Trace;
 
 namespace BravoLia.Runner.Commons.ViewModels
@@ -433,7 +432,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             }
         }
 
-        public string UnitDistance => Converters.Unit_ToDistanceString(UserManager.Instance.User.Units);
+        public string UnitDistance => Converters.Unit_ToDistanceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
 
         public string TotalDistance { get; set; }
 
@@ -522,7 +521,7 @@ namespace BravoLia.Runner.Commons.ViewModels
         }
 
         #region Chart
-        public string ActivitiesDistanceOverTimeText => TextResource["String_Chart"] + " (" + Converters.Unit_ToDistanceString(UserManager.Instance.User.Units) + ")";
+        public string ActivitiesDistanceOverTimeText => TextResource["String_Chart"] + " (" + Converters.Unit_ToDistanceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units) + ")";
         public ObservableCollection<GenericItem> ActivitiesDistanceOverTime
         {
             get => _activitiesDistanceOverTime;
@@ -572,7 +571,7 @@ namespace BravoLia.Runner.Commons.ViewModels
 
         public string FormatDistance(double distance)
         {
-            return Converters.Distance_ToUnits_ToString(UserManager.Instance.User.Units, distance) + Converters.Unit_ToDistanceString(UserManager.Instance.User.Units);
+            return Converters.Distance_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, distance) + Converters.Unit_ToDistanceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
         }
 
         /// <summary>
@@ -583,7 +582,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             if (speed == 0d)
                 return "";
             else
-                return Converters.Pace_ToUnits_ToString(UserManager.Instance.User.Units, 1/speed);
+                return Converters.Pace_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, 1/speed);
         }
 
         #endregion
@@ -787,7 +786,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             var actTotalDistance = this.filteredActivities
                                     .Sum(a => a.TotalDistance);
 
-            this.TotalDistance = Converters.Distance_ToUnits_ToString(UserManager.Instance.User.Units, actTotalDistance);
+            this.TotalDistance = Converters.Distance_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, actTotalDistance);
             await RaisePropertyChanged(() => TotalDistance);
 
             var actTotalTime = this.filteredActivities
@@ -819,7 +818,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             var ActivitiesDistanceOverTimeCollection = this.filteredActivities.GroupBy(a => GroupByDateFilter(a.StartDate)).Select(row => new GenericItem
             {
                 String1 = DateToAxisText(row.Key),
-                Double1 = Converters.Distance_ToUnits(UserManager.Instance.User.Units, row.Sum(r => r.TotalDistance)),
+                Double1 = Converters.Distance_ToUnits((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, row.Sum(r => r.TotalDistance)),
                 DateTime1 = row.Min(r => r.StartDate).DateTime
             });
 
@@ -906,7 +905,7 @@ namespace BravoLia.Runner.Commons.ViewModels
 
             var AvgDistancePerActivity = actTotalDistance / actTotalCount;
 
-            this.AvgDistancePerActivity = Converters.Distance_ToUnits_ToString(UserManager.Instance.User.Units, AvgDistancePerActivity) + Converters.Unit_ToDistanceString(UserManager.Instance.User.Units);
+            this.AvgDistancePerActivity = Converters.Distance_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, AvgDistancePerActivity) + Converters.Unit_ToDistanceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
 
             await RaisePropertyChanged(() => this.AvgDistancePerActivity);
 

@@ -4,7 +4,6 @@ using BravoLia.Runner.Commons.Models;
 using BravoLia.Runner.Commons.Models.Database;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.Models.Running;
-using BravoLia.Runner.Commons.Models.Summaries;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
@@ -65,7 +64,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             {
                 // PAUSED_BY_SORROUNDINGS shows both Resume and Pause, since an automatic pause can
                 // be resumed or turned into a user pause.
-                return (RunningDataContext.Instance.RunningStatus == RunningStatus.PAUSED_BY_USER || RunningDataContext.Instance.RunningStatus == RunningStatus.PAUSED_BY_SORROUNDINGS);
+                return (RunningDataContext.Instance.RunningStatus == RunningStatus.STATUS_PAUSED || RunningDataContext.Instance.RunningStatus == RunningStatus.STATUS_SUSPENDED);
             }
         }
 
@@ -73,7 +72,7 @@ namespace BravoLia.Runner.Commons.ViewModels
         {
             get
             {
-                return (RunningDataContext.Instance.RunningStatus == RunningStatus.RUNNING || RunningDataContext.Instance.RunningStatus == RunningStatus.PAUSED_BY_SORROUNDINGS);
+                return (RunningDataContext.Instance.RunningStatus == RunningStatus.STATUS_RUNNING || RunningDataContext.Instance.RunningStatus == RunningStatus.STATUS_SUSPENDED);
             }
         }
 

@@ -5,7 +5,6 @@ using BravoLia.Runner.Commons.Models;
 using BravoLia.Runner.Commons.Models.Database;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.Models.Running;
-using BravoLia.Runner.Commons.Models.Summaries;
 using Humanizer;
 using MvvmCross;
 using MvvmCross.Commands;

@@ -96,9 +96,9 @@ namespace BravoLia.Runner.Commons.ViewModels
         public bool Gps_Level4_Tuning => LastGPSTuningPosition != null && LastGPSTuningPosition.Accuracy <= 10;
         public bool Gps_Level5_Tuning => LastGPSTuningPosition != null && LastGPSTuningPosition.Accuracy <= 4;
 
-        public bool Activity_Paused => RunningDataContext.Instance.RunningStatus == RunningStatus.Pausing || RunningDataContext.Instance.RunningStatus == RunningStatus.AutoPausing;
-        public bool Activity_AutoPaused => RunningDataContext.Instance.RunningStatus == RunningStatus.AutoPausing;
-        public bool Activity_Running => RunningDataContext.Instance.RunningStatus == RunningStatus.Running;
+        public bool Activity_Paused => RunningDataContext.Instance.RunningStatus == RunningStatus.STATUS_PAUSED || RunningDataContext.Instance.RunningStatus == RunningStatus.STATUS_SUSPENDED;
+        public bool Activity_AutoPaused => RunningDataContext.Instance.RunningStatus == RunningStatus.STATUS_SUSPENDED;
+        public bool Activity_Running => RunningDataContext.Instance.RunningStatus == RunningStatus.STATUS_RUNNING;
         public bool Activity_Live => UserManager.Instance.User.Settings.LiveActivity;
         public bool IsSpeaking => RunningDataContext.Instance.IsSpeaking;
         public bool PedometerDetected => RunningDataContext.Instance.CurrentPedometer != null;
@@ -123,8 +123,8 @@ namespace BravoLia.Runner.Commons.ViewModels
         public int Page { get; set; }
 
         public bool IsAskingStop { get; set; }
-        public bool ShowResume => RunningDataContext.Instance.RunningStatus == RunningStatus.Pausing;
-        public bool ShowPause => RunningDataContext.Instance.RunningStatus == RunningStatus.Running || RunningDataContext.Instance.RunningStatus == RunningStatus.AutoPausing;
+        public bool ShowResume => RunningDataContext.Instance.RunningStatus == RunningStatus.STATUS_PAUSED;
+        public bool ShowPause => RunningDataContext.Instance.RunningStatus == RunningStatus.STATUS_RUNNING || RunningDataContext.Instance.RunningStatus == RunningStatus.STATUS_SUSPENDED;
         /// <summary>
         /// These return opacities: 1.0 for the selected page, 0.1 for the others.
         /// </summary>
@@ -482,7 +482,7 @@ namespace BravoLia.Runner.Commons.ViewModels
 
                 backgroundService.UpdateActivityStrings(
                     Converters.Time_ToString_Short(RunningDataContext.Instance.CurrentDuration),
-                    $"{ (Converters.Distance_ToUnits_ToString(UserManager.Instance.User.Units, RunningDataContext.Instance.FitnessActivity.TotalDistance))} { (Converters.Unit_ToDistanceString(UserManager.Instance.User.Units))}"
+                    $"{ (Converters.Distance_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, RunningDataContext.Instance.FitnessActivity.TotalDistance))} { (Converters.Unit_ToDistanceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units))}"
                     );
             }
             

@@ -34,7 +34,7 @@ namespace BravoLia.Runner.Commons.ViewModels
 
         #region Constructors
         public ShareFitnessActivityCustomViewModel(IMvxNavigationService navigationService)
-            : base(jsonTextFile: "FitnessActivity.json")
+            : base(resourcePath: "FitnessActivity.json")
         {
             _navigationService = navigationService;
         }
@@ -118,7 +118,7 @@ namespace BravoLia.Runner.Commons.ViewModels
         {
             get
             {
-                var dist = Converters.Distance_ToUnits(UserManager.Instance.User.Units, activity.TotalDistance);
+                var dist = Converters.Distance_ToUnits((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, activity.TotalDistance);
                 // The precision choice tests the raw stored distance, not the converted one, so
                 // the switch from two to one decimal happens at the same recorded distance in
                 // every unit system.
@@ -126,7 +126,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             }
         }
 
-        public string Unit => Converters.Unit_ToDistanceString(UserManager.Instance.User.Units);
+        public string Unit => Converters.Unit_ToDistanceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
 
         public string MotionUnit
         {
@@ -137,12 +137,12 @@ namespace BravoLia.Runner.Commons.ViewModels
                 // missing type throws here since fitnessType comes from FirstOrDefault.
                 switch (fitnessType.MotionMeasure)
                 {
-                    case PreferredMotionMeasureType.Calories:
+                    case PreferredMotionMeasureType.MOTION_MEASURE_NONE:
                         result = "kcal"; break;
-                    case PreferredMotionMeasureType.Pace:
-                        result = Converters.Unit_ToPaceString(UserManager.Instance.User.Units); break;
-                    case PreferredMotionMeasureType.Speed:
-                        result = Converters.Unit_ToSpeedString(UserManager.Instance.User.Units); break;
+                    case PreferredMotionMeasureType.MOTION_MEASURE_PACE:
+                        result = Converters.Unit_ToPaceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units); break;
+                    case PreferredMotionMeasureType.MOTION_MEASURE_SPEED:
+                        result = Converters.Unit_ToSpeedString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units); break;
                 }
                 return result;
             }
@@ -155,19 +155,19 @@ namespace BravoLia.Runner.Commons.ViewModels
                 string result = string.Empty;
                 switch (fitnessType.MotionMeasure)
                 {
-                    case PreferredMotionMeasureType.Calories:
+                    case PreferredMotionMeasureType.MOTION_MEASURE_NONE:
                         result = activity.TotalCalories.ToString(); break;
-                    case PreferredMotionMeasureType.Pace:
+                    case PreferredMotionMeasureType.MOTION_MEASURE_PACE:
                         // Pace is seconds per raw distance unit, e.g. 1500 s over 5000 gives 0.3;
                         // a zero distance yields 0 rather than dividing by zero.
                         double pace = activity.TotalDistance != 0 ? (double)activity.TotalSeconds / activity.TotalDistance : 0;
-                        result = Converters.Pace_ToUnits_ToString(UserManager.Instance.User.Units, pace) ?? "";
+                        result = Converters.Pace_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, pace) ?? "";
                         break;
-                    case PreferredMotionMeasureType.Speed:
+                    case PreferredMotionMeasureType.MOTION_MEASURE_SPEED:
                         // Speed is raw distance per second, e.g. 5000 over 1500 s gives about
                         // 3.33; a zero duration yields 0 instead of infinity.
                         double speed = activity.TotalSeconds != 0 ? activity.TotalDistance / activity.TotalSeconds : 0;
-                        result = Converters.Speed_ToUnits_ToString(UserManager.Instance.User.Units, speed) ?? "";
+                        result = Converters.Speed_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, speed) ?? "";
                         break;
                 }
                 return result;

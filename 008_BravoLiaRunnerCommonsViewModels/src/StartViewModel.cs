@@ -1,11 +1,7 @@
 using BravoLia.Commons.Abstractions;
-using BravoLia.Commons.Abstractions.Trace;
-using BravoLia.Commons.Models.CloudSync;
-using BravoLia.Commons.Models.Proxies;
 using BravoLia.Commons.Models.TypeLists;
 using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models;
-using BravoLia.Runner.Commons.Models.BravoLia.Runner.Commons.Models.Preferences;
 using BravoLia.Runner.Commons.Models.CloudSync;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.ViewModels.TrainingPlans;

@@ -102,7 +102,7 @@ namespace BravoLia.Runner.Commons.ViewModels.IntervalTrainings
             {
                 // The segment is cloned so changes made on this screen only reach the workout when
                 // Save is pressed; closing without saving leaves it untouched.
-                _segment1 = UserManager.Instance.EditingWorkout.Segments[_segmentId].Clone();
+                _segment1 = ((List<WorkoutSegment>)UserManager.Instance.EditingWorkout.Segments)[_segmentId].Clone();
             }
 
             IsSequence = false;
@@ -283,7 +283,7 @@ namespace BravoLia.Runner.Commons.ViewModels.IntervalTrainings
             set
             {
                 _segment2.Mode = value.Item1;
-                RaisePropertyChanged(() => Mode1);
+                RaisePropertyChanged(() => Mode2);
                 Refresh();
             }
         }
@@ -434,20 +434,20 @@ namespace BravoLia.Runner.Commons.ViewModels.IntervalTrainings
                         // Each iteration adds fresh clones so the workout never holds the same
                         // WorkoutSegment instance twice, and later edits to one entry do not
                         // change the others.
-                        UserManager.Instance.EditingWorkout.Segments.Add(_segment1.Clone());
-                        UserManager.Instance.EditingWorkout.Segments.Add(_segment2.Clone());
+                        ((List<WorkoutSegment>)UserManager.Instance.EditingWorkout.Segments).Add(_segment1.Clone());
+                        ((List<WorkoutSegment>)UserManager.Instance.EditingWorkout.Segments).Add(_segment2.Clone());
                     }
                 }
                 else
                 {
-                    UserManager.Instance.EditingWorkout.Segments.Add(_segment1.Clone());
+                    ((List<WorkoutSegment>)UserManager.Instance.EditingWorkout.Segments).Add(_segment1.Clone());
                 }
             }
             else
             {
                 // Editing replaces the entry at its original index with a clone, so the working
                 // copy held by this screen stays separate from the workout.
-                UserManager.Instance.EditingWorkout.Segments[_segmentId] = _segment1.Clone();
+                ((List<WorkoutSegment>)UserManager.Instance.EditingWorkout.Segments)[_segmentId] = _segment1.Clone();
             }
 
             await _navigationService.Close(this);

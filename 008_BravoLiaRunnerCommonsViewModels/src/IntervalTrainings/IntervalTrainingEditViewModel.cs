@@ -100,12 +100,12 @@ namespace BravoLia.Runner.Commons.ViewModels.IntervalTrainings
             YesCoolDown = false;
             foreach (var a in training.Segments)
             {
-                if (a.Type == (int)WorkoutSegmentType.Warmup)
+                if (a.Type == WorkoutSegment.TYPE_WARMUP)
                 {
                     YesWarmup = true;
                     continue;
                 }
-                if (a.Type == (int)WorkoutSegmentType.Cooldown)
+                if (a.Type == WorkoutSegment.TYPE_COOLDOWN)
                 {
                     YesCoolDown = true;
                     continue;

@@ -52,7 +52,7 @@ namespace BravoLia.Runner.Commons.ViewModels.Settings
                     Double1 = type.DisplayValue,
                     Integer1 = (int)type.Type,
                     Image1 = deviceInformation.ImageRepositoryBasePath
-                             + "/Settings/" + (type.Type == AudioCueFrequencyType.AudioCueType.Distance ? "audiocue_distance.png" : "audiocue_time.png"),
+                             + "/Settings/" + (type.Type == AudioCueFrequencyType.AudioCueType.DISTANCE ? "audiocue_distance.png" : "audiocue_time.png"),
                 });
             }
         }

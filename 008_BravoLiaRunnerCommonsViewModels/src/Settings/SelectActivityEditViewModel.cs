@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using BravoLia.Commons.Models;
 using BravoLia.Commons.Models.TypeLists;
 using BravoLia.Runner.Commons.Models;
-using BravoLia.Runner.Commons.Models.DataStores;
 using BravoLia.Runner.Commons.Abstractions;
 using MvvmCross.Plugin.WebBrowser;
 using MvvmCross;

@@ -1,7 +1,6 @@
 using BravoLia.Commons.ExternalProviders.Sensoria;
 using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models.Proxies;
-using BravoLia.Runner.Commons.ResourcesText.Settings;
 using BravoLia.Runner.Commons.ViewModels.Services;
 using FFImageLoading.Transformations;
 using FFImageLoading.Work;

@@ -1,5 +1,4 @@
 using BravoLia.Commons.Abstractions;
-using BravoLia.Commons.Models.Views;
 using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models;
 using BravoLia.Runner.Commons.Models.Proxies;

@@ -31,7 +31,7 @@ namespace BravoLia.Runner.Commons.ViewModels.TrainingPlans
 
             switch (segment.Mode)
             {
-                case WorkoutSegmentMode.Distance:
+                case WorkoutSegment.MODE_DISTANCE:
                     // Distance segments are converted to the user's units with one decimal, e.g. a
                     // converted value of 5 in kilometer units shows as "5.0" followed by the unit
                     // text.
@@ -39,7 +39,7 @@ namespace BravoLia.Runner.Commons.ViewModels.TrainingPlans
                                                 Converters.Distance_ToUnits ((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, segment.Lenght),
                                                 Converters.Unit_ToDistanceString ((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units));
                     break;
-                case WorkoutSegmentMode.Time:
+                case WorkoutSegment.MODE_TIME:
                     this.String2 = string.Format ("{0}", Converters.Time_ToString_Short (segment.Lenght));
                     break;
                 // Any other mode leaves String2 unset, so the row shows no length.
@@ -116,7 +116,7 @@ namespace BravoLia.Runner.Commons.ViewModels.TrainingPlans
 
             // The start screen reads these two settings to know which plan workout to run.
             LocalSettings.Instance.NewActivity_SelectedPlan = this._workout.Id;
-            LocalSettings.Instance.NewActivity_WorkoutType = (int)WorkoutTypeEnum.TrainingPlan;
+            LocalSettings.Instance.NewActivity_WorkoutType = WorkoutTypeList.WORKOUTTYPE_PLAN;
             this._navigationService.Navigate<StartViewModel> ();
         }
 
@@ -182,13 +182,13 @@ namespace BravoLia.Runner.Commons.ViewModels.TrainingPlans
         {
             get
             {
-                return this._workout.UserStatus == (int)UserWorkoutStatusEnum.Finished;
+                return this._workout.UserStatus == Workout.STATUS_DONE;
             }
             set
             {
                 // Clearing the flag sets the status back to Planned, not to whatever it was
                 // before.
-                this._workout.UserStatus = value ? (int)UserWorkoutStatusEnum.Finished : (int)UserWorkoutStatusEnum.Planned;
+                this._workout.UserStatus = value ? Workout.STATUS_DONE : Workout.STATUS_TODO;
 
                 this.RaisePropertyChanged (() => WorkoutDone);
                 // Due and Planned both depend on WorkoutDone, so their bindings are refreshed too.

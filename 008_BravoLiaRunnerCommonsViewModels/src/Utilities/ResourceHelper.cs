@@ -8,13 +8,16 @@ namespace BravoLia.Runner.Commons.ViewModels.Utilities
 {
     public class ResourceHelper
     {
+        private readonly string typeKey;
+
         /// <summary>
-        /// Loads the JSON text resource when the object is built and keys it by the runtime type
-        /// name, so each subclass has its own text set.
+        /// Loads the JSON text resource when the object is built and keys it by the resource path,
+        /// so each text file has its own text set.
         /// </summary>
         public ResourceHelper(string resourcePath)
         {
-            TextLoader.Instance.LoadJsonFromResource(resourcePath, GetType().Name);
+            typeKey = resourcePath;
+            TextLoader.Instance.LoadJsonFromResource(resourcePath, typeKey);
         }
 
         public string this[string stringkey]
@@ -28,7 +31,7 @@ namespace BravoLia.Runner.Commons.ViewModels.Utilities
             get
             {
                 if (_textSource == null)
-                    _textSource = new FallbackLanguageBinder("BravoLia.Commons.Resources", GetType().Name);
+                    _textSource = new FallbackLanguageBinder("BravoLia.Commons.Resources", typeKey);
 
                 return _textSource;
             }
