@@ -7,6 +7,7 @@ using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.Expander;
 using Syncfusion.XForms.ProgressBar;
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -153,7 +154,7 @@ namespace BravoLia.Runner.Commons.Views
             pullToRefresh.SetBinding(SfPullToRefresh.IsRefreshingProperty, "SynchronizingData");
             pullToRefresh.SetBinding(SfPullToRefresh.RefreshCommandProperty, "ReloadDataCommand");
             pullToRefresh.PullableContent = contentStack;
-            rootLayout.Children.Add(pullToRefresh);
+            ((ICollection<View>)rootLayout.Children).Add(pullToRefresh);
 
             // Busy indicator
             var activityIndicator = new ActivityIndicator
@@ -164,7 +165,7 @@ namespace BravoLia.Runner.Commons.Views
             };
             activityIndicator.SetBinding(ActivityIndicator.IsRunningProperty, "SynchronizingData");
             RelativeLayout.SetWidthConstraint(activityIndicator, Constraint.RelativeToParent(parent => parent.Width));
-            rootLayout.Children.Add(activityIndicator);
+            ((ICollection<View>)rootLayout.Children).Add(activityIndicator);
 
             // Background task progress
             var backgroundTaskProgress = new SfLinearProgressBar
@@ -180,7 +181,7 @@ namespace BravoLia.Runner.Commons.Views
             backgroundTaskProgress.SetBinding(ProgressBarBase.MaximumProperty, "BackgroundTaskProgressMax");
             RelativeLayout.SetYConstraint(backgroundTaskProgress, Constraint.RelativeToParent(parent => parent.Height - 6));
             RelativeLayout.SetWidthConstraint(backgroundTaskProgress, Constraint.RelativeToParent(parent => parent.Width));
-            rootLayout.Children.Add(backgroundTaskProgress);
+            ((ICollection<View>)rootLayout.Children).Add(backgroundTaskProgress);
 
             // Empty list message
             var noActivitiesStack = new StackLayout
@@ -209,7 +210,7 @@ namespace BravoLia.Runner.Commons.Views
             };
             noActivityLabel.SetBinding(Label.TextProperty, "TextResource[String_NoActivityFound]");
             noActivitiesStack.Children.Add(noActivityLabel);
-            rootLayout.Children.Add(noActivitiesStack);
+            ((ICollection<View>)rootLayout.Children).Add(noActivitiesStack);
 
             // Add activity button
             var addButton = new SfButton();
@@ -233,7 +234,7 @@ namespace BravoLia.Runner.Commons.Views
             };
             addImage.Source = (ImageSource)((IMarkupExtension)addImageResource).ProvideValue(null);
             addButton.Content = addImage;
-            rootLayout.Children.Add(addButton);
+            ((ICollection<View>)rootLayout.Children).Add(addButton);
 
             Content = rootLayout;
         }

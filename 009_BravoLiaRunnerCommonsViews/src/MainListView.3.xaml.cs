@@ -1,6 +1,5 @@
 using Syncfusion.ListView.XForms;
 using Syncfusion.XForms.ProgressBar;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -10,35 +9,13 @@ using Syncfusion.SfPullToRefresh.XForms;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
 
-using BravoLia.Runner.Commons.ViewModels.Main;
 using BravoLia.Runner.Commons.Views.Resources;
 
 namespace BravoLia.Runner.Commons.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     [XamlFilePath("MainListView.xaml")]
     public partial class MainListView : ContentPage
     {
-        public MainListView()
-        {
-            InitializeComponent();
-        }
-
-        /// <summary>
-        /// Shared by every swipe template instance, so it clears the view model's filter rather
-        /// than acting on the swiped row.
-        /// </summary>
-        private void DeleteItem_Tapped(object sender, System.EventArgs e)
-        {
-            if (this.BindingContext != null)
-            {
-                // The cast throws InvalidCastException if the page is bound to any other view
-                // model type; a null context makes the tap do nothing.
-                MainProductListViewModel model = (MainProductListViewModel)this.BindingContext;
-                model.DeleteFilter();
-            }
-        }
-
         /// <summary>
         /// Page resources take precedence over application resources; returns null when neither
         /// holds the key, so callers must tolerate a missing entry.

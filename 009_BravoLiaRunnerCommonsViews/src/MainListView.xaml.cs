@@ -6,7 +6,6 @@ using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Syncfusion.Buttons.XForms;
-using Xamarin.CommunityToolkit.Effects;
 
 namespace BravoLia.Runner.Commons.Views
 {

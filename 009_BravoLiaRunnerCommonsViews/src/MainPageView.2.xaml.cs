@@ -1,4 +1,3 @@
-using BravoLia.Runner.Commons.Resources;
 
 using BravoLia.Runner.Commons.ViewModels;
 
@@ -11,7 +10,6 @@ using FFImageLoading.Transformations;
 
 
 
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 
 using Xamarin.Forms.Xaml;
@@ -20,7 +18,6 @@ namespace BravoLia.Runner.Commons.Views {
     /// <summary>
     /// Pantalla principal de la aplicación.
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPageView : ContentPage {
         /// <summary>
         /// Plantilla de cada gráfico: histograma horizontal con título, color y datos.

@@ -1,14 +1,11 @@
 using FFImageLoading.Forms;
 using Syncfusion.XForms.Border;
 using Syncfusion.XForms.EffectsView;
-using Xamarin.CommunityToolkit.Effects;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace BravoLia.Runner.Commons.Views {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MainPageView : ContentPage {
 
 		private DataTemplate CreateSummaryItemTemplate() {

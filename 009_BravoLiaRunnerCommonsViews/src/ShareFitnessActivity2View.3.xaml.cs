@@ -1,16 +1,11 @@
+using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace BravoLia.Runner.Commons.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ShareFitnessActivity2View : ContentPage
     {
-        public ShareFitnessActivity2View()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateShareSourceTemplate()
         {
             return new DataTemplate(() =>
@@ -22,14 +17,14 @@ namespace BravoLia.Runner.Commons.Views
 
                 var cameraPanel = CreateSharePanel("TextResource[Button_Share_Camera])", "TakeSelfieCommand", "ColorGreenPrinovo");
                 RelativeLayout.SetWidthConstraint(cameraPanel, Constraint.RelativeToParent(parent => parent.Width * 0.5));
-                container.Children.Add(cameraPanel);
+                ((ICollection<View>)container.Children).Add(cameraPanel);
 
                 var libraryPanel = CreateSharePanel("TextResource[Button_Share_Library]", "PickPhotoCommand", "ColorOrangePrinovo");
                 RelativeLayout.SetWidthConstraint(libraryPanel, Constraint.RelativeToParent(parent => parent.Width * 0.5));
                 // The library panel starts at half the parent's width. For a 360-wide parent, it
                 // spans 180 to 360. The camera panel has no X constraint, so it stays at 0.
                 RelativeLayout.SetXConstraint(libraryPanel, Constraint.RelativeToParent(parent => parent.Width * 0.5));
-                container.Children.Add(libraryPanel);
+                ((ICollection<View>)container.Children).Add(libraryPanel);
 
                 return container;
             });

@@ -42,7 +42,7 @@ namespace BravoLia.Runner.Android.Fragments
             var v = base.OnCreateView(inflater, container, savedInstanceState);
 
             // An App instance is constructed here before the Forms view is created.
-            var app = new App();
+            var app = new Commons.App();
             var mainAboutView = new MainAboutView()
             {
                 BindingContext = ViewModel

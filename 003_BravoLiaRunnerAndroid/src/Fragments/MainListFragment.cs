@@ -43,7 +43,7 @@ namespace BravoLia.Runner.Android.Fragments
 
             // Creates a Forms App instance before the Forms view is built. The instance itself is
             // not used afterwards.
-            var app = new App();
+            var app = new Commons.App();
             xamarinView = new MainListView()
             {
                 BindingContext = ViewModel

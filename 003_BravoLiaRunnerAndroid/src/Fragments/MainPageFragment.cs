@@ -30,7 +30,7 @@ namespace BravoLia.Runner.Android.Fragments
         {
             var view = base.OnCreateView(inflater, container, savedInstanceState);
 
-            var app = new App();
+            var app = new Commons.App();
             var mainPage = new MainPageView()
             {
                 BindingContext = ViewModel

@@ -61,7 +61,7 @@ namespace BravoLia.Runner.Android.Fragments
             base.HasOptionsMenu = true;    
             
             // An App instance is constructed here before the Forms view is created.
-            var app = new App();
+            var app = new Commons.App();
             this.xamarinView = new MainReportingView()
             {
                 BindingContext = ViewModel

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using BravoLia.Runner.Commons.ViewModels;
-using Xamarin.CommunityToolkit.ObjectModel;
 
 namespace BravoLia.Runner.Commons.Views.Controls
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BravoLia.Runner.Commons.ViewModels;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
