@@ -257,7 +257,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             var authEndpoint = new Uri($"{ApiUrls.ExternalLoginUri}?provider={ProviderName}&response_type=token&client_id=web&association_userId=&association_userToken=");
             // The broker ends the flow when the browser reaches this address, and the token comes
             // back in the fragment after "#".
-            var callbackphase = new Uri("https://api.runapp.example/#");
+            var callbackphase = new Uri(ApiUrls.OauthRedirectUri + "#");
             var resultadoDiferido = await Mvx.IoCProvider.Resolve<IWebAuthenticationBroker>().AuthenticateAsync(authEndpoint, callbackphase);
             if (!String.IsNullOrWhiteSpace(resultadoDiferido))
             {

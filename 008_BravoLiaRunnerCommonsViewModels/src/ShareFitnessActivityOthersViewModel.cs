@@ -373,7 +373,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             // The provider name goes into the query unescaped, so it must stay URL-safe. The four
             // callers pass "Runkeeper", "Strava", "Smashrun" and "Sensoria".
             Uri StartUri = new Uri($"{ApiUrls.ExternalLoginUri}?provider={ProviderName}&response_type=token&client_id=web&association_userId={association_user}&association_userToken={association_token}");
-            Uri EndUri = new Uri("https://api.prinovo.com/#");
+            Uri EndUri = new Uri(ApiUrls.OauthRedirectUri + "#");
             // The broker returns the final address the sign-in reached, or an empty or blank
             // string. Only the fragment after the return address is inspected below.
             var webAuthenticationResult = await Mvx.IoCProvider.Resolve<IWebAuthenticationBroker>().AuthenticateAsync(StartUri, EndUri);

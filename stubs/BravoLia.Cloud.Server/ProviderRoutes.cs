@@ -29,7 +29,9 @@ namespace BravoLia.Cloud.Server
             })));
 
             // The content type tells a finished activity from the start of a live one; both answer
-            // 201 with the new resource's absolute address in Location.
+            // 201 with the new resource in Location. The client keeps a finished activity's Location
+            // as written and later appends it to its base address, so that one is the path alone;
+            // for a live one it reads the path of an absolute address, so that one is absolute.
             app.MapPost("/fitnessActivities", async (HttpContext context) =>
             {
                 var body = await Json.ReadBody(context.Request) as JObject;
@@ -42,7 +44,7 @@ namespace BravoLia.Cloud.Server
                     if (body == null || string.IsNullOrEmpty((string)body["type"]) || !DateTime.TryParse((string)body["start_time"], out _))
                         return Results.StatusCode(StatusCodes.Status400BadRequest);
                     var activity = store.AddProviderActivity("Runkeeper", account, body, live);
-                    return Results.Created(AccountRoutes.RootUrl(context) + "fitnessActivities/" + activity.Id, null);
+                    return Results.Created((live ? AccountRoutes.RootUrl(context) : "/") + "fitnessActivities/" + activity.Id, null);
                 });
             });
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
+using BravoLia.Cloud.Server;
 using BravoLia.Commons.Abstractions;
 using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models.Utilities;
@@ -19,6 +20,8 @@ namespace BravoLia.Runner.Tests
     /// One process-wide start for the tests, as the program registers its services (003 Setup, 008 App):
     /// the real 007 LanguageManager, and small doubles of the device for the 006 platform interfaces that only
     /// 004 implements. HOME points at a fresh temporary folder, so PortableStorage and the database stay there.
+    /// The server stand-in runs on a free loopback port for the whole run, and every base address variable
+    /// points at it before a URL class is first read, so no test reaches another host.
     /// It starts when the test assembly loads, before any test touches a type list or a singleton; Start is
     /// idempotent.
     /// </summary>
@@ -30,6 +33,7 @@ namespace BravoLia.Runner.Tests
         public static string Home { get; private set; }
         public static TestDevice Device { get; } = new TestDevice();
         public static TestSpeech Speech { get; } = new TestSpeech();
+        public static RunningCloudServer Cloud { get; private set; }
 
         [ModuleInitializer]
         internal static void StartWithTheAssembly()
@@ -50,11 +54,19 @@ namespace BravoLia.Runner.Tests
                 Environment.SetEnvironmentVariable("HOME", Home);
                 AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(Home, true);
 
+                Cloud = CloudServer.Start(0);
+                AppDomain.CurrentDomain.ProcessExit += (sender, e) => Cloud.Dispose();
+                foreach (var variable in new[] { "BRAVOLIA_CLOUD_URL", "BRAVOLIA_RUNKEEPER_URL", "BRAVOLIA_SMASHRUN_URL", "BRAVOLIA_SENSORIA_URL", "BRAVOLIA_STRAVA_URL", "BRAVOLIA_TWITTER_URL", "BRAVOLIA_FACEBOOK_URL" })
+                {
+                    Environment.SetEnvironmentVariable(variable, Cloud.BaseUrl + "/");
+                }
+
                 Mvx.IoCProvider.RegisterSingleton<IDeviceInformation>(Device);
                 Mvx.IoCProvider.RegisterSingleton<ISQLitePlatformSpecific>(new TestSQLite(Path.Combine(Home, "runner.sqlite")));
                 Mvx.IoCProvider.RegisterSingleton<ITelemetry>(new TestTelemetry());
                 Mvx.IoCProvider.RegisterSingleton<IText2Speech>(Speech);
                 Mvx.IoCProvider.RegisterSingleton<ILanguageManager>(new LanguageManager());
+                Mvx.IoCProvider.RegisterSingleton<IBackgroundService>(new TestBackgroundService());
                 _started = true;
             }
         }
@@ -107,6 +119,16 @@ namespace BravoLia.Runner.Tests
         public void SendEvent(string eventName, string dimName1, string dimValue1, string dimName2, string dimValue2) { }
         public void SendView(string screenName) { }
         public void SendException(Exception e, IDictionary<string, string> properties, IDictionary<string, string> attachments) { }
+    }
+
+    public class TestBackgroundService : IBackgroundService
+    {
+        public void StartActivity(string ActivityType) { }
+        public void UpdateActivityStrings(string message1, string message2) { }
+        public void StopActivity() { }
+        public void StartSync() { }
+        public void UpdateSyncString(string message) { }
+        public void StopSync() { }
     }
 
     /// <summary>Keeps what would be spoken, newest last.</summary>

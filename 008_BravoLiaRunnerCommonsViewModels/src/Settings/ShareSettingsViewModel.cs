@@ -271,7 +271,7 @@ namespace BravoLia.Runner.Commons.ViewModels.Settings
                 // The user id and one-time token tie the external login to this account on the
                 // server.
                 var startUrlParameter = new Uri(ApiUrls.ExternalLoginUri + "?provider=" + ProviderName + "&response_type=token&client_id=web&association_userId=" + association_user + "&association_userToken=" + association_userOTP);
-                var endUrl = new Uri("https://api.runtracker.example/#");
+                var endUrl = new Uri(ApiUrls.OauthRedirectUri + "#");
 
                 // The broker ends when it reaches endUrl; its result is matched only on the
                 // fragment markers below.

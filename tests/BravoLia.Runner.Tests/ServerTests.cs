@@ -1,0 +1,290 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Threading.Tasks;
+using BravoLia.Commons.Abstractions;
+using BravoLia.Commons.ExternalProviders;
+using BravoLia.Commons.Models;
+using BravoLia.Commons.Models.TypeLists;
+using BravoLia.Runner.Commons.Models.CloudSync;
+using BravoLia.Runner.Commons.Models.Database;
+using BravoLia.Runner.Commons.Abstractions;
+using BravoLia.Runner.Commons.Models.Proxies;
+using BravoLia.Runner.Commons.ViewModels;
+using BravoLia.Runner.Commons.ViewModels.Settings;
+using BravoLia.Runner.Commons.ViewModels.Utilities;
+using MvvmCross;
+using MvvmCross.Navigation;
+using MvvmCross.Presenters;
+using Xunit;
+using RunKeeper = BravoLia.Commons.ExternalProviders.RunKeeper;
+
+namespace BravoLia.Runner.Tests
+{
+    /// <summary>
+    /// The app's proxies, sync and provider clients against the server stand-in that TestApp starts.
+    /// </summary>
+    public class ServerTests : IDisposable
+    {
+        class HmacSha1 : ICryptographySecurity
+        {
+            public byte[] ComputeHMACSHA1Hash(byte[] compositeKey, byte[] buffer)
+            {
+                using (var hmac = new HMACSHA1(compositeKey))
+                    return hmac.ComputeHash(buffer);
+            }
+        }
+
+        /// <summary>
+        /// The device's sign-in browser: follows the redirects from the start page and, as the device's does, ends on
+        /// the first page whose address starts with the end address; a flow that never gets there ends as if closed.
+        /// </summary>
+        class TestWebAuthenticationBroker : IWebAuthenticationBroker
+        {
+            public async Task<string> AuthenticateAsync(Uri startUri, Uri endUri)
+            {
+                using (var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
+                {
+                    var page = startUri;
+                    for (var response = await client.GetAsync(page); response.Headers.Location != null; response = await client.GetAsync(page))
+                        page = new Uri(page, response.Headers.Location);
+                    return page.AbsoluteUri.StartsWith(endUri.AbsoluteUri) ? page.AbsoluteUri : "";
+                }
+            }
+        }
+
+        static async Task Until(Func<bool> done)
+        {
+            for (var wait = 0; wait < 100 && !done(); wait++)
+                await Task.Delay(50);
+            Assert.True(done());
+        }
+
+        /// <summary>A new user signed in on a device with an empty database.</summary>
+        static async Task<string> SignUpAndIn()
+        {
+            DataContext.Instance.ResetDb();
+            var email = "runner-" + Guid.NewGuid().ToString("N") + "@example.org";
+            Assert.True(await Proxy.RegisterUserViaApp(email, "Ada", "Runner", new DateTime(1990, 5, 1), "", "en-US", email, "p&ss=word+1"));
+            Assert.True(await Proxy.Authenticate(email, "p&ss=word+1"));
+            Assert.NotNull(await UserManager.Instance.RefreshUserInfo());
+            return email;
+        }
+
+        static FitnessActivity NewActivity()
+        {
+            var points = Enumerable.Range(0, 3).Select(i => new FitnessActivityPoint { ActivityTimestamp = i * 60, DistanceCovered = i * 200, Latitude = 45 + i * 0.001, Longitude = 9, PointType = i == 0 ? FitnessActivityPoint.POINTTYPE_START : FitnessActivityPoint.POINTTYPE_GPS }).ToList();
+            return new FitnessActivity
+            {
+                Id = Guid.NewGuid(),
+                FitnessActivityTypeId = FitnessActivityType.TYPEID_RUNNING,
+                FitnessEquipmentTypeId = 0,
+                StartDate = new DateTimeOffset(2024, 5, 1, 7, 30, 0, TimeSpan.Zero),
+                TotalSeconds = 120,
+                TotalDistance = 400,
+                TotalFitnessActivityPoints = points.Count,
+                FitnessActivityPoints = points,
+                HeartActivityPoints = new[] { new HeartActivityPoint { ActivityTimestamp = 60, Value = 140 } },
+                TotalHeartActivityPoints = 1,
+                CreatedDateTime = DateTime.UtcNow,
+                LastModifiedDateTime = DateTime.UtcNow
+            };
+        }
+
+        /// <summary>The other tests find the app signed out, so none of them syncs with this server.</summary>
+        public void Dispose()
+        {
+            UserManager.Instance.Disconnect();
+        }
+
+        static async Task Sync()
+        {
+            BackgroundSyncManager.Instance.Push(new RequestSyncActivity());
+            Assert.True(await BackgroundSyncManager.Instance.Execute());
+        }
+
+        [Fact]
+        public async Task SignUpThenSignInWithTheRightPasswordOnly()
+        {
+            var email = await SignUpAndIn();
+            var token = UserManager.Instance.ApiAccessToken;
+
+            Assert.False(await Proxy.Authenticate(email, "p&ss=word+2"));
+            Assert.Equal(token, UserManager.Instance.ApiAccessToken);
+            Assert.Equal(email, UserManager.Instance.User.Email);
+            Assert.Equal("Ada", UserManager.Instance.User.FirstName);
+            Assert.False(UserManager.Instance.User.IsPremium);
+        }
+
+        [Fact]
+        public async Task SyncUploadsANewActivityWithItsPointsThenDeletesIt()
+        {
+            await SignUpAndIn();
+            var activity = NewActivity();
+            var localId = DataContext.Instance.CreateFitnessActivity(activity);
+
+            await Sync();
+
+            Assert.Contains(await Proxy.GetAllUserActivities(), a => a.Id == activity.Id);
+            var read = await Proxy.GetUserActivity(activity.Id);
+            Assert.True(read.HaveSameDataOf(DataContext.Instance.GetFitnessActivity(localId)));
+            Assert.Equal(new[] { 45, 45.001, 45.002 }, read.FitnessActivityPoints.Select(p => p.Latitude.Value));
+            Assert.Equal(140, read.HeartActivityPoints.Single().Value);
+            Assert.Empty(DataContext.Instance.GetAllUpdatedFitnessActivities());
+
+            DataContext.Instance.MarkAsDeleted(DataContext.Instance.GetFitnessActivity(localId, false));
+            await Sync();
+
+            Assert.Null(await Proxy.GetUserActivity(activity.Id));
+            Assert.Empty(await Proxy.GetAllUserActivities());
+            Assert.Null(DataContext.Instance.GetFitnessActivity(localId));
+        }
+
+        [Fact]
+        public async Task TrainingPlansAreListedAndOneComesWithItsWorkouts()
+        {
+            await SignUpAndIn();
+
+            var plans = await Proxy.GetTrainingPlans("en");
+            var plan = await Proxy.GetTrainingPlan(plans.First(p => !p.Premium).Id, "en");
+
+            Assert.NotEmpty(plan.Workouts);
+            Assert.Equal(plan.Workouts.Count(), plan.TotalWorkouts);
+            Assert.NotEmpty(plan.Workouts.First().Segments);
+        }
+
+        [Fact]
+        public async Task AnUnknownTokenLeavesTheLocalUserAndActivitiesAlone()
+        {
+            await SignUpAndIn();
+            var user = UserManager.Instance.User;
+            var sent = DataContext.Instance.CreateFitnessActivity(NewActivity(), true);
+            var unsent = DataContext.Instance.CreateFitnessActivity(NewActivity());
+            UserManager.Instance.ApiAccessToken = "expired";
+
+            Assert.Null(await UserManager.Instance.RefreshUserInfo());
+            await Sync();
+
+            Assert.Same(user, UserManager.Instance.User);
+            Assert.NotNull(DataContext.Instance.GetFitnessActivity(sent));
+            Assert.Equal(unsent, DataContext.Instance.GetAllUpdatedFitnessActivities().Single().LocalId);
+            Assert.Equal("expired", UserManager.Instance.ApiAccessToken);
+        }
+
+        [Fact]
+        public async Task AUserGoneFromTheServerSignsOutAndKeepsTheActivitiesUnderNewIds()
+        {
+            var email = await SignUpAndIn();
+            var activity = NewActivity();
+            var localId = DataContext.Instance.CreateFitnessActivity(activity);
+            TestApp.Cloud.Store.RemoveUser(email);
+
+            await Sync();
+
+            Assert.False(UserManager.Instance.IsAuthenticated);
+            var kept = DataContext.Instance.GetFitnessActivity(localId);
+            Assert.NotEqual(activity.Id, kept.Id);
+            Assert.Contains(kept, DataContext.Instance.GetAllUpdatedFitnessActivities(), new ActivityByLocalId());
+        }
+
+        class ActivityByLocalId : System.Collections.Generic.IEqualityComparer<FitnessActivity>
+        {
+            public bool Equals(FitnessActivity x, FitnessActivity y) => x.LocalId == y.LocalId;
+            public int GetHashCode(FitnessActivity obj) => obj.LocalId.GetHashCode();
+        }
+
+        [Fact]
+        public async Task AProviderLinkedInTheSettingsSignsInOnTheLoginScreen()
+        {
+            var email = await SignUpAndIn();
+            TestApp.Cloud.Store.SignInAtProvider("Twitter", "twitter-" + Guid.NewGuid().ToString("N"));
+            var screen = new TestPresenter();
+            Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(screen);
+            Mvx.IoCProvider.RegisterSingleton<IUserInteraction>(new TestUserInteraction());
+            Mvx.IoCProvider.RegisterSingleton<IWebAuthenticationBroker>(new TestWebAuthenticationBroker());
+            Mvx.IoCProvider.RegisterSingleton<ICryptographySecurity>(new HmacSha1());
+            new App().Initialize();
+            var navigation = Mvx.IoCProvider.Resolve<IMvxNavigationService>();
+
+            await navigation.Navigate<ShareSettingsViewModel>();
+            var settings = screen.Top<ShareSettingsViewModel>();
+            settings.SocialClickCommand.Execute(settings.SocialProviders.Single(p => p.Integer1 == 1));
+            await Until(() => screen.Shown.Last() is ShareTwitterSettingsViewModel);
+            Assert.True(UserManager.Instance.TwitterIsConnected);
+
+            UserManager.Instance.Disconnect();
+            await navigation.Navigate<LoginViewModel, SignInParameters>(new SignInParameters());
+            screen.Top<LoginViewModel>().SignInTwitterCommand.Execute();
+            await Until(() => !screen.Shown.OfType<LoginViewModel>().Any());
+            Assert.Equal(email, UserManager.Instance.User.Email);
+        }
+
+        [Theory]
+        [InlineData("Runkeeper")]
+        [InlineData("Smashrun")]
+        [InlineData("Sensoria")]
+        [InlineData("Strava")]
+        [InlineData("Twitter")]
+        [InlineData("Facebook")]
+        public async Task EachProviderClientLoadsTheSignedInProfile(string provider)
+        {
+            var key = provider.ToLowerInvariant() + "-" + Guid.NewGuid().ToString("N");
+            var token = TestApp.Cloud.Store.SignInAtProvider(provider, key, "Grace Hopper");
+
+            ProfileData profile;
+            switch (provider)
+            {
+                case "Runkeeper": profile = await new RunKeeper.Client { authorizationToken = token }.LoadProfile(); break;
+                case "Smashrun": profile = await new BravoLia.Commons.ExternalProviders.Smashrun.Client { authorizationToken = token }.LoadProfile(); break;
+                case "Sensoria": profile = await new BravoLia.Commons.ExternalProviders.Sensoria.Client { authorizationToken = token }.LoadProfile(); break;
+                case "Strava": profile = await new BravoLia.Commons.ExternalProviders.Strava.Client { authorizationToken = token }.LoadProfile(); break;
+                case "Twitter":
+                    var secret = TestApp.Cloud.Store.ProviderAccountByKey("Twitter", key).AccessTokenSecret;
+                    var header = BravoLia.Commons.ExternalProviders.Twitter.Helpers.Utils.GetAccountSettingsAuthorizationHeader(token, secret, new HmacSha1());
+                    profile = await new BravoLia.Commons.ExternalProviders.Twitter.Client { authorizationToken = header }.LoadProfile();
+                    break;
+                default: profile = await new BravoLia.Commons.ExternalProviders.Facebook.Client { authorizationToken = token }.LoadProfile(); break;
+            }
+
+            Assert.StartsWith("Grace Hopper", profile.Name);
+            Assert.StartsWith(TestApp.Cloud.BaseUrl + "/", profile.Picture);
+        }
+
+        [Theory]
+        [InlineData("Smashrun")]
+        [InlineData("Sensoria")]
+        [InlineData("Strava")]
+        public async Task EachProviderClientPostsAnActivityAndReturnsItsId(string provider)
+        {
+            var token = TestApp.Cloud.Store.SignInAtProvider(provider, provider.ToLowerInvariant() + "-" + Guid.NewGuid().ToString("N"));
+            var activity = NewActivity();
+
+            string id;
+            switch (provider)
+            {
+                case "Smashrun": id = await new BravoLia.Commons.ExternalProviders.Smashrun.Client { authorizationToken = token }.Create(activity); break;
+                case "Sensoria": id = await new BravoLia.Commons.ExternalProviders.Sensoria.Client { authorizationToken = token }.Create(activity); break;
+                default: id = await new BravoLia.Commons.ExternalProviders.Strava.Client { authorizationToken = token }.Create(activity); break;
+            }
+
+            Assert.Equal(TestApp.Cloud.Store.ProviderActivities(provider).Last().Id.ToString(), id);
+        }
+
+        [Fact]
+        public async Task RunKeeperKeepsTheAddressOfAPostedOrLiveActivityForLaterCalls()
+        {
+            var client = new RunKeeper.Client { authorizationToken = TestApp.Cloud.Store.SignInAtProvider("Runkeeper", "runkeeper-" + Guid.NewGuid().ToString("N")) };
+
+            var posted = await client.Create(NewActivity());
+            Assert.Matches("^/fitnessActivities/[0-9]+$", posted);
+            Assert.True(await client.Delete(posted));
+
+            var live = await client.LiveActivityBegin(new RunKeeper.LiveFitnessActivity { type = "Running", equipment = "None", start_time = DateTimeOffset.UtcNow.ToString("R") });
+            Assert.Matches("^/fitnessActivities/[0-9]+$", live);
+            Assert.True(await client.LiveActivityUpdate(live, new RunKeeper.LiveFitnessActivityUpdate()));
+            Assert.True(await client.LiveActivityEnd(live, new RunKeeper.LiveFitnessActivityCompletion { notes = "" }));
+            Assert.True(TestApp.Cloud.Store.ProviderActivities("Runkeeper").Last().Completed);
+        }
+    }
+}
