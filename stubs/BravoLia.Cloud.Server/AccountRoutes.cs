@@ -14,62 +14,50 @@ namespace BravoLia.Cloud.Server
         /// <summary>
         /// Fields of the User JSON that the server keeps itself; an update never changes them.
         /// </summary>
-        private static readonly string[] ServerFields = { "Id", "UserName", "Email", "Password", "IsPremium", "PremiumDueDate", "UserSocialLogins", "EmailConfirmed" };
-        private const int TokenLifetimeSeconds = 1209600;
+        private static readonly string[] ServerFields = { "Id", "UserName", "Email", "Password", "IsPremium", "PremiumDueDate", "UserSocialLogins" };
 
         public static void Map(WebApplication app, CloudStore store)
         {
             // The app sends the password grant form-encoded as text/plain, so the raw body is parsed.
             app.MapPost("/v1.0/Token", async (HttpContext context) =>
             {
-                var form = (await Json.ReadText(context.Request)).Split('&', StringSplitOptions.RemoveEmptyEntries)
+                var form = (await Json.ReadText(context.Request)).Split('&')
                     .Select(pair => pair.Split('=', 2))
-                    .GroupBy(pair => WebUtility.UrlDecode(pair[0]))
-                    .ToDictionary(group => group.Key, group => group.First().Length > 1 ? WebUtility.UrlDecode(group.First()[1]) : "");
-                if (!form.TryGetValue("grant_type", out var grantType) || grantType != "password")
-                    return Json.Result(new { error = "unsupported_grant_type" }, StatusCodes.Status400BadRequest);
-                form.TryGetValue("username", out var username);
-                form.TryGetValue("password", out var password);
+                    .ToDictionary(pair => WebUtility.UrlDecode(pair[0]), pair => WebUtility.UrlDecode(pair[1]));
                 lock (store.Gate)
                 {
-                    var user = store.UserByLogin(username ?? "");
-                    if (user == null || user.Gone || user.Password != password)
-                        return Json.Result(new { error = "invalid_grant", error_description = "The user name or password is incorrect." }, StatusCodes.Status400BadRequest);
-                    return Json.Result(new { access_token = store.IssueApiToken(user), token_type = "bearer", expires_in = TokenLifetimeSeconds, userName = user.UserName });
+                    var user = store.UserByLogin(form["username"]);
+                    if (user == null || user.Gone || user.Password != form["password"])
+                        return Results.StatusCode(StatusCodes.Status400BadRequest);
+                    return Json.Result(new { access_token = store.IssueApiToken(user) });
                 }
             });
 
             app.MapPost("/v1.0/Account/Register", async (HttpContext context) =>
             {
-                var body = await Json.ReadBody(context.Request) as JObject;
-                var email = (string)body?["Email"];
-                var password = (string)body?["Password"];
-                if (string.IsNullOrWhiteSpace(email) || !email.Contains('@') || string.IsNullOrEmpty(password))
-                    return Results.StatusCode(StatusCodes.Status400BadRequest);
+                var body = (JObject)await Json.ReadBody(context.Request);
+                var email = (string)body["Email"];
                 lock (store.Gate)
                 {
                     if (store.UserByLogin(email) != null)
                         return Results.StatusCode(StatusCodes.Status409Conflict);
-                    var userName = (string)body["UserName"];
-                    var user = new StoredUser
+                    store.Users.Add(new StoredUser
                     {
                         Id = Guid.NewGuid(),
                         Email = email,
-                        UserName = string.IsNullOrWhiteSpace(userName) || store.UserByLogin(userName) != null ? email : userName,
-                        Password = password,
+                        UserName = (string)body["UserName"],
+                        Password = (string)body["Password"],
                         Profile = ProfileOf(body)
-                    };
-                    store.Users.Add(user);
+                    });
                     return Results.Ok();
                 }
             });
 
             app.MapGet("/v1.0/Account/EmailExists", (HttpContext context) =>
             {
-                string email = context.Request.Query["email"];
                 lock (store.Gate)
                 {
-                    return Results.Content(store.UserByLogin(email ?? "") != null ? "true" : "false", "application/json");
+                    return Results.Content(store.UserByLogin(context.Request.Query["email"]) != null ? "true" : "false", "application/json");
                 }
             });
 
@@ -84,14 +72,12 @@ namespace BravoLia.Cloud.Server
 
             app.MapPut("/v1.0/Account/Update", async (HttpContext context) =>
             {
-                var body = await Json.ReadBody(context.Request) as JObject;
+                var body = (JObject)await Json.ReadBody(context.Request);
                 lock (store.Gate)
                 {
                     var user = Bearer.CloudUser(store, context, out var failure);
                     if (failure != null)
                         return failure;
-                    if (body == null)
-                        return Results.StatusCode(StatusCodes.Status400BadRequest);
                     foreach (var property in ProfileOf(body).Properties())
                         user.Profile[property.Name] = property.Value;
                     return Results.Ok();
@@ -100,16 +86,15 @@ namespace BravoLia.Cloud.Server
 
             app.MapPut("/v1.0/Account/ChangePassword", async (HttpContext context) =>
             {
-                var body = await Json.ReadBody(context.Request) as JObject;
+                var body = await Json.ReadBody(context.Request);
                 lock (store.Gate)
                 {
                     var user = Bearer.CloudUser(store, context, out var failure);
                     if (failure != null)
                         return failure;
-                    var newPassword = (string)body?["NewPassword"];
-                    if ((string)body?["OldPassword"] != user.Password || string.IsNullOrEmpty(newPassword) || newPassword != (string)body["ConfirmPassword"])
+                    if ((string)body["OldPassword"] != user.Password)
                         return Results.StatusCode(StatusCodes.Status400BadRequest);
-                    user.Password = newPassword;
+                    user.Password = (string)body["NewPassword"];
                     return Results.Ok();
                 }
             });
@@ -130,16 +115,15 @@ namespace BravoLia.Cloud.Server
             // The body is the provider name as a JSON string literal.
             app.MapPost("/v1.0/Account/RemoveLogin", async (HttpContext context) =>
             {
-                var provider = CloudStore.CanonicalProvider((await Json.ReadBody(context.Request) as JValue)?.Value as string);
+                var provider = (string)await Json.ReadBody(context.Request);
                 lock (store.Gate)
                 {
                     var user = Bearer.CloudUser(store, context, out var failure);
                     if (failure != null)
                         return failure;
-                    var account = provider == null ? null : store.LinkedAccount(user, provider);
-                    if (account == null)
-                        return Results.StatusCode(StatusCodes.Status400BadRequest);
-                    account.LinkedUserId = null;
+                    var account = store.LinkedAccount(user, provider);
+                    if (account != null)
+                        account.LinkedUserId = null;
                     return Results.Ok();
                 }
             });
@@ -159,10 +143,7 @@ namespace BravoLia.Cloud.Server
                 lock (store.Gate)
                 {
                     var user = Bearer.CloudUser(store, context, out var failure);
-                    if (failure != null)
-                        return failure;
-                    user.ShortLiveCode ??= Guid.NewGuid().ToString("N").Substring(0, 8);
-                    return Results.Text(RootUrl(context) + "l/" + user.ShortLiveCode);
+                    return failure ?? Results.Text(RootUrl(context) + "l/" + user.Id.ToString("N").Substring(0, 8));
                 }
             });
 
@@ -172,17 +153,13 @@ namespace BravoLia.Cloud.Server
             app.MapGet("/v1.0/Account/ExternalLogin", (HttpContext context) =>
             {
                 var query = context.Request.Query;
-                var provider = CloudStore.CanonicalProvider(query["provider"]);
-                string associationUserId = query["association_userId"];
-                string associationUserToken = query["association_userToken"];
+                string provider = query["provider"];
                 lock (store.Gate)
                 {
-                    if (provider == null)
-                        return Callback(context, "#error=unsupported_provider");
                     store.ProviderSessions.TryGetValue(provider, out var sessionKey);
                     var signedIn = sessionKey == null ? null : store.ProviderAccountByKey(provider, sessionKey);
 
-                    if (string.IsNullOrEmpty(associationUserId))
+                    if (string.IsNullOrEmpty(query["association_userId"]))
                     {
                         var owner = signedIn?.LinkedUserId == null ? null : store.UserById(signedIn.LinkedUserId.Value);
                         if (owner == null || owner.Gone)
@@ -190,32 +167,18 @@ namespace BravoLia.Cloud.Server
                         return Callback(context, TokenFragment(store, owner));
                     }
 
-                    var user = Guid.TryParse(associationUserId, out var userId) ? store.UserById(userId) : null;
-                    if (user == null || user.Gone || !Guid.TryParse(associationUserToken, out var otp) || !user.Otps.Remove(otp))
+                    // The one-time password from Account/CreateOtp proves the user to link.
+                    var user = Guid.TryParse(query["association_userId"], out var userId) ? store.UserById(userId) : null;
+                    if (user == null || user.Gone || !Guid.TryParse(query["association_userToken"], out var otp) || !user.Otps.Remove(otp))
                         return Callback(context, "#error=access_denied");
-                    var account = signedIn
-                        ?? store.ProviderAccountByKey(provider, provider.ToLowerInvariant() + "-" + user.Id.ToString("N"))
-                        ?? store.NewProviderAccount(provider, provider.ToLowerInvariant() + "-" + user.Id.ToString("N"), DisplayName(user), user.Email);
-                    if (account.LinkedUserId != null && account.LinkedUserId != user.Id)
-                        return Callback(context, "#error=002");
-                    var previous = store.LinkedAccount(user, provider);
-                    if (previous != null)
-                        previous.LinkedUserId = null;
-                    account.LinkedUserId = user.Id;
-                    return Callback(context, TokenFragment(store, user));
+                    // Without a provider session, the user signs in at the provider with an account of their own.
+                    var key = provider.ToLowerInvariant() + "-" + user.Id.ToString("N");
+                    var account = signedIn ?? store.ProviderAccountByKey(provider, key) ?? store.NewProviderAccount(provider, key, user.Email);
+                    return Callback(context, store.Link(user, account) ? TokenFragment(store, user) : "#error=002");
                 }
             });
 
-            // No receipt can be verified here and no free trial is granted: both always refuse.
-            app.MapPost("/v1.0/Transactions/GrantPremiumFreeTrial", (HttpContext context) =>
-            {
-                lock (store.Gate)
-                {
-                    Bearer.CloudUser(store, context, out var failure);
-                    return failure ?? Results.StatusCode(StatusCodes.Status409Conflict);
-                }
-            });
-
+            // No receipt can be verified here: the purchase is always refused.
             app.MapPost("/v1.0/Transactions/ExtendPremium/{subscription}", (HttpContext context) =>
             {
                 lock (store.Gate)
@@ -236,17 +199,13 @@ namespace BravoLia.Cloud.Server
             me["Id"] = user.Id;
             me["UserName"] = user.UserName;
             me["Email"] = user.Email;
-            me["Password"] = null;
-            me["EmailConfirmed"] = false;
             me["IsPremium"] = user.IsPremium;
             me["PremiumDueDate"] = user.PremiumDueDate;
             me["UserSocialLogins"] = new JArray(store.ProviderAccounts.Where(a => a.LinkedUserId == user.Id).Select(a => new JObject
             {
                 ["LoginProvider"] = a.Provider,
-                ["ProfileUrl"] = null,
                 ["AccessToken"] = a.AccessToken,
-                ["AccessTokenSecret"] = a.AccessTokenSecret,
-                ["ProviderKey"] = a.Key
+                ["AccessTokenSecret"] = a.AccessTokenSecret
             }));
             return me;
         }
@@ -259,15 +218,9 @@ namespace BravoLia.Cloud.Server
             return profile;
         }
 
-        private static string DisplayName(StoredUser user)
-        {
-            var name = ((string)user.Profile["FirstName"] + " " + (string)user.Profile["LastName"]).Trim();
-            return name.Length == 0 ? user.Email : name;
-        }
-
         private static string TokenFragment(CloudStore store, StoredUser user)
         {
-            return "#access_token=" + store.IssueApiToken(user) + "&token_type=bearer&expires_in=" + TokenLifetimeSeconds;
+            return "#access_token=" + store.IssueApiToken(user) + "&token_type=bearer";
         }
 
         /// <summary>

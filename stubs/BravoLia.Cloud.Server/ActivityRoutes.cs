@@ -26,51 +26,21 @@ namespace BravoLia.Cloud.Server
             // empty Id gets a new one. The answer is the activity's Id as a JSON GUID.
             app.MapPost("/v1.0/FitnessActivities/upsert", async (HttpContext context) =>
             {
-                var body = await Json.ReadBody(context.Request) as JObject;
+                var body = (JObject)await Json.ReadBody(context.Request);
                 lock (store.Gate)
                 {
                     var user = Bearer.CloudUser(store, context, out var failure);
                     if (failure != null)
                         return failure;
-                    if (!TryActivityId(body, out var id))
-                        return Results.StatusCode(StatusCodes.Status400BadRequest);
+                    var id = (Guid)body["Id"];
                     var owner = store.ActivityOwner(id);
                     if (owner != null && owner != user)
                         return Results.StatusCode(StatusCodes.Status409Conflict);
-                    return Save(user, body, id);
-                }
-            });
-
-            // Creates only: an Id already in use is a 409.
-            app.MapPost("/v1.0/FitnessActivities", async (HttpContext context) =>
-            {
-                var body = await Json.ReadBody(context.Request) as JObject;
-                lock (store.Gate)
-                {
-                    var user = Bearer.CloudUser(store, context, out var failure);
-                    if (failure != null)
-                        return failure;
-                    if (!TryActivityId(body, out var id))
-                        return Results.StatusCode(StatusCodes.Status400BadRequest);
-                    if (store.ActivityOwner(id) != null)
-                        return Results.StatusCode(StatusCodes.Status409Conflict);
-                    return Save(user, body, id);
-                }
-            });
-
-            app.MapPut("/v1.0/FitnessActivities/{id:guid}", async (HttpContext context, Guid id) =>
-            {
-                var body = await Json.ReadBody(context.Request) as JObject;
-                lock (store.Gate)
-                {
-                    var user = Bearer.CloudUser(store, context, out var failure);
-                    if (failure != null)
-                        return failure;
-                    if (!user.Activities.ContainsKey(id))
-                        return Results.NotFound();
-                    if (body == null)
-                        return Results.StatusCode(StatusCodes.Status400BadRequest);
-                    return Save(user, body, id);
+                    if (id == Guid.Empty)
+                        id = Guid.NewGuid();
+                    body["Id"] = id;
+                    user.Activities[id] = body;
+                    return Json.Result(id);
                 }
             });
 
@@ -81,14 +51,7 @@ namespace BravoLia.Cloud.Server
                     var user = Bearer.CloudUser(store, context, out var failure);
                     if (failure != null)
                         return failure;
-                    if (!user.Activities.TryGetValue(id, out var activity))
-                        return Results.NotFound();
-                    if (QueryFlag(context, "allDetails", true))
-                        return Json.Result(activity);
-                    var summary = (JObject)activity.DeepClone();
-                    summary["FitnessActivityPoints"] = null;
-                    summary["HeartActivityPoints"] = null;
-                    return Json.Result(summary);
+                    return user.Activities.TryGetValue(id, out var activity) ? Json.Result(activity) : Results.NotFound();
                 }
             });
 
@@ -131,113 +94,61 @@ namespace BravoLia.Cloud.Server
                         return Results.NotFound();
                     if ((bool)plan["Premium"] && !user.IsPremium)
                         return Results.StatusCode(StatusCodes.Status403Forbidden);
-                    var answer = (JObject)plan.DeepClone();
-                    if (!QueryFlag(context, "includeWorkouts", true))
-                        answer["Workouts"] = null;
-                    return Json.Result(answer);
+                    return Json.Result(plan);
                 }
             });
 
             // Live tracking is for premium users; others get the 401 on which the app turns it off.
-            app.MapPost("/v1.0/LiveTracking", async (HttpContext context) =>
-            {
-                var body = await Json.ReadBody(context.Request) as JObject;
-                lock (store.Gate)
-                {
-                    var user = LiveUser(store, context, out var failure);
-                    if (failure != null)
-                        return failure;
-                    if (body == null)
-                        return Results.StatusCode(StatusCodes.Status400BadRequest);
-                    user.LiveBegin = body;
-                    user.LiveUpdates.Clear();
-                    user.LiveEnded = false;
-                    return Results.Ok();
-                }
-            });
-
-            app.MapPut("/v1.0/LiveTracking", async (HttpContext context) =>
-            {
-                var body = await Json.ReadBody(context.Request) as JObject;
-                lock (store.Gate)
-                {
-                    var user = LiveUser(store, context, out var failure);
-                    if (failure != null)
-                        return failure;
-                    if (user.LiveBegin == null || user.LiveEnded)
-                        return Results.NotFound();
-                    if (body == null)
-                        return Results.StatusCode(StatusCodes.Status400BadRequest);
-                    user.LiveUpdates.Add(body);
-                    return Results.Ok();
-                }
-            });
-
-            app.MapDelete("/v1.0/LiveTracking", (HttpContext context) =>
-            {
-                lock (store.Gate)
-                {
-                    var user = LiveUser(store, context, out var failure);
-                    if (failure != null)
-                        return failure;
-                    if (user.LiveBegin == null || user.LiveEnded)
-                        return Results.NotFound();
-                    user.LiveEnded = true;
-                    return Results.Ok();
-                }
-            });
-
-            app.MapGet("/v1.0/LiveTracking/GetMessages", (HttpContext context) =>
-            {
-                lock (store.Gate)
-                {
-                    var user = LiveUser(store, context, out var failure);
-                    return failure ?? Json.Result(new JArray(user.LiveMessages.OrderBy(m => DateTimeOffset.Parse((string)m["timestamp"]))));
-                }
-            });
+            // Nothing here sends messages to a live session, so the list is empty.
+            app.MapPost("/v1.0/LiveTracking", (HttpContext context) => LiveTracking(store, context, Results.Ok()));
+            app.MapPut("/v1.0/LiveTracking", (HttpContext context) => LiveTracking(store, context, Results.Ok()));
+            app.MapDelete("/v1.0/LiveTracking", (HttpContext context) => LiveTracking(store, context, Results.Ok()));
+            app.MapGet("/v1.0/LiveTracking/GetMessages", (HttpContext context) => LiveTracking(store, context, Json.Result(new JArray())));
 
             // Facebook sign-in with the token of the native SDK: 409 when no user has linked that
             // Facebook account, 401 when the token is not one Facebook issued.
             app.MapPost("/v1.0/FacebookActions/Authenticate", async (HttpContext context) =>
             {
-                var body = await Json.ReadBody(context.Request) as JObject;
+                var body = await Json.ReadBody(context.Request);
                 lock (store.Gate)
                 {
-                    var account = store.ProviderAccountByToken("Facebook", (string)body?["accessToken"]);
+                    var account = store.ProviderAccountByToken("Facebook", (string)body["accessToken"]);
                     if (account == null)
                         return Results.StatusCode(StatusCodes.Status401Unauthorized);
                     var user = account.LinkedUserId == null ? null : store.UserById(account.LinkedUserId.Value);
                     if (user == null || user.Gone)
                         return Results.StatusCode(StatusCodes.Status409Conflict);
-                    return Json.Result(new { access_token = store.IssueApiToken(user), token_type = "bearer", expires_in = 1209600, userName = user.UserName });
+                    return Json.Result(new { access_token = store.IssueApiToken(user) });
                 }
             });
 
             app.MapPost("/v1.0/FacebookActions/Connect", async (HttpContext context) =>
             {
-                var body = await Json.ReadBody(context.Request) as JObject;
+                var body = await Json.ReadBody(context.Request);
                 lock (store.Gate)
                 {
                     var user = Bearer.CloudUser(store, context, out var failure);
                     if (failure != null)
                         return failure;
-                    var account = store.ProviderAccountByToken("Facebook", (string)body?["accessToken"]);
+                    var account = store.ProviderAccountByToken("Facebook", (string)body["accessToken"]);
                     if (account == null)
                         return Results.StatusCode(StatusCodes.Status401Unauthorized);
-                    if (account.LinkedUserId != null && account.LinkedUserId != user.Id)
-                        return Results.StatusCode(StatusCodes.Status409Conflict);
-                    var previous = store.LinkedAccount(user, "Facebook");
-                    if (previous != null)
-                        previous.LinkedUserId = null;
-                    account.LinkedUserId = user.Id;
-                    return Results.Ok();
+                    return store.Link(user, account) ? Results.Ok() : Results.StatusCode(StatusCodes.Status409Conflict);
                 }
             });
 
-            MapShare(app, store, "/v1.0/FacebookActions/ShareActivity/{id:guid}", "Facebook", false);
-            MapShare(app, store, "/v1.0/FacebookActions/ShareLiveActivity/{id:guid}", "Facebook", true);
-            MapShare(app, store, "/v1.0/TwitterActions/ShareActivity/{id:guid}", "Twitter", false);
-            MapShare(app, store, "/v1.0/TwitterActions/ShareLiveActivity/{id:guid}", "Twitter", true);
+            // The share is done (true) when the user has linked Twitter, not done (false) otherwise.
+            foreach (var pattern in new[] { "/v1.0/TwitterActions/ShareActivity/{id:guid}", "/v1.0/TwitterActions/ShareLiveActivity/{id:guid}" })
+            {
+                app.MapPost(pattern, (HttpContext context) =>
+                {
+                    lock (store.Gate)
+                    {
+                        var user = Bearer.CloudUser(store, context, out var failure);
+                        return failure ?? Json.Result(store.LinkedAccount(user, "Twitter") != null);
+                    }
+                });
+            }
 
             // The provider token the server holds for the user, as a JSON string (null when the
             // provider is not linked).
@@ -247,58 +158,13 @@ namespace BravoLia.Cloud.Server
             app.MapPost("/v1.0/StravaActions/RefreshToken", (HttpContext context) => LinkedToken(store, context, "Strava", true));
         }
 
-        private static bool TryActivityId(JObject body, out Guid id)
+        private static IResult LiveTracking(CloudStore store, HttpContext context, IResult answer)
         {
-            id = Guid.Empty;
-            return body != null && Guid.TryParse((string)body["Id"], out id);
-        }
-
-        private static IResult Save(StoredUser user, JObject body, Guid id)
-        {
-            if (id == Guid.Empty)
-                id = Guid.NewGuid();
-            body["Id"] = id;
-            user.Activities[id] = body;
-            return Json.Result(id);
-        }
-
-        /// <summary>
-        /// A query flag as the app writes it ("True" or "False"); missing or unreadable gives the default.
-        /// </summary>
-        private static bool QueryFlag(HttpContext context, string name, bool defaultValue)
-        {
-            return bool.TryParse(context.Request.Query[name], out var value) ? value : defaultValue;
-        }
-
-        private static StoredUser LiveUser(CloudStore store, HttpContext context, out IResult failure)
-        {
-            var user = Bearer.CloudUser(store, context, out failure);
-            if (failure == null && !user.IsPremium)
-                failure = Results.StatusCode(StatusCodes.Status401Unauthorized);
-            return failure == null ? user : null;
-        }
-
-        /// <summary>
-        /// Records the share and answers true when the user has linked the provider, false otherwise.
-        /// </summary>
-        private static void MapShare(WebApplication app, CloudStore store, string pattern, string provider, bool live)
-        {
-            app.MapPost(pattern, async (HttpContext context, Guid id) =>
+            lock (store.Gate)
             {
-                var body = await Json.ReadBody(context.Request) as JObject;
-                lock (store.Gate)
-                {
-                    var user = Bearer.CloudUser(store, context, out var failure);
-                    if (failure != null)
-                        return failure;
-                    if (body == null)
-                        return Results.StatusCode(StatusCodes.Status400BadRequest);
-                    if (store.LinkedAccount(user, provider) == null)
-                        return Json.Result(false);
-                    user.Shares.Add(new JObject { ["Provider"] = provider, ["ActivityId"] = id, ["Live"] = live, ["Message"] = body["Message"], ["ShowMap"] = body["ShowMap"] });
-                    return Json.Result(true);
-                }
-            });
+                var user = Bearer.CloudUser(store, context, out var failure);
+                return failure ?? (user.IsPremium ? answer : Results.StatusCode(StatusCodes.Status401Unauthorized));
+            }
         }
 
         private static IResult LinkedToken(CloudStore store, HttpContext context, string provider, bool renew)

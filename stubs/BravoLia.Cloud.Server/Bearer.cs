@@ -9,10 +9,7 @@ namespace BravoLia.Cloud.Server
         public static string Token(HttpContext context)
         {
             string header = context.Request.Headers.Authorization;
-            if (header == null || !header.StartsWith("Bearer", StringComparison.OrdinalIgnoreCase))
-                return null;
-            var token = header.Substring("Bearer".Length).Trim();
-            return token.Length == 0 ? null : token;
+            return header != null && header.StartsWith("Bearer ", StringComparison.Ordinal) ? header.Substring("Bearer ".Length) : null;
         }
 
         /// <summary>
@@ -30,14 +27,6 @@ namespace BravoLia.Cloud.Server
                     : user.Gone ? Results.StatusCode(StatusCodes.Status410Gone)
                     : null;
             return failure == null ? user : null;
-        }
-
-        /// <summary>
-        /// The provider account whose token the request carries as its bearer, or null.
-        /// </summary>
-        public static ProviderAccount ProviderAccount(CloudStore store, HttpContext context, string provider)
-        {
-            return store.ProviderAccountByToken(provider, Token(context));
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the app's cloud API and the providers' web APIs: builds and starts the server on 127.0.0.1.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -33,8 +32,8 @@ namespace BravoLia.Cloud.Server
         }
 
         /// <summary>
-        /// Builds the server. Without ports, they come from --urls (or ASPNETCORE_URLS), default
-        /// http://127.0.0.1:5080; an address that is not on the loopback is refused.
+        /// Builds the server on 127.0.0.1. Without ports, they come from --urls (or ASPNETCORE_URLS),
+        /// default http://127.0.0.1:5080.
         /// </summary>
         public static WebApplication Build(string[] args, CloudStore store, int[] ports, bool quiet)
         {
@@ -44,32 +43,16 @@ namespace BravoLia.Cloud.Server
                 ApplicationName = typeof(CloudServer).Assembly.GetName().Name,
                 ContentRootPath = AppContext.BaseDirectory
             });
-            ports ??= LoopbackPorts(builder.Configuration["urls"] ?? DefaultUrl);
+            ports ??= (builder.Configuration["urls"] ?? DefaultUrl).Split(';').Select(url => new Uri(url).Port).ToArray();
             builder.WebHost.UseUrls(ports.Select(port => "http://127.0.0.1:" + port).ToArray());
             if (quiet)
                 builder.Logging.ClearProviders();
-            else
-                builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
 
             var app = builder.Build();
             AccountRoutes.Map(app, store);
             ActivityRoutes.Map(app, store);
             ProviderRoutes.Map(app, store);
-            PageRoutes.Map(app, store);
             return app;
-        }
-
-        private static int[] LoopbackPorts(string urls)
-        {
-            var ports = new List<int>();
-            foreach (var url in urls.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
-            {
-                var uri = new Uri(url);
-                if (uri.Scheme != "http" || (uri.Host != "127.0.0.1" && uri.Host != "localhost"))
-                    throw new ArgumentException("The stand-in serves only http on 127.0.0.1, not " + url);
-                ports.Add(uri.Port);
-            }
-            return ports.ToArray();
         }
     }
 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace BravoLia.Cloud.Server
@@ -11,11 +10,10 @@ namespace BravoLia.Cloud.Server
     /// <summary>
     /// Everything the server stand-in knows, in memory. The routes take Gate while they read or
     /// change it. The public methods are for a test's own calls; no route grants premium.
+    /// Providers are named as the app names them: Facebook, Twitter, Runkeeper, Sensoria, Strava, Smashrun.
     /// </summary>
     public class CloudStore
     {
-        public static readonly string[] Providers = { "Facebook", "Twitter", "Runkeeper", "Sensoria", "Strava", "Smashrun" };
-
         public object Gate { get; } = new object();
         public List<StoredUser> Users { get; } = new List<StoredUser>();
         public Dictionary<string, Guid> ApiTokens { get; } = new Dictionary<string, Guid>();
@@ -71,29 +69,9 @@ namespace BravoLia.Cloud.Server
         {
             lock (Gate)
             {
-                var canonical = CanonicalProvider(provider) ?? throw new ArgumentException("unknown provider " + provider);
-                var account = ProviderAccountByKey(canonical, accountKey) ?? NewProviderAccount(canonical, accountKey, name ?? accountKey, null);
-                ProviderSessions[canonical] = account.Key;
+                var account = ProviderAccountByKey(provider, accountKey) ?? NewProviderAccount(provider, accountKey, name ?? accountKey);
+                ProviderSessions[provider] = account.Key;
                 return account.AccessToken;
-            }
-        }
-
-        /// <summary>
-        /// Adds a message for the user's live session, as a friend following the run would send it.
-        /// </summary>
-        public string AddLiveMessage(string email, string from, string body)
-        {
-            lock (Gate)
-            {
-                var message = new JObject
-                {
-                    ["id"] = Guid.NewGuid().ToString("N"),
-                    ["timestamp"] = DateTimeOffset.UtcNow.ToString("o"),
-                    ["from"] = from,
-                    ["body"] = body
-                };
-                RequireUser(email).LiveMessages.Add(message);
-                return (string)message["id"];
             }
         }
 
@@ -112,8 +90,7 @@ namespace BravoLia.Cloud.Server
         {
             lock (Gate)
             {
-                var canonical = CanonicalProvider(provider);
-                return ProviderUploads.Where(a => a.Provider == canonical).ToList();
+                return ProviderUploads.Where(a => a.Provider == provider).ToList();
             }
         }
 
@@ -138,11 +115,6 @@ namespace BravoLia.Cloud.Server
             return token;
         }
 
-        public static string CanonicalProvider(string provider)
-        {
-            return Providers.FirstOrDefault(p => string.Equals(p, provider, StringComparison.OrdinalIgnoreCase));
-        }
-
         public ProviderAccount ProviderAccountByKey(string provider, string key)
         {
             return ProviderAccounts.FirstOrDefault(a => a.Provider == provider && a.Key == key);
@@ -150,8 +122,6 @@ namespace BravoLia.Cloud.Server
 
         public ProviderAccount ProviderAccountByToken(string provider, string token)
         {
-            if (string.IsNullOrEmpty(token))
-                return null;
             return ProviderAccounts.FirstOrDefault(a => a.Provider == provider && a.AccessToken == token);
         }
 
@@ -160,14 +130,28 @@ namespace BravoLia.Cloud.Server
             return ProviderAccounts.FirstOrDefault(a => a.Provider == provider && a.LinkedUserId == user.Id);
         }
 
-        public ProviderAccount NewProviderAccount(string provider, string key, string name, string email)
+        /// <summary>
+        /// Links the account to the user in place of the user's previous account at that provider;
+        /// false, and nothing changed, when the account is linked to another user.
+        /// </summary>
+        public bool Link(StoredUser user, ProviderAccount account)
+        {
+            if (account.LinkedUserId != null && account.LinkedUserId != user.Id)
+                return false;
+            var previous = LinkedAccount(user, account.Provider);
+            if (previous != null)
+                previous.LinkedUserId = null;
+            account.LinkedUserId = user.Id;
+            return true;
+        }
+
+        public ProviderAccount NewProviderAccount(string provider, string key, string name)
         {
             var account = new ProviderAccount
             {
                 Provider = provider,
                 Key = key,
                 Name = name,
-                Email = email,
                 AccessToken = NewProviderToken(provider),
                 AccessTokenSecret = provider == "Twitter" ? Guid.NewGuid().ToString("N") : null
             };
@@ -180,9 +164,9 @@ namespace BravoLia.Cloud.Server
             return provider.ToLowerInvariant() + "-" + Guid.NewGuid().ToString("N");
         }
 
-        public ProviderActivity AddProviderActivity(string provider, ProviderAccount account, JObject body, bool live)
+        public ProviderActivity AddProviderActivity(string provider, ProviderAccount account)
         {
-            var activity = new ProviderActivity { Provider = provider, Id = ++_nextProviderActivityId, AccountKey = account.Key, Body = body, Live = live };
+            var activity = new ProviderActivity { Provider = provider, Id = ++_nextProviderActivityId, AccountKey = account.Key };
             ProviderUploads.Add(activity);
             return activity;
         }
@@ -197,8 +181,7 @@ namespace BravoLia.Cloud.Server
 
         private StoredUser RequireUser(string email)
         {
-            return Users.FirstOrDefault(u => string.Equals(u.Email, email, StringComparison.OrdinalIgnoreCase))
-                ?? throw new ArgumentException("no user " + email);
+            return FindUser(email) ?? throw new ArgumentException("no user " + email);
         }
     }
 }

@@ -22,20 +22,9 @@ namespace BravoLia.Cloud.Server
             }
         }
 
-        /// <summary>
-        /// The body parsed as JSON, or null when it is empty or not JSON.
-        /// </summary>
         public static async Task<JToken> ReadBody(HttpRequest request)
         {
-            var text = await ReadText(request);
-            try
-            {
-                return string.IsNullOrWhiteSpace(text) ? null : Parse(text);
-            }
-            catch (JsonException)
-            {
-                return null;
-            }
+            return Parse(await ReadText(request));
         }
 
         public static async Task<string> ReadText(HttpRequest request)

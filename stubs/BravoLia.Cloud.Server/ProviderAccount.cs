@@ -12,7 +12,6 @@ namespace BravoLia.Cloud.Server
         public string Provider { get; set; }
         public string Key { get; set; }
         public string Name { get; set; }
-        public string Email { get; set; }
         public string AccessToken { get; set; }
         public string AccessTokenSecret { get; set; }
         public Guid? LinkedUserId { get; set; }

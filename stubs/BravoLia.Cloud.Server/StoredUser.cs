@@ -30,20 +30,5 @@ namespace BravoLia.Cloud.Server
         /// One-time passwords made by Account/CreateOtp and not used yet.
         /// </summary>
         public HashSet<Guid> Otps { get; } = new HashSet<Guid>();
-        /// <summary>
-        /// The live session: the LiveActivityBegin body, the LiveActivityUpdate bodies and whether it ended.
-        /// </summary>
-        public JObject LiveBegin { get; set; }
-        public List<JObject> LiveUpdates { get; } = new List<JObject>();
-        public bool LiveEnded { get; set; }
-        /// <summary>
-        /// Messages for the live session (id, timestamp, from, body), in the order they were added.
-        /// </summary>
-        public List<JObject> LiveMessages { get; } = new List<JObject>();
-        /// <summary>
-        /// Shares asked through the Twitter and Facebook action routes.
-        /// </summary>
-        public List<JObject> Shares { get; } = new List<JObject>();
-        public string ShortLiveCode { get; set; }
     }
 }

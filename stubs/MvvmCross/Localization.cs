@@ -1,7 +1,7 @@
 // Stand-in for MvvmCross localization and its JSON plugins (not served here): the language binder, the text
 // provider that reads flat JSON dictionaries embedded in an assembly, and the JSON converter. Own code, written
 // from the callers.
-using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -47,7 +47,7 @@ namespace MvvmCross.Localization
         private readonly string _namespaceName;
         private readonly string _typeName;
 
-        public MvxLanguageBinder(string namespaceName = null, string typeName = null)
+        public MvxLanguageBinder(string namespaceName, string typeName)
         {
             _namespaceName = namespaceName;
             _typeName = typeName;
@@ -74,50 +74,31 @@ namespace MvvmCross.Plugin.JsonLocalization
 
     /// <summary>
     /// Reads flat {"key":"text"} JSON files embedded as manifest resources "namespaceKey.resourcePath" in the
-    /// assembly named namespaceKey, and keeps their texts under (namespaceKey, typeKey). With maskErrors a missing
-    /// assembly or resource is logged instead of thrown, and a missing text is answered with its key path
-    /// "namespaceKey|typeKey|name", which begins with the namespace.
+    /// assembly named namespaceKey, and keeps their texts under (namespaceKey, typeKey). The callers ask for
+    /// maskErrors: a missing resource is logged and loads nothing, and a missing text is answered with its key
+    /// path "namespaceKey|typeKey|name", which begins with the namespace.
     /// </summary>
     public class MvxEmbeddedJsonDictionaryTextProvider : IMvxJsonDictionaryTextLoader, IMvxTextProvider
     {
-        private readonly bool _maskErrors;
-        private readonly object _lock = new object();
-        private readonly Dictionary<string, string> _texts = new Dictionary<string, string>();
+        private readonly ConcurrentDictionary<string, string> _texts = new ConcurrentDictionary<string, string>();
 
-        public MvxEmbeddedJsonDictionaryTextProvider(bool maskErrors = true)
+        public MvxEmbeddedJsonDictionaryTextProvider(bool maskErrors)
         {
-            _maskErrors = maskErrors;
         }
 
         public void LoadJsonFromResource(string namespaceKey, string typeKey, string resourcePath)
         {
             var resourceName = $"{namespaceKey}.{resourcePath}";
-            string json;
-            try
+            using (var stream = Assembly.Load(new AssemblyName(namespaceKey)).GetManifestResourceStream(resourceName))
             {
-                var assembly = Assembly.Load(new AssemblyName(namespaceKey));
-                using (var stream = assembly.GetManifestResourceStream(resourceName))
+                if (stream == null)
                 {
-                    if (stream == null)
-                    {
-                        throw new FileNotFoundException($"No embedded resource {resourceName} in assembly {assembly.GetName().Name}");
-                    }
-                    using (var reader = new StreamReader(stream))
-                    {
-                        json = reader.ReadToEnd();
-                    }
+                    Mvx.IoCProvider.Resolve<IMvxLogProvider>().GetLogFor<MvxEmbeddedJsonDictionaryTextProvider>()
+                        .Trace($"Texts not loaded: no embedded resource {resourceName}");
+                    return;
                 }
-            }
-            catch (Exception e) when (_maskErrors && (e is FileNotFoundException || e is FileLoadException || e is BadImageFormatException))
-            {
-                Mvx.IoCProvider.Resolve<IMvxLogProvider>().GetLogFor<MvxEmbeddedJsonDictionaryTextProvider>()
-                    .Log(MvxLogLevel.Warn, $"Texts not loaded: {e.Message}");
-                return;
-            }
-            var entries = Mvx.IoCProvider.Resolve<IMvxJsonConverter>().DeserializeObject<Dictionary<string, string>>(json);
-            lock (_lock)
-            {
-                foreach (var entry in entries)
+                var json = new StreamReader(stream).ReadToEnd();
+                foreach (var entry in Mvx.IoCProvider.Resolve<IMvxJsonConverter>().DeserializeObject<Dictionary<string, string>>(json))
                 {
                     _texts[KeyPath(namespaceKey, typeKey, entry.Key)] = entry.Value;
                 }
@@ -127,18 +108,7 @@ namespace MvvmCross.Plugin.JsonLocalization
         public string GetText(string namespaceKey, string typeKey, string name)
         {
             var keyPath = KeyPath(namespaceKey, typeKey, name);
-            lock (_lock)
-            {
-                if (_texts.TryGetValue(keyPath, out var text))
-                {
-                    return text;
-                }
-            }
-            if (_maskErrors)
-            {
-                return keyPath;
-            }
-            throw new KeyNotFoundException($"No text {keyPath}");
+            return _texts.TryGetValue(keyPath, out var text) ? text : keyPath;
         }
 
         private static string KeyPath(string namespaceKey, string typeKey, string name)

@@ -1,24 +1,12 @@
-// Stand-in for MvvmCross logging (not served here): the log provider, the log and the Trace extension, writing
-// to the console. Own code, written from the callers.
+// Stand-in for MvvmCross logging (not served here): the log provider and the log, writing to the console. Own
+// code, written from the callers.
 using System;
 
 namespace MvvmCross.Logging
 {
-    public enum MvxLogLevel
-    {
-        Trace,
-        Warn
-    }
-
-    /// <summary>The log provider a setup registers; only the console one is here.</summary>
-    public enum MvxLogProviderType
-    {
-        Console
-    }
-
     public interface IMvxLog
     {
-        void Log(MvxLogLevel logLevel, string message);
+        void Trace(string message);
     }
 
     public interface IMvxLogProvider
@@ -26,15 +14,7 @@ namespace MvvmCross.Logging
         IMvxLog GetLogFor<T>();
     }
 
-    public static class MvxLogExtensions
-    {
-        public static void Trace(this IMvxLog logger, string message)
-        {
-            logger.Log(MvxLogLevel.Trace, message);
-        }
-    }
-
-    public class MvxConsoleLogProvider : IMvxLogProvider
+    internal class MvxConsoleLogProvider : IMvxLogProvider
     {
         public IMvxLog GetLogFor<T>()
         {
@@ -50,10 +30,10 @@ namespace MvvmCross.Logging
                 _name = name;
             }
 
-            /// <summary>One line: time, level, the name of the type the log is for, message.</summary>
-            public void Log(MvxLogLevel logLevel, string message)
+            /// <summary>One line: time, the name of the type the log is for, message.</summary>
+            public void Trace(string message)
             {
-                Console.WriteLine($"{DateTime.Now:HH:mm:ss.fff} {logLevel} {_name}: {message}");
+                Console.WriteLine($"{DateTime.Now:HH:mm:ss.fff} {_name}: {message}");
             }
         }
     }

@@ -10,58 +10,33 @@ namespace MvvmCross.Plugin.Messenger
     {
         protected MvxMessage(object sender)
         {
-            Sender = sender ?? throw new ArgumentNullException(nameof(sender));
         }
-
-        public object Sender { get; }
     }
 
-    /// <summary>Weak: the subscription does not keep the handler's object alive (the default). Strong: it does.</summary>
-    public enum MvxReference
+    /// <summary>What Subscribe hands back; the callers keep it for as long as they listen.</summary>
+    public sealed class MvxSubscriptionToken
     {
-        Weak,
-        Strong
-    }
-
-    /// <summary>Disposing the token ends the subscription.</summary>
-    public sealed class MvxSubscriptionToken : IDisposable
-    {
-        private readonly Action _unsubscribe;
-
-        internal MvxSubscriptionToken(Action unsubscribe)
-        {
-            _unsubscribe = unsubscribe;
-        }
-
-        public void Dispose()
-        {
-            _unsubscribe();
-        }
     }
 
     public interface IMvxMessenger
     {
-        MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak) where TMessage : MvxMessage;
+        MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage;
 
         void Publish<TMessage>(TMessage message) where TMessage : MvxMessage;
     }
 
     /// <summary>
     /// Delivers a published message synchronously, on the publisher's thread, to every live subscriber of
-    /// exactly its type. A weak subscription whose handler object has been collected is dropped.
+    /// exactly its type. A subscription does not keep the handler's object alive; once it is collected, the
+    /// subscription is dropped.
     /// </summary>
-    public class MvxMessengerHub : IMvxMessenger
+    internal class MvxMessengerHub : IMvxMessenger
     {
         private readonly object _lock = new object();
         private readonly Dictionary<Type, List<Subscription>> _subscriptions = new Dictionary<Type, List<Subscription>>();
 
-        public MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak) where TMessage : MvxMessage
+        public MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage
         {
-            if (deliveryAction == null)
-            {
-                throw new ArgumentNullException(nameof(deliveryAction));
-            }
-            var subscription = new Subscription(deliveryAction, reference == MvxReference.Weak && deliveryAction.Target != null);
             lock (_lock)
             {
                 if (!_subscriptions.TryGetValue(typeof(TMessage), out var list))
@@ -69,23 +44,13 @@ namespace MvvmCross.Plugin.Messenger
                     list = new List<Subscription>();
                     _subscriptions[typeof(TMessage)] = list;
                 }
-                list.Add(subscription);
+                list.Add(new Subscription(deliveryAction));
             }
-            return new MvxSubscriptionToken(() =>
-            {
-                lock (_lock)
-                {
-                    _subscriptions[typeof(TMessage)].Remove(subscription);
-                }
-            });
+            return new MvxSubscriptionToken();
         }
 
         public void Publish<TMessage>(TMessage message) where TMessage : MvxMessage
         {
-            if (message == null)
-            {
-                throw new ArgumentNullException(nameof(message));
-            }
             Subscription[] subscriptions;
             lock (_lock)
             {
@@ -102,6 +67,7 @@ namespace MvvmCross.Plugin.Messenger
             }
         }
 
+        /// <summary>A static handler is held as it is; the object of any other through a weak reference.</summary>
         private sealed class Subscription
         {
             private readonly Delegate _strongAction;
@@ -109,17 +75,17 @@ namespace MvvmCross.Plugin.Messenger
             private readonly MethodInfo _method;
             private readonly Type _delegateType;
 
-            public Subscription(Delegate action, bool weak)
+            public Subscription(Delegate action)
             {
-                if (weak)
+                if (action.Target == null)
+                {
+                    _strongAction = action;
+                }
+                else
                 {
                     _weakTarget = new WeakReference(action.Target);
                     _method = action.Method;
                     _delegateType = action.GetType();
-                }
-                else
-                {
-                    _strongAction = action;
                 }
             }
 

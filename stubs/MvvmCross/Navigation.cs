@@ -1,6 +1,8 @@
 // Stand-in for MvvmCross (not served here): the navigation service and the view presenter interface that a
 // platform registers. Own code, written from the callers.
 using System;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using MvvmCross.Presenters;
@@ -21,18 +23,11 @@ namespace MvvmCross.Navigation
 
     /// <summary>
     /// Loads the view model (constructor injection and lifecycle up to Start(), before the first await, so an
-    /// unawaited call has run it on return) and then hands the request to the IMvxViewPresenter registered in
-    /// the container at that moment. With no presenter registered nothing is shown and the result is true.
+    /// unawaited call has run it on return) and then hands it to the IMvxViewPresenter registered in the container
+    /// at that moment. With no presenter registered nothing is shown and the result is true.
     /// </summary>
-    public class MvxNavigationService : IMvxNavigationService
+    internal class MvxNavigationService : IMvxNavigationService
     {
-        private readonly IMvxViewModelLoader _viewModelLoader;
-
-        public MvxNavigationService(IMvxViewModelLoader viewModelLoader)
-        {
-            _viewModelLoader = viewModelLoader;
-        }
-
         public Task<bool> Navigate<TViewModel>() where TViewModel : IMvxViewModel
         {
             return Navigate(typeof(TViewModel));
@@ -40,34 +35,42 @@ namespace MvvmCross.Navigation
 
         public Task<bool> Navigate<TViewModel, TParameter>(TParameter param) where TViewModel : IMvxViewModel<TParameter>
         {
-            var request = new MvxViewModelRequest(typeof(TViewModel));
-            _viewModelLoader.LoadViewModel(request, param);
-            return Show(request);
+            return Show(Load(typeof(TViewModel), viewModel => ((IMvxViewModel<TParameter>)viewModel).Prepare(param)));
         }
 
         public Task<bool> Navigate(Type viewModelType)
         {
-            var request = new MvxViewModelRequest(viewModelType);
-            _viewModelLoader.LoadViewModel(request);
-            return Show(request);
+            return Show(Load(viewModelType, viewModel => { }));
         }
 
         public Task<bool> Close(IMvxViewModel viewModel, CancellationToken cancellationToken = default(CancellationToken))
         {
-            if (Mvx.IoCProvider.TryResolve(out IMvxViewPresenter presenter))
-            {
-                return presenter.Close(viewModel);
-            }
-            return Task.FromResult(true);
+            return Mvx.IoCProvider.TryResolve(out IMvxViewPresenter presenter) ? presenter.Close(viewModel) : Task.FromResult(true);
         }
 
-        private static Task<bool> Show(MvxViewModelRequest request)
+        private static Task<bool> Show(IMvxViewModel viewModel)
         {
-            if (Mvx.IoCProvider.TryResolve(out IMvxViewPresenter presenter))
+            var request = new MvxViewModelRequest { ViewModelInstance = viewModel };
+            return Mvx.IoCProvider.TryResolve(out IMvxViewPresenter presenter) ? presenter.Show(request) : Task.FromResult(true);
+        }
+
+        /// <summary>
+        /// Constructs the view model and runs its lifecycle: the older convention first (every public
+        /// parameterless instance method named Init), then Prepare(parameter), Initialize() and Start().
+        /// </summary>
+        private static IMvxViewModel Load(Type viewModelType, Action<IMvxViewModel> prepare)
+        {
+            var viewModel = (IMvxViewModel)Mvx.Container.IoCConstruct(viewModelType);
+            var initMethods = viewModelType.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .Where(m => m.Name == "Init" && m.GetParameters().Length == 0);
+            foreach (var initMethod in initMethods)
             {
-                return presenter.Show(request);
+                initMethod.Invoke(viewModel, BindingFlags.DoNotWrapExceptions, null, null, null);
             }
-            return Task.FromResult(true);
+            prepare(viewModel);
+            viewModel.Initialize().GetAwaiter().GetResult();
+            viewModel.Start();
+            return viewModel;
         }
     }
 }
@@ -75,9 +78,8 @@ namespace MvvmCross.Navigation
 namespace MvvmCross.Presenters
 {
     /// <summary>
-    /// What a platform implements and registers (Mvx.IoCProvider.RegisterSingleton&lt;IMvxViewPresenter&gt;(..), or
-    /// MvxSetup.CreateViewPresenter()) to show and close the views of view models. Show gets the loaded view model in
-    /// request.ViewModelInstance; the presenter's views call the view model's View... callbacks.
+    /// What a platform implements and registers (Mvx.IoCProvider.RegisterSingleton&lt;IMvxViewPresenter&gt;(..)) to
+    /// show and close the views of view models. Show gets the loaded view model in request.ViewModelInstance.
     /// </summary>
     public interface IMvxViewPresenter
     {
