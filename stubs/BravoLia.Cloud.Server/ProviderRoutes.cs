@@ -110,12 +110,23 @@ namespace BravoLia.Cloud.Server
         }
 
         /// <summary>
-        /// The oauth_token parameter of an "OAuth ..." Authorization header, or null.
+        /// The oauth_token parameter of an OAuth 1.0a Authorization header of the right form, or null.
         /// </summary>
         private static string OAuthToken(string header)
         {
-            var parameter = header?.Split(',').Select(part => part.Trim().Split('=', 2)).FirstOrDefault(pair => pair[0].EndsWith("oauth_token"));
-            return parameter == null ? null : Uri.UnescapeDataString(parameter[1].Trim('"'));
+            // The OAuth 1.0a header is checked for its form (the signature itself is not); the consumer
+            // key may be empty, the app has one only when BRAVOLIA_TWITTER_CONSUMER_KEY is set.
+            if (header == null || !header.StartsWith("OAuth ", StringComparison.Ordinal))
+                return null;
+            var parameters = header.Substring("OAuth ".Length).Split(',').Select(part => part.Trim().Split('=', 2))
+                .Where(pair => pair.Length == 2).ToDictionary(pair => pair[0], pair => Uri.UnescapeDataString(pair[1].Trim('"')));
+            if (OAuthParameters.Any(p => !parameters.TryGetValue(p, out var value) || (value.Length == 0 && p != "oauth_consumer_key"))
+                || parameters["oauth_signature_method"] != "HMAC-SHA1" || parameters["oauth_version"] != "1.0"
+                || !long.TryParse(parameters["oauth_timestamp"], out _))
+                return null;
+            return parameters["oauth_token"];
         }
+
+        private static readonly string[] OAuthParameters = { "oauth_consumer_key", "oauth_nonce", "oauth_signature", "oauth_signature_method", "oauth_timestamp", "oauth_token", "oauth_version" };
     }
 }
