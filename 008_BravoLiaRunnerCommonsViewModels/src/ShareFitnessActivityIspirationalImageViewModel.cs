@@ -25,7 +25,7 @@ namespace BravoLia.Runner.Commons.ViewModels
         {
             var basePath = Mvx.IoCProvider.Resolve<IDeviceInformation>().ImageRepositoryBasePath;
             Images = Enumerable.Range(1, INSPIRATIONAL_IMAGES)
-                               .Select(i => new GenericItem { Integer1 = i, Image1 = $"{basePath}/Inspirational/{i}.jpg" })
+                               .Select(i => new GenericItem { Image1 = $"{basePath}/Inspirational/{i}.jpg" })
                                .ToList();
             _selectedImage = Images.First().Image1;
         }

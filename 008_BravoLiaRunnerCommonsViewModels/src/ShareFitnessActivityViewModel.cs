@@ -6,7 +6,8 @@ namespace BravoLia.Runner.Commons.ViewModels
 {
     /// <summary>
     /// The first share screen: one switch a figure of the activity (time, distance, heart rate,
-    /// cadence, power) chooses whether it goes into the share.
+    /// cadence, power) chooses whether it goes into the share; the switches carry the field names
+    /// in their tags.
     /// </summary>
     public class ShareFitnessActivityViewModel : BaseViewModel
     {
@@ -18,11 +19,6 @@ namespace BravoLia.Runner.Commons.ViewModels
             _navigationService = navigationService;
         }
 
-        /// <summary>
-        /// The field names the view's switches carry in their tags.
-        /// </summary>
-        public IReadOnlyList<string> SharedFields => _sharedFields;
-
         public MvxCommand<string> EnableSharingCommand => new MvxCommand<string>(EnableSharingCommandImplementation);
 
         public MvxCommand<string> DisableSharingCommand => new MvxCommand<string>(DisableSharingCommandImplementation);
@@ -33,13 +29,11 @@ namespace BravoLia.Runner.Commons.ViewModels
         {
             if (!_sharedFields.Contains(field))
                 _sharedFields.Add(field);
-            RaisePropertyChanged(() => SharedFields);
         }
 
         private void DisableSharingCommandImplementation(string field)
         {
             _sharedFields.Remove(field);
-            RaisePropertyChanged(() => SharedFields);
         }
 
         private void NotNowCommandImplementation()

@@ -10,13 +10,7 @@ namespace FFImageLoading.Forms
     public class CachedImage : View
     {
         public static readonly BindableProperty SourceProperty =
-            BindableProperty.Create(nameof(Source), typeof(ImageSource), typeof(CachedImage), null);
-
-        public ImageSource Source
-        {
-            get => (ImageSource)GetValue(SourceProperty);
-            set => SetValue(SourceProperty, value);
-        }
+            BindableProperty.Create("Source", typeof(ImageSource), typeof(CachedImage), null);
 
         public bool DownsampleToViewSize { get; set; }
 

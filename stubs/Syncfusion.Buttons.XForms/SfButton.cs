@@ -8,12 +8,6 @@ namespace Syncfusion.XForms.Buttons
     public class SfButton : ContentView
     {
         public static readonly BindableProperty CommandProperty =
-            BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(SfButton), null);
-
-        public ICommand Command
-        {
-            get => (ICommand)GetValue(CommandProperty);
-            set => SetValue(CommandProperty, value);
-        }
+            BindableProperty.Create("Command", typeof(ICommand), typeof(SfButton), null);
     }
 }

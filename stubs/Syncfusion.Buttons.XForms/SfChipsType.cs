@@ -3,9 +3,6 @@ namespace Syncfusion.XForms.Buttons
 {
     public enum SfChipsType
     {
-        Input,
-        Choice,
-        Filter,
-        Action
+        Filter
     }
 }

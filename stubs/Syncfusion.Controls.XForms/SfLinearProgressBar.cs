@@ -7,22 +7,10 @@ namespace Syncfusion.XForms.ProgressBar
     public abstract class ProgressBarBase : View
     {
         public static readonly BindableProperty ProgressProperty =
-            BindableProperty.Create(nameof(Progress), typeof(double), typeof(ProgressBarBase), 0d);
+            BindableProperty.Create("Progress", typeof(double), typeof(ProgressBarBase), 0d);
 
         public static readonly BindableProperty MaximumProperty =
-            BindableProperty.Create(nameof(Maximum), typeof(double), typeof(ProgressBarBase), 100d);
-
-        public double Progress
-        {
-            get => (double)GetValue(ProgressProperty);
-            set => SetValue(ProgressProperty, value);
-        }
-
-        public double Maximum
-        {
-            get => (double)GetValue(MaximumProperty);
-            set => SetValue(MaximumProperty, value);
-        }
+            BindableProperty.Create("Maximum", typeof(double), typeof(ProgressBarBase), 100d);
 
         public double Minimum { get; set; }
 

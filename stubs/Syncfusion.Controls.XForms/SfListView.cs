@@ -10,9 +10,7 @@ namespace Syncfusion.ListView.XForms
 {
     public enum SelectionMode
     {
-        None,
-        Single,
-        Multiple
+        None
     }
 
     public class SfListView : ContentView

@@ -7,10 +7,7 @@ namespace Syncfusion.XForms.PopupLayout
 {
     public enum RelativePosition
     {
-        AlignTop,
-        AlignBottom,
-        AlignLeft,
-        AlignRight
+        AlignBottom
     }
 
     public class SfPopupLayout : ContentView

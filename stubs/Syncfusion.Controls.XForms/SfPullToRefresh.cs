@@ -7,29 +7,16 @@ namespace Syncfusion.SfPullToRefresh.XForms
 {
     public enum TransitionType
     {
-        SlideOnTop,
         Push
     }
 
     public class SfPullToRefresh : ContentView
     {
         public static readonly BindableProperty IsRefreshingProperty =
-            BindableProperty.Create(nameof(IsRefreshing), typeof(bool), typeof(SfPullToRefresh), false, BindingMode.TwoWay);
+            BindableProperty.Create("IsRefreshing", typeof(bool), typeof(SfPullToRefresh), false, BindingMode.TwoWay);
 
         public static readonly BindableProperty RefreshCommandProperty =
-            BindableProperty.Create(nameof(RefreshCommand), typeof(ICommand), typeof(SfPullToRefresh), null);
-
-        public bool IsRefreshing
-        {
-            get => (bool)GetValue(IsRefreshingProperty);
-            set => SetValue(IsRefreshingProperty, value);
-        }
-
-        public ICommand RefreshCommand
-        {
-            get => (ICommand)GetValue(RefreshCommandProperty);
-            set => SetValue(RefreshCommandProperty, value);
-        }
+            BindableProperty.Create("RefreshCommand", typeof(ICommand), typeof(SfPullToRefresh), null);
 
         public View PullableContent
         {

@@ -10,18 +10,12 @@ namespace Syncfusion.XForms.Border
             BindableProperty.Create(nameof(CornerRadius), typeof(Thickness), typeof(SfBorder), default(Thickness));
 
         public static readonly BindableProperty HasShadowProperty =
-            BindableProperty.Create(nameof(HasShadow), typeof(bool), typeof(SfBorder), false);
+            BindableProperty.Create("HasShadow", typeof(bool), typeof(SfBorder), false);
 
         public Thickness CornerRadius
         {
             get => (Thickness)GetValue(CornerRadiusProperty);
             set => SetValue(CornerRadiusProperty, value);
-        }
-
-        public bool HasShadow
-        {
-            get => (bool)GetValue(HasShadowProperty);
-            set => SetValue(HasShadowProperty, value);
         }
 
         public double BorderWidth { get; set; }

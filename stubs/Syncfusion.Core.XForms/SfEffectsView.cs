@@ -6,7 +6,6 @@ namespace Syncfusion.XForms.EffectsView
 {
     public enum SfEffects
     {
-        None,
         Ripple
     }
 

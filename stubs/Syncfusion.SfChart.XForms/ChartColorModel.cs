@@ -7,7 +7,6 @@ namespace Syncfusion.SfChart.XForms
 {
     public enum ChartColorPalette
     {
-        Natural,
         Custom
     }
 

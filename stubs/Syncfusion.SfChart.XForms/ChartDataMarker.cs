@@ -5,7 +5,6 @@ namespace Syncfusion.SfChart.XForms
 {
     public enum LabelContent
     {
-        YValue,
         Percentage
     }
 

@@ -5,10 +5,7 @@ namespace Syncfusion.SfChart.XForms
 {
     public enum LegendPlacement
     {
-        Left,
-        Top,
-        Right,
-        Bottom
+        Left
     }
 
     public class ChartLegend : BindableObject

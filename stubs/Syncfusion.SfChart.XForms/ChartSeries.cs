@@ -1,6 +1,5 @@
-// Stands in for Syncfusion.SfChart.XForms.ChartSeries and ChartSeriesCollection: the data source, binding
-// paths, colour and animation switch of a series.
-using System.Collections.ObjectModel;
+// Stands in for Syncfusion.SfChart.XForms.ChartSeries: the data source, binding paths, colour and animation
+// switch of a series.
 using Xamarin.Forms;
 
 namespace Syncfusion.SfChart.XForms
@@ -34,9 +33,5 @@ namespace Syncfusion.SfChart.XForms
         public void Animate()
         {
         }
-    }
-
-    public class ChartSeriesCollection : ObservableCollection<ChartSeries>
-    {
     }
 }

@@ -3,8 +3,7 @@ namespace Syncfusion.SfChart.XForms
 {
     public enum ChartScatterShapeType
     {
-        Ellipse,
-        Rectangle
+        Ellipse
     }
 
     public class ScatterSeries : ChartSeries

@@ -1,5 +1,6 @@
 // Stands in for Syncfusion.SfChart.XForms.SfChart: holds its series, axes and legend and hands its
 // BindingContext down to the series, so a series' ItemsSource binding resolves as in the real chart.
+using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using Xamarin.Forms;
 
@@ -9,11 +10,11 @@ namespace Syncfusion.SfChart.XForms
     {
         public SfChart()
         {
-            Series = new ChartSeriesCollection();
+            Series = new ObservableCollection<ChartSeries>();
             Series.CollectionChanged += Series_CollectionChanged;
         }
 
-        public ChartSeriesCollection Series { get; }
+        public ObservableCollection<ChartSeries> Series { get; }
 
         public ChartAxis PrimaryAxis { get; set; }
 

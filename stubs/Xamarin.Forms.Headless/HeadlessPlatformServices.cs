@@ -1,6 +1,7 @@
-// Stands in for the Android platform's IPlatformServices (Xamarin.Forms.Platform.Android): named font
-// sizes, theme, threading and assembly list for pages built without a device. Members a page never
-// calls here (timers, tickers, web streams, storage) throw NotSupportedException.
+// Stands in for the Android platform's IPlatformServices (Xamarin.Forms.Platform.Android): the default font
+// size, theme, thread check and assembly list for pages built without a device. Members a page never
+// calls here (platform name, main-thread dispatch, named colours, native sizes, timers, tickers, web streams,
+// storage) throw NotSupportedException.
 using System;
 using System.IO;
 using System.Reflection;
@@ -17,55 +18,26 @@ namespace Xamarin.Forms.Headless
 
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
-        public string RuntimePlatform => Device.Android;
-
-        public void BeginInvokeOnMainThread(Action action)
-        {
-            action();
-        }
-
         public Assembly[] GetAssemblies()
         {
             return AppDomain.CurrentDomain.GetAssemblies();
         }
 
         /// <summary>
-        /// The Android text sizes in device-independent units.
+        /// The Android default text size in device-independent units: no page names another size.
         /// </summary>
         public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
         {
-            switch (size)
-            {
-                case NamedSize.Micro:
-                    return 10;
-                case NamedSize.Small:
-                case NamedSize.Caption:
-                    return 12;
-                case NamedSize.Medium:
-                case NamedSize.Subtitle:
-                    return 16;
-                case NamedSize.Large:
-                case NamedSize.Title:
-                    return 22;
-                case NamedSize.Header:
-                    return 96;
-                default:
-                    return 14;
-            }
+            return 14;
         }
 
-        public Color GetNamedColor(string name)
-        {
-            return Color.Default;
-        }
+        public string RuntimePlatform => throw NotHere(nameof(RuntimePlatform));
 
-        /// <summary>
-        /// No native view measures anything here.
-        /// </summary>
-        public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
-        {
-            return new SizeRequest(Size.Zero);
-        }
+        public void BeginInvokeOnMainThread(Action action) => throw NotHere(nameof(BeginInvokeOnMainThread));
+
+        public Color GetNamedColor(string name) => throw NotHere(nameof(GetNamedColor));
+
+        public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => throw NotHere(nameof(GetNativeSize));
 
         public Ticker CreateTicker() => throw NotHere(nameof(CreateTicker));
 

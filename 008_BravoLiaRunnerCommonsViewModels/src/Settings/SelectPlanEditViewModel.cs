@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using BravoLia.Commons.Models;
 using BravoLia.Commons.Models.TypeLists;
-using BravoLia.Commons.Models.Utilities;
 using BravoLia.Runner.Commons.Models;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.ViewModels.Utilities;
@@ -112,22 +111,6 @@ namespace BravoLia.Runner.Commons.ViewModels.Settings
 
         #endregion
 
-        #region Targets
-
-        private UnitType.UnitsTypeEnum Units => (UnitType.UnitsTypeEnum)UserManager.Instance.User.Units;
-
-        public string TargetDistance => Converters.Distance_ToString(LocalSettings.Instance.NewActivity_TargetDistance_InUnits) + Converters.Unit_ToDistanceString(Units);
-
-        public string TargetTime => Converters.Time_ToString(LocalSettings.Instance.NewActivity_TargetTime);
-
-        public string TargetCalories => LocalSettings.Instance.NewActivity_TargetCalories.ToString("F0") + " kcal";
-
-        public string TargetPace => Converters.Pace_ToString(LocalSettings.Instance.NewActivity_TargetPace_InUnits) + Converters.Unit_ToPaceString(Units);
-
-        public string TargetSpeed => Converters.Speed_ToString(LocalSettings.Instance.NewActivity_TargetSpeed_InUnits) + Converters.Unit_ToSpeedString(Units);
-
-        #endregion
-
         #region Commands
 
         public MvxCommand SaveCommand => new MvxCommand(SaveCommandImplementation);
@@ -171,31 +154,26 @@ namespace BravoLia.Runner.Commons.ViewModels.Settings
         private void ChangeDistance(double step)
         {
             LocalSettings.Instance.NewActivity_TargetDistance_InUnits = Math.Max(DISTANCE_STEP, Math.Round(LocalSettings.Instance.NewActivity_TargetDistance_InUnits + step, 1));
-            RaisePropertyChanged(() => TargetDistance);
         }
 
         private void ChangeTime(double step)
         {
             LocalSettings.Instance.NewActivity_TargetTime = Math.Max(TIME_STEP, LocalSettings.Instance.NewActivity_TargetTime + step);
-            RaisePropertyChanged(() => TargetTime);
         }
 
         private void ChangeCalories(double step)
         {
             LocalSettings.Instance.NewActivity_TargetCalories = Math.Max(CALORIES_STEP, LocalSettings.Instance.NewActivity_TargetCalories + step);
-            RaisePropertyChanged(() => TargetCalories);
         }
 
         private void ChangePace(double step)
         {
             LocalSettings.Instance.NewActivity_TargetPace_InUnits = Math.Max(PACE_STEP, LocalSettings.Instance.NewActivity_TargetPace_InUnits + step);
-            RaisePropertyChanged(() => TargetPace);
         }
 
         private void ChangeSpeed(double step)
         {
             LocalSettings.Instance.NewActivity_TargetSpeed_InUnits = Math.Max(SPEED_STEP, Math.Round(LocalSettings.Instance.NewActivity_TargetSpeed_InUnits + step, 1));
-            RaisePropertyChanged(() => TargetSpeed);
         }
 
         private static ObservableCollection<WorkoutSegmentViewModel> SegmentsOf(Workout workout)

@@ -17,9 +17,6 @@ namespace BravoLia.Runner.Commons.Views.Resources
 
         public object ProvideValue(IServiceProvider serviceProvider)
         {
-            if (Source == null)
-                return null;
-
             return ImageSource.FromResource(Source, typeof(ImageResourceExtension).GetTypeInfo().Assembly);
         }
     }
