@@ -9,7 +9,7 @@ using Android.OS;
 
 namespace Android.Host
 {
-    public static class Device
+    public static partial class Device
     {
         static readonly Dictionary<string, Java.Lang.Object> services = new Dictionary<string, Java.Lang.Object>();
 
