@@ -41,6 +41,9 @@ namespace MvvmCross.IoC
         /// <summary>Every resolve returns this instance.</summary>
         void RegisterSingleton<TInterface>(TInterface theObject) where TInterface : class;
 
+        /// <summary>The first resolve calls theConstructor; every resolve returns that instance (a call that throws is tried again).</summary>
+        void RegisterSingleton<TInterface>(Func<TInterface> theConstructor) where TInterface : class;
+
         /// <summary>Every resolve constructs a new TTo, its constructor parameters resolved from the container.</summary>
         void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom;
     }
@@ -64,6 +67,12 @@ namespace MvvmCross.IoC
         public void RegisterSingleton<TInterface>(TInterface theObject) where TInterface : class
         {
             Register(typeof(TInterface), () => theObject);
+        }
+
+        public void RegisterSingleton<TInterface>(Func<TInterface> theConstructor) where TInterface : class
+        {
+            var instance = new Lazy<TInterface>(theConstructor, LazyThreadSafetyMode.PublicationOnly);
+            Register(typeof(TInterface), () => instance.Value);
         }
 
         public void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom

@@ -9,6 +9,12 @@ namespace MvvmCross.Logging
         void Trace(string message);
     }
 
+    /// <summary>Which log a setup asks for; the console log is the one there is here.</summary>
+    public enum MvxLogProviderType
+    {
+        Console,
+    }
+
     public interface IMvxLogProvider
     {
         IMvxLog GetLogFor<T>();

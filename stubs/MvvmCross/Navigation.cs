@@ -50,7 +50,7 @@ namespace MvvmCross.Navigation
 
         private static Task<bool> Show(IMvxViewModel viewModel)
         {
-            var request = new MvxViewModelRequest { ViewModelInstance = viewModel };
+            var request = new MvxViewModelRequest(viewModel.GetType()) { ViewModelInstance = viewModel };
             return Mvx.IoCProvider.TryResolve(out IMvxViewPresenter presenter) ? presenter.Show(request) : Task.FromResult(true);
         }
 
@@ -58,7 +58,7 @@ namespace MvvmCross.Navigation
         /// Constructs the view model and runs its lifecycle: the older convention first (every public
         /// parameterless instance method named Init), then Prepare(parameter), Initialize() and Start().
         /// </summary>
-        private static IMvxViewModel Load(Type viewModelType, Action<IMvxViewModel> prepare)
+        internal static IMvxViewModel Load(Type viewModelType, Action<IMvxViewModel> prepare)
         {
             var viewModel = (IMvxViewModel)Mvx.Container.IoCConstruct(viewModelType);
             var initMethods = viewModelType.GetMethods(BindingFlags.Public | BindingFlags.Instance)

@@ -20,6 +20,12 @@ namespace MvvmCross.ViewModels
         Task Initialize();
 
         void Start();
+
+        /// <summary>The platform's view calls it as it starts to show the view model.</summary>
+        void ViewAppearing();
+
+        /// <summary>The platform's view calls it once it is shown, in front.</summary>
+        void ViewAppeared();
     }
 
     public interface IMvxViewModel<TParameter> : IMvxViewModel
@@ -92,13 +98,33 @@ namespace MvvmCross.ViewModels
         public abstract void Prepare(TParameter parameter);
     }
 
-    /// <summary>What a presenter is asked to show: the view model that navigation has loaded.</summary>
+    /// <summary>
+    /// What a presenter is asked to show: the view model that navigation has loaded. A platform view (a pager
+    /// page) may instead name only the type of view model to load.
+    /// </summary>
     public class MvxViewModelRequest
     {
+        public MvxViewModelRequest()
+        {
+        }
+
+        public MvxViewModelRequest(Type viewModelType)
+        {
+            ViewModelType = viewModelType;
+        }
+
+        public Type ViewModelType { get; set; }
+
         public IMvxViewModel ViewModelInstance { get; set; }
     }
 
-    public abstract class MvxApplication
+    /// <summary>What a platform's setup creates and initializes: it registers the services and the app start.</summary>
+    public interface IMvxApplication
+    {
+        void Initialize();
+    }
+
+    public abstract class MvxApplication : IMvxApplication
     {
         public virtual void Initialize()
         {
