@@ -1,5 +1,7 @@
 // Stand-in for Mono.Android's Java.Lang and Android.Runtime base types: a Java object is a plain .NET object here.
 using System;
+using System.Linq;
+using System.Reflection;
 
 namespace Android.Runtime
 {
@@ -20,6 +22,41 @@ namespace Android.Runtime
         public RegisterAttribute(string name) { Name = name; }
         public string Name { get; }
     }
+
+    [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
+    public sealed class GeneratedEnumAttribute : Attribute
+    {
+    }
+
+    public static class Extensions
+    {
+        /// <summary>No Java peer here: the object already is of its .NET type, so this is a checked cast.</summary>
+        public static TResult JavaCast<TResult>(this IJavaObject instance) where TResult : class, IJavaObject
+            => (TResult)instance;
+    }
+
+    /// <summary>Lets each library's generated Resource class take the app's ids, once, as the app starts.</summary>
+    public static class ResourceIdManager
+    {
+        static bool _updated;
+
+        public static void UpdateIdValues()
+        {
+            if (_updated)
+                return;
+            _updated = true;
+            var own = typeof(ResourceIdManager).Assembly;
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => a != own))
+            {
+                Type[] types;
+                try { types = assembly.GetTypes(); }
+                catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                foreach (var type in types.Where(t => t.Name == "Resource"))
+                    type.GetMethod("UpdateIdValues", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly, Type.EmptyTypes)
+                        ?.Invoke(null, null);
+            }
+        }
+    }
 }
 
 namespace Java.Lang
@@ -31,5 +68,36 @@ namespace Java.Lang
         public IntPtr Handle => IntPtr.Zero;
         public void Dispose() { Dispose(true); }
         protected virtual void Dispose(bool disposing) { }
+
+        /// <summary>A string kept in a Java object (a view's Tag from a layout) reads back as that string.</summary>
+        public static explicit operator string(Object value) => value?.ToString();
+    }
+
+    public interface ICharSequence : Android.Runtime.IJavaObject
+    {
+    }
+
+    /// <summary>A Java string: a layout's android:tag, or text handed on as a char sequence.</summary>
+    public sealed class String : Object, ICharSequence
+    {
+        readonly string _value;
+        public String(string value) { _value = value; }
+        public override string ToString() => _value;
+    }
+
+    public sealed class Integer : Object
+    {
+        readonly int _value;
+        Integer(int value) { _value = value; }
+        public static Integer ValueOf(int value) => new Integer(value);
+        public int IntValue() => _value;
+        public override string ToString() => _value.ToString();
+    }
+
+    public sealed class Class : Object
+    {
+        Class(Type type) { Type = type; }
+        public Type Type { get; }
+        public static Class FromType(Type type) => new Class(type);
     }
 }
