@@ -28,6 +28,7 @@ namespace Android.Host
                         "vibrator" => new Vibrator(),
                         "power" => new PowerManager(),
                         "notification" => new NotificationManager(),
+                        "input_method" => new Android.Views.InputMethods.InputMethodManager(),
                         _ => null,
                     };
                     if (service != null)
@@ -66,9 +67,9 @@ namespace Android.Host
         public static List<Intent> StartedServices { get; } = new List<Intent>();
         public static List<Intent> StoppedServices { get; } = new List<Intent>();
         public static List<Intent> StartedActivities { get; } = new List<Intent>();
-        public static List<object> Dialogs { get; } = new List<object>();
+        public static List<Dialog> Dialogs { get; } = new List<Dialog>();
         public static List<string> Toasts { get; } = new List<string>();
         public static List<AudioFocus> AudioFocusRequests { get; } = new List<AudioFocus>();
-        public static List<object> Images { get; } = new List<object>();
+        public static List<Android.Graphics.Bitmap> Images { get; } = new List<Android.Graphics.Bitmap>();
     }
 }
