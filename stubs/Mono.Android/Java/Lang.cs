@@ -38,22 +38,34 @@ namespace Android.Runtime
     /// <summary>Lets each library's generated Resource class take the app's ids, once, as the app starts.</summary>
     public static class ResourceIdManager
     {
-        static bool _updated;
+        static bool _updated, _updating;
 
         public static void UpdateIdValues()
         {
-            if (_updated)
+            if (_updated || _updating)
                 return;
-            _updated = true;
-            var own = typeof(ResourceIdManager).Assembly;
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => a != own))
+            _updating = true;
+            try
             {
-                Type[] types;
-                try { types = assembly.GetTypes(); }
-                catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-                foreach (var type in types.Where(t => t.Name == "Resource"))
-                    type.GetMethod("UpdateIdValues", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly, Type.EmptyTypes)
-                        ?.Invoke(null, null);
+                var own = typeof(ResourceIdManager).Assembly;
+                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => a != own))
+                {
+                    Type[] types;
+                    try { types = assembly.GetTypes(); }
+                    catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                    foreach (var method in types.Where(t => t.Name == "Resource")
+                        .Select(t => t.GetMethod("UpdateIdValues", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly, Type.EmptyTypes))
+                        .Where(m => m != null))
+                    {
+                        method.Invoke(null, null);
+                        // Done once the app's Resource class (the one that has the method) is loaded and has run.
+                        _updated = true;
+                    }
+                }
+            }
+            finally
+            {
+                _updating = false;
             }
         }
     }

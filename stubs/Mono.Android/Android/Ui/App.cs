@@ -216,7 +216,8 @@ namespace Android.App
         {
             DatePicker = new DatePicker(context);
             DatePicker.UpdateDate(year, month, dayOfMonth);
-            SetButton("OK", (s, e) => listener?.OnDateSet(DatePicker, DatePicker.Year, DatePicker.Month, DatePicker.DayOfMonth));
+            SetButton(-1, "OK", (s, e) => listener?.OnDateSet(DatePicker, DatePicker.Year, DatePicker.Month, DatePicker.DayOfMonth));
+            SetButton(-2, "Cancel", null);
         }
 
         public DatePicker DatePicker { get; }
@@ -234,7 +235,8 @@ namespace Android.App
         public TimePickerDialog(Context context, IOnTimeSetListener listener, int hourOfDay, int minute, bool is24HourView) : base(context)
         {
             _picker = new TimePicker(context) { Hour = hourOfDay, Minute = minute };
-            SetButton("OK", (s, e) => listener?.OnTimeSet(_picker, _picker.Hour, _picker.Minute));
+            SetButton(-1, "OK", (s, e) => listener?.OnTimeSet(_picker, _picker.Hour, _picker.Minute));
+            SetButton(-2, "Cancel", null);
         }
 
         public void UpdateTime(int hourOfDay, int minuteOfHour)
