@@ -119,13 +119,13 @@ namespace Android.App
 
         public virtual void Finish() => IsFinishing = true;
 
-        public void SetContentView(int layoutResID)
+        public virtual void SetContentView(int layoutResID)
         {
             _content.RemoveAllViews();
             LayoutInflater.Inflate(layoutResID, _content);
         }
 
-        public void SetContentView(View view)
+        public virtual void SetContentView(View view)
         {
             _content.RemoveAllViews();
             _content.AddView(view);
