@@ -228,22 +228,17 @@ namespace Android.App
         }
     }
 
+    /// <summary>Its OK button hands the picker's time (set by a host on TimePicker) to the listener.</summary>
     public class TimePickerDialog : AlertDialog
     {
-        readonly TimePicker _picker;
-
         public TimePickerDialog(Context context, IOnTimeSetListener listener, int hourOfDay, int minute, bool is24HourView) : base(context)
         {
-            _picker = new TimePicker(context) { Hour = hourOfDay, Minute = minute };
-            SetButton(-1, "OK", (s, e) => listener?.OnTimeSet(_picker, _picker.Hour, _picker.Minute));
+            TimePicker = new TimePicker(context) { Hour = hourOfDay, Minute = minute };
+            SetButton(-1, "OK", (s, e) => listener?.OnTimeSet(TimePicker, TimePicker.Hour, TimePicker.Minute));
             SetButton(-2, "Cancel", null);
         }
 
-        public void UpdateTime(int hourOfDay, int minuteOfHour)
-        {
-            _picker.Hour = hourOfDay;
-            _picker.Minute = minuteOfHour;
-        }
+        public TimePicker TimePicker { get; }
 
         public interface IOnTimeSetListener : Runtime.IJavaObject
         {

@@ -23,8 +23,6 @@ namespace Android.Graphics
         public static Color Pink => new Color(unchecked((int)0xFFFFC0CB));
         public static Color Red => new Color(unchecked((int)0xFFFF0000));
 
-        public int ToArgb() => _argb;
-
         public static implicit operator int(Color color) => color._argb;
     }
 
