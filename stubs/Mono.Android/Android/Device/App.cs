@@ -34,7 +34,7 @@ namespace Android.App
 
     public abstract class Service : ContextWrapper
     {
-        public abstract IBinder OnBind(Intent intent);
+        public virtual IBinder OnBind(Intent intent) => null;
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
         public virtual void OnDestroy() { }
 
