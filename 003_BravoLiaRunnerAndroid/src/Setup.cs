@@ -80,7 +80,7 @@ namespace BravoLia.Runner.Android
             // Each factory runs at most once, on the first resolve, and every later resolve gets
             // that same instance. No service is created here at startup.
             Mvx.IoCProvider.RegisterSingleton<IDeviceInformation>(() => new DeviceInformation());
-            Mvx.IoCProvider.RegisterSingleton<ISQLitePlatformSpecific>(() => new SQLite());
+            Mvx.IoCProvider.RegisterSingleton<ISQLitePlatformSpecific>(() => new Specific.SQLite());
             Mvx.IoCProvider.RegisterSingleton<IWebAuthenticationBroker>(() => new WebAuthenticationBroker());
             Mvx.IoCProvider.RegisterSingleton<IUserInteraction>(() => new UserInteraction());
             Mvx.IoCProvider.RegisterSingleton<ICryptographySecurity>(() => new CryptographySecurity());
