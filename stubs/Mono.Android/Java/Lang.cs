@@ -1,5 +1,6 @@
 // Stand-in for Mono.Android's Java.Lang and Android.Runtime base types: a Java object is a plain .NET object here.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
@@ -38,34 +39,38 @@ namespace Android.Runtime
     /// <summary>Lets each library's generated Resource class take the app's ids, once, as the app starts.</summary>
     public static class ResourceIdManager
     {
+        static readonly HashSet<Assembly> scanned = new HashSet<Assembly> { typeof(ResourceIdManager).Assembly };
         static bool _updated, _updating;
 
+        /// <summary>Runs the public static UpdateIdValues of the app's Resource class, once it is loaded (the application
+        /// and each activity call this as they are made).</summary>
         public static void UpdateIdValues()
         {
-            if (_updated || _updating)
-                return;
-            _updating = true;
-            try
+            lock (scanned)
             {
-                var own = typeof(ResourceIdManager).Assembly;
-                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => a != own))
+                if (_updated || _updating)
+                    return;
+                _updating = true;
+                try
                 {
-                    Type[] types;
-                    try { types = assembly.GetTypes(); }
-                    catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-                    foreach (var method in types.Where(t => t.Name == "Resource")
-                        .Select(t => t.GetMethod("UpdateIdValues", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly, Type.EmptyTypes))
-                        .Where(m => m != null))
+                    foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(scanned.Add))
                     {
-                        method.Invoke(null, null);
-                        // Done once the app's Resource class (the one that has the method) is loaded and has run.
-                        _updated = true;
+                        Type[] types;
+                        try { types = assembly.GetTypes(); }
+                        catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                        foreach (var method in types.Where(t => t.Name == "Resource")
+                            .Select(t => t.GetMethod("UpdateIdValues", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly, Type.EmptyTypes))
+                            .Where(m => m != null))
+                        {
+                            method.Invoke(null, null);
+                            _updated = true;
+                        }
                     }
                 }
-            }
-            finally
-            {
-                _updating = false;
+                finally
+                {
+                    _updating = false;
+                }
             }
         }
     }

@@ -61,8 +61,8 @@ namespace Android.App
     {
         static Context context;
 
-        public Application() { }
-        public Application(IntPtr javaReference, Runtime.JniHandleOwnership transfer) { }
+        public Application() { Runtime.ResourceIdManager.UpdateIdValues(); }
+        public Application(IntPtr javaReference, Runtime.JniHandleOwnership transfer) : this() { }
 
         /// <summary>The application's context; a host may set its own, else a plain Application.</summary>
         public static Context Context
@@ -83,6 +83,7 @@ namespace Android.App
 
         public Activity()
         {
+            Runtime.ResourceIdManager.UpdateIdValues();
             Window = new Window();
             _content = new FrameLayout(this);
         }
