@@ -44,9 +44,6 @@ namespace Firebase.Iid
 
     public class FirebaseInstanceIdService : Android.App.Service
     {
-        // Nothing binds to it here.
-        public override IBinder OnBind(Intent intent) => null;
-
         public virtual void OnTokenRefresh() { }
     }
 }

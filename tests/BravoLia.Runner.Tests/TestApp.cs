@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
+using Android.App;
 using BravoLia.Cloud.Server;
 using BravoLia.Commons.Abstractions;
 using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models.Utilities;
 using MvvmCross;
-using SQLite;
+using MvvmCross.Platforms.Android;
 using Xunit;
 
 // The tests share process-wide state (Mvx.IoCProvider, the singletons of 007), so they run one at a time.
@@ -18,8 +19,9 @@ namespace BravoLia.Runner.Tests
 {
     /// <summary>
     /// One process-wide start for the tests, as the program registers its services (003 Setup, 008 App):
-    /// the real 007 LanguageManager, and small doubles of the device for the 006 platform interfaces that only
-    /// 004 implements. HOME points at a fresh temporary folder, so PortableStorage and the database stay there.
+    /// the real 007 LanguageManager, 004's SQLite on the top activity, and small doubles of the device for the other
+    /// 006 platform interfaces that 004 implements. HOME points at a fresh temporary folder, so PortableStorage and
+    /// the database (in its Documents folder) stay there.
     /// The server stand-in runs on a free loopback port for the whole run, and every base address variable
     /// points at it before a URL class is first read, so no test reaches another host.
     /// It starts when the test assembly loads, before any test touches a type list or a singleton; Start is
@@ -61,14 +63,21 @@ namespace BravoLia.Runner.Tests
                     Environment.SetEnvironmentVariable(variable, Cloud.BaseUrl + "/");
                 }
 
-                Mvx.IoCProvider.RegisterSingleton<IDeviceInformation>(Device);
-                Mvx.IoCProvider.RegisterSingleton<ISQLitePlatformSpecific>(new TestSQLite(Path.Combine(Home, "runner.sqlite")));
-                Mvx.IoCProvider.RegisterSingleton<ITelemetry>(new TestTelemetry());
-                Mvx.IoCProvider.RegisterSingleton<IText2Speech>(Speech);
-                Mvx.IoCProvider.RegisterSingleton<ILanguageManager>(new LanguageManager());
-                Mvx.IoCProvider.RegisterSingleton<IBackgroundService>(new TestBackgroundService());
+                RegisterServices();
                 _started = true;
             }
+        }
+
+        /// <summary>The services as the tests have them; again after a test that ran 003's Setup over them.</summary>
+        public static void RegisterServices()
+        {
+            Mvx.IoCProvider.RegisterSingleton<IDeviceInformation>(Device);
+            Mvx.IoCProvider.RegisterSingleton<IMvxAndroidCurrentTopActivity>(new TopActivity());
+            Mvx.IoCProvider.RegisterSingleton<ISQLitePlatformSpecific>(() => new BravoLia.Runner.Android.Specific.SQLite());
+            Mvx.IoCProvider.RegisterSingleton<ITelemetry>(new TestTelemetry());
+            Mvx.IoCProvider.RegisterSingleton<IText2Speech>(Speech);
+            Mvx.IoCProvider.RegisterSingleton<ILanguageManager>(new LanguageManager());
+            Mvx.IoCProvider.RegisterSingleton<IBackgroundService>(new TestBackgroundService());
         }
     }
 
@@ -90,25 +99,10 @@ namespace BravoLia.Runner.Tests
         public bool IsBatteryOptimizationDisabled() { return true; }
     }
 
-    /// <summary>A database file in the test folder; a new connection after DeleteFile, as the device's one.</summary>
-    public class TestSQLite : ISQLitePlatformSpecific
+    /// <summary>The activity in front, as MvvmCross keeps it for the app's Android services.</summary>
+    public class TopActivity : IMvxAndroidCurrentTopActivity
     {
-        private SQLiteConnection _connection;
-
-        public TestSQLite(string path)
-        {
-            Path = path;
-        }
-
-        public string Path { get; }
-
-        public SQLiteConnection Connection => _connection ??= new SQLiteConnection(Path, storeDateTimeAsTicks: true);
-
-        public void DeleteFile()
-        {
-            _connection = null;
-            File.Delete(Path);
-        }
+        public Activity Activity { get; } = new Activity();
     }
 
     public class TestTelemetry : ITelemetry
