@@ -24,7 +24,6 @@ namespace Plugin.InAppBilling
 
     public class InAppBillingProduct
     {
-        public string ProductId { get; set; }
         public string LocalizedPrice { get; set; }
     }
 
@@ -63,6 +62,6 @@ namespace Plugin.InAppBilling
             Task.FromResult(_purchases.Where(p => p.Type == itemType).Select(p => p.Purchase).ToList().AsEnumerable());
 
         public Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, params string[] productIds) =>
-            Task.FromResult(productIds.Select(id => new InAppBillingProduct { ProductId = id, LocalizedPrice = LocalizedPrice }).ToList().AsEnumerable());
+            Task.FromResult(productIds.Select(id => new InAppBillingProduct { LocalizedPrice = LocalizedPrice }).ToList().AsEnumerable());
     }
 }
