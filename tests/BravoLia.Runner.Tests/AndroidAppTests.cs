@@ -1,0 +1,99 @@
+using System;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Runtime;
+using Android.Widget;
+using AndroidX.Fragment.App;
+using AndroidX.RecyclerView.Widget;
+using BravoLia.Runner.Android;
+using BravoLia.Runner.Android.Activities;
+using BravoLia.Runner.Android.Activities.IntervalTraining;
+using BravoLia.Runner.Android.Activities.Settings;
+using BravoLia.Runner.Android.Fragments;
+using BravoLia.Runner.Commons.ViewModels;
+using BravoLia.Runner.Commons.ViewModels.IntervalTrainings;
+using BravoLia.Runner.Commons.ViewModels.Settings;
+using MvvmCross;
+using MvvmCross.Navigation;
+using MvvmCross.Platforms.Android;
+using MvvmCross.Platforms.Android.Presenters;
+using MvvmCross.Platforms.Android.Views;
+using MvvmCross.Presenters;
+using MvvmCross.ViewModels;
+using Xunit;
+
+namespace BravoLia.Runner.Tests
+{
+    /// <summary>
+    /// The Android app (003) as Android starts it: the application class registers Setup, the splash screen runs
+    /// it and the app start, and the presenter shows each view model's activity or fragment from 003's classes.
+    /// </summary>
+    public class AndroidAppTests : IDisposable
+    {
+        /// <summary>The activity in front as the launched app keeps it (other tests register their own).</summary>
+        private static readonly Lazy<IMvxAndroidCurrentTopActivity> Launched = new Lazy<IMvxAndroidCurrentTopActivity>(() =>
+        {
+            Application.Context = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+            new SplashScreenActivity().PerformCreate(null);
+            return Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
+        });
+
+        public AndroidAppTests()
+        {
+            Mvx.IoCProvider.RegisterSingleton(Launched.Value);
+            Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(Mvx.IoCProvider.Resolve<IMvxAndroidViewPresenter>());
+        }
+
+        public void Dispose()
+        {
+            TestApp.RegisterServices();
+        }
+
+        private static Activity Top => Launched.Value.Activity;
+
+        [Fact]
+        public async Task AppStartShowsTheHomePageAndTheMenuInMainActivity()
+        {
+            await Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync();
+
+            var main = Assert.IsType<MainActivity>(Top);
+            Assert.IsType<MainViewModel>(main.ViewModel);
+            Assert.IsType<MainPageViewModel>(Assert.IsType<MainPageFragment>(main.SupportFragmentManager.FindFragmentByTag(nameof(MainPageFragment))).ViewModel);
+            Assert.IsType<HamburgerMenuViewModel>(Assert.IsType<HamburgerMenuFragment>(main.SupportFragmentManager.FindFragmentByTag(nameof(HamburgerMenuFragment))).ViewModel);
+        }
+
+        /// <summary>Each view is created with its layout, so every view its code looks up is found there.</summary>
+        [Theory]
+        [InlineData(typeof(SettingsViewModel), typeof(MainSettingsFragment))]
+        [InlineData(typeof(MainListViewModel), typeof(MainListFragment))]
+        [InlineData(typeof(ReportingViewModel), typeof(MainReportingFragment))]
+        [InlineData(typeof(MainAboutViewModel), typeof(MainAboutFragment))]
+        [InlineData(typeof(MainGpsUserGuideViewModel), typeof(MainGpsUserGuideFragment))]
+        [InlineData(typeof(StartViewModel), typeof(StartActivity))]
+        [InlineData(typeof(SelectActivityEditViewModel), typeof(SelectActivityEdit))]
+        [InlineData(typeof(SelectPlanEditViewModel), typeof(SelectPlanEdit))]
+        [InlineData(typeof(AudioSettingsViewModel), typeof(AudioSettingsActivity))]
+        public async Task NavigatingShowsTheViewItsAttributeNamesWithThatViewModel(Type viewModelType, Type viewType)
+        {
+            Assert.True(await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate(viewModelType));
+
+            var view = typeof(Activity).IsAssignableFrom(viewType) ? Top : (object)Assert.IsType<MainActivity>(Top).SupportFragmentManager.FindFragmentByTag(viewType.Name);
+            Assert.IsType(viewType, view);
+            Assert.NotNull(view is Fragment fragment ? fragment.View : view);
+            Assert.IsType(viewModelType, ((IMvxAndroidView)view).ViewModel);
+        }
+
+        [Fact]
+        public async Task TappingAnIntervalTrainingRowOpensItsEditor()
+        {
+            await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<IntervalTrainingListViewModel>();
+            var list = Assert.IsType<IntervalTrainingListActivity>(Top);
+            var row = list.FindViewById<RecyclerView>(Resource.Id.interval_training_listview).GetChildAt(0);
+            Assert.Equal(list.ViewModel.Intervals[0].String1, row.FindViewById<TextView>(Resource.Id.trainingListItemTitle).Text);
+
+            row.PerformClick();
+
+            Assert.Equal(list.ViewModel.Intervals[0].String1, Assert.IsType<IntervalTrainingEditActivity>(Top).ViewModel.Name);
+        }
+    }
+}
