@@ -5,11 +5,14 @@ using Android.Runtime;
 using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
+using AndroidX.ViewPager.Widget;
+using BravoLia.Commons.Models.TypeLists;
 using BravoLia.Runner.Android;
 using BravoLia.Runner.Android.Activities;
 using BravoLia.Runner.Android.Activities.IntervalTraining;
 using BravoLia.Runner.Android.Activities.Settings;
 using BravoLia.Runner.Android.Fragments;
+using BravoLia.Runner.Commons.Models.Database;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Runner.Commons.ViewModels.IntervalTrainings;
 using BravoLia.Runner.Commons.ViewModels.Settings;
@@ -18,6 +21,7 @@ using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android;
 using MvvmCross.Platforms.Android.Presenters;
 using MvvmCross.Platforms.Android.Views;
+using MvvmCross.Platforms.Android.Views.Fragments;
 using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
 using Xunit;
@@ -69,7 +73,6 @@ namespace BravoLia.Runner.Tests
         [InlineData(typeof(ReportingViewModel), typeof(MainReportingFragment))]
         [InlineData(typeof(MainAboutViewModel), typeof(MainAboutFragment))]
         [InlineData(typeof(MainGpsUserGuideViewModel), typeof(MainGpsUserGuideFragment))]
-        [InlineData(typeof(StartViewModel), typeof(StartActivity))]
         [InlineData(typeof(SelectActivityEditViewModel), typeof(SelectActivityEdit))]
         [InlineData(typeof(SelectPlanEditViewModel), typeof(SelectPlanEdit))]
         [InlineData(typeof(AudioSettingsViewModel), typeof(AudioSettingsActivity))]
@@ -94,6 +97,39 @@ namespace BravoLia.Runner.Tests
             row.PerformClick();
 
             Assert.Equal(list.ViewModel.Intervals[0].String1, Assert.IsType<IntervalTrainingEditActivity>(Top).ViewModel.Name);
+        }
+
+        [Fact]
+        public async Task TheStartScreenShowsItsActivityPlanAndWearablesPages()
+        {
+            await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<StartViewModel>();
+
+            var start = Assert.IsType<StartActivity>(Top);
+            AssertPages(start.FindViewById<ViewPager>(Resource.Id.StartActivityViewPager), typeof(StartSelectActivityFragment), typeof(StartSelectPlanFragment), typeof(StartSelectWearablesFragment));
+        }
+
+        [Fact]
+        public async Task AnActivityDetailShowsItsInformationSplitsAndInsightTabs()
+        {
+            var id = DataContext.Instance.CreateFitnessActivity(new BravoLia.Commons.Models.FitnessActivity { FitnessActivityTypeId = (short)FitnessActivityType.TYPEID_RUNNING, StartDate = DateTime.Today, TotalDistance = 5000, TotalSeconds = 1800 });
+
+            await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<FitnessActivityViewModel, Guid>(id);
+
+            var detail = Assert.IsType<BravoLia.Runner.Android.Activities.FitnessActivity>(Top);
+            AssertPages(detail.FindViewById<ViewPager>(Resource.Id.viewpager_fitnessActivityDetail), typeof(FitnessActivityDashboardFragment), typeof(FitnessActivitySplitsFragment), typeof(FitnessActivityInsightFragment));
+        }
+
+        /// <summary>Each page of the pager, as swiping to it makes it: its fragment, created with its layout and view model.</summary>
+        private static void AssertPages(ViewPager pager, params Type[] fragmentTypes)
+        {
+            Assert.Equal(fragmentTypes.Length, pager.Adapter.Count);
+            for (var i = 0; i < fragmentTypes.Length; i++)
+            {
+                var page = Assert.IsAssignableFrom<MvxFragment>(pager.Adapter.InstantiateItem(pager, i));
+                Assert.IsType(fragmentTypes[i], page);
+                Assert.NotNull(page.View);
+                Assert.NotNull(page.ViewModel);
+            }
         }
     }
 }
