@@ -11,11 +11,13 @@ using BravoLia.Runner.Android;
 using BravoLia.Runner.Android.Activities;
 using BravoLia.Runner.Android.Activities.IntervalTraining;
 using BravoLia.Runner.Android.Activities.Settings;
+using BravoLia.Runner.Android.Activities.TrainingPlans;
 using BravoLia.Runner.Android.Fragments;
 using BravoLia.Runner.Commons.Models.Database;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Runner.Commons.ViewModels.IntervalTrainings;
 using BravoLia.Runner.Commons.ViewModels.Settings;
+using BravoLia.Runner.Commons.ViewModels.TrainingPlans;
 using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android;
@@ -76,6 +78,22 @@ namespace BravoLia.Runner.Tests
         [InlineData(typeof(SelectActivityEditViewModel), typeof(SelectActivityEdit))]
         [InlineData(typeof(SelectPlanEditViewModel), typeof(SelectPlanEdit))]
         [InlineData(typeof(AudioSettingsViewModel), typeof(AudioSettingsActivity))]
+        [InlineData(typeof(ChangePasswordViewModel), typeof(ChangePasswordActivity))]
+        [InlineData(typeof(DeviceSettingsViewModel), typeof(DeviceSettingsActivity))]
+        [InlineData(typeof(MusicSettingsViewModel), typeof(MusicSettingsActivity))]
+        [InlineData(typeof(AccessoriesSettingsViewModel), typeof(WearablesSettingsActivity))]
+        [InlineData(typeof(ShareSettingsViewModel), typeof(ShareSettingsActivity))]
+        [InlineData(typeof(ShareFacebookSettingsViewModel), typeof(FacebookShareSettingsActivity))]
+        [InlineData(typeof(ShareRunkeeperSettingsViewModel), typeof(RunkeeperShareSettingsActivity))]
+        [InlineData(typeof(ShareSensoriaSettingsViewModel), typeof(SensoriaShareSettingsActivity))]
+        [InlineData(typeof(ShareSmashrunSettingsViewModel), typeof(SmashrunShareSettingsActivity))]
+        [InlineData(typeof(ShareStravaSettingsViewModel), typeof(StravaShareSettingsActivity))]
+        [InlineData(typeof(ShareTwitterSettingsViewModel), typeof(TwitterShareSettingsActivity))]
+        [InlineData(typeof(UserSettingsViewModel), typeof(UserSettingsActivity))]
+        [InlineData(typeof(TrainingPlanListViewModel), typeof(TrainingPlanListActivity))]
+        [InlineData(typeof(ShareFitnessActivityViewModel), typeof(ShareActivity))]
+        [InlineData(typeof(ShareFitnessActivityIspirationalImageViewModel), typeof(ShareActivityIspirationalImage))]
+        [InlineData(typeof(ShareFitnessActivityMediaFileViewModel), typeof(ShareActivityMediaFile))]
         public async Task NavigatingShowsTheViewItsAttributeNamesWithThatViewModel(Type viewModelType, Type viewType)
         {
             Assert.True(await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate(viewModelType));
