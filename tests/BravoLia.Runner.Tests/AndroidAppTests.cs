@@ -105,6 +105,20 @@ namespace BravoLia.Runner.Tests
         }
 
         [Fact]
+        public async Task BackClosesTheScreenAndBringsBackTheOneBelow()
+        {
+            await Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync();
+            var main = Top;
+            await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<MusicSettingsViewModel>();
+            var music = Assert.IsType<MusicSettingsActivity>(Top);
+
+            music.OnBackPressed();
+
+            Assert.True(music.IsFinishing);
+            Assert.Same(main, Top);
+        }
+
+        [Fact]
         public async Task TappingAnIntervalTrainingRowOpensItsEditor()
         {
             await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<IntervalTrainingListViewModel>();
