@@ -58,6 +58,8 @@ namespace AndroidX.Fragment.App
 
         internal FragmentManager(FragmentActivity activity) { _activity = activity; }
 
+        public IList<Fragment> Fragments => _added.AsReadOnly();
+
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
 
         public Fragment FindFragmentByTag(string tag) => _added.FindLast(f => f.Tag == tag);
