@@ -1,0 +1,92 @@
+// Stand-in for the Android host (the system that launches an installed app; there is no Android here). It does
+// Android's part of a launch and no more: it creates the application class the app marks [Application] and calls
+// its OnCreate, then starts the activity marked MainLauncher through the stand-in lifecycle; the app does the rest.
+// Once the screen has settled it prints what is on it: the activity, its fragments and the Forms page's texts and values.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Runtime;
+using AndroidX.Fragment.App;
+using MvvmCross;
+using MvvmCross.Platforms.Android;
+using MvvmCross.Platforms.Android.Views;
+using Xamarin.Forms;
+using Application = global::Android.App.Application;
+using Xamarin.Forms.Platform.Android;
+
+namespace BravoLia.Runner.Android.Host
+{
+    public static class Program
+    {
+        public static async Task Main()
+        {
+            Launch();
+            foreach (var line in await Screen())
+                Console.WriteLine(line);
+        }
+
+        /// <summary>Android's part of a launch, as the app's manifest attributes name the classes; the app's documents folder exists.</summary>
+        public static void Launch()
+        {
+            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
+            var types = typeof(MainApplication).Assembly.GetTypes();
+            var application = (Application)Activator.CreateInstance(types.Single(t => t.IsDefined(typeof(ApplicationAttribute))), IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+            Application.Context = application;
+            application.OnCreate();
+            var launcher = (Activity)Activator.CreateInstance(types.Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true));
+            launcher.PerformCreate(null);
+        }
+
+        /// <summary>What the screen shows, once two looks a second apart see the same.</summary>
+        public static async Task<List<string>> Screen()
+        {
+            List<string> last = null, now = Describe();
+            for (var wait = 0; wait < 30 && (last == null || !now.SequenceEqual(last)); wait++)
+            {
+                await Task.Delay(1000);
+                (last, now) = (now, Describe());
+            }
+            return now;
+        }
+
+        static List<string> Describe()
+        {
+            var activity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
+            var lines = new List<string> { "activity " + Name(activity) };
+            foreach (var fragment in (activity as FragmentActivity)?.SupportFragmentManager.Fragments ?? new List<Fragment>())
+            {
+                lines.Add("  fragment " + Name(fragment));
+                if (fragment is PageFragment page)
+                    Describe(page.Page, "    ", lines);
+            }
+            return lines;
+        }
+
+        static string Name(object view) => view.GetType().Name + ((view as IMvxAndroidView)?.ViewModel is object viewModel ? " (" + viewModel.GetType().Name + ")" : "");
+
+        /// <summary>The visible elements' texts, and each chart's points, in the page's order.</summary>
+        static void Describe(Element element, string indent, List<string> lines)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return;
+            var text = element switch
+            {
+                Page page => page.GetType().Name + " (" + page.BindingContext?.GetType().Name + ")",
+                Label label => label.Text,
+                Button button => "[" + button.Text + "]",
+                Syncfusion.SfChart.XForms.SfChart chart => string.Join(", ", chart.Series.SelectMany(s => ((IEnumerable)s.ItemsSource ?? new object[0]).Cast<object>().Select(p => Value(p, s.XBindingPath) + " " + Value(p, s.YBindingPath)))),
+                _ => null,
+            };
+            if (!string.IsNullOrEmpty(text))
+                lines.Add(indent + text);
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                Describe(child, indent + (text == null ? "" : "  "), lines);
+        }
+
+        static string Value(object point, string path) => point.GetType().GetProperty(path)?.GetValue(point) switch { double number => number.ToString("0.##"), var value => value?.ToString() };
+    }
+}
