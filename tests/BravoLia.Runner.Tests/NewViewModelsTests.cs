@@ -16,20 +16,18 @@ using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.Presenters;
 using Xunit;
+using Host = Android.Host.Device;
 
 namespace BravoLia.Runner.Tests
 {
     /// <summary>
     /// The view models that navigation names (home, onboarding, premium, profile, plan choice, activity detail,
     /// share hub), reached as the program reaches them: App.Initialize, the replacement's navigation shown on a
-    /// TestPresenter, the real 007 classes; the device's GPS, battery, store and photo picker are the doubles below.
+    /// TestPresenter, the real 007 classes and 004's services as Setup registers them, on the device stand-in.
     /// </summary>
     public class NewViewModelsTests
     {
         private readonly TestPresenter _screen = new TestPresenter();
-        private readonly TestGps _gps = new TestGps();
-        private readonly TestBattery _battery = new TestBattery();
-        private readonly TestMarketplace _store = new TestMarketplace();
         private readonly TestMediaManager _media = new TestMediaManager();
         private readonly IMvxNavigationService _navigation;
 
@@ -37,10 +35,6 @@ namespace BravoLia.Runner.Tests
         {
             TestApp.Start();
             Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(_screen);
-            Mvx.IoCProvider.RegisterSingleton<IUserInteraction>(new TestUserInteraction());
-            Mvx.IoCProvider.RegisterSingleton<IGps>(_gps);
-            Mvx.IoCProvider.RegisterSingleton<IBatteryManager>(_battery);
-            Mvx.IoCProvider.RegisterSingleton<IMarketplace>(_store);
             Mvx.IoCProvider.RegisterSingleton<IMediaManager>(_media);
             new App().Initialize();
             UserManager.Instance.User.Units = (int)UnitType.UnitsTypeEnum.UNIT_EUROPE;
@@ -89,12 +83,16 @@ namespace BravoLia.Runner.Tests
         [InlineData(true, true, "")]
         public async Task TheHomePageWarnsOfWhatCanStopTheRecording(bool locationAllowed, bool batterySpared, string warning)
         {
-            _gps.Allowed = locationAllowed;
-            _battery.IsIgnoringBatteryOptimizations = batterySpared;
+            if (locationAllowed)
+                Host.GrantedPermissions.UnionWith(new[] { global::Android.Manifest.Permission.AccessFineLocation, global::Android.Manifest.Permission.AccessBackgroundLocation });
+            if (batterySpared)
+                Host.IgnoringBatteryOptimizations.Add(TestApp.Launched.Activity.PackageName);
             await _navigation.Navigate<MainPageViewModel>();
             var home = _screen.Top<MainPageViewModel>();
 
             home.RefreshGPSandBatteryMessageCommand.Execute();
+            Host.GrantedPermissions.Clear();
+            Host.IgnoringBatteryOptimizations.Clear();
 
             Assert.Equal(warning, home.GPSandBatteryMessage);
             Assert.Equal(warning != "", home.ShowGPSandBatteryMessage);
@@ -113,7 +111,7 @@ namespace BravoLia.Runner.Tests
             onboarding.NextCommand.Execute();
 
             Assert.IsType<MainViewModel>(_screen.Shown.Last());
-            Assert.Equal(TestApp.Device.CurrentMajorVersion, LocalSettings.Instance.OnboardingShown);
+            Assert.Equal(Mvx.IoCProvider.Resolve<IDeviceInformation>().CurrentMajorVersion, LocalSettings.Instance.OnboardingShown);
             Assert.False(main.Onboarding());
         }
 
@@ -128,14 +126,12 @@ namespace BravoLia.Runner.Tests
                 _screen.Top<MarketingViewModel>().PurchaseCommand.Execute();
                 var premium = _screen.Top<PremiumViewModel>();
 
-                Assert.Equal(1, _store.Purchases);
-                Assert.Equal("9.99 € a year, renewed every year until you cancel it.", premium.BillingInfo);
+                Assert.Equal("€9.99 a year, renewed every year until you cancel it.", premium.BillingInfo);
                 Assert.False(premium.IsPremium);
                 Assert.False(UserManager.Instance.User.IsPremium);
                 Assert.False(premium.IsLoading);
 
                 premium.BuyCommand.Execute();
-                Assert.Equal(2, _store.Purchases);
                 Assert.False(premium.IsPremium);
             }
             finally
@@ -228,46 +224,6 @@ namespace BravoLia.Runner.Tests
             Assert.Equal("5.00Km", photo.Distance);
             File.Delete(photo.PhotoPath);
         }
-    }
-
-    public class TestGps : IGps
-    {
-        public bool Allowed { get; set; } = true;
-        public bool IsGpsSupported() { return Allowed; }
-        public void AcquireGpsConsent() { }
-        public bool IsBarometerSupported() { return false; }
-        public bool Start() { return true; }
-        public bool Stop() { return true; }
-        public bool UpdatePosition() { return false; }
-        public void ClearCache() { }
-        public GpsPosition GetLastPosition() { return null; }
-        public GpsPosition GetCurrentGPSPosition() { return null; }
-        public double? GetLastAltitude() { return null; }
-        public double GetLastDistance() { return 0; }
-        public double GetLastTimeinterval() { return 0; }
-        public List<GpsPosition> GpsLocations { get; } = new List<GpsPosition>();
-    }
-
-    public class TestBattery : IBatteryManager
-    {
-        public bool IsInteractive { get; set; } = true;
-        public bool IsIgnoringBatteryOptimizations { get; set; } = true;
-    }
-
-    /// <summary>The store of an unpaid device: every purchase is cancelled, and no receipt exists.</summary>
-    public class TestMarketplace : IMarketplace
-    {
-        public int Purchases { get; private set; }
-        public Task<bool> Connect() { return Task.FromResult(true); }
-        public Task<bool> Disconnect() { return Task.FromResult(true); }
-        public Task<string> Buy1Year(string username, Guid userid)
-        {
-            Purchases++;
-            return Task.FromResult("");
-        }
-        public Task<string> GetRecipt1Year() { return Task.FromResult(""); }
-        public Task<bool> Fulfill1Year(string receipt) { return Task.FromResult(false); }
-        public Task<string> GetProductPrice() { return Task.FromResult("9.99 €"); }
     }
 
     /// <summary>A library holding one photo.</summary>

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Security.Cryptography;
 using BravoLia.Commons.Abstractions;
 using BravoLia.Commons.ExternalProviders.Twitter.Helpers;
 using BravoLia.Commons.Models;
 using BravoLia.Commons.Models.TypeLists;
+using MvvmCross;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -16,15 +16,8 @@ namespace BravoLia.Runner.Tests
 {
     public class ProvidersTests
     {
-        /// <summary>The platform's HMAC-SHA1 (004 CryptographySecurity does the same on the device).</summary>
-        class HmacSha1 : ICryptographySecurity
-        {
-            public byte[] ComputeHMACSHA1Hash(byte[] compositeKey, byte[] buffer)
-            {
-                using (var hmac = new HMACSHA1(compositeKey))
-                    return hmac.ComputeHash(buffer);
-            }
-        }
+        /// <summary>The device's HMAC-SHA1: 004's CryptographySecurity, as Setup registers it.</summary>
+        static ICryptographySecurity HmacSha1 => Mvx.IoCProvider.Resolve<ICryptographySecurity>();
 
         static FitnessActivityPoint Point(double time, double distance, int type = FitnessActivityPoint.POINTTYPE_GPS, int steps = 0)
         {
@@ -36,7 +29,7 @@ namespace BravoLia.Runner.Tests
         {
             // The signing example of OAuth Core 1.0, Appendix A.
             var header = TwitterUtils.GetAuthorizationHeader("GET", new Uri("http://photos.example.net/photos?file=vacation.jpg&size=original"),
-                "dpf43f3p2l4k3l03", "kd94hf93k423kf44", "nnch734d00sl2jdk", "pfkkdhi9sl3r4s00", "kllo9940pd9333jh", "1191242096", new HmacSha1());
+                "dpf43f3p2l4k3l03", "kd94hf93k423kf44", "nnch734d00sl2jdk", "pfkkdhi9sl3r4s00", "kllo9940pd9333jh", "1191242096", HmacSha1);
 
             Assert.Equal("OAuth oauth_consumer_key=\"dpf43f3p2l4k3l03\", oauth_nonce=\"kllo9940pd9333jh\", " +
                 "oauth_signature=\"tR3%2BTy81lMeYAr%2FFid0kMTYa%2FWM%3D\", oauth_signature_method=\"HMAC-SHA1\", " +
@@ -46,13 +39,13 @@ namespace BravoLia.Runner.Tests
         [Fact]
         public void AccountHeaderSignsTheProfileRequestWithAFreshNonce()
         {
-            var header = TwitterUtils.GetAccountSettingsAuthorizationHeader("token", "secret", new HmacSha1());
+            var header = TwitterUtils.GetAccountSettingsAuthorizationHeader("token", "secret", HmacSha1);
             var fields = header.Substring("OAuth ".Length).Split(", ").ToDictionary(f => f.Split('=')[0], f => f.Split('=')[1].Trim('"'));
 
             var expected = TwitterUtils.GetAuthorizationHeader("GET", TwitterCloudApiUrls.VerifyCredentialsUri,
-                TwitterUtils.ConsumerKey, TwitterUtils.ConsumerSecret, "token", "secret", fields["oauth_nonce"], fields["oauth_timestamp"], new HmacSha1());
+                TwitterUtils.ConsumerKey, TwitterUtils.ConsumerSecret, "token", "secret", fields["oauth_nonce"], fields["oauth_timestamp"], HmacSha1);
             Assert.Equal(expected, header);
-            Assert.NotEqual(header, TwitterUtils.GetAccountSettingsAuthorizationHeader("token", "secret", new HmacSha1()));
+            Assert.NotEqual(header, TwitterUtils.GetAccountSettingsAuthorizationHeader("token", "secret", HmacSha1));
         }
 
         [Theory]

@@ -38,7 +38,8 @@ namespace BravoLia.Runner.Tests
         [Fact]
         public void ANonEnglishDisplayLanguageFallsBackToEnglish()
         {
-            TestApp.Device.DeviceLanguage = "it";
+            var locale = Java.Util.Locale.Default;
+            Java.Util.Locale.Default = new Java.Util.Locale("it");
             Mvx.IoCProvider.RegisterSingleton<ILanguageManager>(new LanguageManager());
             try
             {
@@ -50,7 +51,7 @@ namespace BravoLia.Runner.Tests
             }
             finally
             {
-                TestApp.Device.DeviceLanguage = "en";
+                Java.Util.Locale.Default = locale;
                 Mvx.IoCProvider.RegisterSingleton<ILanguageManager>(new LanguageManager());
             }
         }
@@ -171,7 +172,7 @@ namespace BravoLia.Runner.Tests
             manager.ItsTimeForSpeak(false, false);
 
             Assert.True(await manager.Speak(RunningAudioCueManager.SpeakEvent.SPEAK_SCHEDULED));
-            Assert.Equal(" Time  2 minutes . distance 2.5 kilometers . ", TestApp.Speech.Spoken.Last());
+            Assert.Equal(" Time  2 minutes . distance 2.5 kilometers . ", global::Android.Host.Device.Spoken.Last());
 
             UserManager.Instance.User.Settings.Audio_Cue = false;
             Assert.False(await manager.Speak(RunningAudioCueManager.SpeakEvent.SPEAK_ACTIVITY_STARTED));

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Http;
-using System.Security.Cryptography;
 using System.Threading.Tasks;
 using BravoLia.Commons.Abstractions;
 using BravoLia.Commons.ExternalProviders;
@@ -18,6 +16,7 @@ using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.Presenters;
 using Xunit;
+using Host = Android.Host.Device;
 using RunKeeper = BravoLia.Commons.ExternalProviders.RunKeeper;
 
 namespace BravoLia.Runner.Tests
@@ -27,31 +26,17 @@ namespace BravoLia.Runner.Tests
     /// </summary>
     public class ServerTests : IDisposable
     {
-        class HmacSha1 : ICryptographySecurity
-        {
-            public byte[] ComputeHMACSHA1Hash(byte[] compositeKey, byte[] buffer)
-            {
-                using (var hmac = new HMACSHA1(compositeKey))
-                    return hmac.ComputeHash(buffer);
-            }
-        }
-
         /// <summary>
-        /// The device's sign-in browser: follows the redirects from the start page and, as the device's does, ends on
-        /// the first page whose address starts with the end address; a flow that never gets there ends as if closed.
+        /// Android's part when the app asks for an activity (the sign-in browser of 004's WebAuthenticationBroker): the
+        /// activity the newest intent names is created with it and taken through OnCreate.
         /// </summary>
-        class TestWebAuthenticationBroker : IWebAuthenticationBroker
+        static async Task StartTheActivityAskedFor(int asked)
         {
-            public async Task<string> AuthenticateAsync(Uri startUri, Uri endUri)
-            {
-                using (var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
-                {
-                    var page = startUri;
-                    for (var response = await client.GetAsync(page); response.Headers.Location != null; response = await client.GetAsync(page))
-                        page = new Uri(page, response.Headers.Location);
-                    return page.AbsoluteUri.StartsWith(endUri.AbsoluteUri) ? page.AbsoluteUri : "";
-                }
-            }
+            await Until(() => Host.StartedActivities.Count > asked);
+            var intent = Host.StartedActivities.Last();
+            var activity = (global::Android.App.Activity)Activator.CreateInstance(intent.Component);
+            activity.Intent = intent;
+            activity.PerformCreate(null);
         }
 
         static async Task Until(Func<bool> done)
@@ -201,21 +186,22 @@ namespace BravoLia.Runner.Tests
             TestApp.Cloud.Store.SignInAtProvider("Twitter", "twitter-" + Guid.NewGuid().ToString("N"));
             var screen = new TestPresenter();
             Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(screen);
-            Mvx.IoCProvider.RegisterSingleton<IUserInteraction>(new TestUserInteraction());
-            Mvx.IoCProvider.RegisterSingleton<IWebAuthenticationBroker>(new TestWebAuthenticationBroker());
-            Mvx.IoCProvider.RegisterSingleton<ICryptographySecurity>(new HmacSha1());
             new App().Initialize();
             var navigation = Mvx.IoCProvider.Resolve<IMvxNavigationService>();
 
             await navigation.Navigate<ShareSettingsViewModel>();
             var settings = screen.Top<ShareSettingsViewModel>();
+            var asked = Host.StartedActivities.Count;
             settings.SocialClickCommand.Execute(settings.SocialProviders.Single(p => p.Integer1 == 1));
+            await StartTheActivityAskedFor(asked);
             await Until(() => screen.Shown.Last() is ShareTwitterSettingsViewModel);
             Assert.True(UserManager.Instance.TwitterIsConnected);
 
             UserManager.Instance.Disconnect();
             await navigation.Navigate<LoginViewModel, SignInParameters>(new SignInParameters());
+            asked = Host.StartedActivities.Count;
             screen.Top<LoginViewModel>().SignInTwitterCommand.Execute();
+            await StartTheActivityAskedFor(asked);
             await Until(() => !screen.Shown.OfType<LoginViewModel>().Any());
             Assert.Equal(email, UserManager.Instance.User.Email);
         }
@@ -241,7 +227,7 @@ namespace BravoLia.Runner.Tests
                 case "Strava": profile = await new BravoLia.Commons.ExternalProviders.Strava.Client { authorizationToken = token }.LoadProfile(); break;
                 case "Twitter":
                     var secret = TestApp.Cloud.Store.ProviderAccountByKey("Twitter", key).AccessTokenSecret;
-                    var header = BravoLia.Commons.ExternalProviders.Twitter.Helpers.Utils.GetAccountSettingsAuthorizationHeader(token, secret, new HmacSha1());
+                    var header = BravoLia.Commons.ExternalProviders.Twitter.Helpers.Utils.GetAccountSettingsAuthorizationHeader(token, secret, Mvx.IoCProvider.Resolve<ICryptographySecurity>());
                     profile = await new BravoLia.Commons.ExternalProviders.Twitter.Client { authorizationToken = header }.LoadProfile();
                     break;
                 default: profile = await new BravoLia.Commons.ExternalProviders.Facebook.Client { authorizationToken = token }.LoadProfile(); break;

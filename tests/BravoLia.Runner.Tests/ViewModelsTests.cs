@@ -17,19 +17,17 @@ namespace BravoLia.Runner.Tests
 {
     /// <summary>
     /// The view models as the program joins them: the real App.Initialize, the MvvmCross replacement's navigation
-    /// (shown on a TestPresenter), the real 007 classes, and the device's dialogs as TestUserInteraction.
+    /// (shown on a TestPresenter), the real 007 classes, and 004's dialogs on the device stand-in.
     /// </summary>
     public class ViewModelsTests
     {
         private readonly TestPresenter _screen = new TestPresenter();
-        private readonly TestUserInteraction _dialogs = new TestUserInteraction();
         private readonly IMvxNavigationService _navigation;
 
         public ViewModelsTests()
         {
             TestApp.Start();
             Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(_screen);
-            Mvx.IoCProvider.RegisterSingleton<IUserInteraction>(_dialogs);
             new App().Initialize();
             UserManager.Instance.User.Units = (int)UnitType.UnitsTypeEnum.UNIT_EUROPE;
             _navigation = Mvx.IoCProvider.Resolve<IMvxNavigationService>();
@@ -117,7 +115,7 @@ namespace BravoLia.Runner.Tests
 
             editor.SaveIntervalTrainingCommand.Execute();
 
-            Assert.Equal("Please enter a name and at least one segment.", _dialogs.Messages.Last());
+            Assert.Equal("Please enter a name and at least one segment.", ((global::Android.App.AlertDialog)global::Android.Host.Device.Dialogs.Last()).Message);
             Assert.Equal(count, UserManager.Instance.MyInternvalTrainings.Count);
         }
 

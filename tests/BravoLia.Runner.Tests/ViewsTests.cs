@@ -36,8 +36,6 @@ namespace BravoLia.Runner.Tests
         {
             TestApp.Start();
             Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(_screen);
-            Mvx.IoCProvider.RegisterSingleton<IUserInteraction>(new TestUserInteraction());
-            Mvx.IoCProvider.RegisterSingleton<IMarketplace>(new TestMarketplace());
             new App().Initialize();
             UserManager.Instance.User.Units = (int)UnitType.UnitsTypeEnum.UNIT_EUROPE;
             _navigation = Mvx.IoCProvider.Resolve<IMvxNavigationService>();
@@ -115,7 +113,7 @@ namespace BravoLia.Runner.Tests
         {
             var (page, _) = await Show<MainAboutView, MainAboutViewModel>();
 
-            Assert.Contains(TestApp.Device.CurrentApplicationVersion, Texts(page));
+            Assert.Contains(Mvx.IoCProvider.Resolve<IDeviceInformation>().CurrentApplicationVersion, Texts(page));
         }
 
         [Fact]

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using BravoLia.Commons.Models;
+using BravoLia.Commons.Models.TypeLists;
+using BravoLia.Runner.Android.Host;
+using BravoLia.Runner.Commons.Models.CloudSync;
+using BravoLia.Runner.Commons.Models.Database;
+using BravoLia.Runner.Commons.Models.Proxies;
+using MvvmCross;
+using MvvmCross.Platforms.Android.Presenters;
+using MvvmCross.Presenters;
+using Xunit;
+
+namespace BravoLia.Runner.Tests
+{
+    /// <summary>
+    /// The app started as the host example (stubs/BravoLia.Runner.Android.Host) starts it, and its screen as the
+    /// example prints it.
+    /// </summary>
+    public class StartTests : IDisposable
+    {
+        public StartTests()
+        {
+            Mvx.IoCProvider.RegisterSingleton(TestApp.Launched);
+            Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(Mvx.IoCProvider.Resolve<IMvxAndroidViewPresenter>());
+            UserManager.Instance.Disconnect();
+            DataContext.Instance.ResetDb();
+        }
+
+        public void Dispose()
+        {
+            UserManager.Instance.Disconnect();
+            TestApp.RegisterServices();
+        }
+
+        private static async Task<List<string>> Start()
+        {
+            Program.Launch();
+            return (await Program.Screen()).Select(line => line.Trim()).ToList();
+        }
+
+        /// <summary>The summary rows' values: distance, activities and calories of this month, this year and all time.</summary>
+        private static IEnumerable<string> Summaries(List<string> screen)
+        {
+            return new[] { "This month", "This year", "All time" }.SelectMany(row => new[] { screen[screen.IndexOf(row) - 1], screen[screen.IndexOf(row) + 1] });
+        }
+
+        [Fact]
+        public async Task ANewInstallStartsOnTheHomePage()
+        {
+            var screen = await Start();
+
+            Assert.Equal(new[] { "activity MainActivity (MainViewModel)", "fragment HamburgerMenuFragment (HamburgerMenuViewModel)", "fragment MainPageFragment (MainPageViewModel)", "fragment PageFragment", "MainPageView (MainPageViewModel)" }, screen.Take(5));
+            Assert.Contains("Quick start", screen);
+            Assert.Equal(new[] { "0.00 Km", "0", "0.00 Km", "0", "0.00 Km", "0" }, Summaries(screen));
+        }
+
+        [Fact]
+        public async Task AUserSignedInOnTheServerSeesTheirActivitySummary()
+        {
+            var email = "runner-" + Guid.NewGuid().ToString("N") + "@example.org";
+            Assert.True(await Proxy.RegisterUserViaApp(email, "Ada", "Runner", new DateTime(1990, 5, 1), "", "en-US", email, "password-1"));
+            Assert.True(await Proxy.Authenticate(email, "password-1"));
+            Assert.NotNull(await UserManager.Instance.RefreshUserInfo());
+            DataContext.Instance.CreateFitnessActivity(new FitnessActivity { Id = Guid.NewGuid(), FitnessActivityTypeId = FitnessActivityType.TYPEID_RUNNING, StartDate = DateTimeOffset.Now, TotalSeconds = 1800, TotalDistance = 5000, CreatedDateTime = DateTime.UtcNow, LastModifiedDateTime = DateTime.UtcNow });
+            BackgroundSyncManager.Instance.Push(new RequestSyncActivity());
+            Assert.True(await BackgroundSyncManager.Instance.Execute());
+            // The activity is the server's: the device's database starts empty and the sync brings it down.
+            DataContext.Instance.ResetDb();
+            BackgroundSyncManager.Instance.Push(new RequestSyncActivity());
+            Assert.True(await BackgroundSyncManager.Instance.Execute());
+
+            var screen = await Start();
+
+            Assert.Equal("MainPageView (MainPageViewModel)", screen[4]);
+            Assert.Equal(new[] { "5.00 Km", "1", "5.00 Km", "1", "5.00 Km", "1" }, Summaries(screen));
+        }
+    }
+}
