@@ -1,5 +1,6 @@
 // Stand-in for Xam.Plugin.Media (Plugin.Media, .Abstractions, .Utils) and Plugin.Permissions: this device has no
-// camera and no photo picker, so nothing is taken or picked.
+// camera; its photo library is fed by a host or test (CrossMedia.Current.Library), and a pick answers the newest photo.
+using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 
@@ -15,10 +16,13 @@ namespace Plugin.Media.Abstractions
         public MediaPickerModalPresentationStyle ModalPresentationStyle { get; set; }
     }
 
-    // No photo is ever taken or picked here, so no media file exists.
-    public abstract class MediaFile
+    public class MediaFile
     {
-        public abstract Stream GetStream();
+        private readonly byte[] _photo;
+
+        internal MediaFile(byte[] photo) { _photo = photo; }
+
+        public Stream GetStream() => new MemoryStream(_photo, false);
     }
 }
 
@@ -36,13 +40,18 @@ namespace Plugin.Media
     {
         public static CrossMedia Current { get; } = new CrossMedia();
 
+        /// <summary>The host's hook: the photos in the device's library, newest last.</summary>
+        public List<byte[]> Library { get; } = new List<byte[]>();
+
         public bool IsCameraAvailable => false;
         public bool IsTakePhotoSupported => false;
-        public bool IsPickPhotoSupported => false;
+        public bool IsPickPhotoSupported => Library.Count > 0;
 
         public Task<bool> Initialize() => Task.FromResult(true);
 
-        public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null) => Task.FromResult<MediaFile>(null);
+        /// <summary>The newest photo of the library, or null (as a cancelled pick) when it has none.</summary>
+        public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null) =>
+            Task.FromResult(Library.Count > 0 ? new MediaFile(Library[Library.Count - 1]) : null);
     }
 }
 
