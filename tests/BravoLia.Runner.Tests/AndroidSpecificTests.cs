@@ -6,7 +6,6 @@ using Android.Hardware;
 using Android.Locations;
 using BravoLia.Commons.Models;
 using BravoLia.Commons.Models.TypeLists;
-using BravoLia.Runner.Android.Specific;
 using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models.Database;
 using MvvmCross;
@@ -17,7 +16,7 @@ using Host = Android.Host.Device;
 namespace BravoLia.Runner.Tests
 {
     /// <summary>
-    /// 004's platform services (and 005's heart-rate monitor) on the Android stand-in, made as 003's Setup makes them,
+    /// 004's platform services (and 005's heart-rate monitor) on the Android stand-in, as 003's Setup registers them,
     /// with the device fed and observed through the stand-in's hook.
     /// </summary>
     public class AndroidSpecificTests
@@ -73,7 +72,8 @@ namespace BravoLia.Runner.Tests
         public void GpsCachesAccurateFixesThatMovedAndTakesTheAltitudeFromThePressureSensor()
         {
             Host.EnabledProviders.Add("gps");
-            IGps gps = new Gps();
+            var gps = Mvx.IoCProvider.Resolve<IGps>();
+            gps.ClearCache();
             Assert.True(gps.Start());
 
             Fix(45, 5);
@@ -112,7 +112,7 @@ namespace BravoLia.Runner.Tests
         [Fact]
         public async Task Text2SpeechHandsTheTextsToTheEngineInOrderAndChimesWhenAsked()
         {
-            IText2Speech speech = new Text2Speech();
+            var speech = Mvx.IoCProvider.Resolve<IText2Speech>();
             var (spoken, sounds) = (Host.Spoken.Count, Host.Sounds.Count);
 
             await speech.Speak(false, "Time 5 minutes");
@@ -130,8 +130,7 @@ namespace BravoLia.Runner.Tests
             var battery = new GattCharacteristic(Guid.Parse("0000180f-0000-1000-8000-00805f9b34fb"), Guid.Parse("00002a19-0000-1000-8000-00805f9b34fb")) { Value = new byte[] { 87 } };
             var device = new Device("HRM " + Guid.NewGuid(), heartRate, battery);
             CrossBleAdapter.Current.Feed(device);
-            IBLEEnumerator ble = new BLEEnumeratorAndroid2();
-            var monitor = ble.GetHeartRate(device.Name);
+            var monitor = Mvx.IoCProvider.Resolve<IBLEEnumerator>().GetHeartRate(device.Name);
 
             Assert.True(monitor.Start());
             Assert.True(device.IsConnected);
