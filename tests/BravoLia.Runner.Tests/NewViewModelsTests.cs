@@ -28,14 +28,12 @@ namespace BravoLia.Runner.Tests
     public class NewViewModelsTests
     {
         private readonly TestPresenter _screen = new TestPresenter();
-        private readonly TestMediaManager _media = new TestMediaManager();
         private readonly IMvxNavigationService _navigation;
 
         public NewViewModelsTests()
         {
             TestApp.Start();
             Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(_screen);
-            Mvx.IoCProvider.RegisterSingleton<IMediaManager>(_media);
             new App().Initialize();
             UserManager.Instance.User.Units = (int)UnitType.UnitsTypeEnum.UNIT_EUROPE;
             UserManager.Instance.User.IsPremium = false;
@@ -215,26 +213,17 @@ namespace BravoLia.Runner.Tests
             hub.ShareCustomImageCommand.Execute();
             Assert.Equal("5.00Km", _screen.Top<ShareFitnessActivityCustomViewModel>().Distance);
 
+            var jpeg = new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 };
+            Plugin.Media.CrossMedia.Current.Library.Add(jpeg);
             hub.PickPhotoCommand.Execute();
             for (var wait = 0; wait < 50 && !(_screen.Shown.Last() is ShareFitnessActivityMediaFileViewModel); wait++)
                 await Task.Delay(100);
             var photo = _screen.Top<ShareFitnessActivityMediaFileViewModel>();
+            Plugin.Media.CrossMedia.Current.Library.Remove(jpeg);
             Assert.True(selected);
-            Assert.Equal(_media.Photo, File.ReadAllBytes(photo.PhotoPath));
+            Assert.Equal(jpeg, File.ReadAllBytes(photo.PhotoPath));
             Assert.Equal("5.00Km", photo.Distance);
             File.Delete(photo.PhotoPath);
         }
-    }
-
-    /// <summary>A library holding one photo.</summary>
-    public class TestMediaManager : IMediaManager
-    {
-        public byte[] Photo { get; } = { 0xFF, 0xD8, 0xFF, 0xD9 };
-        public Task<bool> Initialize() { return Task.FromResult(true); }
-        public bool IsCameraAvailable => false;
-        public bool IsTakePhotoSupported => false;
-        public bool IsPickPhotoSupported => true;
-        public Task<Stream> PickPhotoAsync() { return Task.FromResult<Stream>(new MemoryStream(Photo)); }
-        public void OnRequestPermissionsResult(int requestCode, string[] permissions, object grantResults) { }
     }
 }
