@@ -15,8 +15,8 @@ using MvvmCross;
 using MvvmCross.Platforms.Android;
 using MvvmCross.Platforms.Android.Views;
 using Xamarin.Forms;
-using Application = global::Android.App.Application;
 using Xamarin.Forms.Platform.Android;
+using Application = Android.App.Application;
 
 namespace BravoLia.Runner.Android.Host
 {

@@ -23,7 +23,6 @@ namespace BravoLia.Runner.Tests
     {
         public StartTests()
         {
-            Mvx.IoCProvider.RegisterSingleton(TestApp.Launched);
             Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(Mvx.IoCProvider.Resolve<IMvxAndroidViewPresenter>());
             UserManager.Instance.Disconnect();
             DataContext.Instance.ResetDb();
@@ -32,7 +31,6 @@ namespace BravoLia.Runner.Tests
         public void Dispose()
         {
             UserManager.Instance.Disconnect();
-            TestApp.RegisterServices();
         }
 
         private static async Task<List<string>> Start()
