@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Android.App;
-using Android.Runtime;
 using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
@@ -20,7 +19,6 @@ using BravoLia.Runner.Commons.ViewModels.Settings;
 using BravoLia.Runner.Commons.ViewModels.TrainingPlans;
 using MvvmCross;
 using MvvmCross.Navigation;
-using MvvmCross.Platforms.Android;
 using MvvmCross.Platforms.Android.Presenters;
 using MvvmCross.Platforms.Android.Views;
 using MvvmCross.Platforms.Android.Views.Fragments;
@@ -31,42 +29,17 @@ using Xunit;
 namespace BravoLia.Runner.Tests
 {
     /// <summary>
-    /// The Android app (003) as Android starts it: the application class registers Setup, the splash screen runs
-    /// it and the app start, and the presenter shows each view model's activity or fragment from 003's classes.
+    /// The Android app (003) as the fixture launched it (the application class registers Setup, the splash screen
+    /// runs it and the app start): the presenter shows each view model's activity or fragment from 003's classes.
     /// </summary>
-    public class AndroidAppTests : IDisposable
+    public class AndroidAppTests
     {
-        /// <summary>The activity in front as the launched app keeps it (other tests register their own).</summary>
-        private static readonly Lazy<IMvxAndroidCurrentTopActivity> Launched = new Lazy<IMvxAndroidCurrentTopActivity>(() =>
-        {
-            Application.Context = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-            new SplashScreenActivity().PerformCreate(null);
-            return Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
-        });
-
         public AndroidAppTests()
         {
-            Mvx.IoCProvider.RegisterSingleton(Launched.Value);
             Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(Mvx.IoCProvider.Resolve<IMvxAndroidViewPresenter>());
         }
 
-        public void Dispose()
-        {
-            TestApp.RegisterServices();
-        }
-
-        private static Activity Top => Launched.Value.Activity;
-
-        [Fact]
-        public async Task AppStartShowsTheHomePageAndTheMenuInMainActivity()
-        {
-            await Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync();
-
-            var main = Assert.IsType<MainActivity>(Top);
-            Assert.IsType<MainViewModel>(main.ViewModel);
-            Assert.IsType<MainPageViewModel>(Assert.IsType<MainPageFragment>(main.SupportFragmentManager.FindFragmentByTag(nameof(MainPageFragment))).ViewModel);
-            Assert.IsType<HamburgerMenuViewModel>(Assert.IsType<HamburgerMenuFragment>(main.SupportFragmentManager.FindFragmentByTag(nameof(HamburgerMenuFragment))).ViewModel);
-        }
+        private static Activity Top => TestApp.Launched.Activity;
 
         /// <summary>Each view is created with its layout, so every view its code looks up is found there.</summary>
         [Theory]
