@@ -62,16 +62,8 @@ namespace BravoLia.Runner.Tests
                 BravoLia.Runner.Android.Host.Program.Launch();
                 BravoLia.Runner.Android.Host.Program.Screen().GetAwaiter().GetResult();
                 Launched = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
-
-                RegisterServices();
                 _started = true;
             }
-        }
-
-        /// <summary>The launched app's activity in front again, after a test that registered its own.</summary>
-        public static void RegisterServices()
-        {
-            Mvx.IoCProvider.RegisterSingleton(Launched);
         }
     }
 }
