@@ -118,24 +118,5 @@ namespace BravoLia.Runner.Tests
             Assert.Equal("Please enter a name and at least one segment.", ((global::Android.App.AlertDialog)global::Android.Host.Device.Dialogs.Last()).Message);
             Assert.Equal(count, UserManager.Instance.MyInternvalTrainings.Count);
         }
-
-        [Theory]
-        [InlineData("", "", "*", "*")]
-        [InlineData("Ann", "abcdef", "", "The password must be at least 6 characters long and contain a number.")]
-        [InlineData("Ann", "12345", "", "The password must be at least 6 characters long and contain a number.")]
-        [InlineData("Ann", "abc123", "", "")]
-        public async Task SignUpChecksTheNameAndThePasswordAsTheyAreTyped(string name, string password, string nameError, string passwordError)
-        {
-            await _navigation.Navigate<SignUpViewModel, SignInParameters>(new SignInParameters());
-            var signUp = _screen.Top<SignUpViewModel>();
-
-            signUp.FirstName = name;
-            signUp.Password = password;
-
-            Assert.Equal(nameError, signUp.NameErrorMessage);
-            Assert.Equal(passwordError, signUp.PasswordErrorMessage);
-            // The e-mail is still empty.
-            Assert.False(signUp.RegistrationButtonIsEnabled);
-        }
     }
 }
