@@ -1,5 +1,5 @@
-// Stand-in for the app's cloud API: the routes under /v1.0/FitnessActivities/, /v1.0/TrainingPlans/,
-// /v1.0/LiveTracking/ and the provider action routes (/v1.0/FacebookActions/, TwitterActions/,
+// Stand-in for the app's cloud API: the routes under /v1.0/FitnessActivities/, /v1.0/TrainingPlans/
+// and the provider action routes (/v1.0/FacebookActions/, TwitterActions/,
 // SensoriaActions/, SmashrunActions/, StravaActions/).
 using System;
 using System.Linq;
@@ -98,13 +98,6 @@ namespace BravoLia.Cloud.Server
                 }
             });
 
-            // Live tracking is for premium users; others get the 401 on which the app turns it off.
-            // Nothing here sends messages to a live session, so the list is empty.
-            app.MapPost("/v1.0/LiveTracking", (HttpContext context) => LiveTracking(store, context, Results.Ok()));
-            app.MapPut("/v1.0/LiveTracking", (HttpContext context) => LiveTracking(store, context, Results.Ok()));
-            app.MapDelete("/v1.0/LiveTracking", (HttpContext context) => LiveTracking(store, context, Results.Ok()));
-            app.MapGet("/v1.0/LiveTracking/GetMessages", (HttpContext context) => LiveTracking(store, context, Json.Result(new JArray())));
-
             // Facebook sign-in with the token of the native SDK: 409 when no user has linked that
             // Facebook account, 401 when the token is not one Facebook issued.
             app.MapPost("/v1.0/FacebookActions/Authenticate", async (HttpContext context) =>
@@ -156,15 +149,6 @@ namespace BravoLia.Cloud.Server
             app.MapGet("/v1.0/SmashrunActions/EnsureExchangeToken", (HttpContext context) => LinkedToken(store, context, "Smashrun", false));
             // Strava: a new token replaces the old one, which Strava then refuses.
             app.MapPost("/v1.0/StravaActions/RefreshToken", (HttpContext context) => LinkedToken(store, context, "Strava", true));
-        }
-
-        private static IResult LiveTracking(CloudStore store, HttpContext context, IResult answer)
-        {
-            lock (store.Gate)
-            {
-                var user = Bearer.CloudUser(store, context, out var failure);
-                return failure ?? (user.IsPremium ? answer : Results.StatusCode(StatusCodes.Status401Unauthorized));
-            }
         }
 
         private static IResult LinkedToken(CloudStore store, HttpContext context, string provider, bool renew)

@@ -51,6 +51,7 @@ namespace BravoLia.Cloud.Server
             var app = builder.Build();
             AccountRoutes.Map(app, store);
             ActivityRoutes.Map(app, store);
+            LiveRoutes.Map(app, store);
             ProviderRoutes.Map(app, store);
             return app;
         }

@@ -30,5 +30,9 @@ namespace BravoLia.Cloud.Server
         /// One-time passwords made by Account/CreateOtp and not used yet.
         /// </summary>
         public HashSet<Guid> Otps { get; } = new HashSet<Guid>();
+        /// <summary>
+        /// The live session of the user's last begun run (null before any).
+        /// </summary>
+        public LiveSession Live { get; set; }
     }
 }
