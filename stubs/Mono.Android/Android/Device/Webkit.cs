@@ -29,14 +29,10 @@ namespace Android.Webkit
 
         public WebSettings Settings { get; } = new WebSettings();
 
-        public string Url { get; private set; }
-
         public void SetWebViewClient(WebViewClient client) { this.client = client; }
 
         // Loads in the background, as a web view does.
-        public void LoadUrl(string url) => Loading = Task.Run(() => Browse(url));
-
-        public Task Loading { get; private set; } = Task.CompletedTask;
+        public void LoadUrl(string url) => Task.Run(() => Browse(url));
 
         async Task Browse(string url)
         {
@@ -67,7 +63,6 @@ namespace Android.Webkit
                     url = new Uri(target, response.Headers.Location).AbsoluteUri;
                 }
             }
-            Url = url;
             client.OnPageFinished(this, url);
         }
     }
