@@ -2,12 +2,17 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Views.InputMethods;
+using Android.Widget;
+using BravoLia.Runner.Android;
 using BravoLia.Commons.Models;
 using BravoLia.Runner.Android.Activities;
 using BravoLia.Runner.Android.Activities.Settings;
 using BravoLia.Runner.Android.Fragments;
 using BravoLia.Runner.Android.Host;
+using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models;
+using BravoLia.Runner.Commons.Models.CloudSync;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Runner.Commons.ViewModels.Settings;
@@ -55,24 +60,43 @@ namespace BravoLia.Runner.Tests
         private static async Task<SettingsViewModel> OpenSettings(MainActivity main)
         {
             var menu = Menu(main);
+            var shown = main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment));
             menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "settings"));
-            await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment)) != null);
+            await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment)) is MainSettingsFragment page && page != shown);
             return ((MainSettingsFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment))).ViewModel;
         }
 
         /// <summary>Taps the settings row with the given code and gives the activity it opens.</summary>
         private static async Task<T> Row<T>(SettingsViewModel settings, int code) where T : Activity
         {
-            settings.ClickCommand.Execute(settings.SettingsItems.Single(i => i.Integer1 == code));
+            // The page rebuilds its rows on another thread each time it shows.
+            GenericItem row = null;
+            await Until(() => (row = settings.SettingsItems.ToArray().FirstOrDefault(i => i.Integer1 == code)) != null);
+            settings.ClickCommand.Execute(row);
             await Until(() => Top is T);
+            await Synced();
+            return (T)Top;
+        }
+
+        /// <summary>Waits for the background sync the app started (the settings page saves the user each time it shows).</summary>
+        private static async Task Synced()
+        {
+            while (!await BackgroundSyncManager.Instance.Execute())
+                await Task.Delay(50);
+        }
+
+        /// <summary>The settings screen in front once resumed (its toolbar has its title), when another thread showed it.</summary>
+        private static async Task<T> Resumed<T>() where T : AndroidX.AppCompat.App.AppCompatActivity
+        {
+            await Until(() => Top is T shown && shown.SupportActionBar?.Title != null);
             return (T)Top;
         }
 
         private static async Task Until(Func<bool> done)
         {
-            for (var wait = 0; wait < 100 && !done(); wait++)
+            for (var wait = 0; wait < 200 && !done(); wait++)
                 await Task.Delay(50);
-            Assert.True(done());
+            Assert.True(done(), "in front: " + Top?.GetType().Name);
         }
 
         private static string NewEmail() => "runner-" + Guid.NewGuid().ToString("N") + "@example.org";
@@ -95,8 +119,10 @@ namespace BravoLia.Runner.Tests
             login.Username = email;
             login.Password = password;
             login.SignInCommand.Execute();
-            await Until(() => UserManager.Instance.User.Email == email && Top is UserSettingsActivity);
-            Top.OnBackPressed();
+            // The command ends once the next screen is shown; the sync it started runs on.
+            await Until(() => !login.IsLoading);
+            await Synced();
+            Assert.IsType<UserSettingsActivity>(Top).OnBackPressed();
             return main;
         }
 
@@ -130,7 +156,8 @@ namespace BravoLia.Runner.Tests
             await Until(() => signUp.RegistrationButtonIsEnabled);
             signUp.RegisterCommand.Execute();
 
-            await Until(() => Top is UserSettingsActivity);
+            await Until(() => !signUp.IsLoading);
+            Assert.IsType<UserSettingsActivity>(Top);
             Assert.True(UserManager.Instance.IsAuthenticated);
             Assert.Equal("Grace", TestApp.Cloud.Store.FindUser(email).Profile["FirstName"].ToString());
             Assert.Equal(email, PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER).Email);
@@ -149,13 +176,14 @@ namespace BravoLia.Runner.Tests
             login.Username = email;
             login.Password = "password-2";
             login.SignInCommand.Execute();
-            await Until(() => login.ErrorMessage == "Wrong e-mail or password.");
+            await Until(() => !login.IsLoading && login.ErrorMessage == "Wrong e-mail or password.");
             Assert.False(UserManager.Instance.IsAuthenticated);
 
             login.Password = "password-1";
             login.SignInCommand.Execute();
 
-            await Until(() => Top is UserSettingsActivity);
+            await Until(() => !login.IsLoading);
+            Assert.IsType<UserSettingsActivity>(Top);
             Assert.Equal(email, UserManager.Instance.User.Email);
             await Until(() => menu.UserEmail == email && menu.UserDisplayName == "Ada");
         }
@@ -172,7 +200,7 @@ namespace BravoLia.Runner.Tests
             var asked = Host.StartedActivities.Count;
             sharing.ViewModel.SocialClickCommand.Execute(sharing.ViewModel.SocialProviders[1]);
             await StartTheActivityAskedFor(asked);
-            await Until(() => Top is TwitterShareSettingsActivity);
+            await Resumed<TwitterShareSettingsActivity>();
             UserManager.Instance.Disconnect();
 
             main = await Start();
@@ -185,6 +213,211 @@ namespace BravoLia.Runner.Tests
 
             await Until(() => Top is UserSettingsActivity);
             Assert.Equal(email, UserManager.Instance.User.Email);
+        }
+
+        [Fact]
+        public async Task TheSettingsMenuOpensEachScreenAndSendsASignedOutUserToSignInFirst()
+        {
+            var settings = await OpenSettings(await Start());
+            Assert.DoesNotContain(settings.SettingsItems, i => i.Integer1 == 6);
+            foreach (var (code, notNow) in new[] { (1, true), (0, false), (8, false) })
+            {
+                var ask = (await Row<AskCloudActivity>(settings, code)).ViewModel;
+                Assert.Equal(notNow, ask.ShowNotNow);
+                ask.NotNowCommand.Execute();
+            }
+            // "Not now" on the profile's prompt goes on to the profile.
+            Assert.IsType<UserSettingsActivity>(Top).OnBackPressed();
+
+            settings = await OpenSettings(await SignIn(await Registered()));
+            foreach (var (code, screen) in new[] { (1, typeof(UserSettingsActivity)), (2, typeof(ShareSettingsActivity)), (3, typeof(AudioSettingsActivity)), (5, typeof(WearablesSettingsActivity)), (6, typeof(ChangePasswordActivity)), (7, typeof(DeviceSettingsActivity)) })
+            {
+                var shown = await Row<Activity>(settings, code);
+                Assert.IsType(screen, shown);
+                shown.OnBackPressed();
+                Assert.IsType<MainActivity>(Top);
+            }
+        }
+
+        [Fact]
+        public async Task TheProfileKeepsTheWeightAndBirthdayLocallyAndOnTheServer()
+        {
+            var email = await Registered();
+            var profile = await Row<UserSettingsActivity>(await OpenSettings(await SignIn(email)), 1);
+
+            var weight = profile.FindViewById<EditText>(Resource.Id.txtWeight);
+            weight.Text = "81.5";
+            weight.OnEditorAction(ImeAction.Done);
+            await Synced();
+            var shown = Host.Dialogs.Count;
+            profile.FindViewById<TextView>(Resource.Id.date_picker_text).PerformClick();
+            var picker = Assert.IsType<DatePickerDialog>(Host.Dialogs[shown]);
+            picker.DatePicker.UpdateDate(1985, 2, 3);
+            picker.PressButton("OK");
+
+            Assert.Equal("81.5", weight.Text);
+            var saved = PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER);
+            Assert.Equal((81.5, new DateTime(1985, 3, 3)), (saved.Weight, saved.Birthday));
+            var onServer = TestApp.Cloud.Store.FindUser(email).Profile;
+            await Until(() => (double?)onServer["Weight"] == 81.5 && (DateTime?)onServer["Birthday"] == new DateTime(1985, 3, 3));
+        }
+
+        [Fact]
+        public async Task ChangePasswordChecksTheFieldsAndChangesItOnTheServer()
+        {
+            var email = await Registered();
+            var screen = await Row<ChangePasswordActivity>(await OpenSettings(await SignIn(email)), 6);
+            var form = screen.ViewModel;
+            var (old, fresh, confirm) = (screen.FindViewById<EditText>(Resource.Id.changePwd_oldPassword), screen.FindViewById<EditText>(Resource.Id.changePwd_newPassword), screen.FindViewById<EditText>(Resource.Id.changePwd_confirmNewPassword));
+
+            form.NewPassword = "short";
+            fresh.RequestFocus();
+            confirm.RequestFocus();
+            Assert.Equal("The password must be at least 6 characters long and contain a number.", form.NewPasswordErrorMessage);
+            form.NewPassword = "password-2";
+            form.ConfirmNewPassword = "password-3";
+            old.RequestFocus();
+            Assert.Equal("The passwords do not match.", form.ConfirmNewPasswordErrorMessage);
+            Assert.False(form.ChangePasswordButtonIsEnabled);
+
+            form.OldPassword = "password-9";
+            form.ConfirmNewPassword = "password-2";
+            var shown = Host.Dialogs.Count;
+            form.ChangePasswordCommand.Execute();
+            await PressOk(shown, "The password could not be changed. Please try again.");
+            Assert.Equal("", form.OldPassword);
+
+            form.OldPassword = "password-1";
+            (form.NewPassword, form.ConfirmNewPassword) = ("password-2", "password-2");
+            shown = Host.Dialogs.Count;
+            form.ChangePasswordCommand.Execute();
+            await PressOk(shown, "Your password has been changed.");
+
+            await Until(() => Top is UserSettingsActivity);
+            Assert.Equal("password-2", TestApp.Cloud.Store.FindUser(email).Password);
+        }
+
+        [Fact]
+        public async Task AudioCueAndDeviceSettingsAreSavedAndReadBackAndPremiumCuesStayOffWithoutPremium()
+        {
+            var main = await Start();
+            var settings = await OpenSettings(main);
+            var audio = (await Row<AudioSettingsActivity>(settings, 3)).ViewModel;
+            audio.UserSettingsAudioCueDistance = false;
+            audio.SelectedAudioCueSpeakInterval = audio.AudioCueSpeakIntervals[2];
+            audio.UserSettingsAudioCueHeartRate = true;
+            Top.OnBackPressed();
+            var device = (await Row<DeviceSettingsActivity>(settings, 7)).ViewModel;
+            device.PreventLockScreen = true;
+            Top.OnBackPressed();
+            // The settings page saves the user and the device's settings as it shows.
+            settings = await OpenSettings(main);
+
+            await Until(() => PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER)?.Settings.Audio_Cue_Distance == false);
+            Assert.False(PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER).Settings.Audio_Cue_HeartRate);
+            audio = (await Row<AudioSettingsActivity>(settings, 3)).ViewModel;
+            Assert.Same(audio.AudioCueSpeakIntervals[2], audio.SelectedAudioCueSpeakInterval);
+            Assert.False(audio.UserSettingsAudioCueHeartRate);
+            Top.OnBackPressed();
+            Assert.True((await Row<DeviceSettingsActivity>(settings, 7)).ViewModel.PreventLockScreen);
+            Top.OnBackPressed();
+            device.PreventLockScreen = false;
+        }
+
+        [Fact]
+        public async Task APremiumUsersHeartRateMonitorFromABleScanStepSensorAndZonesAreSavedAndReadBack()
+        {
+            var email = await Registered();
+            TestApp.Cloud.Store.SetPremium(email, true);
+            Host.Features.Add(global::Android.Content.PM.PackageManager.FeatureSensorStepCounter);
+            Mvx.IoCProvider.Resolve<IStepSensorEnumerator>().Reset();
+            var settings = await OpenSettings(await SignIn(email));
+            var accessories = (await Row<WearablesSettingsActivity>(settings, 5)).ViewModel;
+
+            var monitor = new Plugin.BluetoothLE.Device("HRM " + Guid.NewGuid(), new Plugin.BluetoothLE.GattCharacteristic(Guid.Parse("0000180d-0000-1000-8000-00805f9b34fb"), Guid.Parse("00002a37-0000-1000-8000-00805f9b34fb")));
+            Plugin.BluetoothLE.CrossBleAdapter.Current.Feed(monitor);
+            await Until(() => accessories.HRDevices.Any(d => d.String1 == monitor.Name));
+            accessories.HeartRateEnabled = true;
+            accessories.StepSensorEnabled = true;
+            accessories.SelectedStepSensor = accessories.StepSensors.Single(s => s.String2 == "MOBILE");
+            accessories.SelectedHRMax = accessories.HRMax_Values.Single(v => v.Integer1 == 180);
+            Top.OnBackPressed();
+            Host.Features.Remove(global::Android.Content.PM.PackageManager.FeatureSensorStepCounter);
+
+            accessories = (await Row<WearablesSettingsActivity>(settings, 5)).ViewModel;
+            Assert.Equal(monitor.Name, accessories.SelectedHeartRateMonitor.String1);
+            Assert.True(accessories.HeartRateEnabled && accessories.StepSensorEnabled);
+            Assert.Equal("Android's pedometer", accessories.SelectedStepSensor.String1);
+            Assert.Equal(180, accessories.SelectedHRMax.Integer1);
+            Assert.Equal(new[] { "<108bpm", "108-125bpm", "125-144bpm", ">144bpm" }, new[] { accessories.Zone1Text, accessories.Zone2Text, accessories.Zone3Text, accessories.Zone4Text });
+            Top.OnBackPressed();
+            (LocalSettings.Instance.HeartRateMonitor, LocalSettings.Instance.StepSensorMonitor) = (false, false);
+            LocalSettings.SaveLocalSettingsToLocalStorage();
+        }
+
+        [Fact]
+        public async Task LinkingStravaShowsItsProfileKeepsTheDefaultSharingAndDisconnectingUnlinksIt()
+        {
+            var email = await Registered();
+            TestApp.Cloud.Store.SignInAtProvider("Strava", "strava-" + Guid.NewGuid().ToString("N"), "Grace Hopper");
+            var settings = await OpenSettings(await SignIn(email));
+            var sharing = await Row<ShareSettingsActivity>(settings, 2);
+            Assert.All(sharing.ViewModel.SocialProviders, p => Assert.Equal("", p.String3));
+
+            var asked = Host.StartedActivities.Count;
+            sharing.ViewModel.SocialClickCommand.Execute(sharing.ViewModel.SocialProviders[3]);
+            await StartTheActivityAskedFor(asked);
+            var strava = (await Resumed<StravaShareSettingsActivity>()).ViewModel;
+            await Until(() => strava.NameProfile.StartsWith("Grace Hopper"));
+            Assert.StartsWith(TestApp.Cloud.BaseUrl + "/", strava.ImageProfile);
+            strava.SharingDefault = true;
+            Assert.True(UserManager.Instance.User.Settings.StravaSharingDefault);
+            Assert.Equal("Your activities are shared automatically.", strava.SharingDefault_Text);
+            Top.OnBackPressed();
+            await Until(() => sharing.ViewModel.SocialProviders[3].String3 == "Connected");
+            Top.OnBackPressed();
+
+            sharing = await Row<ShareSettingsActivity>(settings, 2);
+            sharing.ViewModel.SocialClickCommand.Execute(sharing.ViewModel.SocialProviders[3]);
+            var shown = Host.Dialogs.Count;
+            (await Resumed<StravaShareSettingsActivity>()).ViewModel.DisconnectFromStravaCommand.Execute();
+            await PressOk(shown, "Do you want to disconnect your Strava account?");
+
+            await Until(() => Top == sharing);
+            Assert.Null(TestApp.Cloud.Store.LinkedAccount(TestApp.Cloud.Store.FindUser(email), "Strava"));
+            Assert.False(UserManager.Instance.StravaIsConnected);
+        }
+
+        [Fact]
+        public async Task TheAboutPageShowsTheVersionAndOpensTheWebPagesAndTheGpsGuideShowsThePhonesTips()
+        {
+            var main = await Start();
+            var menu = Menu(main);
+            menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "about"));
+            await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainAboutFragment)) != null);
+            var screen = (await Program.Screen()).Select(line => line.Trim()).ToList();
+            Assert.Contains("MainAboutView (MainAboutViewModel)", screen);
+            Assert.Contains(Mvx.IoCProvider.Resolve<IDeviceInformation>().CurrentApplicationVersion, screen);
+            var about = ((MainAboutFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainAboutFragment))).ViewModel;
+            about.PrinovoWebCommand.Execute();
+            about.PrivacyPolicyCommand.Execute();
+            Assert.Equal(new[] { "https://www.runapp.example/", "https://www.runapp.example/privacy/" }, Host.StartedActivities.TakeLast(2).Select(i => i.Action + " " + i.Data).Select(s => s.Replace(global::Android.Content.Intent.ActionView + " ", "")));
+
+            menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "gps user guide"));
+            await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainGpsUserGuideFragment)) != null);
+            var guide = ((MainGpsUserGuideFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainGpsUserGuideFragment))).ViewModel;
+            Assert.Equal("Your phone: Google, Android 9", guide.DeviceDescription);
+            Assert.True(guide.IsNexusPixelGoogle && guide.IsAndroid9);
+            Assert.False(guide.IsSamsung || guide.IsAndroid7);
+        }
+
+        /// <summary>Presses OK on the dialog the app showed after the first shown ones, once it is there.</summary>
+        private static async Task PressOk(int shown, string message)
+        {
+            await Until(() => Host.Dialogs.Count > shown);
+            var dialog = Assert.IsType<AlertDialog>(Host.Dialogs[shown]);
+            Assert.Equal(message, dialog.Message);
+            dialog.PressButton("OK");
         }
 
         /// <summary>
