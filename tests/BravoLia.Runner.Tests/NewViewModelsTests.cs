@@ -56,24 +56,6 @@ namespace BravoLia.Runner.Tests
             })).ToArray()[0];
         }
 
-        [Fact]
-        public async Task TheHomePageSumsUpAndChartsTheStoredActivities()
-        {
-            MakeRunsOfToday();
-            await Mvx.IoCProvider.Resolve<MvvmCross.ViewModels.IMvxAppStart>().StartAsync();
-            var home = _screen.Top<MainPageViewModel>();
-
-            home.ResumeCommand.Execute(0);
-
-            var allTime = home.Summaries.Last();
-            Assert.Equal(("8.00 Km", "All time", "2", "600"), (allTime.String1, allTime.String2, allTime.String3, allTime.String5));
-            // The newest week is the last bar: 8 km, and only the grey sample without premium.
-            var distances = home.Charts.First();
-            Assert.Equal(8, distances.Data.Last().Double1, 3);
-            Assert.False(distances.IsPremium);
-            Assert.Equal(600, home.CaloriesChartList.Last().Double1);
-        }
-
         [Theory]
         [InlineData(false, true, "The app may not use your location: allow it to record your runs with GPS.")]
         [InlineData(false, false, "The app may not use your location: allow it to record your runs with GPS.")]

@@ -1150,6 +1150,8 @@ namespace BravoLia.Runner.Commons.Models.Reporting
             }
 
             var list = new List<Tuple<int, DateTime, float>>();
+            // A week slot is its Monday, so the week holding the window start gets one too.
+            if (groupby == GroupByType.Week || groupby == GroupByType.ActivityAndWeek) startDate = startDate.Value.StartOfWeek(DayOfWeek.Monday);
 
             var date = _calculateEndDate(groupby);
             int i = 0;

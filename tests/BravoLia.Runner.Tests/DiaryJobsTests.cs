@@ -1,0 +1,290 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.App;
+using BravoLia.Commons.Models;
+using BravoLia.Commons.Models.TypeLists;
+using BravoLia.Runner.Android.Activities;
+using BravoLia.Runner.Android.Fragments;
+using BravoLia.Runner.Android.Host;
+using BravoLia.Runner.Commons.Models.CloudSync;
+using BravoLia.Runner.Commons.Models.Database;
+using BravoLia.Runner.Commons.Models.Proxies;
+using BravoLia.Runner.Commons.ViewModels;
+using BravoLia.Runner.Commons.Views;
+using BravoLia.Runner.Commons.Views.Controls;
+using MvvmCross;
+using MvvmCross.Platforms.Android.Presenters;
+using MvvmCross.Presenters;
+using Xunit;
+using Host = Android.Host.Device;
+
+namespace BravoLia.Runner.Tests
+{
+    /// <summary>
+    /// The jobs around recorded activities, each taken from the app's start (the host example's launch) as a user takes
+    /// them: the home page, the menu's diary, manual activity and statistics entries, the screens they open and their
+    /// view models' commands, the dialogs on the device stand-in and the server stand-in.
+    /// </summary>
+    public class DiaryJobsTests : IDisposable
+    {
+        public DiaryJobsTests()
+        {
+            Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(Mvx.IoCProvider.Resolve<IMvxAndroidViewPresenter>());
+            UserManager.Instance.Disconnect();
+            DataContext.Instance.ResetDb();
+        }
+
+        public void Dispose()
+        {
+            UserManager.Instance.Disconnect();
+        }
+
+        private static Activity Top => TestApp.Launched.Activity;
+
+        private static async Task Until(Func<bool> done, int seconds = 5)
+        {
+            for (var wait = 0; wait < seconds * 20 && !done(); wait++)
+                await Task.Delay(50);
+            Assert.True(done());
+        }
+
+        /// <summary>The app started as the host example starts it, settled on the home page.</summary>
+        private static async Task<MainActivity> Start()
+        {
+            Program.Launch();
+            await Program.Screen();
+            return Assert.IsType<MainActivity>(Top);
+        }
+
+        /// <summary>Taps the menu entry with the given text and gives the fragment it shows in the main activity.</summary>
+        private static async Task<T> FromMenu<T>(MainActivity main, string entry) where T : AndroidX.Fragment.App.Fragment
+        {
+            var menu = ((HamburgerMenuFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(HamburgerMenuFragment))).ViewModel;
+            menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == entry));
+            await Until(() => main.SupportFragmentManager.FindFragmentByTag(typeof(T).Name) != null);
+            return (T)main.SupportFragmentManager.FindFragmentByTag(typeof(T).Name);
+        }
+
+        /// <summary>Waits for the background sync the app started.</summary>
+        private static async Task Synced()
+        {
+            while (!await BackgroundSyncManager.Instance.Execute())
+                await Task.Delay(50);
+        }
+
+        /// <summary>A user registered on the server stand-in and signed in on the device.</summary>
+        private static async Task<string> SignedIn()
+        {
+            var email = "runner-" + Guid.NewGuid().ToString("N") + "@example.org";
+            Assert.True(await Proxy.RegisterUserViaApp(email, "Ada", "Runner", new DateTime(1990, 5, 1), "", "en-US", email, "password-1"));
+            Assert.True(await Proxy.Authenticate(email, "password-1"));
+            Assert.NotNull(await UserManager.Instance.RefreshUserInfo());
+            return email;
+        }
+
+        /// <summary>An activity of the type in the device's database: the meters in half an hour, a tenth of them in kcal.</summary>
+        private static Guid Made(int type, DateTime start, double meters)
+        {
+            return DataContext.Instance.CreateFitnessActivity(new BravoLia.Commons.Models.FitnessActivity { Id = Guid.NewGuid(), FitnessActivityTypeId = (short)type, StartDate = start, TotalSeconds = 1800, TotalDistance = meters, TotalCalories = (int)meters / 10, CreatedDateTime = DateTime.UtcNow, LastModifiedDateTime = DateTime.UtcNow });
+        }
+
+        /// <summary>The alert dialog shown last; pressing the button answers it.</summary>
+        private static async Task<AlertDialog> Dialog(int before)
+        {
+            await Until(() => Host.Dialogs.Count > before);
+            return Assert.IsType<AlertDialog>(Host.Dialogs.Last());
+        }
+
+        [Fact]
+        public async Task TheHomePageChartsTheWeeksOfItsWindowAndWarnsOfWhatCanStopTheRecording()
+        {
+            // The charts' window starts on the first of the month two months back, mostly within a week that began before it.
+            Made(FitnessActivityType.TYPEID_RUNNING, DateTime.Today.AddHours(7), 5000);
+            Made(FitnessActivityType.TYPEID_RUNNING, new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-2).AddHours(7), 3000);
+            Host.GrantedPermissions.Clear();
+
+            var main = await Start();
+            var home = ((MainPageFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainPageFragment))).ViewModel;
+
+            await Until(() => home.Charts != null);
+            Assert.Equal(new double[] { 8, 2, 800 }, new[] { home.Charts[0].Data.Sum(d => d.Double1), home.Charts[1].Data.Sum(d => d.Double1), home.CaloriesChartList.Sum(d => d.Double1) });
+            Assert.Equal(5, home.Charts[0].Data.Last().Double1);
+            Assert.False(home.Charts[0].IsPremium);
+            Assert.Equal("The app may not use your location: allow it to record your runs with GPS.", home.GPSandBatteryMessage);
+        }
+
+        [Fact]
+        public async Task TheDiaryReloadsBothWaysFiltersAndDeletesAfterAsking()
+        {
+            var email = await SignedIn();
+            Made(FitnessActivityType.TYPEID_RUNNING, DateTime.Today.AddHours(7), 5000);
+            BackgroundSyncManager.Instance.Push(new RequestSyncActivity());
+            await Synced();
+            DataContext.Instance.ResetDb();
+            var ride = DateTime.Today.AddYears(-1).AddMonths(-1).AddHours(7);
+            Made(FitnessActivityType.TYPEID_CYCLING, ride, 20000);
+            var diary = (await FromMenu<MainListFragment>(await Start(), "diary")).ViewModel;
+            await Until(() => !diary.SynchronizingData && diary.Activities.Count == 1);
+
+            diary.ReloadDataCommand.Execute();
+            await Synced();
+            diary.ReloadDataCommand.Execute();
+            await Synced();
+
+            await Until(() => !diary.SynchronizingData && diary.Activities.Count == 2);
+            Assert.Equal(2, TestApp.Cloud.Store.FindUser(email).Activities.Count);
+            diary.SelectedActivityType = diary.ActivityTypes.Single(t => t.Integer1 == FitnessActivityType.TYPEID_CYCLING);
+            diary.TypesSelectionChanged.Execute();
+            diary.TypesSelectionClicked.Execute();
+            await Until(() => diary.Activities.Count == 1 && diary.Years.Count == 1);
+            diary.SelectedYear = diary.Years.Single();
+            diary.YearsSelectionChanged.Execute();
+            diary.YearsSelectionClicked.Execute();
+            await Until(() => diary.Months.Count == 1);
+            diary.SelectedMonth = diary.Months.Single();
+            diary.MonthsSelectionChanged.Execute();
+            diary.MonthsSelectionClicked.Execute();
+            await Task.Delay(200);
+            var row = diary.Activities.Single();
+            Assert.Equal((ride.Year, ride.Month, FitnessActivityType.TYPEID_CYCLING), (diary.SelectedYear.Integer1, diary.SelectedMonth.Integer1, row.Integer1));
+
+            var dialogs = Host.Dialogs.Count;
+            diary.DeleteDataCommand.Execute(row);
+            var ask = await Dialog(dialogs);
+            Assert.Equal("Do you want to delete this activity?", ask.Message);
+            ask.PressButton("OK");
+            await Until(() => diary.Activities.Count == 0);
+            await Synced();
+            Assert.Equal(5000, (double)TestApp.Cloud.Store.FindUser(email).Activities.Values.Single()["TotalDistance"]);
+        }
+        /// <summary>The manual activity screen, opened from the menu.</summary>
+        private static async Task<FitnessActivityEditActivityViewModel> AddByHand(MainActivity main)
+        {
+            var menu = ((HamburgerMenuFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(HamburgerMenuFragment))).ViewModel;
+            menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "manual activity"));
+            await Until(() => Top is FitnessActivityEditActivity);
+            return ((FitnessActivityEditActivity)Top).ViewModel;
+        }
+
+        [Fact]
+        public async Task AnActivityAddedByHandIsSavedAndSyncedUndoKeepsNothingDeleteAsksFirst()
+        {
+            var email = await SignedIn();
+            var main = await Start();
+            var edit = await AddByHand(main);
+
+            edit.SelectedActivityType = edit.ActivityTypes.Single(t => t.ShortInt1 == FitnessActivityType.TYPEID_CYCLING);
+            edit.SelectedEquipment = edit.Equipments.Last();
+            edit.StartDate = DateTime.Today.AddDays(-1);
+            edit.StartTime = new TimeSpan(7, 30, 0);
+            edit.Duration = new TimeSpan(1, 5, 0);
+            edit.Distance = "21,5";
+            edit.TotalCalories = -650;
+            edit.AverageHeartRate = 140;
+            edit.Notes = "Lakeside ride";
+            edit.SaveActivityCommand.Execute();
+            await Until(() => Top is MainActivity);
+            await Synced();
+
+            var saved = DataContext.Instance.GetAllFitnessActivities().Single();
+            Assert.Equal(((short)FitnessActivityType.TYPEID_CYCLING, (short?)edit.Equipments.Last().ShortInt1, DateTime.Today.AddDays(-1).AddHours(7.5), 3900, 21500.0, 650, (int?)140, "Lakeside ride"),
+                (saved.FitnessActivityTypeId, saved.FitnessEquipmentTypeId, saved.StartDate.DateTime, saved.TotalSeconds, saved.TotalDistance, saved.TotalCalories, saved.AverageHeartRate, saved.Notes));
+            Assert.Equal(21500, (double)TestApp.Cloud.Store.FindUser(email).Activities.Values.Single()["TotalDistance"]);
+
+            edit = await AddByHand(main);
+            edit.Distance = "3";
+            edit.UndoDataCommand.Execute();
+            await Until(() => Top is MainActivity);
+            edit = await AddByHand(main);
+            var dialogs = Host.Dialogs.Count;
+            edit.DeleteActivityCommand.Execute();
+            var ask = await Dialog(dialogs);
+            Assert.Equal("Do you want to delete this activity?", ask.Message);
+            ask.PressButton("Cancel");
+            await Task.Delay(200);
+            Assert.IsType<FitnessActivityEditActivity>(Top);
+            edit.DeleteActivityCommand.Execute();
+            (await Dialog(dialogs + 1)).PressButton("OK");
+            await Until(() => Top is MainActivity);
+            Assert.Single(DataContext.Instance.GetAllFitnessActivities());
+        }
+
+        /// <summary>The detail tab's view model at the position, as swiping to it shows it.</summary>
+        private static T Tab<T>(BravoLia.Runner.Android.Activities.FitnessActivity detail, int position)
+        {
+            var pager = detail.FindViewById<AndroidX.ViewPager.Widget.ViewPager>(BravoLia.Runner.Android.Resource.Id.viewpager_fitnessActivityDetail);
+            return (T)((MvvmCross.Platforms.Android.Views.Fragments.MvxFragment)pager.Adapter.InstantiateItem(pager, position)).ViewModel;
+        }
+
+        [Fact]
+        public async Task TheDetailOfADiaryRowShowsItsDashboardMapSplitsAndTheInsightPlaceholder()
+        {
+            // 5.4 km in 27 minutes, a point every minute, climbing a meter a minute.
+            var points = Enumerable.Range(0, 28).Select(m => new FitnessActivityPoint { ActivityTimestamp = m * 60, DistanceCovered = m * 200, Latitude = 45 + m * 200 / 111195.0, Longitude = 9, Altitude = 100 + m, PointType = m == 0 ? FitnessActivityPoint.POINTTYPE_START : FitnessActivityPoint.POINTTYPE_GPS }).ToList();
+            DataContext.Instance.CreateFitnessActivity(new BravoLia.Commons.Models.FitnessActivity { Id = Guid.NewGuid(), FitnessActivityTypeId = FitnessActivityType.TYPEID_RUNNING, StartDate = DateTime.Today.AddHours(7), TotalSeconds = 1620, TotalDistance = 5400, TotalCalories = 400, Notes = "Hills", FitnessActivityPoints = points, TotalFitnessActivityPoints = 28, CreatedDateTime = DateTime.UtcNow, LastModifiedDateTime = DateTime.UtcNow });
+            BravoLia.Runner.Commons.Models.LocalSettings.Instance.DebugMode = true;
+            try
+            {
+                var diary = (await FromMenu<MainListFragment>(await Start(), "diary")).ViewModel;
+                await Until(() => !diary.SynchronizingData && diary.Activities.Count == 1);
+
+                diary.GoToDataDetailCommand.Execute(diary.Activities.Single());
+
+                var detail = Assert.IsType<BravoLia.Runner.Android.Activities.FitnessActivity>(Top);
+                var dashboard = Tab<FitnessActivityDashboardViewModel>(detail, 0);
+                await Until(() => dashboard.MapList?.Count == 28);
+                Assert.Equal(("Running", "0:27:00", "400", "Hills"), (dashboard.ActivityType, dashboard.Duration, dashboard.TotalCalories, dashboard.Notes));
+                Assert.Equal(points.Last().Latitude, dashboard.MapList.Last().Double2);
+                var splits = Tab<FitnessActivitySplitsViewModel>(detail, 1);
+                Assert.Equal(5, splits.SplitsChartList.Count);
+                Assert.Equal(("0:15:00", "0:25:00", "/"), (splits.KnownSplit_Km3, splits.KnownSplit_Km5, splits.KnownSplit_Km7));
+                var insight = Tab<FitnessActivityInsightViewModel>(detail, 2);
+                Assert.Equal(new[] { Tuple.Create(1, 10f) }, insight.AltitudeChartList);
+                Assert.NotEmpty(insight.SpeedChartList);
+                Assert.IsType<FitnessActivityDebugViewModel>(Tab<object>(detail, 3));
+            }
+            finally
+            {
+                BravoLia.Runner.Commons.Models.LocalSettings.Instance.DebugMode = false;
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Xamarin.Forms.Element> Tree(Xamarin.Forms.Element element)
+        {
+            return new[] { element }.Concat(((Xamarin.Forms.IElementController)element).LogicalChildren.SelectMany(Tree));
+        }
+
+        [Fact]
+        public async Task StatisticsSumAndChartTheChosenFiltersAndGroupingAndATrialForAFreeUser()
+        {
+            var year = DateTime.Today.Year - 1;
+            Made(FitnessActivityType.TYPEID_RUNNING, new DateTime(year, 3, 2, 7, 0, 0), 5000);
+            Made(FitnessActivityType.TYPEID_RUNNING, new DateTime(year, 3, 20, 7, 0, 0), 10000);
+            Made(FitnessActivityType.TYPEID_CYCLING, new DateTime(year, 7, 5, 7, 0, 0), 30000);
+            var fragment = await FromMenu<MainReportingFragment>(await Start(), "statistics");
+            var report = fragment.ViewModel;
+            await Until(() => report.TotalActivities == "3");
+            Assert.Equal(("45.0", "4500"), (report.TotalDistance, report.TotalCalories));
+
+            report.SelectedYear = report.Years.Single(y => y.Integer1 == year);
+            report.YearsSelectionChanged.Execute();
+            report.YearsSelectionClicked.Execute();
+            await Until(() => report.Months.Count == 2);
+            report.SelectedMonth = report.Months.Single(m => m.Integer1 == 3);
+            report.MonthsSelectionChanged.Execute();
+            report.MonthsSelectionClicked.Execute();
+            await Until(() => report.TotalActivities == "2");
+            report.SelectedGroupBy = report.GroupBy.Select(g => (int)g.BindingContext).ToList().IndexOf(7);
+            report.GroupBySelectionChanged.Execute();
+            await Task.Delay(200);
+
+            Assert.Equal(new[] { 10.0, 5.0 }, report.ActivitiesDistanceOverTime.Where(p => p.Double1 > 0).Select(p => p.Double1));
+            Assert.Equal(15, report.TrailDurationChartList.Max(p => p.Double1));
+            Assert.Equal(1500, report.CaloriesChartList.Sum(p => p.Double1));
+            var page = fragment.Activity.SupportFragmentManager.Fragments.OfType<Xamarin.Forms.Platform.Android.PageFragment>().Select(f => f.Page).OfType<MainReportingView>().Single();
+            Assert.All(Tree(page).OfType<HorizontalHistogramControl>(), chart => Assert.True(chart.TrialMode));
+            Assert.NotEmpty(Tree(page).OfType<HorizontalHistogramControl>());
+        }
+    }
+}
