@@ -8,6 +8,7 @@ using AndroidX.ViewPager.Widget;
 using BravoLia.Commons.Models.TypeLists;
 using BravoLia.Runner.Android;
 using BravoLia.Runner.Android.Activities;
+using BravoLia.Runner.Android.Activities.TrainingPlans;
 using BravoLia.Runner.Android.Fragments;
 using BravoLia.Runner.Android.Host;
 using BravoLia.Runner.Commons.Models;
@@ -17,10 +18,13 @@ using BravoLia.Runner.Commons.Models.Running;
 using BravoLia.Runner.Commons.Models.Utilities;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Runner.Commons.ViewModels.Settings;
+using BravoLia.Commons.Models;
 using MvvmCross;
 using MvvmCross.Platforms.Android.Presenters;
+using MvvmCross.Platforms.Android.Views;
 using MvvmCross.Platforms.Android.Views.Fragments;
 using MvvmCross.Presenters;
+using Plugin.BluetoothLE;
 using Xunit;
 using Host = Android.Host.Device;
 
@@ -37,11 +41,15 @@ namespace BravoLia.Runner.Tests
         {
             Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(Mvx.IoCProvider.Resolve<IMvxAndroidViewPresenter>());
             UserManager.Instance.Disconnect();
+            Choices();
         }
 
         public void Dispose()
         {
             UserManager.Instance.Disconnect();
+            UserManager.Instance.MyInternvalTrainingsReset();
+            LocalSettings.Instance.HeartRateMonitor = false;
+            Choices();
         }
 
         private static Activity Top => TestApp.Launched.Activity;
@@ -86,16 +94,35 @@ namespace BravoLia.Runner.Tests
 
             Assert.Equal(FitnessActivityType.GetTypeById(FitnessActivityType.TYPEID_CYCLING).InternalName, PortableStorage<LocalSettings>.LoadObject("localsettings").NewActivity_Type);
             Assert.Equal(("Cycling", edit.Equipments.Last().String1, "Indoor", edit.MusicPlayersList.Last().String1, true), (activity.SelectedActivityTypeText, activity.SelectedEquipmentText, activity.SelectedFitnessActivityModeText, activity.SelectedMusicPlayerText, activity.ShowEquipment));
+
+            // A distance target, raised by one step; then the training plan, with no plan started, sends the user to the plan list.
+            var plan = Page<StartSelectPlanVewModel>(start, 1);
+            plan.EditCommand.Execute();
+            var planEdit = Assert.IsType<SelectPlanEdit>(Top).ViewModel;
+            planEdit.SelectedWorkoutType = planEdit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_TARGET_DISTANCE);
+            var target = LocalSettings.Instance.NewActivity_TargetDistance_InUnits + 0.1;
+            planEdit.IncrementDistanceCommand.Execute();
+            planEdit.SaveCommand.Execute();
+            await Until(() => Top is StartActivity);
+            Assert.Equal((true, $"Target: {target:0.00} Km"), (plan.IsTargetActivity, plan.BigText));
+            plan.EditCommand.Execute();
+            planEdit = Assert.IsType<SelectPlanEdit>(Top).ViewModel;
+            planEdit.SelectedWorkoutType = planEdit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_PLAN);
+            await Until(() => Top is TrainingPlanListActivity);
+            Assert.True(start.IsFinishing);
         }
 
         /// <summary>
-        /// The device's GPS over time: a fix every half second, moving north by the given meters a second (0 stands still) and climbing a tenth of that.
+        /// The device's GPS over time: a fix every half second, moving north by the given meters a second (0 stands still) and climbing a tenth of that;
+        /// with a heart-rate sensor, a reading of the given beats a minute at each fix.
         /// </summary>
         private sealed class Walk : IDisposable
         {
             private readonly CancellationTokenSource _stop = new CancellationTokenSource();
             public double Latitude = 45, Altitude = 100;
             public double MetersPerSecond;
+            public GattCharacteristic HeartRate;
+            public byte Beats;
 
             public Walk(double metersPerSecond)
             {
@@ -109,6 +136,7 @@ namespace BravoLia.Runner.Tests
                         Latitude += MetersPerSecond / 2 / 111195.0;
                         Altitude += MetersPerSecond / 20;
                         Host.FeedLocation(new Location("gps") { Latitude = Latitude, Longitude = 9, Accuracy = 5, Altitude = Altitude });
+                        HeartRate?.Notify(new byte[] { 0x00, Beats });
                         await Task.Delay(500);
                     }
                 });
@@ -124,13 +152,18 @@ namespace BravoLia.Runner.Tests
             return (T)((MvxFragment)pager.Adapter.InstantiateItem(pager, position)).ViewModel;
         }
 
-        /// <summary>The choices a user saved before: a free outdoor run, cues every half kilometer, a three-second countdown.</summary>
+        /// <summary>The choices a user saved before: a free outdoor run (also left for the next tests).</summary>
         private static void Choices()
         {
             LocalSettings.Instance.NewActivity_Type = FitnessActivityType.GetTypeById(FitnessActivityType.TYPEID_RUNNING).InternalName;
             LocalSettings.Instance.NewActivity_Equipment = "None";
             LocalSettings.Instance.NewActivity_IsOutdoor = true;
             LocalSettings.Instance.NewActivity_WorkoutType = WorkoutTypeList.WORKOUTTYPE_FREE;
+        }
+
+        /// <summary>The user's own settings: cues every half kilometer, a three-second countdown, a weight.</summary>
+        private static void Settings()
+        {
             var settings = UserManager.Instance.User.Settings;
             (settings.SelectedCountDown, settings.Audio_Cue, settings.AutoPauseRunKeeper, settings.Audio_Cue_SelectedFrequencyTypeId, settings.Audio_Cue_SelectedFrequencyDisplayValue) = (3, true, false, 1, 0.5);
             UserManager.Instance.User.Weight = 70;
@@ -139,7 +172,7 @@ namespace BravoLia.Runner.Tests
         [Fact]
         public async Task ARunRecordsTheFedPositionsPausesAndStopsIntoTheEditScreen()
         {
-            Choices();
+            Settings();
             var start = await OpenStart();
             var spoken = Host.Spoken.Count;
             using var walk = new Walk(0);
@@ -179,10 +212,72 @@ namespace BravoLia.Runner.Tests
 
             var id = RunningDataContext.Instance.FitnessActivity.LocalId;
             running.ViewModel.StopCommand.Execute();
-            await Until(() => Top is not RunningActivity && DataContext.Instance.GetCurrentFitnessActivity() == null, 10);
+            await Until(() => Top is FitnessActivityEditActivity && DataContext.Instance.GetCurrentFitnessActivity() == null, 10);
+            Assert.Equal((id, false), (((FitnessActivityEditActivity)Top).ViewModel.activity.LocalId, ((FitnessActivityEditActivity)Top).ViewModel.IsNewActivity));
             var points = DataContext.Instance.GetAllLocalFitnessActivityPoint(id).Select(p => p.PointType).ToList();
             Assert.Equal(new[] { 1, 3, 4, 3, 4, 2 }, points.Where(t => t != 0));
             Assert.True(DataContext.Instance.GetFitnessActivity(id).TotalDistance > 500);
+        }
+
+        [Fact]
+        public async Task APremiumRunSkipsTheCountdownGoesLiveShowsTheHeartRateAndStepsThroughTheIntervalTraining()
+        {
+            var email = "runner-" + Guid.NewGuid().ToString("N") + "@example.org";
+            Assert.True(await Proxy.RegisterUserViaApp(email, "Ada", "Runner", new DateTime(1990, 5, 1), "", "en-US", email, "password-1"));
+            TestApp.Cloud.Store.SetPremium(email, true);
+            Assert.True(await Proxy.Authenticate(email, "password-1"));
+            Assert.True((await UserManager.Instance.RefreshUserInfo()).IsPremium);
+            Settings();
+            UserManager.Instance.User.Settings.SelectedCountDown = 10;
+            UserManager.Instance.MyInternvalTrainings = new System.Collections.Generic.List<Workout> { new Workout { Id = 7, Name = "Two fast laps", Segments = new System.Collections.Generic.List<WorkoutSegment> { new WorkoutSegment { Mode = WorkoutSegment.MODE_DISTANCE, Type = WorkoutSegment.TYPE_FAST, TotalMeters = 200 }, new WorkoutSegment { Mode = WorkoutSegment.MODE_DISTANCE, Type = WorkoutSegment.TYPE_SLOW, TotalMeters = 200 } } } };
+            var heartRate = new GattCharacteristic(Guid.Parse("0000180d-0000-1000-8000-00805f9b34fb"), Guid.Parse("00002a37-0000-1000-8000-00805f9b34fb"));
+            var sensor = new Plugin.BluetoothLE.Device("HRM " + Guid.NewGuid(), heartRate);
+            CrossBleAdapter.Current.Feed(sensor);
+            (LocalSettings.Instance.HeartRateMonitor, LocalSettings.Instance.HeartRateMonitorType, LocalSettings.Instance.HeartRateMonitorName) = (true, "BLE", sensor.Name);
+
+            var start = await OpenStart();
+            start.ViewModel.IsLiveActivity = true;
+            Assert.True(UserManager.Instance.User.Settings.LiveActivity);
+            var plan = Page<StartSelectPlanVewModel>(start, 1);
+            plan.EditCommand.Execute();
+            var edit = Assert.IsType<SelectPlanEdit>(Top).ViewModel;
+            edit.SelectedWorkoutType = edit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_INTERVAL);
+            edit.SelectedIntervalTraining = edit.IntervalTrainings.Single(w => w.Name == "Two fast laps");
+            edit.SaveCommand.Execute();
+            await Until(() => Top is StartActivity);
+            Assert.Equal((true, "Two fast laps"), (plan.IsIntervalTraining, plan.IntervalTrainingTitleText));
+
+            var spoken = Host.Spoken.Count;
+            using var walk = new Walk(40) { HeartRate = heartRate, Beats = 150 };
+            start.ViewModel.BeginCommand.Execute();
+            var running = Assert.IsType<RunningActivity>(Top);
+            // The ten-second countdown is skipped after its first second.
+            await Until(() => running.ViewModel.CountdownNumber > 0 && running.ViewModel.CountdownNumber < 10, 10);
+            running.ViewModel.ForceStartCommand.Execute();
+            await Until(() => running.ViewModel.Activity_Running, 2);
+            Assert.True(sensor.IsConnected);
+            var dashboard = RunningPage<RunningDashboardViewModel>(running, 0);
+            await Until(() => dashboard.Cell_Heart_Body == "150", 5);
+            Assert.Equal(("Zone 4 - Hard", true), (dashboard.Cell_HeartZone_Footer, dashboard.IsHRZone4));
+            // Each 200 m segment is announced as it begins (and again near its end), then the workout completes.
+            await Until(() => dashboard.Interval_CurrentSegment == 1, 20);
+            await Until(() => RunningDataContext.Instance.CurrentIntervalTraining == null, 20);
+            Assert.Equal(new[] { "10", "Activity started", "Next Interval 0.20 kilometers fast pace. ", "Next Interval 0.20 kilometers slow pace. ", "Workout completed" }, Host.Spoken.Skip(spoken).Where(text => !text.EndsWith(". ") || text.StartsWith("Next")));
+            var cloud = TestApp.Cloud.Store.FindUser(email);
+            await Until(() => cloud.Live?.Updates.Count > 0, 15);
+            Assert.Equal(RunningDataContext.Instance.FitnessActivity.LocalId, (Guid)cloud.Live.Begin["FitnessActivityId"]);
+
+            running.ViewModel.StopCommand.Execute();
+            await Until(() => Top is ShareActivityV2 && cloud.Live.Ended, 10);
+            Assert.True((double)cloud.Live.Updates.Last()["TotalDistance"] > 0);
+            // Back home, the diary's pull to refresh syncs the activity to the server.
+            Top.OnBackPressed();
+            var main = Assert.IsType<MainActivity>(Top);
+            var menu = ((HamburgerMenuFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(HamburgerMenuFragment))).ViewModel;
+            menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "diary"));
+            await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainListFragment)) != null);
+            ((MainListFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainListFragment))).ViewModel.ReloadDataCommand.Execute();
+            await Until(() => cloud.Activities.Values.Any(a => (double)a["TotalDistance"] > 400), 10);
         }
     }
 }
