@@ -220,14 +220,16 @@ namespace BravoLia.Runner.Tests
         {
             var settings = await OpenSettings(await Start());
             Assert.DoesNotContain(settings.SettingsItems, i => i.Integer1 == 6);
-            foreach (var (code, notNow) in new[] { (1, true), (0, false), (8, false) })
+            // "Not now" goes on to the screen the row asked for, if it names one.
+            foreach (var (code, notNow, next) in new[] { (1, true, typeof(UserSettingsActivity)), (0, false, typeof(PremiumActivity)), (8, false, typeof(MainActivity)) })
             {
                 var ask = (await Row<AskCloudActivity>(settings, code)).ViewModel;
                 Assert.Equal(notNow, ask.ShowNotNow);
                 ask.NotNowCommand.Execute();
+                Assert.IsType(next, Top);
+                if (!(Top is MainActivity))
+                    Top.OnBackPressed();
             }
-            // "Not now" on the profile's prompt goes on to the profile.
-            Assert.IsType<UserSettingsActivity>(Top).OnBackPressed();
 
             settings = await OpenSettings(await SignIn(await Registered()));
             foreach (var (code, screen) in new[] { (1, typeof(UserSettingsActivity)), (2, typeof(ShareSettingsActivity)), (3, typeof(AudioSettingsActivity)), (5, typeof(WearablesSettingsActivity)), (6, typeof(ChangePasswordActivity)), (7, typeof(DeviceSettingsActivity)) })
@@ -306,6 +308,11 @@ namespace BravoLia.Runner.Tests
             audio.UserSettingsAudioCueDistance = false;
             audio.SelectedAudioCueSpeakInterval = audio.AudioCueSpeakIntervals[2];
             audio.UserSettingsAudioCueHeartRate = true;
+            audio.GoToPremiumPageCommand.Execute();
+            var premium = (await Program.Screen()).Select(line => line.Trim()).ToList();
+            Assert.Equal("activity PremiumActivity (PremiumViewModel)", premium[0]);
+            Assert.Contains("PremiumView (PremiumViewModel)", premium);
+            Top.OnBackPressed();
             Top.OnBackPressed();
             var device = (await Row<DeviceSettingsActivity>(settings, 7)).ViewModel;
             device.PreventLockScreen = true;
@@ -386,6 +393,12 @@ namespace BravoLia.Runner.Tests
             await Until(() => Top == sharing);
             Assert.Null(TestApp.Cloud.Store.LinkedAccount(TestApp.Cloud.Store.FindUser(email), "Strava"));
             Assert.False(UserManager.Instance.StravaIsConnected);
+
+            // Facebook: nobody is signed in to it here, so its login comes back cancelled and links nothing.
+            sharing.ViewModel.SocialClickCommand.Execute(sharing.ViewModel.SocialProviders[0]);
+            (await Resumed<FacebookShareSettingsActivity>()).PerformActivityResult(64206, Result.Ok, null);
+            Assert.False(UserManager.Instance.FacebookIsConnected);
+            Assert.Null(TestApp.Cloud.Store.LinkedAccount(TestApp.Cloud.Store.FindUser(email), "Facebook"));
         }
 
         [Fact]

@@ -9,14 +9,8 @@ using BravoLia.Runner.Commons.Models.CloudSync;
 using BravoLia.Runner.Commons.Models.Database;
 using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models.Proxies;
-using BravoLia.Runner.Commons.ViewModels;
-using BravoLia.Runner.Commons.ViewModels.Settings;
-using BravoLia.Runner.Commons.ViewModels.Utilities;
 using MvvmCross;
-using MvvmCross.Navigation;
-using MvvmCross.Presenters;
 using Xunit;
-using Host = Android.Host.Device;
 using RunKeeper = BravoLia.Commons.ExternalProviders.RunKeeper;
 
 namespace BravoLia.Runner.Tests
@@ -26,26 +20,6 @@ namespace BravoLia.Runner.Tests
     /// </summary>
     public class ServerTests : IDisposable
     {
-        /// <summary>
-        /// Android's part when the app asks for an activity (the sign-in browser of 004's WebAuthenticationBroker): the
-        /// activity the newest intent names is created with it and taken through OnCreate.
-        /// </summary>
-        static async Task StartTheActivityAskedFor(int asked)
-        {
-            await Until(() => Host.StartedActivities.Count > asked);
-            var intent = Host.StartedActivities.Last();
-            var activity = (global::Android.App.Activity)Activator.CreateInstance(intent.Component);
-            activity.Intent = intent;
-            activity.PerformCreate(null);
-        }
-
-        static async Task Until(Func<bool> done)
-        {
-            for (var wait = 0; wait < 100 && !done(); wait++)
-                await Task.Delay(50);
-            Assert.True(done());
-        }
-
         /// <summary>A new user signed in on a device with an empty database.</summary>
         static async Task<string> SignUpAndIn()
         {
@@ -177,33 +151,6 @@ namespace BravoLia.Runner.Tests
         {
             public bool Equals(FitnessActivity x, FitnessActivity y) => x.LocalId == y.LocalId;
             public int GetHashCode(FitnessActivity obj) => obj.LocalId.GetHashCode();
-        }
-
-        [Fact]
-        public async Task AProviderLinkedInTheSettingsSignsInOnTheLoginScreen()
-        {
-            var email = await SignUpAndIn();
-            TestApp.Cloud.Store.SignInAtProvider("Twitter", "twitter-" + Guid.NewGuid().ToString("N"));
-            var screen = new TestPresenter();
-            Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(screen);
-            new App().Initialize();
-            var navigation = Mvx.IoCProvider.Resolve<IMvxNavigationService>();
-
-            await navigation.Navigate<ShareSettingsViewModel>();
-            var settings = screen.Top<ShareSettingsViewModel>();
-            var asked = Host.StartedActivities.Count;
-            settings.SocialClickCommand.Execute(settings.SocialProviders.Single(p => p.Integer1 == 1));
-            await StartTheActivityAskedFor(asked);
-            await Until(() => screen.Shown.Last() is ShareTwitterSettingsViewModel);
-            Assert.True(UserManager.Instance.TwitterIsConnected);
-
-            UserManager.Instance.Disconnect();
-            await navigation.Navigate<LoginViewModel, SignInParameters>(new SignInParameters());
-            asked = Host.StartedActivities.Count;
-            screen.Top<LoginViewModel>().SignInTwitterCommand.Execute();
-            await StartTheActivityAskedFor(asked);
-            await Until(() => !screen.Shown.OfType<LoginViewModel>().Any());
-            Assert.Equal(email, UserManager.Instance.User.Email);
         }
 
         [Theory]

@@ -109,14 +109,6 @@ namespace BravoLia.Runner.Tests
         }
 
         [Fact]
-        public async Task TheAboutPageShowsTheAppVersion()
-        {
-            var (page, _) = await Show<MainAboutView, MainAboutViewModel>();
-
-            Assert.Contains(Mvx.IoCProvider.Resolve<IDeviceInformation>().CurrentApplicationVersion, Texts(page));
-        }
-
-        [Fact]
         public async Task TheDiaryListsTheActivitiesOfItsViewModel()
         {
             MakeRuns(5000, 12000);

@@ -26,6 +26,7 @@ namespace Android
         public sealed class Id
         {
             public const int Home = 16908332;
+            public const int Content = 16908290;
         }
     }
 }
@@ -85,7 +86,7 @@ namespace Android.App
         {
             Runtime.ResourceIdManager.UpdateIdValues();
             Window = new Window();
-            _content = new FrameLayout(this);
+            _content = new FrameLayout(this) { Id = Resource.Id.Content };
         }
 
         public virtual Intent Intent { get; set; }
