@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
 using Android.App;
+using Android.Gms.Maps;
 using Android.Locations;
 using AndroidX.ViewPager.Widget;
 using BravoLia.Commons.Models.TypeLists;
@@ -112,6 +113,14 @@ namespace BravoLia.Runner.Tests
             Assert.True(start.IsFinishing);
         }
 
+        /// <summary>The running map page's map, as the map fragment hands it over.</summary>
+        private sealed class MapReady : Java.Lang.Object, IOnMapReadyCallback
+        {
+            public GoogleMap Map;
+
+            public void OnMapReady(GoogleMap googleMap) => Map = googleMap;
+        }
+
         /// <summary>
         /// The device's GPS over time: a fix every half second, moving north by the given meters a second (0 stands still) and climbing a tenth of that;
         /// with a heart-rate sensor, a reading of the given beats a minute at each fix.
@@ -195,6 +204,9 @@ namespace BravoLia.Runner.Tests
             Assert.StartsWith("0:", dashboard.Cell_Pace_Body);
             Assert.True(int.Parse(dashboard.Cell_Calories_Body) > 0 && int.Parse(dashboard.Cell_TotalClimb_Body) > 0);
             Assert.True(RunningPage<RunningMapViewModel>(running, 1).Path.Count >= 4);
+            var map = new MapReady();
+            ((SupportMapFragment)running.SupportFragmentManager.FindFragmentByTag("map")).GetMapAsync(map);
+            await Until(() => map.Map?.Polylines.Sum(line => line.Points.Count) >= 4);
 
             // Pause and resume by hand, then mute and switch on autopause on the keyboard: standing still pauses, moving resumes, silently.
             var keyboard = RunningPage<RunningKeyboardViewModel>(running, 2);
@@ -241,6 +253,8 @@ namespace BravoLia.Runner.Tests
             var plan = Page<StartSelectPlanVewModel>(start, 1);
             plan.EditCommand.Execute();
             var edit = Assert.IsType<SelectPlanEdit>(Top).ViewModel;
+            edit.SelectedWorkoutType = edit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_TARGET_TIME);
+            Assert.StartsWith("Target: ", plan.BigText);
             edit.SelectedWorkoutType = edit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_INTERVAL);
             edit.SelectedIntervalTraining = edit.IntervalTrainings.Single(w => w.Name == "Two fast laps");
             edit.SaveCommand.Execute();
