@@ -167,6 +167,10 @@ namespace BravoLia.Runner.Tests
         public async Task SignInWithEmailAndPasswordStartsTheSyncAndUpdatesTheMenuCard()
         {
             var email = await Registered();
+            // A run the user recorded on another device.
+            var run = new BravoLia.Commons.Models.FitnessActivity { Id = Guid.NewGuid(), FitnessActivityTypeId = BravoLia.Commons.Models.TypeLists.FitnessActivityType.TYPEID_RUNNING, StartDate = DateTimeOffset.Now, TotalSeconds = 1800, TotalDistance = 5000, CreatedDateTime = DateTime.UtcNow, LastModifiedDateTime = DateTime.UtcNow };
+            lock (TestApp.Cloud.Store.Gate)
+                TestApp.Cloud.Store.FindUser(email).Activities[run.Id] = Newtonsoft.Json.Linq.JObject.FromObject(run);
             var main = await Start();
             var menu = Menu(main);
             menu.GoToUserSettingsCommand.Execute();
@@ -186,6 +190,7 @@ namespace BravoLia.Runner.Tests
             Assert.IsType<UserSettingsActivity>(Top);
             Assert.Equal(email, UserManager.Instance.User.Email);
             await Until(() => menu.UserEmail == email && menu.UserDisplayName == "Ada");
+            await Until(() => BravoLia.Runner.Commons.Models.Database.DataContext.Instance.GetAllFitnessActivities().Any(a => a.Id == run.Id));
         }
 
         [Fact]
