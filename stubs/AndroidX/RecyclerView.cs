@@ -1,6 +1,6 @@
 // Stand-in for AndroidX.RecyclerView (Xamarin.AndroidX.RecyclerView): a recycler view that keeps its adapter and
 // layout manager and, when the adapter is set or reports a change, creates and binds one holder per item and
-// holds their views; the swipe helper keeps its callback.
+// holds their views; the swipe helper keeps its callback and hands it the row a user swipes (Swipe, a host's hook).
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -15,7 +15,8 @@ namespace AndroidX.RecyclerView.Widget
     {
         Adapter _adapter;
         LayoutManager _layout;
-        readonly List<View> _itemViews = new List<View>();
+        readonly List<ViewHolder> _holders = new List<ViewHolder>();
+        internal ItemTouchHelper.Callback SwipeCallback;
 
         public RecyclerView(Context context) : base(context) { }
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -37,18 +38,21 @@ namespace AndroidX.RecyclerView.Widget
 
         internal void BindItems()
         {
-            foreach (var view in _itemViews)
-                RemoveView(view);
-            _itemViews.Clear();
+            foreach (var held in _holders)
+                RemoveView(held.ItemView);
+            _holders.Clear();
             for (int position = 0; _adapter != null && position < _adapter.ItemCount; position++)
             {
                 var holder = _adapter.OnCreateViewHolder(this, _adapter.GetItemViewType(position));
                 holder.AdapterPosition = position;
                 _adapter.OnBindViewHolder(holder, position);
-                _itemViews.Add(holder.ItemView);
+                _holders.Add(holder);
                 AddView(holder.ItemView);
             }
         }
+
+        /// <summary>The user swipes the row at the position away: the attached swipe helper's callback gets its holder.</summary>
+        public void Swipe(int position) => SwipeCallback?.OnSwiped(_holders[position], ItemTouchHelper.Left);
 
         public abstract class ViewHolder : Java.Lang.Object
         {
@@ -101,7 +105,7 @@ namespace AndroidX.RecyclerView.Widget
 
         public ItemTouchHelper(Callback callback) { _callback = callback; }
 
-        public void AttachToRecyclerView(RecyclerView recyclerView) => _recyclerView = recyclerView;
+        public void AttachToRecyclerView(RecyclerView recyclerView) => (_recyclerView = recyclerView).SwipeCallback = _callback;
 
         public abstract class Callback : Java.Lang.Object
         {

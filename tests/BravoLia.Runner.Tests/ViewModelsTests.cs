@@ -55,48 +55,6 @@ namespace BravoLia.Runner.Tests
             Assert.Equal("hh:mm:ss", intervals.SharedTextSource.GetText("String_hhmmss"));
         }
 
-        [Fact]
-        public async Task TheIntervalEditorBuildsEditsAndSavesAWorkout()
-        {
-            await _navigation.Navigate<IntervalTrainingListViewModel>();
-            var list = _screen.Top<IntervalTrainingListViewModel>();
-            list.AddActivityCommand.Execute();
-            var editor = _screen.Top<IntervalTrainingEditViewModel>();
-            editor.Name = "Pyramid";
-            editor.YesWarmup = true;
-
-            // Two times 120 s fast then 60 s slow.
-            editor.AddSegmentCommand.Execute();
-            var sequence = _screen.Top<IntervalTrainingEditSegmentViewModel>();
-            sequence.BuildSequenceCommand.Execute();
-            sequence.Type1 = sequence.Types[2];
-            sequence.TotalSeconds1 = 120;
-            sequence.Type2 = sequence.Types[0];
-            sequence.Repeat = sequence.RepeatList[0];
-            sequence.SaveSegmentCommand.Execute();
-            editor.Refresh();
-
-            // The second row becomes 45 s.
-            editor.EditSegmentCommand.Execute(editor.Segments[1]);
-            var segment = _screen.Top<IntervalTrainingEditSegmentViewModel>();
-            segment.TotalSeconds1 = 45;
-            segment.SaveSegmentCommand.Execute();
-            editor.Refresh();
-
-            var saved = false;
-            editor.OnSavedIntervalTraining += (sender, e) => saved = true;
-            editor.SaveIntervalTrainingCommand.Execute();
-            list.LoadIntervalTrainings();
-            list.SaveCommand.Execute();
-
-            Assert.True(saved);
-            var workout = UserManager.Instance.MyInternvalTrainings.First();
-            Assert.Equal("Pyramid", workout.Name);
-            Assert.Equal(
-                new[] { (WorkoutSegment.TYPE_WARMUP, 180), (WorkoutSegment.TYPE_FAST, 120), (WorkoutSegment.TYPE_SLOW, 45), (WorkoutSegment.TYPE_FAST, 120), (WorkoutSegment.TYPE_SLOW, 60) },
-                workout.Segments.Select(s => (s.Type, s.TotalSeconds)));
-        }
-
         [Theory]
         [InlineData("", 1)]
         [InlineData("Pyramid", 0)]

@@ -1,0 +1,172 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Widget;
+using AndroidX.RecyclerView.Widget;
+using BravoLia.Commons.Models;
+using BravoLia.Commons.Models.TypeLists;
+using BravoLia.Runner.Android;
+using BravoLia.Runner.Android.Activities;
+using BravoLia.Runner.Android.Activities.IntervalTraining;
+using BravoLia.Runner.Android.Controls;
+using BravoLia.Runner.Android.Fragments;
+using BravoLia.Runner.Android.Host;
+using BravoLia.Runner.Commons.Models.Proxies;
+using BravoLia.Runner.Commons.ViewModels;
+using BravoLia.Runner.Commons.ViewModels.Settings;
+using MvvmCross;
+using MvvmCross.Platforms.Android.Presenters;
+using MvvmCross.Presenters;
+using Xunit;
+using Host = Android.Host.Device;
+
+namespace BravoLia.Runner.Tests
+{
+    /// <summary>
+    /// The interval training, training plan and premium jobs, each taken from the app's start (the host example's
+    /// launch) as a user takes them: the settings rows and start screen, the screens they open, their views and
+    /// commands, the server stand-in and the billing stand-in.
+    /// </summary>
+    public class TrainingJobsTests : IDisposable
+    {
+        public TrainingJobsTests()
+        {
+            Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(Mvx.IoCProvider.Resolve<IMvxAndroidViewPresenter>());
+            UserManager.Instance.Disconnect();
+        }
+
+        public void Dispose()
+        {
+            UserManager.Instance.Disconnect();
+        }
+
+        private static Activity Top => TestApp.Launched.Activity;
+
+        private static async Task Until(Func<bool> done, int seconds = 10)
+        {
+            for (var wait = 0; wait < seconds * 20 && !done(); wait++)
+                await Task.Delay(50);
+            Assert.True(done(), "in front: " + Top?.GetType().Name);
+        }
+
+        /// <summary>The app started as the host example starts it, settled on the home page.</summary>
+        private static async Task<MainActivity> Start()
+        {
+            Program.Launch();
+            await Program.Screen();
+            return Assert.IsType<MainActivity>(Top);
+        }
+
+        /// <summary>A user registered on the server stand-in and signed in on the device, made premium there or not.</summary>
+        private static async Task<string> SignedIn(bool premium)
+        {
+            var email = "runner-" + Guid.NewGuid().ToString("N") + "@example.org";
+            Assert.True(await Proxy.RegisterUserViaApp(email, "Ada", "Runner", new DateTime(1990, 5, 1), "", "en-US", email, "password-1"));
+            TestApp.Cloud.Store.SetPremium(email, premium);
+            Assert.True(await Proxy.Authenticate(email, "password-1"));
+            Assert.Equal(premium, (await UserManager.Instance.RefreshUserInfo()).IsPremium);
+            return email;
+        }
+
+        /// <summary>The settings page, opened from the menu.</summary>
+        private static async Task<SettingsViewModel> OpenSettings(MainActivity main)
+        {
+            var menu = ((HamburgerMenuFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(HamburgerMenuFragment))).ViewModel;
+            var shown = main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment));
+            menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "settings"));
+            await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment)) is MainSettingsFragment page && page != shown);
+            return ((MainSettingsFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment))).ViewModel;
+        }
+
+        /// <summary>Taps the settings row with the given code (the page rebuilds its rows on another thread).</summary>
+        private static async Task Row(SettingsViewModel settings, int code)
+        {
+            GenericItem row = null;
+            await Until(() => (row = settings.SettingsItems.ToArray().FirstOrDefault(i => i.Integer1 == code)) != null);
+            settings.ClickCommand.Execute(row);
+        }
+
+        /// <summary>The dialog shown after the given count, answered with the button.</summary>
+        private static async Task<AlertDialog> Answer(int shown, string button)
+        {
+            await Until(() => Host.Dialogs.Count > shown);
+            var dialog = Assert.IsType<AlertDialog>(Host.Dialogs[shown]);
+            dialog.PressButton(button);
+            return dialog;
+        }
+
+        /// <summary>The titles of the list's rows, top down.</summary>
+        private static string[] Titles(IntervalTrainingListActivity list)
+        {
+            var rows = list.FindViewById<RecyclerView>(Resource.Id.interval_training_listview);
+            return Enumerable.Range(0, rows.ChildCount).Select(i => rows.GetChildAt(i).FindViewById<TextView>(Resource.Id.trainingListItemTitle).Text).ToArray();
+        }
+
+        [Fact]
+        public async Task IntervalTrainingsAreBuiltEditedAndDeletedForAPremiumUserAndKept()
+        {
+            UserManager.Instance.MyInternvalTrainingsReset();
+            var email = await SignedIn(false);
+            var settings = await OpenSettings(await Start());
+            // Premium only: a free user's row opens the premium page.
+            await Row(settings, 8);
+            Assert.IsType<PremiumActivity>(Top).OnBackPressed();
+            TestApp.Cloud.Store.SetPremium(email, true);
+            await UserManager.Instance.RefreshUserInfo();
+            await Row(settings, 8);
+            var list = Assert.IsType<IntervalTrainingListActivity>(Top);
+            var samples = IntervalTrainingsDefaultsList.Samples.Select(w => w.Name).ToArray();
+            Assert.Equal(samples, Titles(list));
+
+            list.ViewModel.AddActivityCommand.Execute();
+            var edit = Assert.IsType<IntervalTrainingEditActivity>(Top);
+            var shown = Host.Dialogs.Count;
+            edit.ViewModel.SaveIntervalTrainingCommand.Execute();
+            Assert.Equal("Please enter a name and at least one segment.", Host.Dialogs.Skip(shown).OfType<AlertDialog>().Single().Message);
+            edit.ViewModel.Name = "Pyramid";
+            edit.ViewModel.YesWarmup = true;
+
+            // Two times 2 min fast then 1 min slow, picked on the duration's spinners.
+            edit.ViewModel.AddSegmentCommand.Execute();
+            var segment = Assert.IsType<IntervalTrainingEditSegmentActivity>(Top);
+            segment.ViewModel.BuildSequenceCommand.Execute();
+            segment.ViewModel.Type1 = segment.ViewModel.Types[WorkoutSegment.TYPE_FAST];
+            segment.FindViewById<TimespanView>(Resource.Id.timespanview_duration1).FindViewById<Spinner>(Resource.Id.spinnerMinutes).SetSelection(2);
+            segment.ViewModel.Type2 = segment.ViewModel.Types[WorkoutSegment.TYPE_SLOW];
+            segment.ViewModel.Repeat = segment.ViewModel.RepeatList[0];
+            segment.ViewModel.SaveSegmentCommand.Execute();
+            await Until(() => Top == edit);
+            Assert.Equal(4, edit.ViewModel.Segments.Count);
+
+            // The second row becomes 45 s; the last is deleted after asking.
+            edit.ViewModel.EditSegmentCommand.Execute(edit.ViewModel.Segments[1]);
+            segment = Assert.IsType<IntervalTrainingEditSegmentActivity>(Top);
+            segment.FindViewById<TimespanView>(Resource.Id.timespanview_duration1).FindViewById<Spinner>(Resource.Id.spinnerSeconds).SetSelection(45);
+            segment.ViewModel.SaveSegmentCommand.Execute();
+            await Until(() => Top == edit);
+            shown = Host.Dialogs.Count;
+            edit.ViewModel.DeleteSegmentCommand.Execute(edit.ViewModel.Segments[3]);
+            await Answer(shown, "OK");
+            await Until(() => edit.ViewModel.Segments.Count == 3);
+            edit.ViewModel.SaveIntervalTrainingCommand.Execute();
+            await Until(() => Top == list);
+            Assert.Equal(new[] { "Pyramid" }.Concat(samples), Titles(list));
+
+            // A swiped row goes after asking; back saves the list.
+            shown = Host.Dialogs.Count;
+            list.FindViewById<RecyclerView>(Resource.Id.interval_training_listview).Swipe(1);
+            Assert.Equal("Delete", (await Answer(shown, "OK")).Title);
+            await Until(() => Titles(list).Length == samples.Length);
+            list.OnBackPressed();
+
+            // Kept across a restart: what the storage holds.
+            var kept = PortableStorage<System.Collections.Generic.List<Workout>>.LoadObject(UserManager.SETTINGS_PRINOVO_MYINTERVALTRAINING, null);
+            Assert.Equal(new[] { "Pyramid" }.Concat(samples.Skip(1)), kept.Select(w => w.Name));
+            Assert.Equal(
+                new[] { (WorkoutSegment.TYPE_WARMUP, 180), (WorkoutSegment.TYPE_FAST, 120), (WorkoutSegment.TYPE_SLOW, 45), (WorkoutSegment.TYPE_FAST, 120) },
+                kept[0].Segments.Select(s => (s.Type, s.TotalSeconds)));
+            UserManager.Instance.MyInternvalTrainingsReset();
+        }
+    }
+}
