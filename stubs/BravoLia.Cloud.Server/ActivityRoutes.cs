@@ -72,6 +72,7 @@ namespace BravoLia.Cloud.Server
                     Bearer.CloudUser(store, context, out var failure);
                     if (failure != null)
                         return failure;
+                    store.PlanLanguages.Add(context.Request.Query["language"]);
                     return Json.Result(new JArray(store.TrainingPlans.Select(plan =>
                     {
                         var summary = (JObject)plan.DeepClone();
@@ -89,6 +90,7 @@ namespace BravoLia.Cloud.Server
                     var user = Bearer.CloudUser(store, context, out var failure);
                     if (failure != null)
                         return failure;
+                    store.PlanLanguages.Add(context.Request.Query["language"]);
                     var plan = store.TrainingPlans.Children<JObject>().FirstOrDefault(p => (int)p["Id"] == id);
                     if (plan == null)
                         return Results.NotFound();

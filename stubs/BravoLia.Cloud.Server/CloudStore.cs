@@ -25,6 +25,8 @@ namespace BravoLia.Cloud.Server
         /// </summary>
         public Dictionary<string, string> ProviderSessions { get; } = new Dictionary<string, string>();
         public JArray TrainingPlans { get; }
+        /// <summary>The language each training plan request asked for, in order.</summary>
+        public List<string> PlanLanguages { get; } = new List<string>();
         private long _nextProviderActivityId = 1000;
 
         public CloudStore()

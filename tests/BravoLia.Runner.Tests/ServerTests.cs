@@ -101,19 +101,6 @@ namespace BravoLia.Runner.Tests
         }
 
         [Fact]
-        public async Task TrainingPlansAreListedAndOneComesWithItsWorkouts()
-        {
-            await SignUpAndIn();
-
-            var plans = await Proxy.GetTrainingPlans("en");
-            var plan = await Proxy.GetTrainingPlan(plans.First(p => !p.Premium).Id, "en");
-
-            Assert.NotEmpty(plan.Workouts);
-            Assert.Equal(plan.Workouts.Count(), plan.TotalWorkouts);
-            Assert.NotEmpty(plan.Workouts.First().Segments);
-        }
-
-        [Fact]
         public async Task AnUnknownTokenLeavesTheLocalUserAndActivitiesAlone()
         {
             await SignUpAndIn();

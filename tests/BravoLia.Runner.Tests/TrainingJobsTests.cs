@@ -9,9 +9,11 @@ using BravoLia.Commons.Models.TypeLists;
 using BravoLia.Runner.Android;
 using BravoLia.Runner.Android.Activities;
 using BravoLia.Runner.Android.Activities.IntervalTraining;
+using BravoLia.Runner.Android.Activities.TrainingPlans;
 using BravoLia.Runner.Android.Controls;
 using BravoLia.Runner.Android.Fragments;
 using BravoLia.Runner.Android.Host;
+using BravoLia.Runner.Commons.Models;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Runner.Commons.ViewModels.Settings;
@@ -69,10 +71,13 @@ namespace BravoLia.Runner.Tests
             return email;
         }
 
+        private static HamburgerMenuViewModel Menu(MainActivity main) =>
+            ((HamburgerMenuFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(HamburgerMenuFragment))).ViewModel;
+
         /// <summary>The settings page, opened from the menu.</summary>
         private static async Task<SettingsViewModel> OpenSettings(MainActivity main)
         {
-            var menu = ((HamburgerMenuFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(HamburgerMenuFragment))).ViewModel;
+            var menu = Menu(main);
             var shown = main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment));
             menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "settings"));
             await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment)) is MainSettingsFragment page && page != shown);
@@ -167,6 +172,89 @@ namespace BravoLia.Runner.Tests
                 new[] { (WorkoutSegment.TYPE_WARMUP, 180), (WorkoutSegment.TYPE_FAST, 120), (WorkoutSegment.TYPE_SLOW, 45), (WorkoutSegment.TYPE_FAST, 120) },
                 kept[0].Segments.Select(s => (s.Type, s.TotalSeconds)));
             UserManager.Instance.MyInternvalTrainingsReset();
+        }
+
+        [Fact]
+        public async Task ATrainingPlanFromTheServerIsStartedFollowedDayByDayAndAbandoned()
+        {
+            UserManager.Instance.CurrentTrainingPlan = null;
+            var language = Java.Util.Locale.Default;
+            Java.Util.Locale.Default = new Java.Util.Locale("de");
+            try
+            {
+                await SignedIn(false);
+                var menu = Menu(await Start());
+                menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "training plan"));
+                await Until(() => Top is TrainingPlanListActivity);
+                var list = (TrainingPlanListActivity)Top;
+                await Until(() => list.ViewModel.Trainings?.Count == 3);
+                Assert.Equal("de", TestApp.Cloud.Store.PlanLanguages.Last());
+                Assert.Equal(new[] { "Start running", "Walk and run to lose weight", "Run 10 km" }, list.ViewModel.Trainings.Select(t => t.Name));
+
+                // A premium plan sends a free user to the premium page.
+                list.ViewModel.TrainingPlanSelectedCommand.Execute(list.ViewModel.Trainings[2]);
+                Assert.IsType<PremiumActivity>(Top).OnBackPressed();
+                Assert.Same(list, Top);
+
+                // Started to end on a date picked on the start screen: the last workout falls on it.
+                list.ViewModel.TrainingPlanSelectedCommand.Execute(list.ViewModel.Trainings[0]);
+                var start = Assert.IsType<TrainingPlanStartActivity>(Top);
+                Assert.True(list.IsFinishing);
+                start.ViewModel.SelectedStartOptions = start.ViewModel.StartOptions[1];
+                var shown = Host.Dialogs.Count;
+                start.FindViewById<TextView>(Resource.Id.datePickerText).PerformClick();
+                var picker = Assert.IsType<DatePickerDialog>(Host.Dialogs[shown]);
+                var end = DateTime.Today.AddDays(20);
+                picker.DatePicker.UpdateDate(end.Year, end.Month - 1, end.Day);
+                picker.PressButton("OK");
+                start.ViewModel.StartTrainingPlanCommand.Execute();
+                await Until(() => Top is TrainingPlanCalendarActivity);
+                var calendar = (TrainingPlanCalendarActivity)Top;
+                Assert.Equal("de", TestApp.Cloud.Store.PlanLanguages.Last());
+                Assert.Equal(new[] { end.AddDays(-9), end.AddDays(-7), end.AddDays(-2), end }, calendar.ViewModel.Workouts.Select(w => w.Date));
+                Assert.All(calendar.ViewModel.Workouts, w => Assert.True(w.WorkoutPlanned));
+
+                // A day's workout shows its intervals and is marked done; back keeps it.
+                calendar.ViewModel.WorkoutSelectedCommand.Execute(calendar.ViewModel.Workouts[0]);
+                var day = Assert.IsType<TrainingPlanDayActivity>(Top);
+                Assert.Equal(14, day.ViewModel.Intervals.Count);
+                day.ViewModel.WorkoutDone = true;
+                day.OnBackPressed();
+                Assert.Same(calendar, Top);
+                Assert.True(calendar.ViewModel.Workouts[0].WorkoutDone);
+                Assert.Equal(Workout.STATUS_DONE, PortableStorage<TrainingPlan>.LoadObject(UserManager.SETTINGS_PRINOVO_CURRENTTRAININGPLAN).Workouts.First().UserStatus);
+
+                // The next day's workout starts a run with it selected.
+                calendar.ViewModel.WorkoutSelectedCommand.Execute(calendar.ViewModel.Workouts[1]);
+                day = Assert.IsType<TrainingPlanDayActivity>(Top);
+                day.ViewModel.StartTrainingWorkoutCommand.Execute();
+                Assert.IsType<StartActivity>(Top).OnBackPressed();
+                Assert.Equal((WorkoutTypeList.WORKOUTTYPE_PLAN, calendar.ViewModel.Workouts[1].WorkoutId), (LocalSettings.Instance.NewActivity_WorkoutType, LocalSettings.Instance.NewActivity_SelectedPlan));
+                Top.OnBackPressed();
+
+                // Abandoned after asking: no plan, a free run next.
+                shown = Host.Dialogs.Count;
+                calendar.ViewModel.StopTrainingPlanCommand.Execute();
+                await Answer(shown, "OK");
+                await Until(() => Top is MainActivity);
+                Assert.Null(UserManager.Instance.CurrentTrainingPlan);
+                Assert.Equal(WorkoutTypeList.WORKOUTTYPE_FREE, LocalSettings.Instance.NewActivity_WorkoutType);
+
+                // Started from today, the start date offered.
+                menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "training plan"));
+                await Until(() => Top is TrainingPlanListActivity && ((TrainingPlanListActivity)Top).ViewModel.Trainings?.Count == 3);
+                list = (TrainingPlanListActivity)Top;
+                list.ViewModel.TrainingPlanSelectedCommand.Execute(list.ViewModel.Trainings[1]);
+                Assert.IsType<TrainingPlanStartActivity>(Top).ViewModel.StartTrainingPlanCommand.Execute();
+                await Until(() => Top is TrainingPlanCalendarActivity);
+                Assert.Equal(new[] { 0, 3, 7 }.Select(d => DateTime.Today.AddDays(d)), ((TrainingPlanCalendarActivity)Top).ViewModel.Workouts.Select(w => w.Date.Date));
+                Top.OnBackPressed();
+            }
+            finally
+            {
+                Java.Util.Locale.Default = language;
+                UserManager.Instance.CurrentTrainingPlan = null;
+            }
         }
     }
 }
