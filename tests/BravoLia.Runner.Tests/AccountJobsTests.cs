@@ -417,9 +417,10 @@ namespace BravoLia.Runner.Tests
             Assert.Contains("MainAboutView (MainAboutViewModel)", screen);
             Assert.Contains(Mvx.IoCProvider.Resolve<IDeviceInformation>().CurrentApplicationVersion, screen);
             var about = ((MainAboutFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainAboutFragment))).ViewModel;
+            var asked = Host.StartedActivities.Count;
             about.PrinovoWebCommand.Execute();
             about.PrivacyPolicyCommand.Execute();
-            Assert.Equal(new[] { "https://www.runapp.example/", "https://www.runapp.example/privacy/" }, Host.StartedActivities.TakeLast(2).Select(i => i.Action + " " + i.Data).Select(s => s.Replace(global::Android.Content.Intent.ActionView + " ", "")));
+            Assert.Equal(new[] { "https://www.runapp.example/", "https://www.runapp.example/privacy/" }, Host.StartedActivities.Skip(asked).Where(i => i.Action == global::Android.Content.Intent.ActionView).Select(i => i.Data.ToString()));
 
             menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "gps user guide"));
             await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainGpsUserGuideFragment)) != null);
@@ -427,6 +428,23 @@ namespace BravoLia.Runner.Tests
             Assert.Equal("Your phone: Google, Android 9", guide.DeviceDescription);
             Assert.True(guide.IsNexusPixelGoogle && guide.IsAndroid9);
             Assert.False(guide.IsSamsung || guide.IsAndroid7);
+        }
+
+        [Fact]
+        public async Task TheIntroductionShowsOverTheHomePageOnceAMajorVersion()
+        {
+            var version = Mvx.IoCProvider.Resolve<IDeviceInformation>().CurrentMajorVersion;
+            LocalSettings.Instance.OnboardingShown = "";
+
+            Program.Launch();
+            var screen = (await Program.Screen()).Select(line => line.Trim()).ToList();
+            Assert.Equal("activity OnBoardingActivity (OnBoardingViewModel)", screen[0]);
+            Assert.Contains("Track your runs", screen);
+            Assert.IsType<OnBoardingActivity>(Top).ViewModel.NextCommand.Execute();
+            Assert.IsType<MainActivity>(Top);
+            Assert.Equal(version, PortableStorage<LocalSettings>.LoadObject("localsettings").OnboardingShown);
+
+            await Start();
         }
 
         /// <summary>Presses OK on the dialog the app showed after the first shown ones, once it is there.</summary>

@@ -79,23 +79,6 @@ namespace BravoLia.Runner.Tests
         }
 
         [Fact]
-        public async Task OnboardingIsShownOncePerMajorVersion()
-        {
-            LocalSettings.Instance.OnboardingShown = "";
-            await _navigation.Navigate<MainViewModel>();
-            var main = _screen.Top<MainViewModel>();
-
-            Assert.True(main.Onboarding());
-            var onboarding = _screen.Top<OnBoardingViewModel>();
-            Assert.Equal(4, onboarding.PagesCollection.Count);
-            onboarding.NextCommand.Execute();
-
-            Assert.IsType<MainViewModel>(_screen.Shown.Last());
-            Assert.Equal(Mvx.IoCProvider.Resolve<IDeviceInformation>().CurrentMajorVersion, LocalSettings.Instance.OnboardingShown);
-            Assert.False(main.Onboarding());
-        }
-
-        [Fact]
         public async Task AnUnpaidStoreGrantsNoPremium()
         {
             UserManager.Instance.ApiAccessToken = "signed-in";

@@ -199,12 +199,16 @@ namespace BravoLia.Runner.Tests
             Assert.Equal(new[] { 1, 2 }, PortableStorage<int[]>.LoadObject("numbers"));
             Assert.True(File.Exists(Path.Combine(TestApp.Home, "Documents", "PortableSettings", "numbers.txt")));
 
+            var shown = LocalSettings.Instance.OnboardingShown;
             LocalSettings.Instance.OnboardingShown = "3.6";
             LocalSettings.SaveLocalSettingsToLocalStorage();
             // As after a restart: the cached settings are gone and the next read goes to storage.
             typeof(LocalSettings).GetField("_localSettings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
             Assert.Equal("3.6", LocalSettings.Instance.OnboardingShown);
+            // The app's next start shows the introduction again unless it was shown for this version.
+            LocalSettings.Instance.OnboardingShown = shown;
+            LocalSettings.SaveLocalSettingsToLocalStorage();
         }
     }
 }

@@ -62,6 +62,8 @@ namespace BravoLia.Runner.Tests
                 BravoLia.Runner.Android.Host.Program.Launch();
                 BravoLia.Runner.Android.Host.Program.Screen().GetAwaiter().GetResult();
                 Launched = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
+                // A new install shows the introduction over the home page once; it is accepted, as a user does.
+                ((BravoLia.Runner.Android.Activities.OnBoardingActivity)Launched.Activity).ViewModel.NextCommand.Execute();
                 _started = true;
             }
         }

@@ -59,6 +59,7 @@ namespace BravoLia.Runner.Android.Fragments
             // The toolbar is shared with other pages, so its title and refresh indicator are reset
             // on every resume, not only when the view is created.
             SetToolBar();
+            ((MainActivity)Activity).ViewModel.Onboarding();
         }
 
         private void SetToolBar()
