@@ -179,11 +179,14 @@ namespace BravoLia.Cloud.Server
             });
 
             // No receipt can be verified here: the purchase is always refused.
-            app.MapPost("/v1.0/Transactions/ExtendPremium/{subscription}", (HttpContext context) =>
+            app.MapPost("/v1.0/Transactions/ExtendPremium/{subscription}", async (HttpContext context) =>
             {
+                var receipt = await Json.ReadText(context.Request);
                 lock (store.Gate)
                 {
                     Bearer.CloudUser(store, context, out var failure);
+                    if (failure == null)
+                        store.Receipts.Add(receipt);
                     return failure ?? Results.StatusCode(StatusCodes.Status412PreconditionFailed);
                 }
             });

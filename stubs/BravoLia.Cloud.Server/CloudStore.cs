@@ -27,6 +27,8 @@ namespace BravoLia.Cloud.Server
         public JArray TrainingPlans { get; }
         /// <summary>The language each training plan request asked for, in order.</summary>
         public List<string> PlanLanguages { get; } = new List<string>();
+        /// <summary>The store receipts sent to extend premium, as the app sent them (each refused).</summary>
+        public List<string> Receipts { get; } = new List<string>();
         private long _nextProviderActivityId = 1000;
 
         public CloudStore()

@@ -1,6 +1,6 @@
 // Stand-in for Plugin.InAppBilling 2.x (the Play Store billing), as 004's PlayStoreMarketplace calls it. The store
-// answers unpaid: it connects, a purchase buys nothing (null), and it holds only the purchases a test sets
-// through AddPurchase. Products are answered with the store's price.
+// answers unpaid: it connects, a purchase buys nothing (null) unless a test set one for the product through
+// AddPurchase, and it holds only the purchases a test sets. Products are answered with the store's price.
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -48,8 +48,9 @@ namespace Plugin.InAppBilling
 
         public Task DisconnectAsync() => Task.CompletedTask;
 
-        /// <summary>Nothing can be bought here: null, as when the buyer cancels.</summary>
-        public Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType, string payload) => Task.FromResult<InAppBillingPurchase>(null);
+        /// <summary>Nothing can be bought here: the purchase a test set for the product, else null, as when the buyer cancels.</summary>
+        public Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType, string payload) =>
+            Task.FromResult(_purchases.FirstOrDefault(p => p.Type == itemType && p.Purchase.ProductId == productId).Purchase);
 
         public Task<InAppBillingPurchase> ConsumePurchaseAsync(string productId, ItemType itemType, string payload)
         {

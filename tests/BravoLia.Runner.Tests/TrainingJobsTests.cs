@@ -256,5 +256,46 @@ namespace BravoLia.Runner.Tests
                 UserManager.Instance.CurrentTrainingPlan = null;
             }
         }
+
+        [Fact]
+        public async Task PremiumIsOfferedAndNeitherAnUnpaidStoreNorARefusedReceiptGrantsIt()
+        {
+            var email = await SignedIn(false);
+            var menu = Menu(await Start());
+            menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "premium"));
+            await Until(() => Top is PremiumActivity premium && !premium.ViewModel.IsLoading);
+            var page = (PremiumActivity)Top;
+            // The offer: the rotator's first page, the subscribe button with the store's price, not now.
+            var screen = (await Program.Screen()).Select(line => line.Trim()).ToList();
+            Assert.Equal(new[] { "PremiumView (PremiumViewModel)", "Live tracking: let your friends follow your run", "Subscribe", "€9.99 a year, renewed every year until you cancel it.", "Not now" }, screen.Skip(2));
+
+            // The store answers unpaid: nothing is sent, the user stays free.
+            var receipts = TestApp.Cloud.Store.Receipts.Count;
+            page.ViewModel.BuyCommand.Execute();
+            await Until(() => !page.ViewModel.IsLoading);
+            Assert.Equal(receipts, TestApp.Cloud.Store.Receipts.Count);
+            Assert.False(page.ViewModel.IsPremium);
+
+            // A purchase the test sets in the store: its receipt goes to the server, which refuses it.
+            var purchase = new Plugin.InAppBilling.InAppBillingPurchase { ProductId = "premium_annual", PurchaseToken = "token-" + Guid.NewGuid(), Payload = "test" };
+            Plugin.InAppBilling.CrossInAppBilling.Current.AddPurchase(Plugin.InAppBilling.ItemType.Subscription, purchase);
+            try
+            {
+                var shown = Host.Dialogs.Count;
+                page.ViewModel.BuyCommand.Execute();
+                Assert.Equal("The purchase could not be confirmed. Please try again later or contact support.", (await Answer(shown, "OK")).Message);
+                await Until(() => !page.ViewModel.IsLoading);
+                Assert.Contains(purchase.PurchaseToken, TestApp.Cloud.Store.Receipts.Last());
+                Assert.False(page.ViewModel.IsPremium);
+                Assert.False((await UserManager.Instance.RefreshUserInfo()).IsPremium);
+                Assert.False(TestApp.Cloud.Store.FindUser(email).IsPremium);
+            }
+            finally
+            {
+                await Plugin.InAppBilling.CrossInAppBilling.Current.ConsumePurchaseAsync(purchase.ProductId, Plugin.InAppBilling.ItemType.Subscription, purchase.Payload);
+            }
+            page.ViewModel.NotNowCommand.Execute();
+            await Until(() => Top is MainActivity);
+        }
     }
 }
