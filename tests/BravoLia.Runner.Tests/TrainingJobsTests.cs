@@ -27,7 +27,7 @@ namespace BravoLia.Runner.Tests
 {
     /// <summary>
     /// The interval training, training plan and premium jobs, each taken from the app's start (the host example's
-    /// launch) as a user takes them: the settings rows and start screen, the screens they open, their views and
+    /// launch) as a user takes them: the menu and settings rows, the screens they open, their views and
     /// commands, the server stand-in and the billing stand-in.
     /// </summary>
     public class TrainingJobsTests : IDisposable
