@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Facebook.Share (.Model, .Widget): the content builders keep the values set on them; the share
-// dialog cannot show here (no Facebook app), and keeps what it was asked to show.
+// dialog shows only while the Facebook app (com.facebook.katana) is in the device hook's installed packages, and keeps
+// what it was asked to show.
 using System.Collections.Generic;
 using Android.App;
 
@@ -91,10 +92,10 @@ namespace Xamarin.Facebook.Share.Widget
     {
         public ShareDialog(Activity activity) { }
 
-        /// <summary>What the app asked the dialog to show.</summary>
-        public List<ShareContent> Shown { get; } = new List<ShareContent>();
+        /// <summary>What the app asked the share dialogs to show.</summary>
+        public static List<ShareContent> Shown { get; } = new List<ShareContent>();
 
-        public static bool CanShow(Java.Lang.Class contentType) => false;
+        public static bool CanShow(Java.Lang.Class contentType) => Android.Host.Device.InstalledPackages.Contains("com.facebook.katana");
 
         public void Show(ShareContent content) => Shown.Add(content);
     }

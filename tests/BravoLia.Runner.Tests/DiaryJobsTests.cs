@@ -286,5 +286,72 @@ namespace BravoLia.Runner.Tests
             Assert.All(Tree(page).OfType<HorizontalHistogramControl>(), chart => Assert.True(chart.TrialMode));
             Assert.NotEmpty(Tree(page).OfType<HorizontalHistogramControl>());
         }
+        [Fact]
+        public async Task ARunIsSharedOnItsCardOnEachLinkedProviderAndItsLiveLinkOnFacebookAndWhatsApp()
+        {
+            var email = await SignedIn();
+            var store = TestApp.Cloud.Store;
+            store.SetPremium(email, true);
+            var providers = new[] { "Runkeeper", "Strava", "Smashrun", "Sensoria" };
+            lock (store.Gate)
+                foreach (var provider in providers)
+                    store.Link(store.FindUser(email), store.NewProviderAccount(provider, provider + "-" + Guid.NewGuid().ToString("N"), "Ada"));
+            Assert.True((await UserManager.Instance.RefreshUserInfo()).IsPremium);
+            BravoLia.Runner.Commons.Models.LocalSettings.Instance.NewActivity_Type = FitnessActivityType.GetTypeById(FitnessActivityType.TYPEID_RUNNING).InternalName;
+            Host.InstalledPackages.UnionWith(new[] { "com.facebook.katana", "com.whatsapp" });
+            try
+            {
+                var main = await Start();
+                ((MainPageFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainPageFragment))).ViewModel.StartCommand.Execute();
+                await Until(() => Top is StartActivity);
+                var start = (StartActivity)Top;
+
+                // The live switch of a premium user offers the live link on Facebook and WhatsApp.
+                var dialogs = Host.Dialogs.Count;
+                start.FindViewById<global::Android.Widget.Switch>(BravoLia.Runner.Android.Resource.Id.StartActivityStartSwitch).Checked = true;
+                await Until(() => Host.Dialogs.Count > dialogs);
+                var sheet = Assert.IsType<Google.Android.Material.BottomSheet.BottomSheetDialog>(Host.Dialogs.Last()).ContentView;
+                var started = Host.StartedActivities.Count;
+                sheet.FindViewById(BravoLia.Runner.Android.Resource.Id.ShareOnFacebookLayout).PerformClick();
+                sheet.FindViewById(BravoLia.Runner.Android.Resource.Id.ShareOnWhatsapLayout).PerformClick();
+                await Until(() => Xamarin.Facebook.Share.Widget.ShareDialog.Shown.Count > 0 && Host.StartedActivities.Count > started);
+                var link = Assert.IsType<Xamarin.Facebook.Share.Model.ShareLinkContent>(Xamarin.Facebook.Share.Widget.ShareDialog.Shown.Last());
+                Assert.StartsWith(await Proxy.GetLiveUrl(), link.ContentUrl.ToString());
+                var whatsapp = Host.StartedActivities.Last();
+                Assert.Equal("com.whatsapp", whatsapp.Package);
+                Assert.EndsWith(" " + await Proxy.GetShortLiveUrl(), whatsapp.GetStringExtra(global::Android.Content.Intent.ExtraText));
+
+                // A run started and stopped at once (tuning skipped, no countdown) opens the share hub.
+                UserManager.Instance.User.Settings.SelectedCountDown = 0;
+                start.ViewModel.BeginCommand.Execute();
+                var running = Assert.IsType<RunningActivity>(Top);
+                running.ViewModel.GPSTuningSkipCommand.Execute();
+                await Until(() => running.ViewModel.Activity_Running && DataContext.Instance.GetCurrentFitnessActivity() != null, 10);
+                running.ViewModel.StopCommand.Execute();
+                await Until(() => Top is ShareActivityV2);
+                var hub = ((ShareActivityV2)Top).ViewModel;
+
+                hub.ShareCustomImageCommand.Execute();
+                var card = Assert.IsType<ShareActivityCustom>(Top).ViewModel;
+                Assert.Equal(("Running", "0.00Km"), (card.ActivityType, card.Distance));
+                Top.OnBackPressed();
+
+                foreach (var (provider, option) in providers.Select((p, i) => (p, (i + 1).ToString())))
+                {
+                    await Until(() => Top is ShareActivityV2);
+                    hub.ShareOthersImageCommand.Execute();
+                    var others = Assert.IsType<ShareActivityOthers>(Top).ViewModel;
+                    others.SelectOptionCommand.Execute(option);
+                    others.SharingCommand.Execute();
+                    await Until(() => Top is ShareActivityV2);
+                    await Synced();
+                    Assert.Single(store.ProviderActivities(provider));
+                }
+            }
+            finally
+            {
+                Host.InstalledPackages.ExceptWith(new[] { "com.facebook.katana", "com.whatsapp" });
+            }
+        }
     }
 }

@@ -86,7 +86,8 @@ namespace BravoLia.Runner.Commons.Models.Database
             // GetFitnessActivityByStartActivityDate lookups must match that form.
             var userOffset = TimeSpan.FromHours(0);
             var dt1 = new DateTimeOffset(fa.StartDate.Year, fa.StartDate.Month, fa.StartDate.Day, fa.StartDate.Hour, fa.StartDate.Minute, fa.StartDate.Second, 0, userOffset);
-            CloudId = fa.Id;
+            // A new workout has no Id yet and keeps the cloud id made for the row.
+            CloudId = fa.Id == Guid.Empty ? CloudId : fa.Id;
 			FitnessActivityTypeId = fa.FitnessActivityTypeId;
 			FitnessActivityTypeOtherName = fa.FitnessActivityTypeOtherName;
 			FitnessEquipmentTypeId = fa.FitnessEquipmentTypeId;
