@@ -65,6 +65,8 @@ namespace BravoLia.Runner.Tests
         /// <summary>The start screen, opened by the home page's start button.</summary>
         private static async Task<StartActivity> OpenStart()
         {
+            // A run stopped just before (by an earlier test) ends with the scheduler's next tick.
+            await Until(() => !RunningDataContext.Instance.IsRunning, 15);
             Program.Launch();
             await Program.Screen();
             var main = Assert.IsType<MainActivity>(Top);
@@ -111,6 +113,35 @@ namespace BravoLia.Runner.Tests
             planEdit.SelectedWorkoutType = planEdit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_PLAN);
             await Until(() => Top is TrainingPlanListActivity);
             Assert.True(start.IsFinishing);
+        }
+
+        [Fact]
+        public async Task ANonPremiumUserIsSentToThePremiumPageForLiveTrackingPremiumTargetsAndTakeMeHome()
+        {
+            var start = await OpenStart();
+            start.ViewModel.IsLiveActivity = true;
+            await Until(() => (Top as IMvxAndroidView)?.ViewModel is PremiumViewModel);
+            Assert.False(UserManager.Instance.User.Settings.LiveActivity);
+            Top.OnBackPressed();
+            Page<StartSelectPlanVewModel>(start, 1).EditCommand.Execute();
+            var planEdit = Assert.IsType<SelectPlanEdit>(Top).ViewModel;
+            planEdit.SelectedWorkoutType = planEdit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_TARGET_TIME);
+            await Until(() => (Top as IMvxAndroidView)?.ViewModel is PremiumViewModel);
+            Assert.Equal(WorkoutTypeList.WORKOUTTYPE_FREE, LocalSettings.Instance.NewActivity_WorkoutType);
+            Top.OnBackPressed();
+            Top.OnBackPressed();
+            Assert.Same(start, Top);
+
+            using var walk = new Walk(0);
+            start.ViewModel.BeginCommand.Execute();
+            var running = Assert.IsType<RunningActivity>(Top);
+            RunningPage<RunningKeyboardViewModel>(running, 2).GoToPremiumPageCommand.Execute();
+            await Until(() => (Top as IMvxAndroidView)?.ViewModel is PremiumViewModel);
+            Top.OnBackPressed();
+            // Leaving while the GPS tunes closes the running screen.
+            await Until(() => running.ViewModel.LastGPSTuningPosition != null);
+            running.ViewModel.CancelGPSTuningCommand.Execute();
+            await Until(() => running.IsFinishing && Top is MainActivity);
         }
 
         /// <summary>The running map page's map, as the map fragment hands it over.</summary>
