@@ -301,6 +301,8 @@ namespace BravoLia.Runner.Tests
             Host.InstalledPackages.UnionWith(new[] { "com.facebook.katana", "com.whatsapp" });
             try
             {
+                // A run stopped by an earlier test clears its running mark only at its scheduler's next tick.
+                await Until(() => !BravoLia.Runner.Commons.Models.Running.RunningDataContext.Instance.IsRunning, 15);
                 var main = await Start();
                 ((MainPageFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainPageFragment))).ViewModel.StartCommand.Execute();
                 await Until(() => Top is StartActivity);
