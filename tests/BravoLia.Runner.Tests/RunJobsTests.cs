@@ -66,7 +66,9 @@ namespace BravoLia.Runner.Tests
         private static async Task<StartActivity> OpenStart()
         {
             // A run stopped just before (by an earlier test) ends with the scheduler's next tick.
-            await Until(() => !RunningDataContext.Instance.IsRunning, 15);
+            await Until(() => !RunningDataContext.Instance.IsRunning || RunningDataContext.Instance.RunningStatus == RunningStatus.STATUS_COMPLETED, 15);
+            // An ended run's screen resumed by an earlier test's navigation can leave the mark on a completed run.
+            RunningDataContext.Instance.IsRunning = false;
             Program.Launch();
             await Program.Screen();
             var main = Assert.IsType<MainActivity>(Top);
