@@ -293,16 +293,15 @@ namespace BravoLia.Runner.Tests
             var store = TestApp.Cloud.Store;
             store.SetPremium(email, true);
             var providers = new[] { "Runkeeper", "Strava", "Smashrun", "Sensoria" };
+            var accounts = providers.ToDictionary(p => p, p => p + "-" + Guid.NewGuid().ToString("N"));
             lock (store.Gate)
                 foreach (var provider in providers)
-                    store.Link(store.FindUser(email), store.NewProviderAccount(provider, provider + "-" + Guid.NewGuid().ToString("N"), "Ada"));
+                    store.Link(store.FindUser(email), store.NewProviderAccount(provider, accounts[provider], "Ada"));
             Assert.True((await UserManager.Instance.RefreshUserInfo()).IsPremium);
             BravoLia.Runner.Commons.Models.LocalSettings.Instance.NewActivity_Type = FitnessActivityType.GetTypeById(FitnessActivityType.TYPEID_RUNNING).InternalName;
             Host.InstalledPackages.UnionWith(new[] { "com.facebook.katana", "com.whatsapp" });
             try
             {
-                // A run stopped by an earlier test clears its running mark only at its scheduler's next tick.
-                await Until(() => !BravoLia.Runner.Commons.Models.Running.RunningDataContext.Instance.IsRunning, 15);
                 var main = await Start();
                 ((MainPageFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainPageFragment))).ViewModel.StartCommand.Execute();
                 await Until(() => Top is StartActivity);
@@ -329,8 +328,10 @@ namespace BravoLia.Runner.Tests
                 var running = Assert.IsType<RunningActivity>(Top);
                 running.ViewModel.GPSTuningSkipCommand.Execute();
                 await Until(() => running.ViewModel.Activity_Running && DataContext.Instance.GetCurrentFitnessActivity() != null, 10);
+                var context = BravoLia.Runner.Commons.Models.Running.RunningDataContext.Instance;
                 running.ViewModel.StopCommand.Execute();
-                await Until(() => Top is ShareActivityV2);
+                // The run ends at the scheduler's next tick, which clears its running mark.
+                await Until(() => Top is ShareActivityV2 && !context.IsRunning);
                 var hub = ((ShareActivityV2)Top).ViewModel;
 
                 hub.ShareCustomImageCommand.Execute();
@@ -347,7 +348,7 @@ namespace BravoLia.Runner.Tests
                     others.SharingCommand.Execute();
                     await Until(() => Top is ShareActivityV2);
                     await Synced();
-                    Assert.Single(store.ProviderActivities(provider));
+                    Assert.Single(store.ProviderActivities(provider), a => a.AccountKey == accounts[provider]);
                 }
             }
             finally

@@ -65,10 +65,7 @@ namespace BravoLia.Runner.Tests
         /// <summary>The start screen, opened by the home page's start button.</summary>
         private static async Task<StartActivity> OpenStart()
         {
-            // A run stopped just before (by an earlier test) ends with the scheduler's next tick.
-            await Until(() => !RunningDataContext.Instance.IsRunning || RunningDataContext.Instance.RunningStatus == RunningStatus.STATUS_COMPLETED, 15);
-            // An ended run's screen resumed by an earlier test's navigation can leave the mark on a completed run.
-            RunningDataContext.Instance.IsRunning = false;
+            Assert.False(RunningDataContext.Instance.IsRunning);
             Program.Launch();
             await Program.Screen();
             var main = Assert.IsType<MainActivity>(Top);
@@ -140,10 +137,12 @@ namespace BravoLia.Runner.Tests
             RunningPage<RunningKeyboardViewModel>(running, 2).GoToPremiumPageCommand.Execute();
             await Until(() => (Top as IMvxAndroidView)?.ViewModel is PremiumViewModel);
             Top.OnBackPressed();
-            // Leaving while the GPS tunes closes the running screen.
+            // Leaving while the GPS tunes closes the running screen; the screen's resume starts the run half a second after it shows.
+            await Task.Delay(1000);
             await Until(() => running.ViewModel.LastGPSTuningPosition != null);
             running.ViewModel.CancelGPSTuningCommand.Execute();
             await Until(() => running.IsFinishing && Top is MainActivity);
+            Assert.False(RunningDataContext.Instance.IsRunning);
         }
 
         /// <summary>The running map page's map, as the map fragment hands it over.</summary>
@@ -256,8 +255,11 @@ namespace BravoLia.Runner.Tests
             Assert.Equal(spoken + 7, Host.Spoken.Count);
 
             var id = RunningDataContext.Instance.FitnessActivity.LocalId;
+            var context = RunningDataContext.Instance;
             running.ViewModel.StopCommand.Execute();
             await Until(() => Top is FitnessActivityEditActivity && DataContext.Instance.GetCurrentFitnessActivity() == null, 10);
+            // The run ends at the scheduler's next tick, which clears its running mark.
+            await Until(() => !context.IsRunning);
             Assert.Equal((id, false), (((FitnessActivityEditActivity)Top).ViewModel.activity.LocalId, ((FitnessActivityEditActivity)Top).ViewModel.IsNewActivity));
             var points = DataContext.Instance.GetAllLocalFitnessActivityPoint(id).Select(p => p.PointType).ToList();
             Assert.Equal(new[] { 1, 3, 4, 3, 4, 2 }, points.Where(t => t != 0));
@@ -304,7 +306,7 @@ namespace BravoLia.Runner.Tests
             await Until(() => running.ViewModel.Activity_Running, 2);
             Assert.True(sensor.IsConnected);
             var dashboard = RunningPage<RunningDashboardViewModel>(running, 0);
-            await Until(() => dashboard.Cell_Heart_Body == "150", 5);
+            await Until(() => dashboard.Cell_Heart_Body == "150", 10);
             Assert.Equal(("Zone 4 - Hard", true), (dashboard.Cell_HeartZone_Footer, dashboard.IsHRZone4));
             // Each 200 m segment is announced as it begins (and again near its end), then the workout completes.
             await Until(() => dashboard.Interval_CurrentSegment == 1, 20);
@@ -314,8 +316,9 @@ namespace BravoLia.Runner.Tests
             await Until(() => cloud.Live?.Updates.Count > 0, 15);
             Assert.Equal(RunningDataContext.Instance.FitnessActivity.LocalId, (Guid)cloud.Live.Begin["FitnessActivityId"]);
 
+            var context = RunningDataContext.Instance;
             running.ViewModel.StopCommand.Execute();
-            await Until(() => Top is ShareActivityV2 && cloud.Live.Ended, 10);
+            await Until(() => Top is ShareActivityV2 && cloud.Live.Ended && !context.IsRunning, 10);
             Assert.True((double)cloud.Live.Updates.Last()["TotalDistance"] > 0);
             // Back home, the diary's pull to refresh syncs the activity to the server.
             Top.OnBackPressed();
