@@ -20,6 +20,7 @@ using MvvmCross;
 using MvvmCross.Platforms.Android.Presenters;
 using MvvmCross.Presenters;
 using Xunit;
+using static BravoLia.Runner.Tests.JobSteps;
 using Host = Android.Host.Device;
 
 namespace BravoLia.Runner.Tests
@@ -41,31 +42,6 @@ namespace BravoLia.Runner.Tests
             UserManager.Instance.Disconnect();
         }
 
-        private static Activity Top => TestApp.Launched.Activity;
-
-        /// <summary>The app started as the host example starts it, settled on the home page.</summary>
-        private static async Task<MainActivity> Start()
-        {
-            Program.Launch();
-            await Program.Screen();
-            return Assert.IsType<MainActivity>(Top);
-        }
-
-        private static HamburgerMenuViewModel Menu(MainActivity main)
-        {
-            return ((HamburgerMenuFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(HamburgerMenuFragment))).ViewModel;
-        }
-
-        /// <summary>The settings page, opened from the menu.</summary>
-        private static async Task<SettingsViewModel> OpenSettings(MainActivity main)
-        {
-            var menu = Menu(main);
-            var shown = main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment));
-            menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "settings"));
-            await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment)) is MainSettingsFragment page && page != shown);
-            return ((MainSettingsFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment))).ViewModel;
-        }
-
         /// <summary>Taps the settings row with the given code and gives the activity it opens.</summary>
         private static async Task<T> Row<T>(SettingsViewModel settings, int code) where T : Activity
         {
@@ -78,25 +54,11 @@ namespace BravoLia.Runner.Tests
             return (T)Top;
         }
 
-        /// <summary>Waits for the background sync the app started (the settings page saves the user each time it shows).</summary>
-        private static async Task Synced()
-        {
-            while (!await BackgroundSyncManager.Instance.Execute())
-                await Task.Delay(50);
-        }
-
         /// <summary>The settings screen in front once resumed (its toolbar has its title), when another thread showed it.</summary>
         private static async Task<T> Resumed<T>() where T : AndroidX.AppCompat.App.AppCompatActivity
         {
             await Until(() => Top is T shown && shown.SupportActionBar?.Title != null);
             return (T)Top;
-        }
-
-        private static async Task Until(Func<bool> done)
-        {
-            for (var wait = 0; wait < 200 && !done(); wait++)
-                await Task.Delay(50);
-            Assert.True(done(), "in front: " + Top?.GetType().Name);
         }
 
         private static string NewEmail() => "runner-" + Guid.NewGuid().ToString("N") + "@example.org";
@@ -112,7 +74,7 @@ namespace BravoLia.Runner.Tests
         /// <summary>Signs in on the sign-in screen that the menu's profile card opens.</summary>
         private static async Task<MainActivity> SignIn(string email, string password = "password-1")
         {
-            var main = await Start();
+            var main = await StartOnHome();
             Menu(main).GoToUserSettingsCommand.Execute();
             Assert.IsType<AskCloudActivity>(Top).ViewModel.SignInCommand.Execute();
             var login = Assert.IsType<LoginActivity>(Top).ViewModel;
@@ -130,7 +92,7 @@ namespace BravoLia.Runner.Tests
         public async Task SignUpChecksTheFormThenRegistersSignsInAndOpensTheProfile()
         {
             var taken = await Registered();
-            var main = await Start();
+            var main = await StartOnHome();
             Menu(main).GoToUserSettingsCommand.Execute();
             var ask = Assert.IsType<AskCloudActivity>(Top).ViewModel;
             Assert.True(ask.ShowNotNow);
@@ -171,7 +133,7 @@ namespace BravoLia.Runner.Tests
             var run = new BravoLia.Commons.Models.FitnessActivity { Id = Guid.NewGuid(), FitnessActivityTypeId = BravoLia.Commons.Models.TypeLists.FitnessActivityType.TYPEID_RUNNING, StartDate = DateTimeOffset.Now, TotalSeconds = 1800, TotalDistance = 5000, CreatedDateTime = DateTime.UtcNow, LastModifiedDateTime = DateTime.UtcNow };
             lock (TestApp.Cloud.Store.Gate)
                 TestApp.Cloud.Store.FindUser(email).Activities[run.Id] = Newtonsoft.Json.Linq.JObject.FromObject(run);
-            var main = await Start();
+            var main = await StartOnHome();
             var menu = Menu(main);
             menu.GoToUserSettingsCommand.Execute();
             Assert.IsType<AskCloudActivity>(Top).ViewModel.SignInCommand.Execute();
@@ -208,7 +170,7 @@ namespace BravoLia.Runner.Tests
             await Resumed<TwitterShareSettingsActivity>();
             UserManager.Instance.Disconnect();
 
-            main = await Start();
+            main = await StartOnHome();
             Menu(main).GoToUserSettingsCommand.Execute();
             Assert.IsType<AskCloudActivity>(Top).ViewModel.SignInCommand.Execute();
             var login = Assert.IsType<LoginActivity>(Top).ViewModel;
@@ -223,7 +185,7 @@ namespace BravoLia.Runner.Tests
         [Fact]
         public async Task TheSettingsMenuOpensEachScreenAndSendsASignedOutUserToSignInFirst()
         {
-            var settings = await OpenSettings(await Start());
+            var settings = await OpenSettings(await StartOnHome());
             Assert.DoesNotContain(settings.SettingsItems, i => i.Integer1 == 6);
             // "Not now" goes on to the screen the row asked for, if it names one.
             foreach (var (code, notNow, next) in new[] { (1, true, typeof(UserSettingsActivity)), (0, false, typeof(PremiumActivity)), (8, false, typeof(MainActivity)) })
@@ -307,7 +269,7 @@ namespace BravoLia.Runner.Tests
         [Fact]
         public async Task AudioCueAndDeviceSettingsAreSavedAndReadBackAndPremiumCuesStayOffWithoutPremium()
         {
-            var main = await Start();
+            var main = await StartOnHome();
             var settings = await OpenSettings(main);
             var audio = (await Row<AudioSettingsActivity>(settings, 3)).ViewModel;
             audio.UserSettingsAudioCueDistance = false;
@@ -409,7 +371,7 @@ namespace BravoLia.Runner.Tests
         [Fact]
         public async Task TheAboutPageShowsTheVersionAndOpensTheWebPagesAndTheGpsGuideShowsThePhonesTips()
         {
-            var main = await Start();
+            var main = await StartOnHome();
             var menu = Menu(main);
             menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "about"));
             await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainAboutFragment)) != null);
@@ -444,7 +406,7 @@ namespace BravoLia.Runner.Tests
             Assert.IsType<MainActivity>(Top);
             Assert.Equal(version, PortableStorage<LocalSettings>.LoadObject("localsettings").OnboardingShown);
 
-            await Start();
+            await StartOnHome();
         }
 
         /// <summary>Presses OK on the dialog the app showed after the first shown ones, once it is there.</summary>

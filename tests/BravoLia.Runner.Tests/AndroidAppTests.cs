@@ -25,6 +25,7 @@ using MvvmCross.Platforms.Android.Views.Fragments;
 using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
 using Xunit;
+using static BravoLia.Runner.Tests.JobSteps;
 
 namespace BravoLia.Runner.Tests
 {
@@ -38,8 +39,6 @@ namespace BravoLia.Runner.Tests
         {
             Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(Mvx.IoCProvider.Resolve<IMvxAndroidViewPresenter>());
         }
-
-        private static Activity Top => TestApp.Launched.Activity;
 
         /// <summary>Each view is created with its layout, so every view its code looks up is found there.</summary>
         [Theory]

@@ -17,6 +17,7 @@ using MvvmCross;
 using MvvmCross.Platforms.Android.Presenters;
 using MvvmCross.Presenters;
 using Xunit;
+using static BravoLia.Runner.Tests.JobSteps;
 using Host = Android.Host.Device;
 
 namespace BravoLia.Runner.Tests
@@ -40,23 +41,6 @@ namespace BravoLia.Runner.Tests
             UserManager.Instance.Disconnect();
         }
 
-        private static Activity Top => TestApp.Launched.Activity;
-
-        private static async Task Until(Func<bool> done, int seconds = 5)
-        {
-            for (var wait = 0; wait < seconds * 20 && !done(); wait++)
-                await Task.Delay(50);
-            Assert.True(done());
-        }
-
-        /// <summary>The app started as the host example starts it, settled on the home page.</summary>
-        private static async Task<MainActivity> Start()
-        {
-            Program.Launch();
-            await Program.Screen();
-            return Assert.IsType<MainActivity>(Top);
-        }
-
         /// <summary>Taps the menu entry with the given text and gives the fragment it shows in the main activity.</summary>
         private static async Task<T> FromMenu<T>(MainActivity main, string entry) where T : AndroidX.Fragment.App.Fragment
         {
@@ -64,23 +48,6 @@ namespace BravoLia.Runner.Tests
             menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == entry));
             await Until(() => main.SupportFragmentManager.FindFragmentByTag(typeof(T).Name) != null);
             return (T)main.SupportFragmentManager.FindFragmentByTag(typeof(T).Name);
-        }
-
-        /// <summary>Waits for the background sync the app started.</summary>
-        private static async Task Synced()
-        {
-            while (!await BackgroundSyncManager.Instance.Execute())
-                await Task.Delay(50);
-        }
-
-        /// <summary>A user registered on the server stand-in and signed in on the device.</summary>
-        private static async Task<string> SignedIn()
-        {
-            var email = "runner-" + Guid.NewGuid().ToString("N") + "@example.org";
-            Assert.True(await Proxy.RegisterUserViaApp(email, "Ada", "Runner", new DateTime(1990, 5, 1), "", "en-US", email, "password-1"));
-            Assert.True(await Proxy.Authenticate(email, "password-1"));
-            Assert.NotNull(await UserManager.Instance.RefreshUserInfo());
-            return email;
         }
 
         /// <summary>An activity of the type in the device's database: the meters in half an hour, a tenth of them in kcal.</summary>
@@ -104,7 +71,7 @@ namespace BravoLia.Runner.Tests
             Made(FitnessActivityType.TYPEID_RUNNING, new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-2).AddHours(7), 3000);
             Host.GrantedPermissions.Clear();
 
-            var main = await Start();
+            var main = await StartOnHome();
             var home = ((MainPageFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainPageFragment))).ViewModel;
 
             await Until(() => home.Charts != null);
@@ -124,7 +91,7 @@ namespace BravoLia.Runner.Tests
             DataContext.Instance.ResetDb();
             var ride = DateTime.Today.AddYears(-1).AddMonths(-1).AddHours(7);
             Made(FitnessActivityType.TYPEID_CYCLING, ride, 20000);
-            var diary = (await FromMenu<MainListFragment>(await Start(), "diary")).ViewModel;
+            var diary = (await FromMenu<MainListFragment>(await StartOnHome(), "diary")).ViewModel;
             await Until(() => !diary.SynchronizingData && diary.Activities.Count == 1);
 
             diary.ReloadDataCommand.Execute();
@@ -171,7 +138,7 @@ namespace BravoLia.Runner.Tests
         public async Task AnActivityAddedByHandIsSavedAndSyncedUndoKeepsNothingDeleteAsksFirst()
         {
             var email = await SignedIn();
-            var main = await Start();
+            var main = await StartOnHome();
             var edit = await AddByHand(main);
 
             edit.SelectedActivityType = edit.ActivityTypes.Single(t => t.ShortInt1 == FitnessActivityType.TYPEID_CYCLING);
@@ -226,7 +193,7 @@ namespace BravoLia.Runner.Tests
             BravoLia.Runner.Commons.Models.LocalSettings.Instance.DebugMode = true;
             try
             {
-                var diary = (await FromMenu<MainListFragment>(await Start(), "diary")).ViewModel;
+                var diary = (await FromMenu<MainListFragment>(await StartOnHome(), "diary")).ViewModel;
                 await Until(() => !diary.SynchronizingData && diary.Activities.Count == 1);
 
                 diary.GoToDataDetailCommand.Execute(diary.Activities.Single());
@@ -262,7 +229,7 @@ namespace BravoLia.Runner.Tests
             Made(FitnessActivityType.TYPEID_RUNNING, new DateTime(year, 3, 2, 7, 0, 0), 5000);
             Made(FitnessActivityType.TYPEID_RUNNING, new DateTime(year, 3, 20, 7, 0, 0), 10000);
             Made(FitnessActivityType.TYPEID_CYCLING, new DateTime(year, 7, 5, 7, 0, 0), 30000);
-            var fragment = await FromMenu<MainReportingFragment>(await Start(), "statistics");
+            var fragment = await FromMenu<MainReportingFragment>(await StartOnHome(), "statistics");
             var report = fragment.ViewModel;
             await Until(() => report.TotalActivities == "3");
             Assert.Equal(("45.0", "4500"), (report.TotalDistance, report.TotalCalories));
@@ -289,9 +256,8 @@ namespace BravoLia.Runner.Tests
         [Fact]
         public async Task ARunIsSharedOnItsCardOnEachLinkedProviderAndItsLiveLinkOnFacebookAndWhatsApp()
         {
-            var email = await SignedIn();
+            var email = await SignedIn(true);
             var store = TestApp.Cloud.Store;
-            store.SetPremium(email, true);
             var providers = new[] { "Runkeeper", "Strava", "Smashrun", "Sensoria" };
             var accounts = providers.ToDictionary(p => p, p => p + "-" + Guid.NewGuid().ToString("N"));
             lock (store.Gate)
@@ -302,7 +268,7 @@ namespace BravoLia.Runner.Tests
             Host.InstalledPackages.UnionWith(new[] { "com.facebook.katana", "com.whatsapp" });
             try
             {
-                var main = await Start();
+                var main = await StartOnHome();
                 ((MainPageFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainPageFragment))).ViewModel.StartCommand.Execute();
                 await Until(() => Top is StartActivity);
                 var start = (StartActivity)Top;
@@ -326,12 +292,17 @@ namespace BravoLia.Runner.Tests
                 UserManager.Instance.User.Settings.SelectedCountDown = 0;
                 start.ViewModel.BeginCommand.Execute();
                 var running = Assert.IsType<RunningActivity>(Top);
+                var ticked = false;
                 running.ViewModel.GPSTuningSkipCommand.Execute();
                 await Until(() => running.ViewModel.Activity_Running && DataContext.Instance.GetCurrentFitnessActivity() != null, 10);
+                // Stopped after the run's first tick, as a user can at the soonest; the schedulers start after the running mark.
+                BravoLia.Runner.Commons.Models.Running.RunningScheduler.Instance.OnUpdateUIFast += () => ticked = true;
+                await Until(() => ticked);
                 var context = BravoLia.Runner.Commons.Models.Running.RunningDataContext.Instance;
                 running.ViewModel.StopCommand.Execute();
                 // The run ends at the scheduler's next tick, which clears its running mark.
-                await Until(() => Top is ShareActivityV2 && !context.IsRunning);
+                await Until(() => Top is ShareActivityV2);
+                await Until(() => !context.IsRunning);
                 var hub = ((ShareActivityV2)Top).ViewModel;
 
                 hub.ShareCustomImageCommand.Execute();

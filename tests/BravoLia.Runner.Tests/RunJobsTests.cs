@@ -27,6 +27,7 @@ using MvvmCross.Platforms.Android.Views.Fragments;
 using MvvmCross.Presenters;
 using Plugin.BluetoothLE;
 using Xunit;
+using static BravoLia.Runner.Tests.JobSteps;
 using Host = Android.Host.Device;
 
 namespace BravoLia.Runner.Tests
@@ -53,22 +54,11 @@ namespace BravoLia.Runner.Tests
             Choices();
         }
 
-        private static Activity Top => TestApp.Launched.Activity;
-
-        private static async Task Until(Func<bool> done, int seconds = 5)
-        {
-            for (var wait = 0; wait < seconds * 20 && !done(); wait++)
-                await Task.Delay(50);
-            Assert.True(done());
-        }
-
         /// <summary>The start screen, opened by the home page's start button.</summary>
         private static async Task<StartActivity> OpenStart()
         {
             Assert.False(RunningDataContext.Instance.IsRunning);
-            Program.Launch();
-            await Program.Screen();
-            var main = Assert.IsType<MainActivity>(Top);
+            var main = await StartOnHome();
             ((MainPageFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainPageFragment))).ViewModel.StartCommand.Execute();
             await Until(() => Top is StartActivity);
             return (StartActivity)Top;
@@ -269,11 +259,7 @@ namespace BravoLia.Runner.Tests
         [Fact]
         public async Task APremiumRunSkipsTheCountdownGoesLiveShowsTheHeartRateAndStepsThroughTheIntervalTraining()
         {
-            var email = "runner-" + Guid.NewGuid().ToString("N") + "@example.org";
-            Assert.True(await Proxy.RegisterUserViaApp(email, "Ada", "Runner", new DateTime(1990, 5, 1), "", "en-US", email, "password-1"));
-            TestApp.Cloud.Store.SetPremium(email, true);
-            Assert.True(await Proxy.Authenticate(email, "password-1"));
-            Assert.True((await UserManager.Instance.RefreshUserInfo()).IsPremium);
+            var email = await SignedIn(true);
             Settings();
             UserManager.Instance.User.Settings.SelectedCountDown = 10;
             UserManager.Instance.MyInternvalTrainings = new System.Collections.Generic.List<Workout> { new Workout { Id = 7, Name = "Two fast laps", Segments = new System.Collections.Generic.List<WorkoutSegment> { new WorkoutSegment { Mode = WorkoutSegment.MODE_DISTANCE, Type = WorkoutSegment.TYPE_FAST, TotalMeters = 200 }, new WorkoutSegment { Mode = WorkoutSegment.MODE_DISTANCE, Type = WorkoutSegment.TYPE_SLOW, TotalMeters = 200 } } } };

@@ -21,6 +21,7 @@ using MvvmCross;
 using MvvmCross.Platforms.Android.Presenters;
 using MvvmCross.Presenters;
 using Xunit;
+using static BravoLia.Runner.Tests.JobSteps;
 using Host = Android.Host.Device;
 
 namespace BravoLia.Runner.Tests
@@ -41,47 +42,6 @@ namespace BravoLia.Runner.Tests
         public void Dispose()
         {
             UserManager.Instance.Disconnect();
-        }
-
-        private static Activity Top => TestApp.Launched.Activity;
-
-        private static async Task Until(Func<bool> done, int seconds = 10)
-        {
-            for (var wait = 0; wait < seconds * 20 && !done(); wait++)
-                await Task.Delay(50);
-            Assert.True(done(), "in front: " + Top?.GetType().Name);
-        }
-
-        /// <summary>The app started as the host example starts it, settled on the home page.</summary>
-        private static async Task<MainActivity> Start()
-        {
-            Program.Launch();
-            await Program.Screen();
-            return Assert.IsType<MainActivity>(Top);
-        }
-
-        /// <summary>A user registered on the server stand-in and signed in on the device, made premium there or not.</summary>
-        private static async Task<string> SignedIn(bool premium)
-        {
-            var email = "runner-" + Guid.NewGuid().ToString("N") + "@example.org";
-            Assert.True(await Proxy.RegisterUserViaApp(email, "Ada", "Runner", new DateTime(1990, 5, 1), "", "en-US", email, "password-1"));
-            TestApp.Cloud.Store.SetPremium(email, premium);
-            Assert.True(await Proxy.Authenticate(email, "password-1"));
-            Assert.Equal(premium, (await UserManager.Instance.RefreshUserInfo()).IsPremium);
-            return email;
-        }
-
-        private static HamburgerMenuViewModel Menu(MainActivity main) =>
-            ((HamburgerMenuFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(HamburgerMenuFragment))).ViewModel;
-
-        /// <summary>The settings page, opened from the menu.</summary>
-        private static async Task<SettingsViewModel> OpenSettings(MainActivity main)
-        {
-            var menu = Menu(main);
-            var shown = main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment));
-            menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "settings"));
-            await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment)) is MainSettingsFragment page && page != shown);
-            return ((MainSettingsFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment))).ViewModel;
         }
 
         /// <summary>Taps the settings row with the given code (the page rebuilds its rows on another thread).</summary>
@@ -113,7 +73,7 @@ namespace BravoLia.Runner.Tests
         {
             UserManager.Instance.MyInternvalTrainingsReset();
             var email = await SignedIn(false);
-            var settings = await OpenSettings(await Start());
+            var settings = await OpenSettings(await StartOnHome());
             // Premium only: a free user's row opens the premium page.
             await Row(settings, 8);
             Assert.IsType<PremiumActivity>(Top).OnBackPressed();
@@ -183,7 +143,7 @@ namespace BravoLia.Runner.Tests
             try
             {
                 await SignedIn(false);
-                var menu = Menu(await Start());
+                var menu = Menu(await StartOnHome());
                 menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "training plan"));
                 await Until(() => Top is TrainingPlanListActivity);
                 var list = (TrainingPlanListActivity)Top;
@@ -261,7 +221,7 @@ namespace BravoLia.Runner.Tests
         public async Task PremiumIsOfferedAndNeitherAnUnpaidStoreNorARefusedReceiptGrantsIt()
         {
             var email = await SignedIn(false);
-            var menu = Menu(await Start());
+            var menu = Menu(await StartOnHome());
             menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "premium"));
             await Until(() => Top is PremiumActivity premium && !premium.ViewModel.IsLoading);
             var page = (PremiumActivity)Top;

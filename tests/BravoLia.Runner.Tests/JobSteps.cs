@@ -1,0 +1,67 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.App;
+using BravoLia.Runner.Android.Activities;
+using BravoLia.Runner.Android.Fragments;
+using BravoLia.Runner.Android.Host;
+using BravoLia.Runner.Commons.Models.CloudSync;
+using BravoLia.Runner.Commons.Models.Proxies;
+using BravoLia.Runner.Commons.ViewModels;
+using BravoLia.Runner.Commons.ViewModels.Settings;
+using Xunit;
+
+namespace BravoLia.Runner.Tests
+{
+    /// <summary>The steps the job tests take as a user does: the app's start, the menu, waiting for the screen.</summary>
+    public static class JobSteps
+    {
+        public static Activity Top => TestApp.Launched.Activity;
+
+        public static async Task Until(Func<bool> done, int seconds = 10)
+        {
+            for (var wait = 0; wait < seconds * 20 && !done(); wait++)
+                await Task.Delay(50);
+            Assert.True(done(), "in front: " + Top?.GetType().Name);
+        }
+
+        /// <summary>The app started as the host example starts it, settled on the home page.</summary>
+        public static async Task<MainActivity> StartOnHome()
+        {
+            Program.Launch();
+            await Program.Screen();
+            return Assert.IsType<MainActivity>(Top);
+        }
+
+        public static HamburgerMenuViewModel Menu(MainActivity main) =>
+            ((HamburgerMenuFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(HamburgerMenuFragment))).ViewModel;
+
+        /// <summary>The settings page, opened from the menu.</summary>
+        public static async Task<SettingsViewModel> OpenSettings(MainActivity main)
+        {
+            var menu = Menu(main);
+            var shown = main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment));
+            menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "settings"));
+            await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment)) is MainSettingsFragment page && page != shown);
+            return ((MainSettingsFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment))).ViewModel;
+        }
+
+        /// <summary>Waits for the background sync the app started.</summary>
+        public static async Task Synced()
+        {
+            while (!await BackgroundSyncManager.Instance.Execute())
+                await Task.Delay(50);
+        }
+
+        /// <summary>A user registered on the server stand-in and signed in on the device, made premium there or not.</summary>
+        public static async Task<string> SignedIn(bool premium = false)
+        {
+            var email = "runner-" + Guid.NewGuid().ToString("N") + "@example.org";
+            Assert.True(await Proxy.RegisterUserViaApp(email, "Ada", "Runner", new DateTime(1990, 5, 1), "", "en-US", email, "password-1"));
+            TestApp.Cloud.Store.SetPremium(email, premium);
+            Assert.True(await Proxy.Authenticate(email, "password-1"));
+            Assert.Equal(premium, (await UserManager.Instance.RefreshUserInfo()).IsPremium);
+            return email;
+        }
+    }
+}
