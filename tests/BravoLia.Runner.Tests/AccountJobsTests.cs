@@ -12,15 +12,11 @@ using BravoLia.Runner.Android.Fragments;
 using BravoLia.Runner.Android.Host;
 using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models;
-using BravoLia.Runner.Commons.Models.CloudSync;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Runner.Commons.ViewModels.Settings;
 using MvvmCross;
-using MvvmCross.Platforms.Android.Presenters;
-using MvvmCross.Presenters;
 using Xunit;
-using static BravoLia.Runner.Tests.JobSteps;
 using Host = Android.Host.Device;
 
 namespace BravoLia.Runner.Tests
@@ -29,19 +25,8 @@ namespace BravoLia.Runner.Tests
     /// The account and settings jobs, each taken from the app's start (the host example's launch) as a user takes
     /// them: the menu and settings rows of the screen in front, the commands of its view model, the server stand-in.
     /// </summary>
-    public class AccountJobsTests : IDisposable
+    public class AccountJobsTests : JobSteps
     {
-        public AccountJobsTests()
-        {
-            Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(Mvx.IoCProvider.Resolve<IMvxAndroidViewPresenter>());
-            UserManager.Instance.Disconnect();
-        }
-
-        public void Dispose()
-        {
-            UserManager.Instance.Disconnect();
-        }
-
         /// <summary>Taps the settings row with the given code and gives the activity it opens.</summary>
         private static async Task<T> Row<T>(SettingsViewModel settings, int code) where T : Activity
         {

@@ -6,18 +6,13 @@ using BravoLia.Commons.Models;
 using BravoLia.Commons.Models.TypeLists;
 using BravoLia.Runner.Android.Activities;
 using BravoLia.Runner.Android.Fragments;
-using BravoLia.Runner.Android.Host;
 using BravoLia.Runner.Commons.Models.CloudSync;
 using BravoLia.Runner.Commons.Models.Database;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Runner.Commons.Views;
 using BravoLia.Runner.Commons.Views.Controls;
-using MvvmCross;
-using MvvmCross.Platforms.Android.Presenters;
-using MvvmCross.Presenters;
 using Xunit;
-using static BravoLia.Runner.Tests.JobSteps;
 using Host = Android.Host.Device;
 
 namespace BravoLia.Runner.Tests
@@ -27,18 +22,11 @@ namespace BravoLia.Runner.Tests
     /// them: the home page, the menu's diary, manual activity and statistics entries, the screens they open and their
     /// view models' commands, the dialogs on the device stand-in and the server stand-in.
     /// </summary>
-    public class DiaryJobsTests : IDisposable
+    public class DiaryJobsTests : JobSteps
     {
         public DiaryJobsTests()
         {
-            Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(Mvx.IoCProvider.Resolve<IMvxAndroidViewPresenter>());
-            UserManager.Instance.Disconnect();
             DataContext.Instance.ResetDb();
-        }
-
-        public void Dispose()
-        {
-            UserManager.Instance.Disconnect();
         }
 
         /// <summary>Taps the menu entry with the given text and gives the fragment it shows in the main activity.</summary>

@@ -9,13 +9,30 @@ using BravoLia.Runner.Commons.Models.CloudSync;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Runner.Commons.ViewModels.Settings;
+using MvvmCross;
+using MvvmCross.Platforms.Android.Presenters;
+using MvvmCross.Presenters;
 using Xunit;
 
 namespace BravoLia.Runner.Tests
 {
-    /// <summary>The steps the job tests take as a user does: the app's start, the menu, waiting for the screen.</summary>
-    public static class JobSteps
+    /// <summary>
+    /// The steps the job tests take as a user does: the app's start, the menu, waiting for the screen. Each test
+    /// shows its screens through the app's presenter and begins and ends signed out.
+    /// </summary>
+    public abstract class JobSteps : IDisposable
     {
+        protected JobSteps()
+        {
+            Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(Mvx.IoCProvider.Resolve<IMvxAndroidViewPresenter>());
+            UserManager.Instance.Disconnect();
+        }
+
+        public virtual void Dispose()
+        {
+            UserManager.Instance.Disconnect();
+        }
+
         public static Activity Top => TestApp.Launched.Activity;
 
         public static async Task Until(Func<bool> done, int seconds = 10)

@@ -11,7 +11,6 @@ using BravoLia.Runner.Android;
 using BravoLia.Runner.Android.Activities;
 using BravoLia.Runner.Android.Activities.TrainingPlans;
 using BravoLia.Runner.Android.Fragments;
-using BravoLia.Runner.Android.Host;
 using BravoLia.Runner.Commons.Models;
 using BravoLia.Runner.Commons.Models.Database;
 using BravoLia.Runner.Commons.Models.Proxies;
@@ -20,14 +19,10 @@ using BravoLia.Runner.Commons.Models.Utilities;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Runner.Commons.ViewModels.Settings;
 using BravoLia.Commons.Models;
-using MvvmCross;
-using MvvmCross.Platforms.Android.Presenters;
 using MvvmCross.Platforms.Android.Views;
 using MvvmCross.Platforms.Android.Views.Fragments;
-using MvvmCross.Presenters;
 using Plugin.BluetoothLE;
 using Xunit;
-using static BravoLia.Runner.Tests.JobSteps;
 using Host = Android.Host.Device;
 
 namespace BravoLia.Runner.Tests
@@ -37,18 +32,16 @@ namespace BravoLia.Runner.Tests
     /// the home page's start button, the start screen's panels and editors, the running screen's pages, the device fed
     /// through Android.Host.Device and the Bluetooth LE stand-in over time.
     /// </summary>
-    public class RunJobsTests : IDisposable
+    public class RunJobsTests : JobSteps
     {
         public RunJobsTests()
         {
-            Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(Mvx.IoCProvider.Resolve<IMvxAndroidViewPresenter>());
-            UserManager.Instance.Disconnect();
             Choices();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            UserManager.Instance.Disconnect();
+            base.Dispose();
             UserManager.Instance.MyInternvalTrainingsReset();
             LocalSettings.Instance.HeartRateMonitor = false;
             Choices();

@@ -17,11 +17,7 @@ using BravoLia.Runner.Commons.Models;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Runner.Commons.ViewModels.Settings;
-using MvvmCross;
-using MvvmCross.Platforms.Android.Presenters;
-using MvvmCross.Presenters;
 using Xunit;
-using static BravoLia.Runner.Tests.JobSteps;
 using Host = Android.Host.Device;
 
 namespace BravoLia.Runner.Tests
@@ -31,19 +27,8 @@ namespace BravoLia.Runner.Tests
     /// launch) as a user takes them: the menu and settings rows, the screens they open, their views and
     /// commands, the server stand-in and the billing stand-in.
     /// </summary>
-    public class TrainingJobsTests : IDisposable
+    public class TrainingJobsTests : JobSteps
     {
-        public TrainingJobsTests()
-        {
-            Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(Mvx.IoCProvider.Resolve<IMvxAndroidViewPresenter>());
-            UserManager.Instance.Disconnect();
-        }
-
-        public void Dispose()
-        {
-            UserManager.Instance.Disconnect();
-        }
-
         /// <summary>Taps the settings row with the given code (the page rebuilds its rows on another thread).</summary>
         private static async Task Row(SettingsViewModel settings, int code)
         {
