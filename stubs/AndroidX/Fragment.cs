@@ -1,5 +1,6 @@
 // Stand-in for AndroidX.Fragment (Xamarin.AndroidX.Fragment): fragments, the activity that hosts them and the
-// fragment manager, which applies a transaction on Commit and drives each fragment's lifecycle in Android's order.
+// fragment manager, which applies a transaction on Commit and drives each fragment's lifecycle in Android's order:
+// an added fragment is resumed with its activity, at once if the activity is resumed, else when it resumes.
 using System;
 using System.Collections.Generic;
 using Android.App;
@@ -25,6 +26,7 @@ namespace AndroidX.Fragment.App
 
         internal int ContainerId;
         internal ViewGroup Container;
+        internal bool Resumed;
 
         public void StartActivity(Intent intent) => Activity.StartActivity(intent);
 
@@ -38,7 +40,7 @@ namespace AndroidX.Fragment.App
         public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
 
-        // Called by the manager once the fragment is resumed (a dialog fragment shows its dialog then).
+        // Called by the manager each time the fragment is resumed (a dialog fragment shows its dialog the first time).
         internal virtual void Shown() { }
     }
 
@@ -47,6 +49,19 @@ namespace AndroidX.Fragment.App
         public FragmentActivity() { SupportFragmentManager = new FragmentManager(this); }
 
         public FragmentManager SupportFragmentManager { get; }
+
+        // As Android's FragmentActivity: its fragments resume after its own OnResume and pause with it.
+        public override void PerformResume()
+        {
+            base.PerformResume();
+            SupportFragmentManager.DispatchResume();
+        }
+
+        public override void PerformPause()
+        {
+            SupportFragmentManager.DispatchPause();
+            base.PerformPause();
+        }
     }
 
     public class FragmentManager : Java.Lang.Object
@@ -55,6 +70,7 @@ namespace AndroidX.Fragment.App
         readonly List<Fragment> _added = new List<Fragment>();
         readonly Queue<List<Action>> _pending = new Queue<List<Action>>();
         bool _executing;
+        bool _resumed;
 
         internal FragmentManager(FragmentActivity activity) { _activity = activity; }
 
@@ -100,6 +116,28 @@ namespace AndroidX.Fragment.App
                 container.AddView(fragment.View);
             }
             fragment.OnActivityCreated(null);
+            if (_resumed)
+                Resume(fragment);
+        }
+
+        internal void DispatchResume()
+        {
+            _resumed = true;
+            foreach (var fragment in _added.ToArray())
+                Resume(fragment);
+        }
+
+        internal void DispatchPause()
+        {
+            _resumed = false;
+            _added.ForEach(f => f.Resumed = false);
+        }
+
+        void Resume(Fragment fragment)
+        {
+            if (fragment.Resumed || !_added.Contains(fragment))
+                return;
+            fragment.Resumed = true;
             fragment.OnResume();
             fragment.Shown();
         }
@@ -110,6 +148,7 @@ namespace AndroidX.Fragment.App
                 return;
             fragment.Container?.RemoveView(fragment.View);
             fragment.Container = null;
+            fragment.Resumed = false;
             fragment.OnDestroy();
             fragment.OnDetach();
             fragment.Activity = null;
@@ -191,6 +230,8 @@ namespace AndroidX.Fragment.App
 
         internal override void Shown()
         {
+            if (Dialog != null)
+                return;
             Dialog = OnCreateDialog(null);
             Dialog?.Show();
         }

@@ -61,18 +61,20 @@ namespace MvvmCross.Platforms.Android.Presenters
     /// given its view model, brought to the front and taken through OnCreate, OnStart and OnResume (the one it
     /// covers through OnPause and OnStop), through the stand-in's lifecycle hooks, as Android would. A fragment goes into its container in the activity of its host view
     /// model, which is navigated to first unless it is in front. Closing reverses either; a closed fragment gives
-    /// its container back to the one it replaced when it was shown with AddToBackStack.
+    /// its container back to the one it replaced when it was shown with AddToBackStack. Android's part goes through it
+    /// too: an activity the app starts with an explicit intent is shown, and one that finishes itself is closed.
     /// </summary>
-    public class MvxAndroidViewPresenter : IMvxAndroidViewPresenter
+    public class MvxAndroidViewPresenter : IMvxAndroidViewPresenter, global::Android.Host.IActivityHost
     {
         private readonly IEnumerable<Assembly> _viewAssemblies;
-        private readonly List<IMvxAndroidView> _activities = new List<IMvxAndroidView>();
+        private readonly List<Activity> _activities = new List<Activity>();
         private readonly List<ShownFragment> _fragments = new List<ShownFragment>();
         private Dictionary<Type, Type> _views;
 
         public MvxAndroidViewPresenter(IEnumerable<Assembly> androidViewAssemblies)
         {
             _viewAssemblies = androidViewAssemblies;
+            global::Android.Host.Device.Activities = this;
         }
 
         private static MvxAndroidCurrentTopActivity Top => MvxAndroidCurrentTopActivity.Instance;
@@ -93,11 +95,10 @@ namespace MvvmCross.Platforms.Android.Presenters
 
         public Task<bool> Close(IMvxViewModel viewModel)
         {
-            var activity = _activities.FindLast(a => a.ViewModel == viewModel);
+            var activity = _activities.FindLast(a => (a as IMvxAndroidView)?.ViewModel == viewModel);
             if (activity != null)
             {
-                ((Activity)activity).Finish();
-                FinishActivity((Activity)activity);
+                activity.Finish();
                 return Task.FromResult(true);
             }
             var shown = _fragments.FindLast(f => ((IMvxAndroidView)f.Fragment).ViewModel == viewModel);
@@ -117,10 +118,20 @@ namespace MvvmCross.Platforms.Android.Presenters
             return Task.FromResult(true);
         }
 
+        void global::Android.Host.IActivityHost.Start(Activity activity)
+        {
+            ShowActivity(activity);
+        }
+
+        void global::Android.Host.IActivityHost.Finish(Activity activity)
+        {
+            FinishActivity(activity);
+        }
+
         private bool ShowActivity(Activity activity)
         {
             var covered = Top.Activity;
-            _activities.Add((IMvxAndroidView)activity);
+            _activities.Add(activity);
             Top.Activity = activity;
             if (covered != null)
             {
@@ -139,7 +150,7 @@ namespace MvvmCross.Platforms.Android.Presenters
         /// <summary>Destroys the activity; if it was in front, the one it covered comes back.</summary>
         private void FinishActivity(Activity activity)
         {
-            _activities.Remove((IMvxAndroidView)activity);
+            _activities.Remove(activity);
             foreach (var shown in _fragments.FindAll(f => f.Host == activity))
             {
                 _fragments.Remove(shown);
@@ -148,7 +159,7 @@ namespace MvvmCross.Platforms.Android.Presenters
             activity.PerformPause();
             if (Top.Activity == activity)
             {
-                var uncovered = (Activity)_activities.LastOrDefault();
+                var uncovered = _activities.LastOrDefault();
                 Top.Activity = uncovered;
                 if (uncovered != null)
                 {

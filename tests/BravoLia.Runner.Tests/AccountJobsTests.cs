@@ -149,9 +149,7 @@ namespace BravoLia.Runner.Tests
             TestApp.Cloud.Store.SignInAtProvider("Twitter", key);
             // Linked from the sharing settings, so the Twitter account belongs to this user.
             var sharing = await Row<ShareSettingsActivity>(await OpenSettings(main), 2);
-            var asked = Host.StartedActivities.Count;
             sharing.ViewModel.SocialClickCommand.Execute(sharing.ViewModel.SocialProviders[1]);
-            await StartTheActivityAskedFor(asked);
             await Resumed<TwitterShareSettingsActivity>();
             UserManager.Instance.Disconnect();
 
@@ -159,9 +157,7 @@ namespace BravoLia.Runner.Tests
             Menu(main).GoToUserSettingsCommand.Execute();
             Assert.IsType<AskCloudActivity>(Top).ViewModel.SignInCommand.Execute();
             var login = Assert.IsType<LoginActivity>(Top).ViewModel;
-            asked = Host.StartedActivities.Count;
             login.SignInTwitterCommand.Execute();
-            await StartTheActivityAskedFor(asked);
 
             await Until(() => Top is UserSettingsActivity);
             Assert.Equal(email, UserManager.Instance.User.Email);
@@ -254,8 +250,8 @@ namespace BravoLia.Runner.Tests
         [Fact]
         public async Task AudioCueAndDeviceSettingsAreSavedAndReadBackAndPremiumCuesStayOffWithoutPremium()
         {
-            var main = await StartOnHome();
-            var settings = await OpenSettings(main);
+            var email = await Registered();
+            var settings = await OpenSettings(await SignIn(email));
             var audio = (await Row<AudioSettingsActivity>(settings, 3)).ViewModel;
             audio.UserSettingsAudioCueDistance = false;
             audio.SelectedAudioCueSpeakInterval = audio.AudioCueSpeakIntervals[2];
@@ -266,14 +262,15 @@ namespace BravoLia.Runner.Tests
             Assert.Contains("PremiumView (PremiumViewModel)", premium);
             Top.OnBackPressed();
             Top.OnBackPressed();
+            // The settings page saves the user and the device's settings each time it shows again.
+            await Until(() => PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER)?.Settings.Audio_Cue_Distance == false
+                && (bool?)TestApp.Cloud.Store.FindUser(email).Profile["Settings"]?["Audio_Cue_Distance"] == false);
+            Assert.False(PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER).Settings.Audio_Cue_HeartRate);
             var device = (await Row<DeviceSettingsActivity>(settings, 7)).ViewModel;
             device.PreventLockScreen = true;
             Top.OnBackPressed();
-            // The settings page saves the user and the device's settings as it shows.
-            settings = await OpenSettings(main);
+            await Until(() => PortableStorage<LocalSettings>.LoadObject("localsettings")?.PreventLockScreen == true);
 
-            await Until(() => PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER)?.Settings.Audio_Cue_Distance == false);
-            Assert.False(PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER).Settings.Audio_Cue_HeartRate);
             audio = (await Row<AudioSettingsActivity>(settings, 3)).ViewModel;
             Assert.Same(audio.AudioCueSpeakIntervals[2], audio.SelectedAudioCueSpeakInterval);
             Assert.False(audio.UserSettingsAudioCueHeartRate);
@@ -281,6 +278,7 @@ namespace BravoLia.Runner.Tests
             Assert.True((await Row<DeviceSettingsActivity>(settings, 7)).ViewModel.PreventLockScreen);
             Top.OnBackPressed();
             device.PreventLockScreen = false;
+            LocalSettings.SaveLocalSettingsToLocalStorage();
         }
 
         [Fact]
@@ -323,9 +321,7 @@ namespace BravoLia.Runner.Tests
             var sharing = await Row<ShareSettingsActivity>(settings, 2);
             Assert.All(sharing.ViewModel.SocialProviders, p => Assert.Equal("", p.String3));
 
-            var asked = Host.StartedActivities.Count;
             sharing.ViewModel.SocialClickCommand.Execute(sharing.ViewModel.SocialProviders[3]);
-            await StartTheActivityAskedFor(asked);
             var strava = (await Resumed<StravaShareSettingsActivity>()).ViewModel;
             await Until(() => strava.NameProfile.StartsWith("Grace Hopper"));
             Assert.StartsWith(TestApp.Cloud.BaseUrl + "/", strava.ImageProfile);
@@ -401,19 +397,6 @@ namespace BravoLia.Runner.Tests
             var dialog = Assert.IsType<AlertDialog>(Host.Dialogs[shown]);
             Assert.Equal(message, dialog.Message);
             dialog.PressButton("OK");
-        }
-
-        /// <summary>
-        /// Android's part when the app asks for an activity (the sign-in browser of 004's WebAuthenticationBroker): the
-        /// activity the newest intent names is created with it and taken through OnCreate.
-        /// </summary>
-        private static async Task StartTheActivityAskedFor(int asked)
-        {
-            await Until(() => Host.StartedActivities.Count > asked);
-            var intent = Host.StartedActivities.Last();
-            var activity = (Activity)Activator.CreateInstance(intent.Component);
-            activity.Intent = intent;
-            activity.PerformCreate(null);
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for Mono.Android's Android.Content (+ .PM, .Res), Android.OS.Bundle and Android.Util: a context answers from
-// the app's own files (manifest, res/) and from Android.Host.Device; what it is asked to start is recorded there.
+// the app's own files (manifest, res/) and from Android.Host.Device; what it is asked to start is recorded there, and an
+// activity of the app's own is started through it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -70,7 +71,16 @@ namespace Android.Content
 
         public int GetColor(int id) => Resources.ColorOf(id);
 
-        public virtual void StartActivity(Intent intent) { lock (Device.StartedActivities) Device.StartedActivities.Add(intent); }
+        /// <summary>Recorded; an intent naming one of the app's own activities starts it, as Android does.</summary>
+        public virtual void StartActivity(Intent intent)
+        {
+            lock (Device.StartedActivities) Device.StartedActivities.Add(intent);
+            if (intent.Component == null || !typeof(App.Activity).IsAssignableFrom(intent.Component))
+                return;
+            var activity = (App.Activity)Activator.CreateInstance(intent.Component);
+            activity.Intent = intent;
+            Device.Activities.Start(activity);
+        }
 
         public virtual void StartService(Intent service) { lock (Device.StartedServices) Device.StartedServices.Add(service); }
 

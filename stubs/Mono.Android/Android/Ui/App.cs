@@ -99,8 +99,8 @@ namespace Android.App
         // A host drives the lifecycle through these, in Android's order.
         public void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
         public void PerformStart() => OnStart();
-        public void PerformResume() => OnResume();
-        public void PerformPause() => OnPause();
+        public virtual void PerformResume() => OnResume();
+        public virtual void PerformPause() => OnPause();
         public void PerformStop() => OnStop();
         public void PerformDestroy() => OnDestroy();
         public void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
@@ -119,7 +119,14 @@ namespace Android.App
         /// <summary>Back finishes the activity, as on Android.</summary>
         public virtual void OnBackPressed() => Finish();
 
-        public virtual void Finish() => IsFinishing = true;
+        /// <summary>The activity is taken off the screen by what showed it (Android.Host.Device.Activities), once.</summary>
+        public virtual void Finish()
+        {
+            if (IsFinishing)
+                return;
+            IsFinishing = true;
+            Host.Device.Activities?.Finish(this);
+        }
 
         public virtual void SetContentView(int layoutResID)
         {
