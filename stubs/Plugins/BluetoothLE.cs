@@ -1,10 +1,11 @@
 // Stand-in for Plugin.BluetoothLE (ACR 6.x shape) as 005's heart-rate classes use it, on System.Reactive. The radio
-// is driven from outside: a host or test feeds the devices in range (CrossBleAdapter.Current.Feed), each with its
-// characteristics; a characteristic delivers the notifications fed to it (Notify) and reads its fed Value.
+// is driven from outside: a host or test feeds the devices in range (CrossBleAdapter.Current.Feed, until the result
+// is disposed), each with its characteristics; a characteristic delivers the notifications fed to it (Notify) and reads its fed Value.
 // Connections and notification switches are recorded on the device and characteristic.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 
@@ -95,15 +96,21 @@ namespace Plugin.BluetoothLE
     public class Adapter
     {
         private static readonly Guid HeartRateService = Guid.Parse("0000180d-0000-1000-8000-00805f9b34fb");
-        private readonly ReplaySubject<ScanResult> _inRange = new ReplaySubject<ScanResult>();
+        private readonly ReplaySubject<ScanResult> _fed = new ReplaySubject<ScanResult>();
+        private readonly HashSet<ScanResult> _gone = new HashSet<ScanResult>();
 
-        /// <summary>The host's hook: the device comes in range and advertises from now on.</summary>
-        public void Feed(Device device) => _inRange.OnNext(new ScanResult(device));
+        /// <summary>The host's hook: the device comes in range and advertises until the result is disposed.</summary>
+        public IDisposable Feed(Device device)
+        {
+            var result = new ScanResult(device);
+            _fed.OnNext(result);
+            return Disposable.Create(() => { lock (_gone) _gone.Add(result); });
+        }
 
-        public IObservable<ScanResult> Scan() => _inRange;
+        public IObservable<ScanResult> Scan() => _fed.Where(r => { lock (_gone) return !_gone.Contains(r); });
 
         public IObservable<ScanResult> ScanForHeartRateSensors() =>
-            _inRange.Where(r => ((Device)r.Device).Services.Contains(HeartRateService));
+            Scan().Where(r => ((Device)r.Device).Services.Contains(HeartRateService));
     }
 
     public static class CrossBleAdapter

@@ -292,7 +292,7 @@ namespace BravoLia.Runner.Tests
             var accessories = (await Row<WearablesSettingsActivity>(settings, 5)).ViewModel;
 
             var monitor = new Plugin.BluetoothLE.Device("HRM " + Guid.NewGuid(), new Plugin.BluetoothLE.GattCharacteristic(Guid.Parse("0000180d-0000-1000-8000-00805f9b34fb"), Guid.Parse("00002a37-0000-1000-8000-00805f9b34fb")));
-            Plugin.BluetoothLE.CrossBleAdapter.Current.Feed(monitor);
+            using var inRange = Plugin.BluetoothLE.CrossBleAdapter.Current.Feed(monitor);
             await Until(() => accessories.HRDevices.Any(d => d.String1 == monitor.Name));
             accessories.HeartRateEnabled = true;
             accessories.StepSensorEnabled = true;

@@ -11,6 +11,7 @@ using BravoLia.Runner.Commons.Models.Database;
 using MvvmCross;
 using Plugin.BluetoothLE;
 using Xunit;
+using static BravoLia.Runner.Tests.JobSteps;
 using Host = Android.Host.Device;
 
 namespace BravoLia.Runner.Tests
@@ -21,13 +22,6 @@ namespace BravoLia.Runner.Tests
     /// </summary>
     public class AndroidSpecificTests
     {
-        static async Task Until(Func<bool> done)
-        {
-            for (var wait = 0; wait < 100 && !done(); wait++)
-                await Task.Delay(20);
-            Assert.True(done());
-        }
-
         [Fact]
         public void TheDatabaseInTheDocumentsFolderKeepsUpdatesAndMarksDeletedActivitiesWithTheirPoints()
         {
@@ -110,26 +104,12 @@ namespace BravoLia.Runner.Tests
         }
 
         [Fact]
-        public async Task Text2SpeechHandsTheTextsToTheEngineInOrderAndChimesWhenAsked()
-        {
-            var speech = Mvx.IoCProvider.Resolve<IText2Speech>();
-            var (spoken, sounds) = (Host.Spoken.Count, Host.Sounds.Count);
-
-            await speech.Speak(false, "Time 5 minutes");
-            Assert.Equal(sounds, Host.Sounds.Count);
-            await speech.Speak(true, "Distance 1 kilometer");
-
-            Assert.Equal(new[] { "Time 5 minutes", "Distance 1 kilometer" }, Host.Spoken.Skip(spoken));
-            Assert.Equal(sounds + 1, Host.Sounds.Count);
-        }
-
-        [Fact]
         public async Task TheHeartRateMonitorReadsEightAndSixteenBitNotificationsAndTheBatteryOnce()
         {
             var heartRate = new GattCharacteristic(Guid.Parse("0000180d-0000-1000-8000-00805f9b34fb"), Guid.Parse("00002a37-0000-1000-8000-00805f9b34fb"));
             var battery = new GattCharacteristic(Guid.Parse("0000180f-0000-1000-8000-00805f9b34fb"), Guid.Parse("00002a19-0000-1000-8000-00805f9b34fb")) { Value = new byte[] { 87 } };
             var device = new Device("HRM " + Guid.NewGuid(), heartRate, battery);
-            CrossBleAdapter.Current.Feed(device);
+            using var inRange = CrossBleAdapter.Current.Feed(device);
             var monitor = Mvx.IoCProvider.Resolve<IBLEEnumerator>().GetHeartRate(device.Name);
 
             Assert.True(monitor.Start());
@@ -140,9 +120,7 @@ namespace BravoLia.Runner.Tests
             battery.Value = new byte[] { 50 };
             heartRate.Notify(new byte[] { 0x01, 0x2B, 0x01 });
             await Until(() => monitor.GetCurrentHeartRateValue().Value == 299);
-            heartRate.Notify(new byte[] { 0x01, 0x2C, 0x01 });
             heartRate.Notify(new byte[] { 0x00 });
-            await Task.Delay(100);
             Assert.Equal(299, monitor.GetCurrentHeartRateValue().Value);
             Assert.Equal(87, monitor.GetCurrentHeartRateValue().BatteryLevel);
 

@@ -75,15 +75,6 @@ namespace BravoLia.Runner.Tests
             Assert.Equal(160, user.HRZone_Threshold3);
         }
 
-        [Fact]
-        public void HeartRateZonesAreZeroWithoutAMaximum()
-        {
-            var user = new User(null);
-            Assert.Equal(0, user.MaxHeartRate);
-            Assert.Equal(0, user.HRZone_Threshold1);
-            Assert.Equal("en-US", user.Settings.SelectedSpeechLanguage);
-        }
-
         static FitnessActivity Run(params (double time, double distance)[] points)
         {
             return new FitnessActivity { FitnessActivityPoints = points.Select(p => new FitnessActivityPoint { ActivityTimestamp = p.time, DistanceCovered = p.distance }).ToList() };

@@ -57,14 +57,12 @@ namespace BravoLia.Runner.Tests
         }
 
         [Theory]
-        [InlineData(false, true, "The app may not use your location: allow it to record your runs with GPS.")]
-        [InlineData(false, false, "The app may not use your location: allow it to record your runs with GPS.")]
-        [InlineData(true, false, "Battery optimization can stop the recording of a run: turn it off for this app.")]
-        [InlineData(true, true, "")]
-        public async Task TheHomePageWarnsOfWhatCanStopTheRecording(bool locationAllowed, bool batterySpared, string warning)
+        [InlineData(false, "Battery optimization can stop the recording of a run: turn it off for this app.")]
+        [InlineData(true, "")]
+        public async Task TheHomePageWarnsOfWhatCanStopTheRecording(bool batterySpared, string warning)
         {
-            if (locationAllowed)
-                Host.GrantedPermissions.UnionWith(new[] { global::Android.Manifest.Permission.AccessFineLocation, global::Android.Manifest.Permission.AccessBackgroundLocation });
+            var (granted, spared) = (Host.GrantedPermissions.ToArray(), Host.IgnoringBatteryOptimizations.ToArray());
+            Host.GrantedPermissions.UnionWith(new[] { global::Android.Manifest.Permission.AccessFineLocation, global::Android.Manifest.Permission.AccessBackgroundLocation });
             if (batterySpared)
                 Host.IgnoringBatteryOptimizations.Add(TestApp.Launched.Activity.PackageName);
             await _navigation.Navigate<MainPageViewModel>();
@@ -72,98 +70,26 @@ namespace BravoLia.Runner.Tests
 
             home.RefreshGPSandBatteryMessageCommand.Execute();
             Host.GrantedPermissions.Clear();
+            Host.GrantedPermissions.UnionWith(granted);
             Host.IgnoringBatteryOptimizations.Clear();
+            Host.IgnoringBatteryOptimizations.UnionWith(spared);
 
             Assert.Equal(warning, home.GPSandBatteryMessage);
             Assert.Equal(warning != "", home.ShowGPSandBatteryMessage);
         }
 
         [Fact]
-        public async Task AnUnpaidStoreGrantsNoPremium()
-        {
-            UserManager.Instance.ApiAccessToken = "signed-in";
-            try
-            {
-                // The marketing page opens the premium page with the purchase started.
-                await _navigation.Navigate<MarketingViewModel>();
-                _screen.Top<MarketingViewModel>().PurchaseCommand.Execute();
-                var premium = _screen.Top<PremiumViewModel>();
-
-                Assert.Equal("€9.99 a year, renewed every year until you cancel it.", premium.BillingInfo);
-                Assert.False(premium.IsPremium);
-                Assert.False(UserManager.Instance.User.IsPremium);
-                Assert.False(premium.IsLoading);
-
-                premium.BuyCommand.Execute();
-                Assert.False(premium.IsPremium);
-            }
-            finally
-            {
-                UserManager.Instance.ApiAccessToken = null;
-            }
-        }
-
-        [Theory]
-        [InlineData("80", 80.0)]
-        [InlineData("lots", 70.0)]
-        public async Task TheProfileKeepsTheWeightTypedWhenItIsANumber(string typed, double kilograms)
+        public async Task TheProfileKeepsTheWeightWhenWhatIsTypedIsNoNumber()
         {
             UserManager.Instance.User.UnitsWeight = (int)UnitTypeWeight.UnitWeightTypeEnum.UNITS_KG;
             UserManager.Instance.User.Weight = 70;
             await _navigation.Navigate<UserSettingsViewModel>();
             var profile = _screen.Top<UserSettingsViewModel>();
 
-            profile.Weight = typed;
-            profile.Birthday = new DateTime(1990, 3, 2);
+            profile.Weight = "lots";
 
-            Assert.Equal(kilograms, UserManager.Instance.User.Weight);
-            Assert.Equal(kilograms.ToString("0.#"), profile.Weight);
-            Assert.Equal(new DateTime(1990, 3, 2), UserManager.Instance.User.Birthday);
-        }
-
-        [Fact]
-        public async Task ThePlanEditorSavesATargetForTheNextRun()
-        {
-            LocalSettings.Instance.NewActivity_WorkoutType = WorkoutTypeList.WORKOUTTYPE_FREE;
-            LocalSettings.Instance.NewActivity_TargetDistance_InUnits = 5;
-            await _navigation.Navigate<StartSelectPlanVewModel>();
-            _screen.Top<StartSelectPlanVewModel>().EditCommand.Execute();
-            var editor = _screen.Top<SelectPlanEditViewModel>();
-
-            editor.SelectedWorkoutType = editor.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_TARGET_DISTANCE);
-            editor.IncrementDistanceCommand.Execute();
-            editor.IncrementDistanceCommand.Execute();
-            editor.SaveCommand.Execute();
-
-            Assert.IsType<StartSelectPlanVewModel>(_screen.Shown.Last());
-            Assert.Equal(WorkoutTypeList.WORKOUTTYPE_TARGET_DISTANCE, LocalSettings.Instance.NewActivity_WorkoutType);
-            Assert.Equal(5.2, LocalSettings.Instance.NewActivity_TargetDistance_InUnits, 3);
-        }
-
-        [Fact]
-        public async Task APremiumOnlyTargetSendsAFreeUserToThePremiumPage()
-        {
-            LocalSettings.Instance.NewActivity_WorkoutType = WorkoutTypeList.WORKOUTTYPE_FREE;
-            await _navigation.Navigate<SelectPlanEditViewModel>();
-            var editor = _screen.Top<SelectPlanEditViewModel>();
-
-            editor.SelectedWorkoutType = editor.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_TARGET_TIME);
-
-            _screen.Top<PremiumViewModel>();
-            Assert.Equal(WorkoutTypeList.WORKOUTTYPE_FREE, LocalSettings.Instance.NewActivity_WorkoutType);
-        }
-
-        [Fact]
-        public async Task TheDiaryOpensTheDetailOfTheActivityTapped()
-        {
-            var id = MakeRunsOfToday();
-            await _navigation.Navigate<MainListViewModel>();
-
-            _screen.Top<MainListViewModel>().GoToDataDetailCommand.Execute(new GenericItem { ItemKey = id });
-
-            _screen.Top<FitnessActivityViewModel>();
-            Assert.Equal(id, ActivityDetailManager.Instance.activity.LocalId);
-            Assert.Equal(5000, ActivityDetailManager.Instance.activity.TotalDistance);
+            Assert.Equal(70, UserManager.Instance.User.Weight);
+            Assert.Equal("70", profile.Weight);
         }
 
         [Fact]

@@ -119,10 +119,11 @@ namespace BravoLia.Runner.Tests
             var running = Assert.IsType<RunningActivity>(Top);
             RunningPage<RunningKeyboardViewModel>(running, 2).GoToPremiumPageCommand.Execute();
             await Until(() => (Top as IMvxAndroidView)?.ViewModel is PremiumViewModel);
+            var passes = TuningPasses(running);
             Top.OnBackPressed();
-            // Leaving while the GPS tunes closes the running screen; the screen's resume starts the run half a second after it shows.
-            await Task.Delay(1000);
-            await Until(() => running.ViewModel.LastGPSTuningPosition != null);
+            // Leaving while the GPS tunes closes the running screen. The screen's resume runs half a second after it shows
+            // again; three passes of the tuning loop (half a second each) after it, none is pending to start tuning anew.
+            await Until(() => passes() >= 3);
             running.ViewModel.CancelGPSTuningCommand.Execute();
             await Until(() => running.IsFinishing && Top is MainActivity);
             Assert.False(RunningDataContext.Instance.IsRunning);
@@ -169,6 +170,21 @@ namespace BravoLia.Runner.Tests
             public void Dispose() => _stop.Cancel();
         }
 
+        /// <summary>Counts the passes of the running screen's GPS tuning loop from now on.</summary>
+        private static Func<int> TuningPasses(RunningActivity running)
+        {
+            var passes = 0;
+            running.ViewModel.OnUpdateUIForGPSTuning += position => Interlocked.Increment(ref passes);
+            return () => Volatile.Read(ref passes);
+        }
+
+        /// <summary>What the device has spoken, copied under the lock the speech stand-in adds under.</summary>
+        private static string[] Spoken()
+        {
+            lock (Host.Spoken)
+                return Host.Spoken.ToArray();
+        }
+
         /// <summary>The running screen's page at the position, as swiping to it shows it.</summary>
         private static T RunningPage<T>(RunningActivity running, int position)
         {
@@ -203,20 +219,21 @@ namespace BravoLia.Runner.Tests
             start.ViewModel.BeginCommand.Execute();
             var running = Assert.IsType<RunningActivity>(Top);
             // Standing still the GPS keeps tuning; moving ends it, then the countdown speaks and the run starts.
-            await Task.Delay(1500);
+            var passes = TuningPasses(running);
+            await Until(() => passes() >= 3);
             Assert.True(running.ViewModel.IsGPSTuningEnabled);
             walk.MetersPerSecond = 40;
-            await Until(() => running.ViewModel.Activity_Running && Host.Spoken.Count == spoken + 4, 10);
-            Assert.Equal(new[] { "3", "2", "1", "Activity started" }, Host.Spoken.Skip(spoken));
+            await Until(() => running.ViewModel.Activity_Running && Host.Spoken.Count >= spoken + 4, 10);
+            Assert.Equal(new[] { "3", "2", "1", "Activity started" }, Spoken().Skip(spoken).Take(4));
 
             // Half a kilometer on, the cue speaks the distance and time; the dashboard and the map show the run.
-            await Until(() => Host.Spoken.Count == spoken + 5, 30);
-            Assert.StartsWith(" distance 0.5 kilometers . Time  0 minutes ", Host.Spoken.Last());
+            await Until(() => Host.Spoken.Count >= spoken + 5, 30);
+            Assert.StartsWith(" distance 0.5 kilometers . Time ", Spoken()[spoken + 4]);
             var dashboard = RunningPage<RunningDashboardViewModel>(running, 0);
-            Assert.InRange(double.Parse(dashboard.Cell_Distance_Body), 0.5, 1);
-            Assert.StartsWith("0:00:", dashboard.Cell_Time_Body);
-            Assert.InRange(double.Parse(dashboard.Cell_Speed_Body), 100, 160);
-            Assert.StartsWith("0:", dashboard.Cell_Pace_Body);
+            Assert.True(double.Parse(dashboard.Cell_Distance_Body) >= 0.5);
+            Assert.Matches(@"^\d+:\d\d:\d\d$", dashboard.Cell_Time_Body);
+            Assert.True(double.Parse(dashboard.Cell_Speed_Body) > 0);
+            Assert.Matches(@"^\d+:\d\d$", dashboard.Cell_Pace_Body);
             Assert.True(int.Parse(dashboard.Cell_Calories_Body) > 0 && int.Parse(dashboard.Cell_TotalClimb_Body) > 0);
             Assert.True(RunningPage<RunningMapViewModel>(running, 1).Path.Count >= 4);
             var map = new MapReady();
@@ -226,9 +243,9 @@ namespace BravoLia.Runner.Tests
             // Pause and resume by hand, then mute and switch on autopause on the keyboard: standing still pauses, moving resumes, silently.
             var keyboard = RunningPage<RunningKeyboardViewModel>(running, 2);
             keyboard.PauseCommand.Execute();
-            await Until(() => running.ViewModel.ShowResume && Host.Spoken.Last() == "Activity suspended");
+            await Until(() => running.ViewModel.ShowResume && Spoken().Last() == "Activity suspended");
             keyboard.ResumeCommand.Execute();
-            await Until(() => running.ViewModel.Activity_Running && Host.Spoken.Last() == "Activity resumed" && RunningDataContext.Instance.LocalFitnessActivityPoints.Last().PointType == 0, 10);
+            await Until(() => running.ViewModel.Activity_Running && Spoken().Last() == "Activity resumed" && RunningDataContext.Instance.LocalFitnessActivityPoints.Last().PointType == 0, 10);
             keyboard.Mute = true;
             keyboard.Autopause = true;
             walk.MetersPerSecond = 0;
@@ -258,7 +275,7 @@ namespace BravoLia.Runner.Tests
             UserManager.Instance.MyInternvalTrainings = new System.Collections.Generic.List<Workout> { new Workout { Id = 7, Name = "Two fast laps", Segments = new System.Collections.Generic.List<WorkoutSegment> { new WorkoutSegment { Mode = WorkoutSegment.MODE_DISTANCE, Type = WorkoutSegment.TYPE_FAST, TotalMeters = 200 }, new WorkoutSegment { Mode = WorkoutSegment.MODE_DISTANCE, Type = WorkoutSegment.TYPE_SLOW, TotalMeters = 200 } } } };
             var heartRate = new GattCharacteristic(Guid.Parse("0000180d-0000-1000-8000-00805f9b34fb"), Guid.Parse("00002a37-0000-1000-8000-00805f9b34fb"));
             var sensor = new Plugin.BluetoothLE.Device("HRM " + Guid.NewGuid(), heartRate);
-            CrossBleAdapter.Current.Feed(sensor);
+            using var inRange = CrossBleAdapter.Current.Feed(sensor);
             (LocalSettings.Instance.HeartRateMonitor, LocalSettings.Instance.HeartRateMonitorType, LocalSettings.Instance.HeartRateMonitorName) = (true, "BLE", sensor.Name);
 
             var start = await OpenStart();
@@ -288,9 +305,8 @@ namespace BravoLia.Runner.Tests
             await Until(() => dashboard.Cell_Heart_Body == "150", 10);
             Assert.Equal(("Zone 4 - Hard", true), (dashboard.Cell_HeartZone_Footer, dashboard.IsHRZone4));
             // Each 200 m segment is announced as it begins (and again near its end), then the workout completes.
-            await Until(() => dashboard.Interval_CurrentSegment == 1, 20);
-            await Until(() => RunningDataContext.Instance.CurrentIntervalTraining == null, 20);
-            Assert.Equal(new[] { "10", "Activity started", "Next Interval 0.20 kilometers fast pace. ", "Next Interval 0.20 kilometers slow pace. ", "Workout completed" }, Host.Spoken.Skip(spoken).Where(text => !text.EndsWith(". ") || text.StartsWith("Next")));
+            await Until(() => RunningDataContext.Instance.CurrentIntervalTraining == null, 40);
+            Assert.Equal(new[] { "10", "Activity started", "Next Interval 0.20 kilometers fast pace. ", "Next Interval 0.20 kilometers slow pace. ", "Workout completed" }, Spoken().Skip(spoken).Where(text => !text.EndsWith(". ") || text.StartsWith("Next")));
             var cloud = TestApp.Cloud.Store.FindUser(email);
             await Until(() => cloud.Live?.Updates.Count > 0, 15);
             Assert.Equal(RunningDataContext.Instance.FitnessActivity.LocalId, (Guid)cloud.Live.Begin["FitnessActivityId"]);

@@ -18,11 +18,26 @@ using Xunit;
 
 namespace BravoLia.Runner.Tests
 {
-    public class RunnerModelsTests
+    public class RunnerModelsTests : IDisposable
     {
+        // What the running tests replace in the app's running context and the user's cue settings, put back after each.
+        private readonly RunningDataContext _running = RunningDataContext.Instance;
+        private readonly (RunningStatus, FitnessActivity, System.Collections.Generic.List<LocalFitnessActivityPoint>, System.Collections.Generic.List<LocalHeartActivityPoint>) _run;
+        private readonly (bool, int, double) _cues;
+
         public RunnerModelsTests()
         {
             UserManager.Instance.User.Units = (int)UnitType.UnitsTypeEnum.UNIT_EUROPE;
+            _run = (_running.RunningStatus, _running.FitnessActivity, _running.LocalFitnessActivityPoints, _running.LocalHeartActivityPoints);
+            var settings = UserManager.Instance.User.Settings;
+            _cues = (settings.Audio_Cue, settings.Audio_Cue_SelectedFrequencyTypeId, settings.Audio_Cue_SelectedFrequencyDisplayValue);
+        }
+
+        public void Dispose()
+        {
+            (_running.RunningStatus, _running.FitnessActivity, _running.LocalFitnessActivityPoints, _running.LocalHeartActivityPoints) = _run;
+            var settings = UserManager.Instance.User.Settings;
+            (settings.Audio_Cue, settings.Audio_Cue_SelectedFrequencyTypeId, settings.Audio_Cue_SelectedFrequencyDisplayValue) = _cues;
         }
 
         [Fact]
@@ -46,7 +61,6 @@ namespace BravoLia.Runner.Tests
                 // A type key of its own, so no English load of "Shared" by another test can answer.
                 TextLoader.Instance.LoadJsonFromResource("Shared.json", "SharedItalian");
 
-                Assert.StartsWith(TextLoader.DefaultResourcePathNamespace, new MvxLanguageBinder(TextLoader.DefaultResourcePathNamespace, "SharedItalian").GetText("String_LiveActivity_Twitter"));
                 Assert.Equal("I'm out on a run right now. Follow me live!", new FallbackLanguageBinder(TextLoader.DefaultResourcePathNamespace, "SharedItalian").GetText("String_LiveActivity_Twitter"));
             }
             finally

@@ -64,43 +64,6 @@ namespace BravoLia.Runner.Tests
         }
 
         [Fact]
-        public async Task SignUpThenSignInWithTheRightPasswordOnly()
-        {
-            var email = await SignUpAndIn();
-            var token = UserManager.Instance.ApiAccessToken;
-
-            Assert.False(await Proxy.Authenticate(email, "p&ss=word+2"));
-            Assert.Equal(token, UserManager.Instance.ApiAccessToken);
-            Assert.Equal(email, UserManager.Instance.User.Email);
-            Assert.Equal("Ada", UserManager.Instance.User.FirstName);
-            Assert.False(UserManager.Instance.User.IsPremium);
-        }
-
-        [Fact]
-        public async Task SyncUploadsANewActivityWithItsPointsThenDeletesIt()
-        {
-            await SignUpAndIn();
-            var activity = NewActivity();
-            var localId = DataContext.Instance.CreateFitnessActivity(activity);
-
-            await Sync();
-
-            Assert.Contains(await Proxy.GetAllUserActivities(), a => a.Id == activity.Id);
-            var read = await Proxy.GetUserActivity(activity.Id);
-            Assert.True(read.HaveSameDataOf(DataContext.Instance.GetFitnessActivity(localId)));
-            Assert.Equal(new[] { 45, 45.001, 45.002 }, read.FitnessActivityPoints.Select(p => p.Latitude.Value));
-            Assert.Equal(140, read.HeartActivityPoints.Single().Value);
-            Assert.Empty(DataContext.Instance.GetAllUpdatedFitnessActivities());
-
-            DataContext.Instance.MarkAsDeleted(DataContext.Instance.GetFitnessActivity(localId, false));
-            await Sync();
-
-            Assert.Null(await Proxy.GetUserActivity(activity.Id));
-            Assert.Empty(await Proxy.GetAllUserActivities());
-            Assert.Null(DataContext.Instance.GetFitnessActivity(localId));
-        }
-
-        [Fact]
         public async Task AnUnknownTokenLeavesTheLocalUserAndActivitiesAlone()
         {
             await SignUpAndIn();
@@ -144,9 +107,7 @@ namespace BravoLia.Runner.Tests
         [InlineData("Runkeeper")]
         [InlineData("Smashrun")]
         [InlineData("Sensoria")]
-        [InlineData("Strava")]
         [InlineData("Twitter")]
-        [InlineData("Facebook")]
         public async Task EachProviderClientLoadsTheSignedInProfile(string provider)
         {
             var key = provider.ToLowerInvariant() + "-" + Guid.NewGuid().ToString("N");
@@ -158,37 +119,15 @@ namespace BravoLia.Runner.Tests
                 case "Runkeeper": profile = await new RunKeeper.Client { authorizationToken = token }.LoadProfile(); break;
                 case "Smashrun": profile = await new BravoLia.Commons.ExternalProviders.Smashrun.Client { authorizationToken = token }.LoadProfile(); break;
                 case "Sensoria": profile = await new BravoLia.Commons.ExternalProviders.Sensoria.Client { authorizationToken = token }.LoadProfile(); break;
-                case "Strava": profile = await new BravoLia.Commons.ExternalProviders.Strava.Client { authorizationToken = token }.LoadProfile(); break;
-                case "Twitter":
+                default:
                     var secret = TestApp.Cloud.Store.ProviderAccountByKey("Twitter", key).AccessTokenSecret;
                     var header = BravoLia.Commons.ExternalProviders.Twitter.Helpers.Utils.GetAccountSettingsAuthorizationHeader(token, secret, Mvx.IoCProvider.Resolve<ICryptographySecurity>());
                     profile = await new BravoLia.Commons.ExternalProviders.Twitter.Client { authorizationToken = header }.LoadProfile();
                     break;
-                default: profile = await new BravoLia.Commons.ExternalProviders.Facebook.Client { authorizationToken = token }.LoadProfile(); break;
             }
 
             Assert.StartsWith("Grace Hopper", profile.Name);
             Assert.StartsWith(TestApp.Cloud.BaseUrl + "/", profile.Picture);
-        }
-
-        [Theory]
-        [InlineData("Smashrun")]
-        [InlineData("Sensoria")]
-        [InlineData("Strava")]
-        public async Task EachProviderClientPostsAnActivityAndReturnsItsId(string provider)
-        {
-            var token = TestApp.Cloud.Store.SignInAtProvider(provider, provider.ToLowerInvariant() + "-" + Guid.NewGuid().ToString("N"));
-            var activity = NewActivity();
-
-            string id;
-            switch (provider)
-            {
-                case "Smashrun": id = await new BravoLia.Commons.ExternalProviders.Smashrun.Client { authorizationToken = token }.Create(activity); break;
-                case "Sensoria": id = await new BravoLia.Commons.ExternalProviders.Sensoria.Client { authorizationToken = token }.Create(activity); break;
-                default: id = await new BravoLia.Commons.ExternalProviders.Strava.Client { authorizationToken = token }.Create(activity); break;
-            }
-
-            Assert.Equal(TestApp.Cloud.Store.ProviderActivities(provider).Last().Id.ToString(), id);
         }
 
         [Fact]

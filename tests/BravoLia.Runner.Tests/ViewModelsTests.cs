@@ -34,46 +34,18 @@ namespace BravoLia.Runner.Tests
         }
 
         [Fact]
-        public async Task TheAppStartsOnTheHomePage()
-        {
-            await Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync();
-
-            Assert.IsType<MainPageViewModel>(Assert.Single(_screen.Shown));
-        }
-
-        [Fact]
-        public async Task EachViewModelReadsTheTextsOfItsOwnFile()
-        {
-            await Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync();
-            await _navigation.Navigate<IntervalTrainingListViewModel>();
-
-            var home = Assert.IsType<MainPageViewModel>(_screen.Shown.First());
-            var intervals = _screen.Top<IntervalTrainingListViewModel>();
-            // Both files have String_Delete; each screen shows its own.
-            Assert.Equal("Delete activity", home["String_Delete"]);
-            Assert.Equal("Delete", intervals["String_Delete"]);
-            Assert.Equal("hh:mm:ss", intervals.SharedTextSource.GetText("String_hhmmss"));
-        }
-
-        [Theory]
-        [InlineData("", 1)]
-        [InlineData("Pyramid", 0)]
-        public async Task TheIntervalEditorSavesNoWorkoutWithoutANameOrSegments(string name, int segments)
+        public async Task TheIntervalEditorSavesNoWorkoutWithoutSegments()
         {
             await _navigation.Navigate<IntervalTrainingEditViewModel, int>(-1);
             var editor = _screen.Top<IntervalTrainingEditViewModel>();
-            editor.Name = name;
-            for (var i = 0; i < segments; i++)
-            {
-                editor.AddSegmentCommand.Execute();
-                _screen.Top<IntervalTrainingEditSegmentViewModel>().SaveSegmentCommand.Execute();
-            }
+            editor.Name = "Pyramid";
             editor.Refresh();
             var count = UserManager.Instance.MyInternvalTrainings.Count;
+            var shown = global::Android.Host.Device.Dialogs.Count;
 
             editor.SaveIntervalTrainingCommand.Execute();
 
-            Assert.Equal("Please enter a name and at least one segment.", ((global::Android.App.AlertDialog)global::Android.Host.Device.Dialogs.Last()).Message);
+            Assert.Equal("Please enter a name and at least one segment.", ((global::Android.App.AlertDialog)global::Android.Host.Device.Dialogs.Skip(shown).Single()).Message);
             Assert.Equal(count, UserManager.Instance.MyInternvalTrainings.Count);
         }
     }

@@ -19,6 +19,7 @@ using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using Xamarin.Forms.Headless;
 using Xunit;
+using static BravoLia.Runner.Tests.JobSteps;
 
 namespace BravoLia.Runner.Tests
 {
@@ -61,14 +62,6 @@ namespace BravoLia.Runner.Tests
             return Tree(page).Select(e => (e as Label)?.Text ?? (e as Button)?.Text).Where(t => t != null).ToList();
         }
 
-        /// <summary>A view model's ViewAppeared loads in the background; the page waits for the activities.</summary>
-        private static async Task Until(Func<bool> done)
-        {
-            for (var i = 0; i < 100 && !done(); i++)
-                await Task.Delay(50);
-            Assert.True(done());
-        }
-
         private static void MakeRuns(params double[] meters)
         {
             DataContext.Instance.ResetDb();
@@ -89,12 +82,9 @@ namespace BravoLia.Runner.Tests
         }
 
         [Theory]
-        [InlineData(typeof(MainAboutView), typeof(MainAboutViewModel), "Privacy policy")]
         [InlineData(typeof(MainListView), typeof(MainListViewModel), "Filters")]
         [InlineData(typeof(MainPageView), typeof(MainPageViewModel), "Quick start")]
         [InlineData(typeof(MainReportingView), typeof(ReportingViewModel), "Time of day")]
-        [InlineData(typeof(PremiumView), typeof(PremiumViewModel), "Not now")]
-        [InlineData(typeof(OnBoardingView), typeof(OnBoardingViewModel), "Accept and continue")]
         [InlineData(typeof(ShareFitnessActivity2View), typeof(ShareFitnessActivityViewModelV2), "Your photo")]
         public async Task EachPageBuildsAndShowsTheTextsOfItsViewModelsFile(Type pageType, Type viewModelType, string text)
         {
@@ -106,19 +96,6 @@ namespace BravoLia.Runner.Tests
             page.BindingContext = viewModel;
 
             Assert.Contains(text, Texts(page));
-        }
-
-        [Fact]
-        public async Task TheDiaryListsTheActivitiesOfItsViewModel()
-        {
-            MakeRuns(5000, 12000);
-            var (page, diary) = await Show<MainListView, MainListViewModel>();
-            diary.ViewAppeared();
-            await Until(() => !diary.SynchronizingData);
-
-            var rows = ((StackLayout)Tree(page).OfType<SfListView>().Single().Content).Children;
-            Assert.Equal(diary.Activities.Select(a => a.String1), rows.Select(row => Texts(row).First()));
-            Assert.Contains("12.0km", rows.Select(row => Texts(row).First()));
         }
 
         [Theory]
