@@ -1,6 +1,6 @@
 // Stand-in for the providers' web APIs, each at its own paths on the same server: RunKeeper (/profile,
 // /fitnessActivities), Smashrun (/v1/my/...), Sensoria (/api/1.0/...), Strava (/api/v3/...), Twitter
-// (/1.1/account/verify_credentials.json) and Facebook Graph (/v2.2/me).
+// (/1.1/account/verify_credentials.json), Facebook Graph (/v2.2/me) and Facebook's login dialog (/v2.2/dialog/oauth).
 using System;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
@@ -82,6 +82,19 @@ namespace BravoLia.Cloud.Server
                 Json.Result(new { name = account.Name })));
             app.MapGet("/v2.2/me/picture", (HttpContext context) => WithAccount(store, "Facebook", context.Request.Query["access_token"], account =>
                 Json.Result(new { data = new { url = PictureUrl(context) } })));
+
+            // The login dialog of the Facebook SDK: it ends on the SDK's redirect_uri with #access_token=... of the
+            // account signed in at Facebook (SignInAtProvider), or with ?error=access_denied when nobody is.
+            app.MapGet("/v2.2/dialog/oauth", (HttpContext context) =>
+            {
+                lock (store.Gate)
+                {
+                    store.ProviderSessions.TryGetValue("Facebook", out var key);
+                    var account = key == null ? null : store.ProviderAccountByKey("Facebook", key);
+                    return Results.Redirect(context.Request.Query["redirect_uri"]
+                        + (account == null ? "?error=access_denied" : "#access_token=" + account.AccessToken));
+                }
+            });
         }
 
         /// <summary>

@@ -111,7 +111,7 @@ namespace BravoLia.Runner.Tests
         }
 
         [Fact]
-        public async Task SignInWithEmailAndPasswordStartsTheSyncAndUpdatesTheMenuCard()
+        public async Task SignInWithEmailAndPasswordOrFacebookStartsTheSyncAndUpdatesTheMenuCard()
         {
             var email = await Registered();
             // A run the user recorded on another device.
@@ -138,6 +138,25 @@ namespace BravoLia.Runner.Tests
             Assert.Equal(email, UserManager.Instance.User.Email);
             await Until(() => menu.UserEmail == email && menu.UserDisplayName == "Ada");
             await Until(() => BravoLia.Runner.Commons.Models.Database.DataContext.Instance.GetAllFitnessActivities().Any(a => a.Id == run.Id));
+
+            // Facebook's login button: an account linked to nobody gets the code's message, the user's own signs in.
+            UserManager.Instance.Disconnect();
+            var facebook = "facebook-" + Guid.NewGuid().ToString("N");
+            TestApp.Cloud.Store.SignInAtProvider("Facebook", facebook);
+            menu = Menu(await StartOnHome());
+            menu.GoToUserSettingsCommand.Execute();
+            Assert.IsType<AskCloudActivity>(Top).ViewModel.SignInCommand.Execute();
+            var screen = Assert.IsType<LoginActivity>(Top);
+            var shown = Host.Dialogs.Count;
+            screen.FindViewById(Resource.Id.facebookLoginButton).PerformClick();
+            await PressOk(shown, "The connection could not be made. Please try again.");
+            Assert.False(UserManager.Instance.IsAuthenticated);
+
+            lock (TestApp.Cloud.Store.Gate)
+                TestApp.Cloud.Store.Link(TestApp.Cloud.Store.FindUser(email), TestApp.Cloud.Store.ProviderAccountByKey("Facebook", facebook));
+            screen.FindViewById(Resource.Id.facebookLoginButton).PerformClick();
+            await Until(() => Top is UserSettingsActivity && menu.UserEmail == email && menu.UserDisplayName == "Ada");
+            await Synced();
         }
 
         [Fact]
@@ -315,7 +334,7 @@ namespace BravoLia.Runner.Tests
         }
 
         [Fact]
-        public async Task LinkingStravaShowsItsProfileKeepsTheDefaultSharingAndDisconnectingUnlinksIt()
+        public async Task LinkingStravaOrFacebookShowsItsProfileKeepsTheDefaultSharingAndDisconnectingUnlinksIt()
         {
             var email = await Registered();
             TestApp.Cloud.Store.SignInAtProvider("Strava", "strava-" + Guid.NewGuid().ToString("N"), "Grace Hopper");
@@ -346,11 +365,21 @@ namespace BravoLia.Runner.Tests
             Assert.Null(TestApp.Cloud.Store.LinkedAccount(TestApp.Cloud.Store.FindUser(email), "Strava"));
             Assert.False(UserManager.Instance.StravaIsConnected);
 
-            // Facebook: nobody is signed in to it here, so its login comes back cancelled and links nothing.
+            // Facebook: its screen's login button signs in at Facebook's login dialog and links that account.
+            var key = "facebook-" + Guid.NewGuid().ToString("N");
+            TestApp.Cloud.Store.SignInAtProvider("Facebook", key, "Ada Lovelace");
             sharing.ViewModel.SocialClickCommand.Execute(sharing.ViewModel.SocialProviders[0]);
-            (await Resumed<FacebookShareSettingsActivity>()).PerformActivityResult(64206, Result.Ok, null);
-            Assert.False(UserManager.Instance.FacebookIsConnected);
+            var facebook = await Resumed<FacebookShareSettingsActivity>();
+            facebook.FindViewById(Resource.Id.facebookLoginButton).PerformClick();
+            await Until(() => facebook.ViewModel.NameProfile == "Ada Lovelace" && facebook.ViewModel.FacebookIsConnected);
+            Assert.Equal(key, TestApp.Cloud.Store.LinkedAccount(TestApp.Cloud.Store.FindUser(email), "Facebook").Key);
+            shown = Host.Dialogs.Count;
+            facebook.ViewModel.DisconnectFromFacebookCommand.Execute();
+            await PressOk(shown, "Do you want to disconnect your Facebook account?");
+
+            await Until(() => Top == sharing);
             Assert.Null(TestApp.Cloud.Store.LinkedAccount(TestApp.Cloud.Store.FindUser(email), "Facebook"));
+            Assert.False(UserManager.Instance.FacebookIsConnected);
         }
 
         [Fact]
