@@ -1,5 +1,6 @@
-// Stand-in for Xam.Plugin.Media (Plugin.Media, .Abstractions, .Utils) and Plugin.Permissions: this device has no
-// camera; its photo library is fed by a host or test (CrossMedia.Current.Library), and a pick answers the newest photo.
+// Stand-in for Xam.Plugin.Media (Plugin.Media, .Abstractions, .Utils) and Plugin.Permissions: this device has a camera,
+// whose photo is fed by a host or test (Android.Host.Device.CameraPhoto); its photo library is fed by a host or test
+// (CrossMedia.Current.Library), and a pick answers the newest photo.
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
@@ -43,8 +44,8 @@ namespace Plugin.Media
         /// <summary>The host's hook: the photos in the device's library, newest last.</summary>
         public List<byte[]> Library { get; } = new List<byte[]>();
 
-        public bool IsCameraAvailable => false;
-        public bool IsTakePhotoSupported => false;
+        public bool IsCameraAvailable => true;
+        public bool IsTakePhotoSupported => true;
         public bool IsPickPhotoSupported => Library.Count > 0;
 
         public Task<bool> Initialize() => Task.FromResult(true);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
@@ -49,6 +50,28 @@ namespace BravoLia.Runner.Tests
         {
             await Until(() => Host.Dialogs.Count > before);
             return Assert.IsType<AlertDialog>(Host.Dialogs.Last());
+        }
+
+        /// <summary>Runs a command of the share hub once the hub is in front, and gives the screen it opens.</summary>
+        private static async Task<Activity> Shown(MvvmCross.Commands.MvxCommand open)
+        {
+            await Until(() => Top is ShareActivityV2);
+            open.Execute();
+            await Until(() => !(Top is ShareActivityV2));
+            return Top;
+        }
+
+        /// <summary>Taps the share button of a picture's screen: the chooser gets the picture saved last to the media store.</summary>
+        private static async Task SharedPicture(Activity screen, int button)
+        {
+            var started = Host.StartedActivities.Count;
+            screen.FindViewById(button).PerformClick();
+            await Until(() => Host.StartedActivities.Count > started);
+            var chooser = Host.StartedActivities.Last();
+            Assert.Equal(global::Android.Content.Intent.ActionChooser, chooser.Action);
+            var send = Assert.IsType<global::Android.Content.Intent>(chooser.Extras.Get(global::Android.Content.Intent.ExtraIntent));
+            Assert.Equal("content://media/external/images/media/" + Host.Images.Count, send.Extras.Get(global::Android.Content.Intent.ExtraStream).ToString());
+            screen.OnBackPressed();
         }
 
         [Fact]
@@ -254,6 +277,7 @@ namespace BravoLia.Runner.Tests
             Assert.True((await UserManager.Instance.RefreshUserInfo()).IsPremium);
             BravoLia.Runner.Commons.Models.LocalSettings.Instance.NewActivity_Type = FitnessActivityType.GetTypeById(FitnessActivityType.TYPEID_RUNNING).InternalName;
             Host.InstalledPackages.UnionWith(new[] { "com.facebook.katana", "com.whatsapp" });
+            var storage = global::Android.Manifest.Permission.WriteExternalStorage;
             try
             {
                 var main = await StartOnHome();
@@ -293,10 +317,21 @@ namespace BravoLia.Runner.Tests
                 await Until(() => !context.IsRunning);
                 var hub = ((ShareActivityV2)Top).ViewModel;
 
-                hub.ShareCustomImageCommand.Execute();
-                var card = Assert.IsType<ShareActivityCustom>(Top).ViewModel;
-                Assert.Equal(("Running", "0.00Km"), (card.ActivityType, card.Distance));
-                Top.OnBackPressed();
+                // The pictures go to the share chooser once the storage permission is granted; refused, nothing is shared.
+                var card = Assert.IsType<ShareActivityCustom>(await Shown(hub.ShareCustomImageCommand));
+                Assert.Equal(("Running", "0.00Km"), (card.ViewModel.ActivityType, card.ViewModel.Distance));
+                var (requested, images, chosen) = (Host.RequestedPermissions.Count, Host.Images.Count, Host.StartedActivities.Count);
+                card.FindViewById(BravoLia.Runner.Android.Resource.Id.SharePrinovoButtonShare).PerformClick();
+                await Until(() => Host.RequestedPermissions.Count > requested);
+                Assert.Equal((storage, images, chosen), (Host.RequestedPermissions.Last(), Host.Images.Count, Host.StartedActivities.Count));
+                Host.GrantedPermissions.Add(storage);
+                await SharedPicture(card, BravoLia.Runner.Android.Resource.Id.SharePrinovoButtonShare);
+                await SharedPicture(await Shown(hub.ShareInspirationalImageCommand), BravoLia.Runner.Android.Resource.Id.ShareInspirationImageButtonShare);
+                Host.CameraPhoto = new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 };
+                var photo = Assert.IsType<ShareActivityMediaFile>(await Shown(hub.TakeSelfieCommand));
+                Assert.Equal(Host.CameraPhoto, File.ReadAllBytes(photo.ViewModel.PhotoPath));
+                File.Delete(photo.ViewModel.PhotoPath);
+                await SharedPicture(photo, BravoLia.Runner.Android.Resource.Id.ShareInspirationImageButtonShare);
 
                 foreach (var (provider, option) in providers.Select((p, i) => (p, (i + 1).ToString())))
                 {
@@ -313,6 +348,8 @@ namespace BravoLia.Runner.Tests
             finally
             {
                 Host.InstalledPackages.ExceptWith(new[] { "com.facebook.katana", "com.whatsapp" });
+                Host.GrantedPermissions.Remove(storage);
+                Host.CameraPhoto = null;
             }
         }
     }

@@ -47,6 +47,8 @@ namespace Android.Host
         public static HashSet<string> Features { get; } = new HashSet<string>();
         public static bool Interactive { get; set; } = true;
         public static HashSet<string> IgnoringBatteryOptimizations { get; } = new HashSet<string>();
+        // The photo the camera takes (JPEG bytes); none: the user backs out of the camera.
+        public static byte[] CameraPhoto { get; set; }
 
         // A location fix from its provider: the provider's last known location, delivered to the listeners registered for it.
         public static void FeedLocation(Location location) =>

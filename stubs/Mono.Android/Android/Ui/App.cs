@@ -18,6 +18,7 @@ namespace Android
             public const string AccessBackgroundLocation = "android.permission.ACCESS_BACKGROUND_LOCATION";
             public const string AccessFineLocation = "android.permission.ACCESS_FINE_LOCATION";
             public const string ActivityRecognition = "android.permission.ACTIVITY_RECOGNITION";
+            public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
         }
     }
 
