@@ -89,16 +89,24 @@ namespace BravoLia.Runner.Tests
             await Until(() => Top == edit);
             Assert.Equal(4, edit.ViewModel.Segments.Count);
 
-            // The second row becomes 45 s; the last is deleted after asking.
+            // The second row becomes 45 s; the third is deleted after asking, and stays gone once the last row, the one
+            // tapped, has been opened.
             edit.ViewModel.EditSegmentCommand.Execute(edit.ViewModel.Segments[1]);
             segment = Assert.IsType<IntervalTrainingEditSegmentActivity>(Top);
             segment.FindViewById<TimespanView>(Resource.Id.timespanview_duration1).FindViewById<Spinner>(Resource.Id.spinnerSeconds).SetSelection(45);
             segment.ViewModel.SaveSegmentCommand.Execute();
             await Until(() => Top == edit);
             shown = Host.Dialogs.Count;
-            edit.ViewModel.DeleteSegmentCommand.Execute(edit.ViewModel.Segments[3]);
+            edit.ViewModel.DeleteSegmentCommand.Execute(edit.ViewModel.Segments[2]);
             await Answer(shown, "OK");
             await Until(() => edit.ViewModel.Segments.Count == 3);
+            edit.ViewModel.EditSegmentCommand.Execute(edit.ViewModel.Segments[2]);
+            segment = Assert.IsType<IntervalTrainingEditSegmentActivity>(Top);
+            Assert.Equal((WorkoutSegment.TYPE_SLOW, 60.0), (segment.ViewModel.Type1.Integer1, segment.ViewModel.TotalSeconds1));
+            segment.OnBackPressed();
+            await Until(() => Top == edit);
+            var rows = new[] { (WorkoutSegment.TYPE_FAST, 120), (WorkoutSegment.TYPE_SLOW, 45), (WorkoutSegment.TYPE_SLOW, 60) };
+            Assert.Equal(rows, edit.ViewModel.Segments.Select(r => (WorkoutSegment)r.ObjectModel).Select(s => (s.Type, s.TotalSeconds)));
             edit.ViewModel.SaveIntervalTrainingCommand.Execute();
             await Until(() => Top == list);
             Assert.Equal(new[] { "Pyramid" }.Concat(samples), Titles(list));
@@ -113,9 +121,7 @@ namespace BravoLia.Runner.Tests
             // Kept across a restart: what the storage holds.
             var kept = PortableStorage<System.Collections.Generic.List<Workout>>.LoadObject(UserManager.SETTINGS_PRINOVO_MYINTERVALTRAINING, null);
             Assert.Equal(new[] { "Pyramid" }.Concat(samples.Skip(1)), kept.Select(w => w.Name));
-            Assert.Equal(
-                new[] { (WorkoutSegment.TYPE_WARMUP, 180), (WorkoutSegment.TYPE_FAST, 120), (WorkoutSegment.TYPE_SLOW, 45), (WorkoutSegment.TYPE_FAST, 120) },
-                kept[0].Segments.Select(s => (s.Type, s.TotalSeconds)));
+            Assert.Equal(new[] { (WorkoutSegment.TYPE_WARMUP, 180) }.Concat(rows), kept[0].Segments.Select(s => (s.Type, s.TotalSeconds)));
             UserManager.Instance.MyInternvalTrainingsReset();
         }
 

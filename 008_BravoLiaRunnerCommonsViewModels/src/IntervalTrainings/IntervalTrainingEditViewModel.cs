@@ -16,7 +16,8 @@ namespace BravoLia.Runner.Commons.ViewModels.IntervalTrainings
 {
     /// <summary>
     /// Edits the shared UserManager.Instance.EditingWorkout in place, so Name and Description edits
-    /// reach it at once, while segments are kept as rows and copied back only on save.
+    /// reach it at once, while segments are kept as rows (a deleted row's segment leaves it at once too) and
+    /// copied back only on save.
     /// </summary>
     public class IntervalTrainingEditViewModel : BaseViewModel<int>
     {
@@ -278,6 +279,7 @@ namespace BravoLia.Runner.Commons.ViewModels.IntervalTrainings
             if (answer)
             {
                 Segments.Remove(item);
+                ((List<WorkoutSegment>)UserManager.Instance.EditingWorkout.Segments).Remove((WorkoutSegment)item.ObjectModel);
             }
             await RaisePropertyChanged(() => Segments);
             await RaisePropertyChanged(() => NoSegments);
