@@ -170,7 +170,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             }
             // This runs for every option and for every connect result, so the notice, the
             // user-data refresh and the activity sync happen even when no upload was queued.
-            Mvx.IoCProvider.Resolve<IUserInteraction>().ToastNotification(TextSource.GetText("String_ToastTextBody"), TextSource.GetText("String_ToastTextTitle"), activity.LocalId.ToString());
+            Mvx.IoCProvider.Resolve<IUserInteraction>().ToastNotification(TextSource.GetText("String_ToastTextTitle"), TextSource.GetText("String_ToastTextBody"), activity.LocalId.ToString());
             BackgroundSyncManager.Instance.Push(new RequestUpdateUserData());
             BackgroundSyncManager.Instance.Push(new RequestSyncActivity());
             // Not awaited. The queue runs in the background while the screen closes, so the pushes

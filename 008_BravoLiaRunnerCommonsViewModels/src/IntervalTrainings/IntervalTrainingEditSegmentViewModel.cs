@@ -283,7 +283,7 @@ namespace BravoLia.Runner.Commons.ViewModels.IntervalTrainings
             set
             {
                 _segment2.Mode = value.Item1;
-                RaisePropertyChanged(() => Mode2);
+                RaisePropertyChanged(() => Mode1);
                 Refresh();
             }
         }
