@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Views.InputMethods;
@@ -27,16 +28,18 @@ namespace BravoLia.Runner.Tests
     /// </summary>
     public class AccountJobsTests : JobSteps
     {
-        /// <summary>Taps the settings row with the given code and gives the activity it opens.</summary>
-        private static async Task<T> Row<T>(SettingsViewModel settings, int code) where T : Activity
+        /// <summary>Taps the settings row with the given code and gives the activity of the type it opens.</summary>
+        private static async Task<T> Row<T>(SettingsViewModel settings, int code) where T : Activity => (T)await Row(settings, code, typeof(T));
+
+        private static async Task<Activity> Row(SettingsViewModel settings, int code, Type screen)
         {
             // The page rebuilds its rows on another thread each time it shows.
             GenericItem row = null;
             await Until(() => (row = settings.SettingsItems.ToArray().FirstOrDefault(i => i.Integer1 == code)) != null);
             settings.ClickCommand.Execute(row);
-            await Until(() => Top is T);
+            await Until(() => screen.IsInstanceOfType(Top));
             await Synced();
-            return (T)Top;
+            return Top;
         }
 
         /// <summary>The settings screen in front once resumed (its toolbar has its title), when another thread showed it.</summary>
@@ -91,12 +94,17 @@ namespace BravoLia.Runner.Tests
             Assert.Equal(("*", "Please enter a valid e-mail address.", "The password must be at least 6 characters long and contain a number."), (signUp.NameErrorMessage, signUp.UsernameErrorMessage, signUp.PasswordErrorMessage));
             signUp.FirstName = "Grace";
             signUp.Password = "secret-1";
+            // Each check of the e-mail asks the server and ends by showing its message.
+            var checks = 0;
+            signUp.PropertyChanged += (sender, e) => { if (e.PropertyName == nameof(signUp.UsernameErrorMessage)) Interlocked.Increment(ref checks); };
             signUp.Username = taken;
-            await Until(() => signUp.UsernameErrorMessage == "This e-mail address is already registered.");
+            await Until(() => Volatile.Read(ref checks) == 1);
+            Assert.Equal("This e-mail address is already registered.", signUp.UsernameErrorMessage);
+            // The form is checked as the button is pressed: a taken e-mail sends nothing, and is checked again.
             signUp.RegisterCommand.Execute();
-            await Task.Delay(500);
             Assert.False(signUp.RegistrationButtonIsEnabled);
             Assert.Equal(users, TestApp.Cloud.Store.Users.Count);
+            await Until(() => Volatile.Read(ref checks) == 2);
 
             var email = NewEmail();
             signUp.Username = email;
@@ -201,9 +209,7 @@ namespace BravoLia.Runner.Tests
             settings = await OpenSettings(await SignIn(await Registered()));
             foreach (var (code, screen) in new[] { (1, typeof(UserSettingsActivity)), (2, typeof(ShareSettingsActivity)), (3, typeof(AudioSettingsActivity)), (5, typeof(WearablesSettingsActivity)), (6, typeof(ChangePasswordActivity)), (7, typeof(DeviceSettingsActivity)) })
             {
-                var shown = await Row<Activity>(settings, code);
-                Assert.IsType(screen, shown);
-                shown.OnBackPressed();
+                (await Row(settings, code, screen)).OnBackPressed();
                 Assert.IsType<MainActivity>(Top);
             }
         }

@@ -80,16 +80,23 @@ namespace BravoLia.Runner.Tests
             // The charts' window starts on the first of the month two months back, mostly within a week that began before it.
             Made(FitnessActivityType.TYPEID_RUNNING, DateTime.Today.AddHours(7), 5000);
             Made(FitnessActivityType.TYPEID_RUNNING, new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-2).AddHours(7), 3000);
+            var granted = Host.GrantedPermissions.ToArray();
             Host.GrantedPermissions.Clear();
+            try
+            {
+                var main = await StartOnHome();
+                var home = ((MainPageFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainPageFragment))).ViewModel;
 
-            var main = await StartOnHome();
-            var home = ((MainPageFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainPageFragment))).ViewModel;
-
-            await Until(() => home.Charts != null);
-            Assert.Equal(new double[] { 8, 2, 800 }, new[] { home.Charts[0].Data.Sum(d => d.Double1), home.Charts[1].Data.Sum(d => d.Double1), home.CaloriesChartList.Sum(d => d.Double1) });
-            Assert.Equal(5, home.Charts[0].Data.Last().Double1);
-            Assert.False(home.Charts[0].IsPremium);
-            Assert.Equal("The app may not use your location: allow it to record your runs with GPS.", home.GPSandBatteryMessage);
+                await Until(() => home.Charts != null && home.CaloriesChartList != null);
+                Assert.Equal(new double[] { 8, 2, 800 }, new[] { home.Charts[0].Data.Sum(d => d.Double1), home.Charts[1].Data.Sum(d => d.Double1), home.CaloriesChartList.Sum(d => d.Double1) });
+                Assert.Equal(5, home.Charts[0].Data.Last().Double1);
+                Assert.False(home.Charts[0].IsPremium);
+                Assert.Equal("The app may not use your location: allow it to record your runs with GPS.", home.GPSandBatteryMessage);
+            }
+            finally
+            {
+                Host.GrantedPermissions.UnionWith(granted);
+            }
         }
 
         [Fact]
@@ -123,7 +130,7 @@ namespace BravoLia.Runner.Tests
             diary.SelectedMonth = diary.Months.Single();
             diary.MonthsSelectionChanged.Execute();
             diary.MonthsSelectionClicked.Execute();
-            await Task.Delay(200);
+            await Until(() => !diary.SynchronizingData && diary.Activities.Count == 1);
             var row = diary.Activities.Single();
             Assert.Equal((ride.Year, ride.Month, FitnessActivityType.TYPEID_CYCLING), (diary.SelectedYear.Integer1, diary.SelectedMonth.Integer1, row.Integer1));
 
@@ -179,8 +186,8 @@ namespace BravoLia.Runner.Tests
             edit.DeleteActivityCommand.Execute();
             var ask = await Dialog(dialogs);
             Assert.Equal("Do you want to delete this activity?", ask.Message);
+            // The answer reaches the command at once, as the button is pressed.
             ask.PressButton("Cancel");
-            await Task.Delay(200);
             Assert.IsType<FitnessActivityEditActivity>(Top);
             edit.DeleteActivityCommand.Execute();
             (await Dialog(dialogs + 1)).PressButton("OK");
@@ -255,9 +262,8 @@ namespace BravoLia.Runner.Tests
             await Until(() => report.TotalActivities == "2");
             report.SelectedGroupBy = report.GroupBy.Select(g => (int)g.BindingContext).ToList().IndexOf(7);
             report.GroupBySelectionChanged.Execute();
-            await Task.Delay(200);
 
-            Assert.Equal(new[] { 10.0, 5.0 }, report.ActivitiesDistanceOverTime.Where(p => p.Double1 > 0).Select(p => p.Double1));
+            await Until(() => report.ActivitiesDistanceOverTime.Where(p => p.Double1 > 0).Select(p => p.Double1).SequenceEqual(new[] { 10.0, 5.0 }));
             Assert.Equal(15, report.TrailDurationChartList.Max(p => p.Double1));
             Assert.Equal(1500, report.CaloriesChartList.Sum(p => p.Double1));
             var page = fragment.Activity.SupportFragmentManager.Fragments.OfType<Xamarin.Forms.Platform.Android.PageFragment>().Select(f => f.Page).OfType<MainReportingView>().Single();
@@ -332,6 +338,13 @@ namespace BravoLia.Runner.Tests
                 Assert.Equal(Host.CameraPhoto, File.ReadAllBytes(photo.ViewModel.PhotoPath));
                 File.Delete(photo.ViewModel.PhotoPath);
                 await SharedPicture(photo, BravoLia.Runner.Android.Resource.Id.ShareInspirationImageButtonShare);
+                // A photo picked from the library opens the same screen with a copy of it.
+                Plugin.Media.CrossMedia.Current.Library.Add(Host.CameraPhoto);
+                var picked = Assert.IsType<ShareActivityMediaFile>(await Shown(hub.PickPhotoCommand));
+                Plugin.Media.CrossMedia.Current.Library.Remove(Host.CameraPhoto);
+                Assert.Equal(Host.CameraPhoto, File.ReadAllBytes(picked.ViewModel.PhotoPath));
+                File.Delete(picked.ViewModel.PhotoPath);
+                picked.OnBackPressed();
 
                 foreach (var (provider, option) in providers.Select((p, i) => (p, (i + 1).ToString())))
                 {

@@ -21,8 +21,8 @@ using Host = Android.Host.Device;
 namespace BravoLia.Runner.Tests
 {
     /// <summary>
-    /// The view models that navigation names (home, onboarding, premium, profile, plan choice, activity detail,
-    /// share hub), reached as the program reaches them: App.Initialize, the replacement's navigation shown on a
+    /// The rules of the view models that navigation names (the home page's warnings, the profile's weight), reached
+    /// as the program reaches them: App.Initialize, the replacement's navigation shown on a
     /// TestPresenter, the real 007 classes and 004's services as Setup registers them, on the device stand-in.
     /// </summary>
     public class NewViewModelsTests
@@ -38,22 +38,6 @@ namespace BravoLia.Runner.Tests
             UserManager.Instance.User.Units = (int)UnitType.UnitsTypeEnum.UNIT_EUROPE;
             UserManager.Instance.User.IsPremium = false;
             _navigation = Mvx.IoCProvider.Resolve<IMvxNavigationService>();
-        }
-
-        /// <summary>Two runs today, 5 and 3 km, in an empty database; returns the first.</summary>
-        private static Guid MakeRunsOfToday()
-        {
-            DataContext.Instance.ResetDb();
-            return new[] { 5000.0, 3000.0 }.Select(meters => DataContext.Instance.CreateFitnessActivity(new FitnessActivity
-            {
-                FitnessActivityTypeId = (short)FitnessActivityType.TYPEID_RUNNING,
-                StartDate = DateTime.Today.AddHours(1),
-                TotalDistance = meters,
-                TotalSeconds = 1800,
-                TotalCalories = 300,
-                CreatedDateTime = DateTime.Today,
-                LastModifiedDateTime = DateTime.Today
-            })).ToArray()[0];
         }
 
         [Theory]
@@ -90,31 +74,6 @@ namespace BravoLia.Runner.Tests
 
             Assert.Equal(70, UserManager.Instance.User.Weight);
             Assert.Equal("70", profile.Weight);
-        }
-
-        [Fact]
-        public async Task TheShareHubOpensTheShareScreensOfTheActivity()
-        {
-            var id = MakeRunsOfToday();
-            await _navigation.Navigate<ShareFitnessActivityViewModelV2, ShareFitnessActivityViewModelParameters>(new ShareFitnessActivityViewModelParameters { ItemId = id, FromRecordedActivity = true });
-            var hub = _screen.Top<ShareFitnessActivityViewModelV2>();
-            var selected = false;
-            hub.OnImageSelected += () => selected = true;
-
-            hub.ShareCustomImageCommand.Execute();
-            Assert.Equal("5.00Km", _screen.Top<ShareFitnessActivityCustomViewModel>().Distance);
-
-            var jpeg = new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 };
-            Plugin.Media.CrossMedia.Current.Library.Add(jpeg);
-            hub.PickPhotoCommand.Execute();
-            for (var wait = 0; wait < 50 && !(_screen.Shown.Last() is ShareFitnessActivityMediaFileViewModel); wait++)
-                await Task.Delay(100);
-            var photo = _screen.Top<ShareFitnessActivityMediaFileViewModel>();
-            Plugin.Media.CrossMedia.Current.Library.Remove(jpeg);
-            Assert.True(selected);
-            Assert.Equal(jpeg, File.ReadAllBytes(photo.PhotoPath));
-            Assert.Equal("5.00Km", photo.Distance);
-            File.Delete(photo.PhotoPath);
         }
     }
 }

@@ -110,6 +110,11 @@ namespace BravoLia.Runner.Tests
             edit.ViewModel.SaveIntervalTrainingCommand.Execute();
             await Until(() => Top == list);
             Assert.Equal(new[] { "Pyramid" }.Concat(samples), Titles(list));
+            // A tapped row opens its training in the editor.
+            list.FindViewById<RecyclerView>(Resource.Id.interval_training_listview).GetChildAt(0).PerformClick();
+            Assert.Equal("Pyramid", Assert.IsType<IntervalTrainingEditActivity>(Top).ViewModel.Name);
+            Top.OnBackPressed();
+            await Until(() => Top == list);
 
             // A swiped row goes after asking; back saves the list.
             shown = Host.Dialogs.Count;
