@@ -62,6 +62,8 @@ namespace BravoLia.Runner.Tests
             // Premium only: a free user's row opens the premium page.
             await Row(settings, 8);
             Assert.IsType<PremiumActivity>(Top).OnBackPressed();
+            // The settings page saves the user as it shows again; that sync reads the user back before premium is set.
+            await Synced();
             TestApp.Cloud.Store.SetPremium(email, true);
             await UserManager.Instance.RefreshUserInfo();
             await Row(settings, 8);
