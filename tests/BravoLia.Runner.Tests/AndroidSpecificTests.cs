@@ -25,7 +25,7 @@ namespace BravoLia.Runner.Tests
         [Fact]
         public void TheDatabaseInTheDocumentsFolderKeepsUpdatesAndMarksDeletedActivitiesWithTheirPoints()
         {
-            DataContext.Instance.ResetDb();
+            EmptyDatabase();
             var db = DataContext.Instance;
             Assert.True(File.Exists(Path.Combine(TestApp.Home, "Documents", "runnerAndroid.sqlite")));
             var id = db.CreateFitnessActivity(new FitnessActivity

@@ -27,7 +27,7 @@ namespace BravoLia.Runner.Tests
     {
         public DiaryJobsTests()
         {
-            DataContext.Instance.ResetDb();
+            EmptyDatabase();
         }
 
         /// <summary>Taps the menu entry with the given text and gives the fragment it shows in the main activity.</summary>
@@ -106,7 +106,7 @@ namespace BravoLia.Runner.Tests
             Made(FitnessActivityType.TYPEID_RUNNING, DateTime.Today.AddHours(7), 5000);
             BackgroundSyncManager.Instance.Push(new RequestSyncActivity());
             await Synced();
-            DataContext.Instance.ResetDb();
+            EmptyDatabase();
             var ride = DateTime.Today.AddYears(-1).AddMonths(-1).AddHours(7);
             Made(FitnessActivityType.TYPEID_CYCLING, ride, 20000);
             var diary = (await FromMenu<MainListFragment>(await StartOnHome(), "diary")).ViewModel;

@@ -6,6 +6,7 @@ using BravoLia.Runner.Android.Activities;
 using BravoLia.Runner.Android.Fragments;
 using BravoLia.Runner.Android.Host;
 using BravoLia.Runner.Commons.Models.CloudSync;
+using BravoLia.Runner.Commons.Models.Database;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Runner.Commons.ViewModels.Settings;
@@ -61,6 +62,17 @@ namespace BravoLia.Runner.Tests
             menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "settings"));
             await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment)) is MainSettingsFragment page && page != shown);
             return ((MainSettingsFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment))).ViewModel;
+        }
+
+        /// <summary>
+        /// Empties the device's database through the app's own deletes, which lock the connection that a screen's
+        /// background load may be reading (the first commit's ResetDb closes it under such a reader).
+        /// </summary>
+        public static void EmptyDatabase()
+        {
+            var data = DataContext.Instance;
+            foreach (var activity in data.GetAllFitnessActivities().Concat(data.GetAllDeletedFitnessActivities()).Append(data.GetCurrentFitnessActivity()).Where(a => a != null))
+                data.DeleteFitnessActivity(activity);
         }
 
         /// <summary>Waits for the background sync the app started.</summary>

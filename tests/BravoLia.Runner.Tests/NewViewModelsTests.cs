@@ -1,11 +1,8 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using BravoLia.Commons.Models;
 using BravoLia.Commons.Models.TypeLists;
-using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models;
 using BravoLia.Runner.Commons.Models.Database;
 using BravoLia.Runner.Commons.Models.Detail;

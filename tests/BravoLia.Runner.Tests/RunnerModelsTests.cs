@@ -13,8 +13,8 @@ using BravoLia.Runner.Commons.Models.Reporting;
 using BravoLia.Runner.Commons.Models.Running;
 using BravoLia.Runner.Commons.Models.Utilities;
 using MvvmCross;
-using MvvmCross.Localization;
 using Xunit;
+using static BravoLia.Runner.Tests.JobSteps;
 
 namespace BravoLia.Runner.Tests
 {
@@ -74,7 +74,7 @@ namespace BravoLia.Runner.Tests
         private static DateTime MakeActivities()
         {
             var yearAgo = DateTime.Today.AddYears(-1);
-            DataContext.Instance.ResetDb();
+            EmptyDatabase();
             foreach (var (start, meters, calories) in new[] { (DateTime.Today.AddHours(1), 5000.0, 300), (DateTime.Today.AddHours(2), 3000.0, 200), (yearAgo.AddHours(1), 10000.0, 700) })
             {
                 DataContext.Instance.CreateFitnessActivity(new FitnessActivity

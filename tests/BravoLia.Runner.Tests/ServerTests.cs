@@ -7,10 +7,10 @@ using BravoLia.Commons.Models;
 using BravoLia.Commons.Models.TypeLists;
 using BravoLia.Runner.Commons.Models.CloudSync;
 using BravoLia.Runner.Commons.Models.Database;
-using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models.Proxies;
 using MvvmCross;
 using Xunit;
+using static BravoLia.Runner.Tests.JobSteps;
 using RunKeeper = BravoLia.Commons.ExternalProviders.RunKeeper;
 
 namespace BravoLia.Runner.Tests
@@ -23,7 +23,7 @@ namespace BravoLia.Runner.Tests
         /// <summary>A new user signed in on a device with an empty database.</summary>
         static async Task<string> SignUpAndIn()
         {
-            DataContext.Instance.ResetDb();
+            EmptyDatabase();
             var email = "runner-" + Guid.NewGuid().ToString("N") + "@example.org";
             Assert.True(await Proxy.RegisterUserViaApp(email, "Ada", "Runner", new DateTime(1990, 5, 1), "", "en-US", email, "p&ss=word+1"));
             Assert.True(await Proxy.Authenticate(email, "p&ss=word+1"));

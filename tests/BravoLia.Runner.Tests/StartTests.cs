@@ -12,6 +12,7 @@ using MvvmCross;
 using MvvmCross.Platforms.Android.Presenters;
 using MvvmCross.Presenters;
 using Xunit;
+using static BravoLia.Runner.Tests.JobSteps;
 
 namespace BravoLia.Runner.Tests
 {
@@ -25,7 +26,7 @@ namespace BravoLia.Runner.Tests
         {
             Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(Mvx.IoCProvider.Resolve<IMvxAndroidViewPresenter>());
             UserManager.Instance.Disconnect();
-            DataContext.Instance.ResetDb();
+            EmptyDatabase();
         }
 
         public void Dispose()
@@ -66,7 +67,7 @@ namespace BravoLia.Runner.Tests
             BackgroundSyncManager.Instance.Push(new RequestSyncActivity());
             Assert.True(await BackgroundSyncManager.Instance.Execute());
             // The activity is the server's: the device's database starts empty and the sync brings it down.
-            DataContext.Instance.ResetDb();
+            EmptyDatabase();
             BackgroundSyncManager.Instance.Push(new RequestSyncActivity());
             Assert.True(await BackgroundSyncManager.Instance.Execute());
 

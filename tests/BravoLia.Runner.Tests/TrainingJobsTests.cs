@@ -11,7 +11,6 @@ using BravoLia.Runner.Android.Activities;
 using BravoLia.Runner.Android.Activities.IntervalTraining;
 using BravoLia.Runner.Android.Activities.TrainingPlans;
 using BravoLia.Runner.Android.Controls;
-using BravoLia.Runner.Android.Fragments;
 using BravoLia.Runner.Android.Host;
 using BravoLia.Runner.Commons.Models;
 using BravoLia.Runner.Commons.Models.Proxies;

@@ -1,16 +1,12 @@
 using System.Linq;
 using System.Threading.Tasks;
-using BravoLia.Commons.Models;
 using BravoLia.Commons.Models.TypeLists;
-using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Runner.Commons.ViewModels.IntervalTrainings;
-using BravoLia.Runner.Commons.ViewModels.Utilities;
 using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.Presenters;
-using MvvmCross.ViewModels;
 using Xunit;
 
 namespace BravoLia.Runner.Tests

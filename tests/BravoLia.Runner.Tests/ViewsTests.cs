@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using BravoLia.Commons.Models;
 using BravoLia.Commons.Models.TypeLists;
-using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models.Database;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.ViewModels;
@@ -13,7 +12,6 @@ using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
-using Syncfusion.ListView.XForms;
 using Syncfusion.SfRotator.XForms;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
@@ -64,7 +62,7 @@ namespace BravoLia.Runner.Tests
 
         private static void MakeRuns(params double[] meters)
         {
-            DataContext.Instance.ResetDb();
+            EmptyDatabase();
             var start = DateTime.Today;
             foreach (var distance in meters)
             {
