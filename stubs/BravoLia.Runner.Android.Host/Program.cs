@@ -1,7 +1,9 @@
 // Stand-in for the Android host (the system that launches an installed app; there is no Android here). It does
 // Android's part of a launch and no more: it creates the application class the app marks [Application] and calls
 // its OnCreate, then starts the activity marked MainLauncher through the stand-in lifecycle; the app does the rest.
-// Once the screen has settled it prints what is on it: the activity, its fragments and the Forms page's texts and values.
+// Once the screen has settled it prints what is on it: the activity, its fragments, their native views' texts and
+// states and the Forms page's texts and values. Each argument is a user's tap on the visible view with that text
+// (a menu row, a button), after which the screen is printed again.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,19 +16,53 @@ using AndroidX.Fragment.App;
 using MvvmCross;
 using MvvmCross.Platforms.Android;
 using MvvmCross.Platforms.Android.Views;
+using Android.Views;
+using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Application = Android.App.Application;
+using Button = Xamarin.Forms.Button;
+using View = Android.Views.View;
 
 namespace BravoLia.Runner.Android.Host
 {
     public static class Program
     {
-        public static async Task Main()
+        public static async Task Main(string[] taps)
         {
             Launch();
             foreach (var line in await Screen())
                 Console.WriteLine(line);
+            foreach (var text in taps)
+            {
+                Console.WriteLine("tap " + text);
+                if (!Tap(text))
+                    Console.WriteLine("  nothing visible shows " + text);
+                foreach (var line in await Screen())
+                    Console.WriteLine(line);
+            }
+        }
+
+        /// <summary>A user's tap on the first visible native view that shows this text (or a row holding it).</summary>
+        public static bool Tap(string text)
+        {
+            var activity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
+            var found = Visible(activity.FindViewById(global::Android.Resource.Id.Content)).OfType<TextView>().FirstOrDefault(v => v.Text == text);
+            for (View view = found; view != null; view = view.Parent)
+                if (view.PerformClick())
+                    return true;
+            return false;
+        }
+
+        static IEnumerable<View> Visible(View view)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible)
+                yield break;
+            yield return view;
+            if (view is ViewGroup group)
+                for (var i = 0; i < group.ChildCount; i++)
+                    foreach (var child in Visible(group.GetChildAt(i)))
+                        yield return child;
         }
 
         /// <summary>Android's part of a launch, as the app's manifest attributes name the classes; the app's documents folder exists.</summary>
@@ -57,13 +93,39 @@ namespace BravoLia.Runner.Android.Host
         {
             var activity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
             var lines = new List<string> { "activity " + Name(activity) };
-            foreach (var fragment in (activity as FragmentActivity)?.SupportFragmentManager.Fragments ?? new List<Fragment>())
+            var fragments = (activity as FragmentActivity)?.SupportFragmentManager.Fragments.ToList() ?? new List<Fragment>();
+            var fragmentViews = new HashSet<View>(fragments.Where(f => f.View != null).Select(f => f.View));
+            Describe(activity.FindViewById(global::Android.Resource.Id.Content), "  ", lines, fragmentViews);
+            foreach (var fragment in fragments)
             {
                 lines.Add("  fragment " + Name(fragment));
                 if (fragment is PageFragment page)
                     Describe(page.Page, "    ", lines);
+                else if (fragment.View != null)
+                    Describe(fragment.View, "    ", lines, new HashSet<View>(fragmentViews.Where(v => v != fragment.View)));
             }
             return lines;
+        }
+
+        /// <summary>The visible native views' texts in the layout's order: a button as [text], a switch as [on] or [off] and its text, a spinner's choice as &lt;text&gt;, a toolbar's title.</summary>
+        static void Describe(View view, string indent, List<string> lines, HashSet<View> skipped)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible || skipped.Contains(view))
+                return;
+            var text = view switch
+            {
+                CompoundButton button => (button.Checked ? "[on] " : "[off] ") + button.Text,
+                global::Android.Widget.Button button when button.Text.Length > 0 => "[" + button.Text + "]",
+                TextView label => label.Text,
+                AndroidX.AppCompat.Widget.Toolbar toolbar => toolbar.Title,
+                Spinner spinner when spinner.SelectedItemPosition >= 0 && spinner.Adapter is ArrayAdapter<object> items => "<" + items.GetItem(spinner.SelectedItemPosition) + ">",
+                _ => null,
+            };
+            if (!string.IsNullOrEmpty(text))
+                lines.Add(indent + text);
+            if (view is ViewGroup group)
+                for (var i = 0; i < group.ChildCount; i++)
+                    Describe(group.GetChildAt(i), indent, lines, skipped);
         }
 
         static string Name(object view) => view.GetType().Name + ((view as IMvxAndroidView)?.ViewModel is object viewModel ? " (" + viewModel.GetType().Name + ")" : "");

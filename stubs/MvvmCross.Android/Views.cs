@@ -15,10 +15,18 @@ namespace MvvmCross.Platforms.Android.Views
         IMvxViewModel ViewModel { get; set; }
     }
 
-    /// <summary>Tells the view model ViewAppearing as the activity starts and ViewAppeared once it is resumed.</summary>
+    /// <summary>
+    /// Tells the view model ViewAppearing as the activity starts and ViewAppeared once it is resumed; its layout's
+    /// views are bound to the view model.
+    /// </summary>
     public abstract class MvxAppCompatActivity : AppCompatActivity, IMvxAndroidView
     {
         public IMvxViewModel ViewModel { get; set; }
+
+        public override void SetContentView(int layoutResID)
+        {
+            SetContentView(Binding.MvxBindingInflater.Inflate(this, layoutResID, null, ViewModel));
+        }
 
         protected override void OnStart()
         {

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Views;
+using Android.Widget;
 using BravoLia.Runner.Android.Activities;
 using BravoLia.Runner.Android.Fragments;
 using BravoLia.Runner.Android.Host;
@@ -35,6 +38,39 @@ namespace BravoLia.Runner.Tests
         }
 
         public static Activity Top => TestApp.Launched.Activity;
+
+        /// <summary>The view with this id on the screen in front.</summary>
+        public static T View<T>(int id) where T : global::Android.Views.View => Assert.IsAssignableFrom<T>(Top.FindViewById(id));
+
+        /// <summary>A user's tap on the view, or on the row or card that holds it.</summary>
+        public static void Tap(global::Android.Views.View view)
+        {
+            for (; view != null; view = view.Parent)
+                if (view.PerformClick())
+                    return;
+            Assert.Fail("nothing to tap");
+        }
+
+        /// <summary>The visible text views under a view (itself included), in the layout's order.</summary>
+        public static List<TextView> TextViews(global::Android.Views.View view)
+        {
+            var found = new List<TextView>();
+            if (view == null || view.Visibility != ViewStates.Visible)
+                return found;
+            if (view is TextView text)
+                found.Add(text);
+            if (view is ViewGroup group)
+                for (var i = 0; i < group.ChildCount; i++)
+                    found.AddRange(TextViews(group.GetChildAt(i)));
+            return found;
+        }
+
+        /// <summary>The visible texts under a view.</summary>
+        public static List<string> Texts(global::Android.Views.View view) => TextViews(view).Select(t => t.Text).Where(t => t.Length > 0).ToList();
+
+        /// <summary>The first visible text view under a view that shows this text.</summary>
+        public static TextView Showing(global::Android.Views.View view, string text) =>
+            TextViews(view).FirstOrDefault(t => t.Text == text) ?? throw new Xunit.Sdk.XunitException($"no view shows {text}: {string.Join(" | ", Texts(view))}");
 
         public static async Task Until(Func<bool> done, int seconds = 10)
         {

@@ -51,7 +51,10 @@ namespace BravoLia.Runner.Tests
         {
             var screen = await Start();
 
-            Assert.Equal(new[] { "activity MainActivity (MainViewModel)", "fragment HamburgerMenuFragment (HamburgerMenuViewModel)", "fragment MainPageFragment (MainPageViewModel)", "fragment PageFragment", "MainPageView (MainPageViewModel)" }, screen.Take(5));
+            Assert.Equal(new[] { "activity MainActivity (MainViewModel)", "fragment HamburgerMenuFragment (HamburgerMenuViewModel)", "Guest runner", "Sign in to save your activities" }, screen.Take(4));
+            // The menu's rows, then the home page.
+            Assert.Equal(new[] { "home", "manual activity", "diary" }, screen.SkipWhile(line => line != "home").Take(3));
+            Assert.Equal(new[] { "fragment MainPageFragment (MainPageViewModel)", "fragment PageFragment", "MainPageView (MainPageViewModel)" }, screen.SkipWhile(line => !line.StartsWith("fragment MainPageFragment")).Take(3));
             Assert.Contains("Quick start", screen);
             Assert.Equal(new[] { "0.00 Km", "0", "0.00 Km", "0", "0.00 Km", "0" }, Summaries(screen));
         }
@@ -73,7 +76,8 @@ namespace BravoLia.Runner.Tests
 
             var screen = await Start();
 
-            Assert.Equal("MainPageView (MainPageViewModel)", screen[4]);
+            Assert.Equal(new[] { "Ada", email }, screen.Skip(2).Take(2));
+            Assert.Equal("MainPageView (MainPageViewModel)", screen[screen.IndexOf("fragment PageFragment") + 1]);
             Assert.Equal(new[] { "5.00 Km", "1", "5.00 Km", "1", "5.00 Km", "1" }, Summaries(screen));
         }
     }

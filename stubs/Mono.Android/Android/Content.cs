@@ -27,6 +27,8 @@ namespace Android.Util
 {
     public interface IAttributeSet
     {
+        /// <summary>The value of the layout attribute with this namespace and name, or null.</summary>
+        string GetAttributeValue(string namespaceUri, string attribute);
     }
 
     public class DisplayMetrics : Java.Lang.Object
@@ -253,6 +255,10 @@ namespace Android.Content.Res
         public Graphics.Drawables.Drawable GetDrawable(int id) => new Graphics.Drawables.ResourceDrawable(ResourceFiles.NameOf(id));
 
         public Graphics.Drawables.Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
+
+        /// <summary>The id of a named resource of a type ("layout", "id", ...), or 0 when there is none.</summary>
+        public int GetIdentifier(string name, string defType, string defPackage) =>
+            Math.Max(0, ResourceFiles.IdOf(char.ToUpperInvariant(defType[0]) + defType.Substring(1), name));
 
         /// <summary>A colour of res/values: #RRGGBB or #AARRGGBB as an ARGB int.</summary>
         internal int ColorOf(int id)

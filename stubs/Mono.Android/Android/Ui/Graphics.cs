@@ -185,6 +185,13 @@ namespace Android.Text
     public interface ISpanned : Java.Lang.ICharSequence
     {
     }
+
+    public class TextChangedEventArgs : System.EventArgs
+    {
+        public TextChangedEventArgs(string text) { Text = text; }
+
+        public System.Collections.Generic.IEnumerable<char> Text { get; }
+    }
 }
 
 namespace Android.Text.Method

@@ -17,22 +17,22 @@ namespace Android.Ui
     {
         static readonly ConcurrentDictionary<string, Type> types = new ConcurrentDictionary<string, Type>();
 
-        internal static View Inflate(Context context, XElement element, ViewGroup root, bool attachToRoot)
+        internal static View Inflate(LayoutInflater inflater, XElement element, ViewGroup root, bool attachToRoot)
         {
             if (element.Name.LocalName == "merge")
             {
-                AddChildren(context, element, root ?? throw new InvalidOperationException("<merge> needs a root view"));
+                AddChildren(inflater, element, root ?? throw new InvalidOperationException("<merge> needs a root view"));
                 return root;
             }
-            var view = Create(context, element);
-            AddChildren(context, element, view);
+            var view = Create(inflater, element, root);
+            AddChildren(inflater, element, view);
             if (root == null || !attachToRoot)
                 return view;
             root.AddView(view);
             return root;
         }
 
-        static void AddChildren(Context context, XElement element, View parent)
+        static void AddChildren(LayoutInflater inflater, XElement element, View parent)
         {
             foreach (var child in element.Elements())
             {
@@ -44,24 +44,33 @@ namespace Android.Ui
                     case "include":
                         var layout = (string)child.Attribute("layout");
                         var included = ResourceFiles.Load("layout", ResourceFiles.IdOf("Layout", layout.Substring(layout.IndexOf('/') + 1)));
-                        Inflate(context, included, group, true);
+                        Inflate(inflater, included, group, true);
                         if (new XmlAttributes(child).Get("id") is string id && included.Name.LocalName != "merge")
                             group.GetChildAt(group.ChildCount - 1).Id = ResourceFiles.IdOf("Id", id.Substring(id.IndexOf('/') + 1));
                         break;
                     default:
-                        var view = Create(context, child);
-                        AddChildren(context, child, view);
+                        var view = Create(inflater, child, group);
+                        AddChildren(inflater, child, view);
                         group.AddView(view);
                         break;
                 }
             }
         }
 
-        static View Create(Context context, XElement element)
+        // The inflater's factory is asked first, as on Android.
+        static View Create(LayoutInflater inflater, XElement element, View parent)
         {
             var name = element.Name.LocalName == "view" ? (string)element.Attribute("class") : element.Name.LocalName;
-            var type = types.GetOrAdd(name, ViewType);
             var attrs = new XmlAttributes(element);
+            var view = inflater.Factory2?.OnCreateView(parent, name, inflater.Context, attrs) ?? CreateView(inflater.Context, name, attrs);
+            view.LayoutParameters = new ViewGroup.LayoutParams(Size(attrs.Get("layout_width")), Size(attrs.Get("layout_height")));
+            return view;
+        }
+
+        internal static View CreateView(Context context, string name, IAttributeSet set)
+        {
+            var type = types.GetOrAdd(name, ViewType);
+            var attrs = (XmlAttributes)set;
             View view;
             var withAttrs = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });
             if (withAttrs != null)
@@ -74,7 +83,6 @@ namespace Android.Ui
                     ?? throw new InvalidOperationException(name + " has no (Context) constructor"), context);
                 view.Apply(attrs);
             }
-            view.LayoutParameters = new ViewGroup.LayoutParams(Size(attrs.Get("layout_width")), Size(attrs.Get("layout_height")));
             return view;
         }
 

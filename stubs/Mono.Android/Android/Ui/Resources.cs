@@ -97,13 +97,17 @@ namespace Android.Ui
     internal sealed class XmlAttributes : Util.IAttributeSet
     {
         readonly Dictionary<string, string> _values = new Dictionary<string, string>();
+        readonly XElement _element;
 
         internal XmlAttributes(XElement element)
         {
+            _element = element;
             foreach (var attribute in element.Attributes().Where(a => !a.IsNamespaceDeclaration))
                 _values[attribute.Name.LocalName] = attribute.Value;
         }
 
         internal string Get(string name) => name != null && _values.TryGetValue(name, out var value) ? value : null;
+
+        public string GetAttributeValue(string namespaceUri, string attribute) => (string)_element.Attribute(XName.Get(attribute, namespaceUri ?? ""));
     }
 }

@@ -233,13 +233,26 @@ namespace Android.Views
 
         public Context Context { get; }
 
+        /// <summary>Asked first for each view of a layout; a null answer leaves the view to the inflater.</summary>
+        public IFactory2 Factory2 { get; set; }
+
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
+
+        public LayoutInflater CloneInContext(Context newContext) => new LayoutInflater(newContext) { Factory2 = Factory2 };
 
         /// <summary>Builds the views of res/layout/&lt;name&gt;.xml; with a root, they are added to it and the root is returned.</summary>
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
         public View Inflate(int resource, ViewGroup root, bool attachToRoot) =>
-            LayoutBuilder.Inflate(Context, ResourceFiles.Load("layout", resource), root, attachToRoot);
+            LayoutBuilder.Inflate(this, ResourceFiles.Load("layout", resource), root, attachToRoot);
+
+        /// <summary>The view of a layout element's name (prefix + name), made with its attributes.</summary>
+        public View CreateView(string name, string prefix, IAttributeSet attrs) => LayoutBuilder.CreateView(Context, prefix + name, attrs);
+
+        public interface IFactory2 : IJavaObject
+        {
+            View OnCreateView(View parent, string name, Context context, IAttributeSet attrs);
+        }
     }
 
     public interface IMenuItem : IJavaObject

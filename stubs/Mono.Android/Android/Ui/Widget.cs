@@ -25,11 +25,27 @@ namespace Android.Widget
             Text = ResourceFiles.Resolve(attrs?.Get("text")) ?? string.Empty;
         }
 
-        public string Text { get; set; } = string.Empty;
+        string _text = string.Empty;
+
+        /// <summary>A change of the text (typed or set) is reported to TextChanged.</summary>
+        public string Text
+        {
+            get => _text;
+            set
+            {
+                value ??= string.Empty;
+                if (_text == value)
+                    return;
+                _text = value;
+                TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs(value));
+            }
+        }
+
         public int CurrentTextColor { get; private set; } = Color.Black;
         public Text.Method.IMovementMethod MovementMethod { get; set; }
 
         public event EventHandler<EditorActionEventArgs> EditorAction;
+        public event EventHandler<Android.Text.TextChangedEventArgs> TextChanged;
 
         public void SetText(Java.Lang.ICharSequence text, BufferType type) => Text = text?.ToString() ?? string.Empty;
         public void SetTextColor(Color color) => CurrentTextColor = color;
@@ -116,6 +132,18 @@ namespace Android.Widget
     {
         public Switch(Context context) : base(context) { }
         public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
+    }
+
+    public class CheckBox : CompoundButton
+    {
+        public CheckBox(Context context) : base(context) { }
+        public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
+    }
+
+    public class ProgressBar : View
+    {
+        public ProgressBar(Context context) : base(context) { }
+        public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class ImageView : View
