@@ -36,22 +36,43 @@ namespace BravoLia.Runner.Android.Host
             foreach (var text in taps)
             {
                 Console.WriteLine("tap " + text);
-                if (!Tap(text))
+                if (!await Tap(text))
                     Console.WriteLine("  nothing visible shows " + text);
                 foreach (var line in await Screen())
                     Console.WriteLine(line);
             }
         }
 
-        /// <summary>A user's tap on the first visible native view that shows this text (or a row holding it).</summary>
-        public static bool Tap(string text)
+        /// <summary>
+        /// A user's tap on the first visible view that shows this text: a native view (or the row or card holding it),
+        /// else a Forms button; waits up to 30 s for one to show, as a user waits.
+        /// </summary>
+        public static async Task<bool> Tap(string text)
         {
-            var activity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
-            var found = Visible(activity.FindViewById(global::Android.Resource.Id.Content)).OfType<TextView>().FirstOrDefault(v => v.Text == text);
-            for (View view = found; view != null; view = view.Parent)
-                if (view.PerformClick())
+            for (var wait = 0; wait < 300; wait++, await Task.Delay(100))
+            {
+                var activity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
+                for (View view = Visible(activity.FindViewById(global::Android.Resource.Id.Content)).OfType<TextView>().FirstOrDefault(v => v.Text == text); view != null; view = view.Parent)
+                    if (view.PerformClick())
+                        return true;
+                var pages = (activity as FragmentActivity)?.SupportFragmentManager.Fragments.OfType<PageFragment>().Select(f => f.Page) ?? Enumerable.Empty<Page>();
+                if (pages.SelectMany(Visible).OfType<Button>().FirstOrDefault(b => b.Text == text && b.IsEnabled) is IButtonController button)
+                {
+                    button.SendClicked();
                     return true;
+                }
+            }
             return false;
+        }
+
+        static IEnumerable<Element> Visible(Element element)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                yield break;
+            yield return element;
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+                foreach (var shown in Visible(child))
+                    yield return shown;
         }
 
         static IEnumerable<View> Visible(View view)

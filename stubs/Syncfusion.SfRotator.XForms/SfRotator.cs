@@ -1,9 +1,10 @@
 // Stands in for Syncfusion.SfRotator.XForms.SfRotator: a view that shows one of its items at a time, built
-// from ItemTemplate with the item as BindingContext. Setting SelectedIndex (what a swipe or the auto play
-// does) shows that item and raises SelectedIndexChanged.
+// from ItemTemplate with the item as BindingContext. Setting SelectedIndex (what a swipe does) shows that item and
+// raises SelectedIndexChanged; with EnableAutoPlay the rotator moves on to the next item every NavigationDelay ms.
 using System;
 using System.Collections;
 using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace Syncfusion.SfRotator.XForms
@@ -33,7 +34,36 @@ namespace Syncfusion.SfRotator.XForms
             }
         }
 
-        public bool EnableAutoPlay { get; set; }
+        private bool enableAutoPlay;
+
+        public bool EnableAutoPlay
+        {
+            get => enableAutoPlay;
+            set
+            {
+                var starts = value && !enableAutoPlay;
+                enableAutoPlay = value;
+                if (starts)
+                {
+                    AutoPlay();
+                }
+            }
+        }
+
+        private async void AutoPlay()
+        {
+            var shown = DateTime.UtcNow;
+            while (enableAutoPlay)
+            {
+                await Task.Delay(100);
+                var count = ItemsSource?.Cast<object>().Count() ?? 0;
+                if (enableAutoPlay && count > 0 && (DateTime.UtcNow - shown).TotalMilliseconds >= NavigationDelay)
+                {
+                    SelectedIndex = (selectedIndex + 1) % count;
+                    shown = DateTime.UtcNow;
+                }
+            }
+        }
 
         public int NavigationDelay { get; set; }
 

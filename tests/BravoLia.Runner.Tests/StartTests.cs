@@ -57,6 +57,12 @@ namespace BravoLia.Runner.Tests
             Assert.Equal(new[] { "fragment MainPageFragment (MainPageViewModel)", "fragment PageFragment", "MainPageView (MainPageViewModel)" }, screen.SkipWhile(line => !line.StartsWith("fragment MainPageFragment")).Take(3));
             Assert.Contains("Quick start", screen);
             Assert.Equal(new[] { "0.00 Km", "0", "0.00 Km", "0", "0.00 Km", "0" }, Summaries(screen));
+
+            // The menu's settings row, tapped, shows the settings page's rows.
+            Assert.True(await Program.Tap("settings"));
+            screen = (await Program.Screen()).Select(line => line.Trim()).ToList();
+            Assert.Equal(new[] { "fragment MainSettingsFragment (SettingsViewModel)", "User" }, screen.SkipWhile(line => !line.StartsWith("fragment MainSettingsFragment")).Take(2));
+            Assert.Contains("Audio cues", screen);
         }
 
         [Fact]
