@@ -88,6 +88,9 @@ namespace MvvmCross.Platforms.Android.Binding
                         description.Converter = clause.Substring(equals + 1).Trim();
                     else if (clause.Substring(0, equals).Trim() == "ConverterParameter")
                         description.ConverterParameter = clause.Substring(equals + 1).Trim().Trim('\'');
+                    // MvvmCross's shorthand for its CommandParameter converter.
+                    else if (clause.Substring(0, equals).Trim() == "CommandParameter")
+                        (description.Converter, description.ConverterParameter) = ("CommandParameter", clause.Substring(equals + 1).Trim().Trim('\''));
                 }
                 yield return description;
             }
@@ -135,6 +138,8 @@ namespace MvvmCross.Platforms.Android.Binding
         private readonly MvxSourcePath _source;
         private readonly IMvxValueConverter _converter;
         private bool _updating;
+        // A Click or ItemClick binding: a view model's "all properties changed" has no property of the view to set.
+        private bool _command;
 
         public MvxTargetBinding(View view, MvxBindingDescription description, object dataContext)
         {
@@ -149,9 +154,11 @@ namespace MvvmCross.Platforms.Android.Binding
             switch (_description.Target)
             {
                 case "Click":
-                    _view.Click += (s, e) => Execute(_source.Value as ICommand, null);
+                    _command = true;
+                    _view.Click += (s, e) => Execute((_converter == null ? _source.Value : _converter.Convert(_source.Value, typeof(ICommand), _description.ConverterParameter, CultureInfo.CurrentUICulture)) as ICommand, null);
                     return;
                 case "ItemClick" when _view is IMvxItemTemplated list:
+                    _command = true;
                     list.ItemClick = new MvxPathCommand(_source);
                     return;
             }
@@ -180,7 +187,7 @@ namespace MvvmCross.Platforms.Android.Binding
 
         private void SourceChanged()
         {
-            if (_updating)
+            if (_updating || _command)
             {
                 return;
             }
@@ -378,6 +385,7 @@ namespace MvvmCross.Platforms.Android.Binding
                 changed = target.IsEnum ? Enum.Parse(target, value.ToString(), true)
                     : target == typeof(DateTime) && value is string date ? DateTime.Parse(date, CultureInfo.CurrentCulture)
                     : target == typeof(TimeSpan) && value is string time ? TimeSpan.Parse(time, CultureInfo.CurrentCulture)
+                    : target == typeof(DateTimeOffset) && value is string offset ? DateTimeOffset.Parse(offset, CultureInfo.CurrentCulture)
                     : Convert.ChangeType(value, target, CultureInfo.CurrentCulture);
                 return true;
             }
@@ -405,6 +413,36 @@ namespace MvvmCross.Platforms.Android.Binding
                 .GroupBy(t => t.Name.Substring(t.Name.StartsWith("Mvx") ? 3 : 0).Replace("ValueConverter", ""))
                 .ToDictionary(g => g.Key, g => (IMvxValueConverter)Activator.CreateInstance(g.First()));
             return _converters.TryGetValue(name, out var converter) ? converter : throw new InvalidOperationException("no value converter " + name);
+        }
+    }
+}
+
+namespace MvvmCross.Binding.ValueConverters
+{
+    /// <summary>The bound command, executed with the binding's parameter (a Click's CommandParameter=x).</summary>
+    public class MvxCommandParameterValueConverter : MvxValueConverter<ICommand, ICommand>
+    {
+        protected override ICommand Convert(ICommand value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value == null ? null : new MvxParameterCommand(value, parameter);
+        }
+
+        private sealed class MvxParameterCommand : ICommand
+        {
+            private readonly ICommand _command;
+            private readonly object _parameter;
+
+            public MvxParameterCommand(ICommand command, object parameter)
+            {
+                _command = command;
+                _parameter = parameter;
+            }
+
+            public event EventHandler CanExecuteChanged { add { } remove { } }
+
+            public bool CanExecute(object parameter) => _command.CanExecute(_parameter);
+
+            public void Execute(object parameter) => _command.Execute(_parameter);
         }
     }
 }
