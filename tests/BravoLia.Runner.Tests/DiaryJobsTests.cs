@@ -3,8 +3,11 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Views;
+using Android.Widget;
 using BravoLia.Commons.Models;
 using BravoLia.Commons.Models.TypeLists;
+using BravoLia.Runner.Android;
 using BravoLia.Runner.Android.Activities;
 using BravoLia.Runner.Android.Fragments;
 using BravoLia.Runner.Commons.Models.CloudSync;
@@ -13,6 +16,7 @@ using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Runner.Commons.Views;
 using BravoLia.Runner.Commons.Views.Controls;
+using MvvmCross.Platforms.Android.Binding.Views;
 using Xunit;
 using Host = Android.Host.Device;
 
@@ -33,8 +37,7 @@ namespace BravoLia.Runner.Tests
         /// <summary>Taps the menu entry with the given text and gives the fragment it shows in the main activity.</summary>
         private static async Task<T> FromMenu<T>(MainActivity main, string entry) where T : AndroidX.Fragment.App.Fragment
         {
-            var menu = ((HamburgerMenuFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(HamburgerMenuFragment))).ViewModel;
-            menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == entry));
+            Tap(Showing(main.FindViewById(Resource.Id.menu_list), entry));
             await Until(() => main.SupportFragmentManager.FindFragmentByTag(typeof(T).Name) != null);
             return (T)main.SupportFragmentManager.FindFragmentByTag(typeof(T).Name);
         }
@@ -144,12 +147,10 @@ namespace BravoLia.Runner.Tests
             Assert.Equal(5000, (double)TestApp.Cloud.Store.FindUser(email).Activities.Values.Single()["TotalDistance"]);
         }
         /// <summary>The manual activity screen, opened from the menu.</summary>
-        private static async Task<FitnessActivityEditActivityViewModel> AddByHand(MainActivity main)
+        private static async Task AddByHand(MainActivity main)
         {
-            var menu = ((HamburgerMenuFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(HamburgerMenuFragment))).ViewModel;
-            menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "manual activity"));
-            await Until(() => Top is FitnessActivityEditActivity);
-            return ((FitnessActivityEditActivity)Top).ViewModel;
+            Tap(Showing(main.FindViewById(Resource.Id.menu_list), "manual activity"));
+            await Until(() => Top is FitnessActivityEditActivity && Top.FindViewById(Resource.Id.edit_save) != null);
         }
 
         [Fact]
@@ -157,49 +158,48 @@ namespace BravoLia.Runner.Tests
         {
             var email = await SignedIn();
             var main = await StartOnHome();
-            var edit = await AddByHand(main);
+            await AddByHand(main);
 
-            edit.SelectedActivityType = edit.ActivityTypes.Single(t => t.ShortInt1 == FitnessActivityType.TYPEID_CYCLING);
-            edit.SelectedEquipment = edit.Equipments.Last();
-            edit.StartDate = DateTime.Today.AddDays(-1);
-            edit.StartTime = new TimeSpan(7, 30, 0);
-            edit.Duration = new TimeSpan(1, 5, 0);
-            edit.Distance = "21,5";
-            edit.TotalCalories = -650;
-            edit.AverageHeartRate = 140;
-            edit.Notes = "Lakeside ride";
-            edit.SaveActivityCommand.Execute();
+            var type = View<MvxSpinner>(Resource.Id.edit_activity_type);
+            type.SetSelection(Enumerable.Range(0, type.Adapter.Count).Single(i => ((ArrayAdapter<object>)type.Adapter).GetItem(i).ToString() == "Cycling"));
+            var equipment = View<MvxSpinner>(Resource.Id.edit_equipment);
+            equipment.SetSelection(equipment.Adapter.Count - 1);
+            var fields = new[] { (Resource.Id.edit_date, DateTime.Today.AddDays(-1).ToString("d")), (Resource.Id.edit_time, "07:30"), (Resource.Id.edit_duration, "1:05:00"), (Resource.Id.edit_distance, "21,5"), (Resource.Id.edit_calories, "-650"), (Resource.Id.edit_heart_rate, "140"), (Resource.Id.edit_notes, "Lakeside ride") };
+            foreach (var (field, typed) in fields)
+                View<EditText>(field).Text = typed;
+            Tap(View<Button>(Resource.Id.edit_save));
             await Until(() => Top is MainActivity);
             await Synced();
 
             var saved = DataContext.Instance.GetAllFitnessActivities().Single();
-            Assert.Equal(((short)FitnessActivityType.TYPEID_CYCLING, (short?)edit.Equipments.Last().ShortInt1, DateTime.Today.AddDays(-1).AddHours(7.5), 3900, 21500.0, 650, (int?)140, "Lakeside ride"),
+            Assert.Equal(((short)FitnessActivityType.TYPEID_CYCLING, (short?)EquipmentType.Equipments.Last().Id, DateTime.Today.AddDays(-1).AddHours(7.5), 3900, 21500.0, 650, (int?)140, "Lakeside ride"),
                 (saved.FitnessActivityTypeId, saved.FitnessEquipmentTypeId, saved.StartDate.DateTime, saved.TotalSeconds, saved.TotalDistance, saved.TotalCalories, saved.AverageHeartRate, saved.Notes));
             Assert.Equal(21500, (double)TestApp.Cloud.Store.FindUser(email).Activities.Values.Single()["TotalDistance"]);
 
-            edit = await AddByHand(main);
-            edit.Distance = "3";
-            edit.UndoDataCommand.Execute();
+            await AddByHand(main);
+            View<EditText>(Resource.Id.edit_distance).Text = "3";
+            Tap(View<Button>(Resource.Id.edit_undo));
             await Until(() => Top is MainActivity);
-            edit = await AddByHand(main);
+            await AddByHand(main);
             var dialogs = Host.Dialogs.Count;
-            edit.DeleteActivityCommand.Execute();
+            Tap(View<Button>(Resource.Id.edit_delete));
             var ask = await Dialog(dialogs);
             Assert.Equal("Do you want to delete this activity?", ask.Message);
             // The answer reaches the command at once, as the button is pressed.
             ask.PressButton("Cancel");
             Assert.IsType<FitnessActivityEditActivity>(Top);
-            edit.DeleteActivityCommand.Execute();
+            Tap(View<Button>(Resource.Id.edit_delete));
             (await Dialog(dialogs + 1)).PressButton("OK");
             await Until(() => Top is MainActivity);
             Assert.Single(DataContext.Instance.GetAllFitnessActivities());
         }
 
-        /// <summary>The detail tab's view model at the position, as swiping to it shows it.</summary>
-        private static T Tab<T>(BravoLia.Runner.Android.Activities.FitnessActivity detail, int position)
+        /// <summary>The detail's tab at the position, swiped to.</summary>
+        private static MvvmCross.Platforms.Android.Views.Fragments.MvxFragment Tab(int position)
         {
-            var pager = detail.FindViewById<AndroidX.ViewPager.Widget.ViewPager>(BravoLia.Runner.Android.Resource.Id.viewpager_fitnessActivityDetail);
-            return (T)((MvvmCross.Platforms.Android.Views.Fragments.MvxFragment)pager.Adapter.InstantiateItem(pager, position)).ViewModel;
+            var pager = View<AndroidX.ViewPager.Widget.ViewPager>(Resource.Id.viewpager_fitnessActivityDetail);
+            pager.CurrentItem = position;
+            return (MvvmCross.Platforms.Android.Views.Fragments.MvxFragment)pager.Adapter.InstantiateItem(pager, position);
         }
 
         [Fact]
@@ -216,18 +216,21 @@ namespace BravoLia.Runner.Tests
 
                 diary.GoToDataDetailCommand.Execute(diary.Activities.Single());
 
-                var detail = Assert.IsType<BravoLia.Runner.Android.Activities.FitnessActivity>(Top);
-                var dashboard = Tab<FitnessActivityDashboardViewModel>(detail, 0);
-                await Until(() => dashboard.MapList?.Count == 28);
-                Assert.Equal(("Running", "0:27:00", "400", "Hills"), (dashboard.ActivityType, dashboard.Duration, dashboard.TotalCalories, dashboard.Notes));
-                Assert.Equal(points.Last().Latitude, dashboard.MapList.Last().Double2);
-                var splits = Tab<FitnessActivitySplitsViewModel>(detail, 1);
-                Assert.Equal(5, splits.SplitsChartList.Count);
-                Assert.Equal(("0:15:00", "0:25:00", "/"), (splits.KnownSplit_Km3, splits.KnownSplit_Km5, splits.KnownSplit_Km7));
-                var insight = Tab<FitnessActivityInsightViewModel>(detail, 2);
-                Assert.Equal(new[] { Tuple.Create(1, 10f) }, insight.AltitudeChartList);
-                Assert.NotEmpty(insight.SpeedChartList);
-                Assert.IsType<FitnessActivityDebugViewModel>(Tab<object>(detail, 3));
+                Assert.IsType<BravoLia.Runner.Android.Activities.FitnessActivity>(Top);
+                var dashboard = Tab(0);
+                await Until(() => ((FitnessActivityDashboardViewModel)dashboard.ViewModel).MapList?.Count == 28);
+                Assert.Equal(points.Last().Latitude, ((FitnessActivityDashboardViewModel)dashboard.ViewModel).MapList.Last().Double2);
+                Assert.Equal(new[] { "Running", DateTime.Today.ToString("d"), "07:00", "0:27:00", "Duration", "5.40 Km", "Distance", "400", "Calories" }, Texts(dashboard.View).SkipWhile(t => t != "Running").Take(9));
+                Assert.Equal("Hills", Texts(dashboard.View).Last());
+                var splits = Tab(1);
+                Assert.Equal(5, ((FitnessActivitySplitsViewModel)splits.ViewModel).SplitsChartList.Count);
+                Assert.Equal(new[] { "0:15:00", "3 km", "0:25:00", "5 km", "/", "7 km" }, Texts(splits.View).SkipWhile(t => t != "0:15:00").Take(6));
+                var insight = Tab(2);
+                Assert.Equal(new[] { Tuple.Create(1, 10f) }, ((FitnessActivityInsightViewModel)insight.ViewModel).AltitudeChartList);
+                Assert.NotEmpty(((FitnessActivityInsightViewModel)insight.ViewModel).SpeedChartList);
+                Assert.Equal(new[] { "5:00", "Average pace" }, Texts(insight.View).Take(2));
+                Showing(insight.View, "PREMIUM");
+                Assert.IsType<FitnessActivityDebugViewModel>(Tab(3).ViewModel);
             }
             finally
             {
@@ -325,7 +328,10 @@ namespace BravoLia.Runner.Tests
 
                 // The pictures go to the share chooser once the storage permission is granted; refused, nothing is shared.
                 var card = Assert.IsType<ShareActivityCustom>(await Shown(hub.ShareCustomImageCommand));
-                Assert.Equal(("Running", "0.00Km"), (card.ViewModel.ActivityType, card.ViewModel.Distance));
+                Assert.Equal(new[] { "Running", "0.00Km" }, Texts(View<View>(Resource.Id.share_card)).Take(2));
+                // The option chosen puts its figure on the card.
+                Tap(Showing(View<View>(Resource.Id.share_options), "Duration"));
+                Assert.Equal(new[] { "Running", "0min" }, Texts(View<View>(Resource.Id.share_card)).Take(2));
                 var (requested, images, chosen) = (Host.RequestedPermissions.Count, Host.Images.Count, Host.StartedActivities.Count);
                 card.FindViewById(BravoLia.Runner.Android.Resource.Id.SharePrinovoButtonShare).PerformClick();
                 await Until(() => Host.RequestedPermissions.Count > requested);
@@ -346,13 +352,13 @@ namespace BravoLia.Runner.Tests
                 File.Delete(picked.ViewModel.PhotoPath);
                 picked.OnBackPressed();
 
-                foreach (var (provider, option) in providers.Select((p, i) => (p, (i + 1).ToString())))
+                foreach (var provider in providers)
                 {
                     await Until(() => Top is ShareActivityV2);
                     hub.ShareOthersImageCommand.Execute();
-                    var others = Assert.IsType<ShareActivityOthers>(Top).ViewModel;
-                    others.SelectOptionCommand.Execute(option);
-                    others.SharingCommand.Execute();
+                    var share = View<Button>(Resource.Id.ShareOtherServiceButtonShare);
+                    Tap(Showing(share.Parent, provider));
+                    Tap(share);
                     await Until(() => Top is ShareActivityV2);
                     await Synced();
                     Assert.Single(store.ProviderActivities(provider), a => a.AccountKey == accounts[provider]);
