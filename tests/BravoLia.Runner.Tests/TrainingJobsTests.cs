@@ -16,6 +16,7 @@ using BravoLia.Runner.Commons.Models;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Runner.Commons.ViewModels.Settings;
+using MvvmCross.Platforms.Android.Binding.Views;
 using Xunit;
 using Host = Android.Host.Device;
 
@@ -52,6 +53,14 @@ namespace BravoLia.Runner.Tests
             return Enumerable.Range(0, rows.ChildCount).Select(i => rows.GetChildAt(i).FindViewById<TextView>(Resource.Id.trainingListItemTitle).Text).ToArray();
         }
 
+        /// <summary>The rows of the list view with this id on the screen in front, once the screen has shown it.</summary>
+        private static async Task<global::Android.Views.View[]> Rows(int list, int count)
+        {
+            await Until(() => Top.FindViewById(list) is global::Android.Views.ViewGroup rows && rows.ChildCount == count);
+            var shown = View<global::Android.Views.ViewGroup>(list);
+            return Enumerable.Range(0, count).Select(shown.GetChildAt).ToArray();
+        }
+
         [Fact]
         public async Task IntervalTrainingsAreBuiltEditedAndDeletedForAPremiumUserAndKept()
         {
@@ -70,50 +79,51 @@ namespace BravoLia.Runner.Tests
             var samples = IntervalTrainingsDefaultsList.Samples.Select(w => w.Name).ToArray();
             Assert.Equal(samples, Titles(list));
 
-            list.ViewModel.AddActivityCommand.Execute();
+            Tap(View<Button>(Resource.Id.interval_training_add));
             var edit = Assert.IsType<IntervalTrainingEditActivity>(Top);
             var shown = Host.Dialogs.Count;
-            edit.ViewModel.SaveIntervalTrainingCommand.Execute();
+            Tap(View<Button>(Resource.Id.button_save_interval_training));
             Assert.Equal("Please enter a name and at least one segment.", Host.Dialogs.Skip(shown).OfType<AlertDialog>().Single().Message);
-            edit.ViewModel.Name = "Pyramid";
-            edit.ViewModel.YesWarmup = true;
+            View<EditText>(Resource.Id.edittext_name).Text = "Pyramid";
+            Tap(View<Switch>(Resource.Id.switch_warmup));
 
-            // Two times 2 min fast then 1 min slow, picked on the duration's spinners.
-            edit.ViewModel.AddSegmentCommand.Execute();
-            var segment = Assert.IsType<IntervalTrainingEditSegmentActivity>(Top);
-            segment.ViewModel.BuildSequenceCommand.Execute();
-            segment.ViewModel.Type1 = segment.ViewModel.Types[WorkoutSegment.TYPE_FAST];
-            segment.FindViewById<TimespanView>(Resource.Id.timespanview_duration1).FindViewById<Spinner>(Resource.Id.spinnerMinutes).SetSelection(2);
-            segment.ViewModel.Type2 = segment.ViewModel.Types[WorkoutSegment.TYPE_SLOW];
-            segment.ViewModel.Repeat = segment.ViewModel.RepeatList[0];
-            segment.ViewModel.SaveSegmentCommand.Execute();
+            // Two times 2 min fast then 1 min slow, picked on the type and duration spinners.
+            Tap(View<Button>(Resource.Id.button_add_segment));
+            Tap(View<Button>(Resource.Id.button_build_sequence));
+            View<MvxSpinner>(Resource.Id.spinner_type1).SetSelection(WorkoutSegment.TYPE_FAST);
+            View<TimespanView>(Resource.Id.timespanview_duration1).FindViewById<Spinner>(Resource.Id.spinnerMinutes).SetSelection(2);
+            View<MvxSpinner>(Resource.Id.spinner_type2).SetSelection(WorkoutSegment.TYPE_SLOW);
+            View<MvxSpinner>(Resource.Id.spinner_repeat).SetSelection(0);
+            Tap(View<Button>(Resource.Id.button_save_segment));
             await Until(() => Top == edit);
-            Assert.Equal(4, edit.ViewModel.Segments.Count);
+            var segments = await Rows(Resource.Id.interval_training_recyclerview_intervals, 4);
 
-            // The second row becomes 45 s; the third is deleted after asking, and stays gone once the last row, the one
-            // tapped, has been opened.
-            edit.ViewModel.EditSegmentCommand.Execute(edit.ViewModel.Segments[1]);
-            segment = Assert.IsType<IntervalTrainingEditSegmentActivity>(Top);
-            segment.FindViewById<TimespanView>(Resource.Id.timespanview_duration1).FindViewById<Spinner>(Resource.Id.spinnerSeconds).SetSelection(45);
-            segment.ViewModel.SaveSegmentCommand.Execute();
+            // The second row, shown at 1 min, becomes 45 s; the third is swiped off after asking, and stays gone once the last row, the
+            // one tapped, has been opened.
+            Tap(TextViews(segments[1])[0]);
+            var duration = View<TimespanView>(Resource.Id.timespanview_duration1);
+            Assert.Equal(60, duration.TotalSeconds);
+            duration.FindViewById<Spinner>(Resource.Id.spinnerMinutes).SetSelection(0);
+            duration.FindViewById<Spinner>(Resource.Id.spinnerSeconds).SetSelection(45);
+            Tap(View<Button>(Resource.Id.button_save_segment));
             await Until(() => Top == edit);
             shown = Host.Dialogs.Count;
-            edit.ViewModel.DeleteSegmentCommand.Execute(edit.ViewModel.Segments[2]);
+            View<RecyclerView>(Resource.Id.interval_training_recyclerview_intervals).Swipe(2);
             await Answer(shown, "OK");
-            await Until(() => edit.ViewModel.Segments.Count == 3);
-            edit.ViewModel.EditSegmentCommand.Execute(edit.ViewModel.Segments[2]);
-            segment = Assert.IsType<IntervalTrainingEditSegmentActivity>(Top);
-            Assert.Equal((WorkoutSegment.TYPE_SLOW, 60.0), (segment.ViewModel.Type1.Integer1, segment.ViewModel.TotalSeconds1));
-            segment.OnBackPressed();
+            segments = await Rows(Resource.Id.interval_training_recyclerview_intervals, 3);
+            Tap(TextViews(segments[2])[0]);
+            Assert.IsType<IntervalTrainingEditSegmentActivity>(Top);
+            Assert.Equal((WorkoutSegment.TYPE_SLOW, 60.0), (View<MvxSpinner>(Resource.Id.spinner_type1).SelectedItemPosition, View<TimespanView>(Resource.Id.timespanview_duration1).TotalSeconds));
+            Top.OnBackPressed();
             await Until(() => Top == edit);
-            var rows = new[] { (WorkoutSegment.TYPE_FAST, 120), (WorkoutSegment.TYPE_SLOW, 45), (WorkoutSegment.TYPE_SLOW, 60) };
-            Assert.Equal(rows, edit.ViewModel.Segments.Select(r => (WorkoutSegment)r.ObjectModel).Select(s => (s.Type, s.TotalSeconds)));
-            edit.ViewModel.SaveIntervalTrainingCommand.Execute();
+            Assert.Equal(new[] { "Fast", "02:00", "Slow", "00:45", "Slow", "01:00" }, (await Rows(Resource.Id.interval_training_recyclerview_intervals, 3)).SelectMany(Texts));
+            Tap(View<Button>(Resource.Id.button_save_interval_training));
             await Until(() => Top == list);
             Assert.Equal(new[] { "Pyramid" }.Concat(samples), Titles(list));
             // A tapped row opens its training in the editor.
             list.FindViewById<RecyclerView>(Resource.Id.interval_training_listview).GetChildAt(0).PerformClick();
-            Assert.Equal("Pyramid", Assert.IsType<IntervalTrainingEditActivity>(Top).ViewModel.Name);
+            Assert.IsType<IntervalTrainingEditActivity>(Top);
+            Assert.Equal("Pyramid", View<EditText>(Resource.Id.edittext_name).Text);
             Top.OnBackPressed();
             await Until(() => Top == list);
 
@@ -127,7 +137,8 @@ namespace BravoLia.Runner.Tests
             // Kept across a restart: what the storage holds.
             var kept = PortableStorage<System.Collections.Generic.List<Workout>>.LoadObject(UserManager.SETTINGS_PRINOVO_MYINTERVALTRAINING, null);
             Assert.Equal(new[] { "Pyramid" }.Concat(samples.Skip(1)), kept.Select(w => w.Name));
-            Assert.Equal(new[] { (WorkoutSegment.TYPE_WARMUP, 180) }.Concat(rows), kept[0].Segments.Select(s => (s.Type, s.TotalSeconds)));
+            var rows = new[] { (WorkoutSegment.TYPE_WARMUP, 180), (WorkoutSegment.TYPE_FAST, 120), (WorkoutSegment.TYPE_SLOW, 45), (WorkoutSegment.TYPE_SLOW, 60) };
+            Assert.Equal(rows, kept[0].Segments.Select(s => (s.Type, s.TotalSeconds)));
             UserManager.Instance.MyInternvalTrainingsReset();
         }
 
@@ -140,71 +151,71 @@ namespace BravoLia.Runner.Tests
             try
             {
                 await SignedIn(false);
-                var menu = Menu(await StartOnHome());
-                menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "training plan"));
+                var main = await StartOnHome();
+                Tap(Showing(main.FindViewById(Resource.Id.menu_list), "training plan"));
                 await Until(() => Top is TrainingPlanListActivity);
-                var list = (TrainingPlanListActivity)Top;
-                await Until(() => list.ViewModel.Trainings?.Count == 3);
+                var list = Top;
+                var plans = await Rows(Resource.Id.trainingPlanList, 3);
                 Assert.Equal("de", TestApp.Cloud.Store.PlanLanguages.Last());
-                Assert.Equal(new[] { "Start running", "Walk and run to lose weight", "Run 10 km" }, list.ViewModel.Trainings.Select(t => t.Name));
+                Assert.Equal(new[] { "Start running", "Walk and run to lose weight", "Run 10 km" }, plans.Select(p => Texts(p)[0]));
 
                 // A premium plan sends a free user to the premium page.
-                list.ViewModel.TrainingPlanSelectedCommand.Execute(list.ViewModel.Trainings[2]);
+                Tap(plans[2]);
                 Assert.IsType<PremiumActivity>(Top).OnBackPressed();
                 Assert.Same(list, Top);
 
                 // Started to end on a date picked on the start screen: the last workout falls on it.
-                list.ViewModel.TrainingPlanSelectedCommand.Execute(list.ViewModel.Trainings[0]);
-                var start = Assert.IsType<TrainingPlanStartActivity>(Top);
+                Tap(plans[0]);
+                Assert.IsType<TrainingPlanStartActivity>(Top);
                 Assert.True(list.IsFinishing);
-                start.ViewModel.SelectedStartOptions = start.ViewModel.StartOptions[1];
+                View<MvxSpinner>(Resource.Id.startOptions).SetSelection(1);
                 var shown = Host.Dialogs.Count;
-                start.FindViewById<TextView>(Resource.Id.datePickerText).PerformClick();
+                Tap(View<TextView>(Resource.Id.datePickerText));
                 var picker = Assert.IsType<DatePickerDialog>(Host.Dialogs[shown]);
                 var end = DateTime.Today.AddDays(20);
                 picker.DatePicker.UpdateDate(end.Year, end.Month - 1, end.Day);
                 picker.PressButton("OK");
-                start.ViewModel.StartTrainingPlanCommand.Execute();
+                Assert.Equal(end.ToString("d"), View<TextView>(Resource.Id.datePickerText).Text);
+                Tap(View<Button>(Resource.Id.startTrainingPlan));
                 await Until(() => Top is TrainingPlanCalendarActivity);
                 var calendar = (TrainingPlanCalendarActivity)Top;
                 Assert.Equal("de", TestApp.Cloud.Store.PlanLanguages.Last());
-                Assert.Equal(new[] { end.AddDays(-9), end.AddDays(-7), end.AddDays(-2), end }, calendar.ViewModel.Workouts.Select(w => w.Date));
+                var workouts = await Rows(Resource.Id.trainingPlanWorkouts, 4);
+                Assert.Equal(new[] { end.AddDays(-9), end.AddDays(-7), end.AddDays(-2), end }.Select(d => d.ToString("dd")), workouts.Select(w => Texts(w)[0]));
                 Assert.All(calendar.ViewModel.Workouts, w => Assert.True(w.WorkoutPlanned));
 
                 // A day's workout shows its intervals and is marked done; back keeps it.
-                calendar.ViewModel.WorkoutSelectedCommand.Execute(calendar.ViewModel.Workouts[0]);
+                Tap(workouts[0]);
                 var day = Assert.IsType<TrainingPlanDayActivity>(Top);
-                Assert.Equal(14, day.ViewModel.Intervals.Count);
-                day.ViewModel.WorkoutDone = true;
+                await Rows(Resource.Id.trainingDayIntervals, 14);
+                Tap(View<Switch>(Resource.Id.trainingDayDone));
                 day.OnBackPressed();
                 Assert.Same(calendar, Top);
-                Assert.True(calendar.ViewModel.Workouts[0].WorkoutDone);
+                Assert.True(TextViews((await Rows(Resource.Id.trainingPlanWorkouts, 4))[0]).OfType<CheckBox>().Single().Checked);
                 Assert.Equal(Workout.STATUS_DONE, PortableStorage<TrainingPlan>.LoadObject(UserManager.SETTINGS_PRINOVO_CURRENTTRAININGPLAN).Workouts.First().UserStatus);
 
                 // The next day's workout starts a run with it selected.
-                calendar.ViewModel.WorkoutSelectedCommand.Execute(calendar.ViewModel.Workouts[1]);
-                day = Assert.IsType<TrainingPlanDayActivity>(Top);
-                day.ViewModel.StartTrainingWorkoutCommand.Execute();
+                Tap((await Rows(Resource.Id.trainingPlanWorkouts, 4))[1]);
+                Tap(View<Button>(Resource.Id.trainingDayStart));
                 Assert.IsType<StartActivity>(Top).OnBackPressed();
                 Assert.Equal((WorkoutTypeList.WORKOUTTYPE_PLAN, calendar.ViewModel.Workouts[1].WorkoutId), (LocalSettings.Instance.NewActivity_WorkoutType, LocalSettings.Instance.NewActivity_SelectedPlan));
                 Top.OnBackPressed();
 
                 // Abandoned after asking: no plan, a free run next.
                 shown = Host.Dialogs.Count;
-                calendar.ViewModel.StopTrainingPlanCommand.Execute();
+                Tap(View<Button>(Resource.Id.stopTrainingPlan));
                 await Answer(shown, "OK");
                 await Until(() => Top is MainActivity);
                 Assert.Null(UserManager.Instance.CurrentTrainingPlan);
                 Assert.Equal(WorkoutTypeList.WORKOUTTYPE_FREE, LocalSettings.Instance.NewActivity_WorkoutType);
 
                 // Started from today, the start date offered.
-                menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "training plan"));
-                await Until(() => Top is TrainingPlanListActivity && ((TrainingPlanListActivity)Top).ViewModel.Trainings?.Count == 3);
-                list = (TrainingPlanListActivity)Top;
-                list.ViewModel.TrainingPlanSelectedCommand.Execute(list.ViewModel.Trainings[1]);
-                Assert.IsType<TrainingPlanStartActivity>(Top).ViewModel.StartTrainingPlanCommand.Execute();
+                Tap(Showing(main.FindViewById(Resource.Id.menu_list), "training plan"));
+                await Until(() => Top is TrainingPlanListActivity);
+                Tap((await Rows(Resource.Id.trainingPlanList, 3))[1]);
+                Tap(View<Button>(Resource.Id.startTrainingPlan));
                 await Until(() => Top is TrainingPlanCalendarActivity);
-                Assert.Equal(new[] { 0, 3, 7 }.Select(d => DateTime.Today.AddDays(d)), ((TrainingPlanCalendarActivity)Top).ViewModel.Workouts.Select(w => w.Date.Date));
+                Assert.Equal(new[] { 0, 3, 7 }.Select(d => DateTime.Today.AddDays(d).ToString("dd")), (await Rows(Resource.Id.trainingPlanWorkouts, 3)).Select(w => Texts(w)[0]));
                 Top.OnBackPressed();
             }
             finally
