@@ -215,6 +215,12 @@ namespace MvvmCross.Platforms.Android.Binding
                 if (MvxTypes.TryChange(value, _source.Type, out var converted))
                 {
                     _source.Value = converted;
+                    // A view model that keeps another value than the one set (a refused switch) puts the view back.
+                    if (!Equals(_source.Value, converted))
+                    {
+                        _updating = false;
+                        SourceChanged();
+                    }
                 }
             }
             catch (NotSupportedException)
@@ -320,8 +326,16 @@ namespace MvvmCross.Platforms.Android.Binding
                 {
                     return _root;
                 }
-                var owner = Owner();
-                return owner == null ? null : Property(owner, _parts.Last())?.GetValue(owner);
+                // A getter that throws shows nothing, as MvvmCross reads a source that fails (it logs a warning).
+                try
+                {
+                    var owner = Owner();
+                    return owner == null ? null : Property(owner, _parts.Last())?.GetValue(owner);
+                }
+                catch (TargetInvocationException)
+                {
+                    return null;
+                }
             }
             set
             {

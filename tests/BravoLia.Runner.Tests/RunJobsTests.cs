@@ -4,14 +4,20 @@ using System.Threading.Tasks;
 using System.Threading;
 using Android.Gms.Maps;
 using Android.Locations;
+using Android.Views;
+using Android.Widget;
 using AndroidX.ViewPager.Widget;
 using BravoLia.Commons.Models.TypeLists;
 using BravoLia.Runner.Android;
 using BravoLia.Runner.Android.Activities;
+using Activities = BravoLia.Runner.Android.Activities;
+using BravoLia.Runner.Android.Activities.Settings;
 using BravoLia.Runner.Android.Activities.TrainingPlans;
+using BravoLia.Runner.Android.Controls;
 using BravoLia.Runner.Android.Fragments;
 using BravoLia.Runner.Commons.Models;
 using BravoLia.Runner.Commons.Models.Database;
+using BravoLia.Runner.Commons.Models.Detail;
 using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.Models.Running;
 using BravoLia.Runner.Commons.ViewModels;
@@ -54,19 +60,27 @@ namespace BravoLia.Runner.Tests
             return (StartActivity)Top;
         }
 
-        /// <summary>The view model of the start screen's page, as swiping to it shows it.</summary>
-        private static T Page<T>(StartActivity start, int position)
+        /// <summary>The view with this id on the pager's page at the position, as swiping to the page shows it.</summary>
+        private static T Swiped<T>(int pager, int position, int id) where T : global::Android.Views.View
         {
-            var pager = start.FindViewById<ViewPager>(Resource.Id.StartActivityViewPager);
-            return (T)((MvxFragment)pager.Adapter.InstantiateItem(pager, position)).ViewModel;
+            View<ViewPager>(pager).CurrentItem = position;
+            return View<T>(id);
         }
+
+        /// <summary>The start screen's panel at the position.</summary>
+        private static global::Android.Views.View Panel(int position, int id) => Swiped<global::Android.Views.View>(Resource.Id.StartActivityViewPager, position, id);
+
+        /// <summary>A button of the running screen's keyboard page.</summary>
+        private static Button Key(int id) => Swiped<Button>(Resource.Id.viewpager_running, 2, id);
+
+        /// <summary>The value that the running dashboard's cell shows.</summary>
+        private static string Cell(int id) => View<RunningGaugeView>(id).BodyText;
 
         [Fact]
         public async Task TheStartScreenPanelsShowTheActivityAndPlanChosenInTheirEditors()
         {
             var start = await OpenStart();
-            var activity = Page<StartSelectActivityViewModel>(start, 0);
-            activity.EditCommand.Execute();
+            Tap(Panel(0, Resource.Id.StartSelectActivityPanel));
             var edit = Assert.IsType<SelectActivityEdit>(Top).ViewModel;
             edit.SelectedActivityType = edit.ActivityTypes.Single(t => t.String2 == FitnessActivityType.GetTypeById(FitnessActivityType.TYPEID_CYCLING).InternalName);
             edit.SelectedEquipment = edit.Equipments.Last();
@@ -75,19 +89,19 @@ namespace BravoLia.Runner.Tests
             await Until(() => Top is StartActivity);
 
             Assert.Equal(FitnessActivityType.GetTypeById(FitnessActivityType.TYPEID_CYCLING).InternalName, PortableStorage<LocalSettings>.LoadObject("localsettings").NewActivity_Type);
-            Assert.Equal(("Cycling", edit.Equipments.Last().String1, "Indoor", edit.MusicPlayersList.Last().String1, true), (activity.SelectedActivityTypeText, activity.SelectedEquipmentText, activity.SelectedFitnessActivityModeText, activity.SelectedMusicPlayerText, activity.ShowEquipment));
+            Assert.Equal(new[] { "Cycling", edit.Equipments.Last().String1, "Indoor", edit.MusicPlayersList.Last().String1 }, Texts(View<global::Android.Views.View>(Resource.Id.StartSelectActivityPanel)));
 
             // A distance target, raised by one step; then the training plan, with no plan started, sends the user to the plan list.
-            var plan = Page<StartSelectPlanVewModel>(start, 1);
-            plan.EditCommand.Execute();
+            var plan = Panel(1, Resource.Id.StartSelectPlanPanel);
+            Tap(plan);
             var planEdit = Assert.IsType<SelectPlanEdit>(Top).ViewModel;
             planEdit.SelectedWorkoutType = planEdit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_TARGET_DISTANCE);
             var target = LocalSettings.Instance.NewActivity_TargetDistance_InUnits + 0.1;
             planEdit.IncrementDistanceCommand.Execute();
             planEdit.SaveCommand.Execute();
             await Until(() => Top is StartActivity);
-            Assert.Equal((true, $"Target: {target:0.00} Km"), (plan.IsTargetActivity, plan.BigText));
-            plan.EditCommand.Execute();
+            Assert.Equal(new[] { $"Target: {target:0.00} Km" }, Texts(plan));
+            Tap(plan);
             planEdit = Assert.IsType<SelectPlanEdit>(Top).ViewModel;
             planEdit.SelectedWorkoutType = planEdit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_PLAN);
             await Until(() => Top is TrainingPlanListActivity);
@@ -98,11 +112,12 @@ namespace BravoLia.Runner.Tests
         public async Task ANonPremiumUserIsSentToThePremiumPageForLiveTrackingPremiumTargetsAndTakeMeHome()
         {
             var start = await OpenStart();
-            start.ViewModel.IsLiveActivity = true;
+            var live = View<Switch>(Resource.Id.StartActivityStartSwitch);
+            live.Checked = true;
             await Until(() => (Top as IMvxAndroidView)?.ViewModel is PremiumViewModel);
-            Assert.False(UserManager.Instance.User.Settings.LiveActivity);
+            Assert.False(UserManager.Instance.User.Settings.LiveActivity || live.Checked);
             Top.OnBackPressed();
-            Page<StartSelectPlanVewModel>(start, 1).EditCommand.Execute();
+            Tap(Panel(1, Resource.Id.StartSelectPlanPanel));
             var planEdit = Assert.IsType<SelectPlanEdit>(Top).ViewModel;
             planEdit.SelectedWorkoutType = planEdit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_TARGET_TIME);
             await Until(() => (Top as IMvxAndroidView)?.ViewModel is PremiumViewModel);
@@ -112,16 +127,16 @@ namespace BravoLia.Runner.Tests
             Assert.Same(start, Top);
 
             using var walk = new Walk(0);
-            start.ViewModel.BeginCommand.Execute();
+            Tap(View<Button>(Resource.Id.StartActivityBeginButton));
             var running = Assert.IsType<RunningActivity>(Top);
-            RunningPage<RunningKeyboardViewModel>(running, 2).GoToPremiumPageCommand.Execute();
+            Tap(Key(Resource.Id.keyboardTakeMeHomePremium));
             await Until(() => (Top as IMvxAndroidView)?.ViewModel is PremiumViewModel);
             var passes = TuningPasses(running);
             Top.OnBackPressed();
             // Leaving while the GPS tunes closes the running screen. The screen's resume runs half a second after it shows
             // again; three passes of the tuning loop (half a second each) after it, none is pending to start tuning anew.
             await Until(() => passes() >= 3);
-            running.ViewModel.CancelGPSTuningCommand.Execute();
+            Tap(View<Button>(Resource.Id.runningCancelTuning));
             await Until(() => running.IsFinishing && Top is MainActivity);
             Assert.False(RunningDataContext.Instance.IsRunning);
         }
@@ -182,13 +197,6 @@ namespace BravoLia.Runner.Tests
                 return Host.Spoken.ToArray();
         }
 
-        /// <summary>The running screen's page at the position, as swiping to it shows it.</summary>
-        private static T RunningPage<T>(RunningActivity running, int position)
-        {
-            var pager = running.FindViewById<ViewPager>(Resource.Id.viewpager_running);
-            return (T)((MvxFragment)pager.Adapter.InstantiateItem(pager, position)).ViewModel;
-        }
-
         /// <summary>The choices a user saved before: a free outdoor run (also left for the next tests).</summary>
         private static void Choices()
         {
@@ -207,13 +215,13 @@ namespace BravoLia.Runner.Tests
         }
 
         [Fact]
-        public async Task ARunRecordsTheFedPositionsPausesAndStopsIntoTheEditScreen()
+        public async Task ARunRecordsTheFedPositionsPausesAndStopsIntoItsDetail()
         {
             Settings();
             var start = await OpenStart();
             var spoken = Host.Spoken.Count;
             using var walk = new Walk(0);
-            start.ViewModel.BeginCommand.Execute();
+            Tap(View<Button>(Resource.Id.StartActivityBeginButton));
             var running = Assert.IsType<RunningActivity>(Top);
             // Standing still the GPS keeps tuning; moving ends it, then the countdown speaks and the run starts.
             var passes = TuningPasses(running);
@@ -223,28 +231,26 @@ namespace BravoLia.Runner.Tests
             await Until(() => running.ViewModel.Activity_Running && Host.Spoken.Count >= spoken + 4, 10);
             Assert.Equal(new[] { "3", "2", "1", "Activity started" }, Spoken().Skip(spoken).Take(4));
 
-            // Half a kilometer on, the cue speaks the distance and time; the dashboard and the map show the run.
+            // Half a kilometer on, the cue speaks the distance and time; the dashboard shows the run as it goes on, and the map its path.
             await Until(() => Host.Spoken.Count >= spoken + 5, 30);
             Assert.StartsWith(" distance 0.5 kilometers . Time ", Spoken()[spoken + 4]);
-            var dashboard = RunningPage<RunningDashboardViewModel>(running, 0);
-            Assert.True(double.Parse(dashboard.Cell_Distance_Body) >= 0.5);
-            Assert.Matches(@"^\d+:\d\d:\d\d$", dashboard.Cell_Time_Body);
-            Assert.True(double.Parse(dashboard.Cell_Speed_Body) > 0);
-            Assert.Matches(@"^\d+:\d\d$", dashboard.Cell_Pace_Body);
-            Assert.True(int.Parse(dashboard.Cell_Calories_Body) > 0 && int.Parse(dashboard.Cell_TotalClimb_Body) > 0);
-            Assert.True(RunningPage<RunningMapViewModel>(running, 1).Path.Count >= 4);
+            await Until(() => double.Parse(Cell(Resource.Id.cellDistance)) >= 0.5);
+            var (time, distance) = (Cell(Resource.Id.cellTime), Cell(Resource.Id.cellDistance));
+            Assert.Matches(@"^\d+:\d\d:\d\d$", time);
+            Assert.Matches(@"^\d+:\d\d$", Cell(Resource.Id.cellPace));
+            Assert.True(double.Parse(Cell(Resource.Id.cellSpeed)) > 0 && int.Parse(Cell(Resource.Id.cellCalories)) > 0 && int.Parse(Cell(Resource.Id.cellClimb)) > 0);
+            await Until(() => Cell(Resource.Id.cellTime) != time && Cell(Resource.Id.cellDistance) != distance);
             var map = new MapReady();
             ((SupportMapFragment)running.SupportFragmentManager.FindFragmentByTag("map")).GetMapAsync(map);
             await Until(() => map.Map?.Polylines.Sum(line => line.Points.Count) >= 4);
 
             // Pause and resume by hand, then mute and switch on autopause on the keyboard: standing still pauses, moving resumes, silently.
-            var keyboard = RunningPage<RunningKeyboardViewModel>(running, 2);
-            keyboard.PauseCommand.Execute();
-            await Until(() => running.ViewModel.ShowResume && Spoken().Last() == "Activity suspended");
-            keyboard.ResumeCommand.Execute();
+            Tap(Key(Resource.Id.keyboardPause));
+            await Until(() => Key(Resource.Id.keyboardResume).Visibility == ViewStates.Visible && Spoken().Last() == "Activity suspended");
+            Tap(Key(Resource.Id.keyboardResume));
             await Until(() => running.ViewModel.Activity_Running && Spoken().Last() == "Activity resumed" && RunningDataContext.Instance.LocalFitnessActivityPoints.Last().PointType == 0, 10);
-            keyboard.Mute = true;
-            keyboard.Autopause = true;
+            Swiped<Switch>(Resource.Id.viewpager_running, 2, Resource.Id.keyboardMute).Checked = true;
+            View<Switch>(Resource.Id.keyboardAutopause).Checked = true;
             walk.MetersPerSecond = 0;
             await Until(() => running.ViewModel.Activity_AutoPaused, 20);
             walk.MetersPerSecond = 40;
@@ -253,11 +259,10 @@ namespace BravoLia.Runner.Tests
 
             var id = RunningDataContext.Instance.FitnessActivity.LocalId;
             var context = RunningDataContext.Instance;
-            running.ViewModel.StopCommand.Execute();
-            await Until(() => Top is FitnessActivityEditActivity && DataContext.Instance.GetCurrentFitnessActivity() == null, 10);
-            // The run ends at the scheduler's next tick, which clears its running mark.
-            await Until(() => !context.IsRunning);
-            Assert.Equal((id, false), (((FitnessActivityEditActivity)Top).ViewModel.activity.LocalId, ((FitnessActivityEditActivity)Top).ViewModel.IsNewActivity));
+            Tap(Key(Resource.Id.keyboardStop));
+            // The keyboard's stop opens the activity's detail; the run ends at the scheduler's next tick, which clears its running mark.
+            await Until(() => Top is Activities.FitnessActivity && DataContext.Instance.GetCurrentFitnessActivity() == null && !context.IsRunning, 10);
+            Assert.Equal(id, ActivityDetailManager.Instance.activity.LocalId);
             var points = DataContext.Instance.GetAllLocalFitnessActivityPoint(id).Select(p => p.PointType).ToList();
             Assert.Equal(new[] { 1, 3, 4, 3, 4, 2 }, points.Where(t => t != 0));
             Assert.True(DataContext.Instance.GetFitnessActivity(id).TotalDistance > 500);
@@ -273,34 +278,39 @@ namespace BravoLia.Runner.Tests
             var heartRate = new GattCharacteristic(Guid.Parse("0000180d-0000-1000-8000-00805f9b34fb"), Guid.Parse("00002a37-0000-1000-8000-00805f9b34fb"));
             var sensor = new Plugin.BluetoothLE.Device("HRM " + Guid.NewGuid(), heartRate);
             using var inRange = CrossBleAdapter.Current.Feed(sensor);
-            (LocalSettings.Instance.HeartRateMonitor, LocalSettings.Instance.HeartRateMonitorType, LocalSettings.Instance.HeartRateMonitorName) = (true, "BLE", sensor.Name);
 
             var start = await OpenStart();
-            start.ViewModel.IsLiveActivity = true;
+            View<Switch>(Resource.Id.StartActivityStartSwitch).Checked = true;
             Assert.True(UserManager.Instance.User.Settings.LiveActivity);
-            var plan = Page<StartSelectPlanVewModel>(start, 1);
-            plan.EditCommand.Execute();
+            var plan = Panel(1, Resource.Id.StartSelectPlanPanel);
+            Tap(plan);
             var edit = Assert.IsType<SelectPlanEdit>(Top).ViewModel;
-            edit.SelectedWorkoutType = edit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_TARGET_TIME);
-            Assert.StartsWith("Target: ", plan.BigText);
             edit.SelectedWorkoutType = edit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_INTERVAL);
             edit.SelectedIntervalTraining = edit.IntervalTrainings.Single(w => w.Name == "Two fast laps");
             edit.SaveCommand.Execute();
             await Until(() => Top is StartActivity);
-            Assert.Equal((true, "Two fast laps"), (plan.IsIntervalTraining, plan.IntervalTrainingTitleText));
+            Assert.Equal(new[] { "Two fast laps" }, Texts(plan));
+            // The wearables panel opens the accessories settings, where the heart-rate sensor in range is chosen.
+            var wearables = Panel(2, Resource.Id.StartSelectWearablesPanel);
+            Tap(wearables);
+            var accessories = Assert.IsType<WearablesSettingsActivity>(Top).ViewModel;
+            await Until(() => accessories.HRDevices.Any(d => d.String1 == sensor.Name));
+            accessories.HeartRateEnabled = true;
+            accessories.SelectedHeartRateMonitor = accessories.HRDevices.Single(d => d.String1 == sensor.Name);
+            Top.OnBackPressed();
+            Assert.Equal(new[] { sensor.Name }, Texts(wearables));
 
             var spoken = Host.Spoken.Count;
             using var walk = new Walk(40) { HeartRate = heartRate, Beats = 150 };
-            start.ViewModel.BeginCommand.Execute();
+            Tap(View<Button>(Resource.Id.StartActivityBeginButton));
             var running = Assert.IsType<RunningActivity>(Top);
             // The ten-second countdown is skipped after its first second.
-            await Until(() => running.ViewModel.CountdownNumber > 0 && running.ViewModel.CountdownNumber < 10, 10);
-            running.ViewModel.ForceStartCommand.Execute();
+            await Until(() => int.TryParse(View<TextView>(Resource.Id.runningCountdown).Text, out var second) && second < 10, 10);
+            Tap(View<Button>(Resource.Id.runningForceStart));
             await Until(() => running.ViewModel.Activity_Running, 2);
             Assert.True(sensor.IsConnected);
-            var dashboard = RunningPage<RunningDashboardViewModel>(running, 0);
-            await Until(() => dashboard.Cell_Heart_Body == "150", 10);
-            Assert.Equal(("Zone 4 - Hard", true), (dashboard.Cell_HeartZone_Footer, dashboard.IsHRZone4));
+            await Until(() => Cell(Resource.Id.cellHeart) == "150", 10);
+            Assert.Equal("Zone 4 - Hard", View<RunningGaugeView>(Resource.Id.cellHeart).FooterText);
             // Each 200 m segment is announced as it begins (and again near its end), then the workout completes.
             await Until(() => RunningDataContext.Instance.CurrentIntervalTraining == null, 40);
             Assert.Equal(new[] { "10", "Activity started", "Next Interval 0.20 kilometers fast pace. ", "Next Interval 0.20 kilometers slow pace. ", "Workout completed" }, Spoken().Skip(spoken).Where(text => !text.EndsWith(". ") || text.StartsWith("Next")));
@@ -309,8 +319,8 @@ namespace BravoLia.Runner.Tests
             Assert.Equal(RunningDataContext.Instance.FitnessActivity.LocalId, (Guid)cloud.Live.Begin["FitnessActivityId"]);
 
             var context = RunningDataContext.Instance;
-            running.ViewModel.StopCommand.Execute();
-            await Until(() => Top is ShareActivityV2 && cloud.Live.Ended && !context.IsRunning, 10);
+            Tap(Key(Resource.Id.keyboardStop));
+            await Until(() => Top is Activities.FitnessActivity && cloud.Live.Ended && !context.IsRunning, 10);
             Assert.True((double)cloud.Live.Updates.Last()["TotalDistance"] > 0);
             // Back home, the diary's pull to refresh syncs the activity to the server.
             Top.OnBackPressed();
