@@ -198,6 +198,7 @@ namespace BravoLia.Runner.Commons.ViewModels
         private void StopCommandImplementation()
         {
             RunningScheduler.Instance.Stop();
+            Mvx.IoCProvider.Resolve<IBackgroundService>().StopActivity();
             this._navigationService.Close(this);
             this._navigationService.Navigate <FitnessActivityViewModel, Guid>(RunningDataContext.Instance.FitnessActivity.LocalId);
         }

@@ -258,11 +258,11 @@ namespace BravoLia.Runner.Tests
             Assert.Equal(spoken + 7, Host.Spoken.Count);
 
             var id = RunningDataContext.Instance.FitnessActivity.LocalId;
-            var context = RunningDataContext.Instance;
+            var (context, stopped) = (RunningDataContext.Instance, Host.StoppedServices.Count);
             Tap(Key(Resource.Id.keyboardStop));
-            // The keyboard's stop opens the activity's detail; the run ends at the scheduler's next tick, which clears its running mark.
+            // The keyboard's stop ends the running service and opens the activity's detail; the run ends at the scheduler's next tick, which clears its running mark.
             await Until(() => Top is Activities.FitnessActivity && DataContext.Instance.GetCurrentFitnessActivity() == null && !context.IsRunning, 10);
-            Assert.Equal(id, ActivityDetailManager.Instance.activity.LocalId);
+            Assert.Equal((id, true), (ActivityDetailManager.Instance.activity.LocalId, Host.StoppedServices.Count > stopped));
             var points = DataContext.Instance.GetAllLocalFitnessActivityPoint(id).Select(p => p.PointType).ToList();
             Assert.Equal(new[] { 1, 3, 4, 3, 4, 2 }, points.Where(t => t != 0));
             Assert.True(DataContext.Instance.GetFitnessActivity(id).TotalDistance > 500);
