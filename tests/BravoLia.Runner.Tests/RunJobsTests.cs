@@ -23,7 +23,6 @@ using BravoLia.Runner.Commons.Models.Running;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Commons.Models;
 using MvvmCross.Platforms.Android.Views;
-using MvvmCross.Platforms.Android.Views.Fragments;
 using Plugin.BluetoothLE;
 using Xunit;
 using Host = Android.Host.Device;
@@ -61,14 +60,14 @@ namespace BravoLia.Runner.Tests
         }
 
         /// <summary>The view with this id on the pager's page at the position, as swiping to the page shows it.</summary>
-        private static T Swiped<T>(int pager, int position, int id) where T : global::Android.Views.View
+        private static T Swiped<T>(int pager, int position, int id) where T : View
         {
             View<ViewPager>(pager).CurrentItem = position;
             return View<T>(id);
         }
 
         /// <summary>The start screen's panel at the position.</summary>
-        private static global::Android.Views.View Panel(int position, int id) => Swiped<global::Android.Views.View>(Resource.Id.StartActivityViewPager, position, id);
+        private static View Panel(int position, int id) => Swiped<View>(Resource.Id.StartActivityViewPager, position, id);
 
         /// <summary>A button of the running screen's keyboard page.</summary>
         private static Button Key(int id) => Swiped<Button>(Resource.Id.viewpager_running, 2, id);
@@ -89,7 +88,7 @@ namespace BravoLia.Runner.Tests
             await Until(() => Top is StartActivity);
 
             Assert.Equal(FitnessActivityType.GetTypeById(FitnessActivityType.TYPEID_CYCLING).InternalName, PortableStorage<LocalSettings>.LoadObject("localsettings").NewActivity_Type);
-            Assert.Equal(new[] { "Cycling", edit.Equipments.Last().String1, "Indoor", edit.MusicPlayersList.Last().String1 }, Texts(View<global::Android.Views.View>(Resource.Id.StartSelectActivityPanel)));
+            Assert.Equal(new[] { "Cycling", edit.Equipments.Last().String1, "Indoor", edit.MusicPlayersList.Last().String1 }, Texts(View<View>(Resource.Id.StartSelectActivityPanel)));
 
             // A distance target, raised by one step; then the training plan, with no plan started, sends the user to the plan list.
             var plan = Panel(1, Resource.Id.StartSelectPlanPanel);
@@ -231,7 +230,7 @@ namespace BravoLia.Runner.Tests
             await Until(() => running.ViewModel.Activity_Running && Host.Spoken.Count >= spoken + 4, 10);
             Assert.Equal(new[] { "3", "2", "1", "Activity started" }, Spoken().Skip(spoken).Take(4));
 
-            // Half a kilometer on, the cue speaks the distance and time; the dashboard shows the run as it goes on, and the map its path.
+            // Half a kilometer on, the cue speaks the distance and time; the dashboard shows the run as it goes on, and the map its path in the style chosen.
             await Until(() => Host.Spoken.Count >= spoken + 5, 30);
             Assert.StartsWith(" distance 0.5 kilometers . Time ", Spoken()[spoken + 4]);
             await Until(() => double.Parse(Cell(Resource.Id.cellDistance)) >= 0.5);
@@ -243,6 +242,8 @@ namespace BravoLia.Runner.Tests
             var map = new MapReady();
             ((SupportMapFragment)running.SupportFragmentManager.FindFragmentByTag("map")).GetMapAsync(map);
             await Until(() => map.Map?.Polylines.Sum(line => line.Points.Count) >= 4);
+            Tap(Showing(Swiped<View>(Resource.Id.viewpager_running, 1, Resource.Id.viewMapTexts), "Map style"));
+            Assert.Equal(GoogleMap.MapTypeNormal, map.Map.MapType);
 
             // Pause and resume by hand, then mute and switch on autopause on the keyboard: standing still pauses, moving resumes, silently.
             Tap(Key(Resource.Id.keyboardPause));
@@ -311,6 +312,8 @@ namespace BravoLia.Runner.Tests
             Assert.True(sensor.IsConnected);
             await Until(() => Cell(Resource.Id.cellHeart) == "150", 10);
             Assert.Equal("Zone 4 - Hard", View<RunningGaugeView>(Resource.Id.cellHeart).FooterText);
+            // The dashboard shows the segment's pace and the distance left in it.
+            await Until(() => Texts(View<View>(Resource.Id.chartIntervalTrainingPanel)).LastOrDefault()?.EndsWith("Km>") == true);
             // Each 200 m segment is announced as it begins (and again near its end), then the workout completes.
             await Until(() => RunningDataContext.Instance.CurrentIntervalTraining == null, 40);
             Assert.Equal(new[] { "10", "Activity started", "Next Interval 0.20 kilometers fast pace. ", "Next Interval 0.20 kilometers slow pace. ", "Workout completed" }, Spoken().Skip(spoken).Where(text => !text.EndsWith(". ") || text.StartsWith("Next")));
