@@ -311,7 +311,7 @@ namespace BravoLia.Runner.Tests
 
                 // A run started and stopped at once (tuning skipped, no countdown) opens the share hub.
                 UserManager.Instance.User.Settings.SelectedCountDown = 0;
-                start.ViewModel.BeginCommand.Execute();
+                Tap(View<Button>(Resource.Id.StartActivityBeginButton));
                 var running = Assert.IsType<RunningActivity>(Top);
                 var ticked = false;
                 running.ViewModel.GPSTuningSkipCommand.Execute();
@@ -320,7 +320,8 @@ namespace BravoLia.Runner.Tests
                 BravoLia.Runner.Commons.Models.Running.RunningScheduler.Instance.OnUpdateUIFast += () => ticked = true;
                 await Until(() => ticked);
                 var context = BravoLia.Runner.Commons.Models.Running.RunningDataContext.Instance;
-                running.ViewModel.StopCommand.Execute();
+                Tap(View<Button>(Resource.Id.runningAskStop));
+                Tap(View<Button>(Resource.Id.runningStop));
                 // The run ends at the scheduler's next tick, which clears its running mark.
                 await Until(() => Top is ShareActivityV2);
                 await Until(() => !context.IsRunning);

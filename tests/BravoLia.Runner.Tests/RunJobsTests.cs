@@ -321,9 +321,11 @@ namespace BravoLia.Runner.Tests
             await Until(() => cloud.Live?.Updates.Count > 0, 15);
             Assert.Equal(RunningDataContext.Instance.FitnessActivity.LocalId, (Guid)cloud.Live.Begin["FitnessActivityId"]);
 
+            // The running screen's own stop asks first, then ends the run and opens the share hub.
             var context = RunningDataContext.Instance;
-            Tap(Key(Resource.Id.keyboardStop));
-            await Until(() => Top is Activities.FitnessActivity && cloud.Live.Ended && !context.IsRunning, 10);
+            Tap(View<Button>(Resource.Id.runningAskStop));
+            Tap(View<Button>(Resource.Id.runningStop));
+            await Until(() => Top is ShareActivityV2 && cloud.Live.Ended && !context.IsRunning, 10);
             Assert.True((double)cloud.Live.Updates.Last()["TotalDistance"] > 0);
             // Back home, the diary's pull to refresh syncs the activity to the server.
             Top.OnBackPressed();
