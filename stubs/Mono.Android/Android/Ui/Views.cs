@@ -158,32 +158,39 @@ namespace Android.Views
 
     public class ViewGroup : View
     {
-        readonly List<View> _children = new List<View>();
+        // Replaced, not changed in place: a binding may rebuild a list's rows on another thread while the tree is read.
+        View[] _children = new View[0];
 
         public ViewGroup(Context context) : base(context) { }
         public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
 
-        public int ChildCount => _children.Count;
+        public int ChildCount => _children.Length;
         public View GetChildAt(int index) => _children[index];
 
         public virtual void AddView(View child)
         {
             child.Parent?.RemoveView(child);
             child.LayoutParameters ??= new LayoutParams(LayoutParams.MatchParent, LayoutParams.MatchParent);
-            _children.Add(child);
+            lock (this)
+                _children = _children.Append(child).ToArray();
             child.Parent = this;
         }
 
         public virtual void RemoveView(View view)
         {
-            if (_children.Remove(view))
-                view.Parent = null;
+            lock (this)
+            {
+                if (!_children.Contains(view))
+                    return;
+                _children = _children.Where(c => c != view).ToArray();
+            }
+            view.Parent = null;
         }
 
         public void RemoveAllViews()
         {
-            foreach (var child in _children.ToList())
+            foreach (var child in _children)
                 RemoveView(child);
         }
 
