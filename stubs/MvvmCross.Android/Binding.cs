@@ -199,13 +199,13 @@ namespace MvvmCross.Platforms.Android.Binding
             }
         }
 
+        /// <summary>The view's change written to the source; a change the source raises as it takes it (a value it refuses) comes back to the view.</summary>
         private void TargetChanged(object value)
         {
             if (_updating)
             {
                 return;
             }
-            _updating = true;
             try
             {
                 if (_converter != null)
@@ -219,10 +219,6 @@ namespace MvvmCross.Platforms.Android.Binding
             }
             catch (NotSupportedException)
             {
-            }
-            finally
-            {
-                _updating = false;
             }
         }
 

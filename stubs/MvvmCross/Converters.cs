@@ -23,8 +23,13 @@ namespace MvvmCross.Converters
             throw new NotSupportedException($"{GetType().Name} does not convert back to {typeof(TFrom).Name}");
         }
 
+        /// <summary>No value (null) for a value type converts to none, as MvvmCross's unset value, which a view shows empty.</summary>
         object IMvxValueConverter.Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
+            if (value == null && typeof(TFrom).IsValueType)
+            {
+                return null;
+            }
             return Convert((TFrom)value, targetType, parameter, culture);
         }
 

@@ -114,11 +114,12 @@ namespace Android.Widget
             }
         }
 
-        /// <summary>A click toggles the button, then reaches the click listeners.</summary>
+        /// <summary>A click toggles the button, then reaches the click listeners; the button takes the tap itself.</summary>
         public override bool PerformClick()
         {
             Checked = !Checked;
-            return base.PerformClick();
+            base.PerformClick();
+            return true;
         }
 
         public class CheckedChangeEventArgs : EventArgs
