@@ -1,8 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using BravoLia.Runner.Android;
@@ -14,8 +15,7 @@ using BravoLia.Runner.Android.Host;
 using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models;
 using BravoLia.Runner.Commons.Models.Proxies;
-using BravoLia.Runner.Commons.ViewModels;
-using BravoLia.Runner.Commons.ViewModels.Settings;
+using FFImageLoading.Cross;
 using MvvmCross;
 using Xunit;
 using Host = Android.Host.Device;
@@ -24,22 +24,26 @@ namespace BravoLia.Runner.Tests
 {
     /// <summary>
     /// The account and settings jobs, each taken from the app's start (the host example's launch) as a user takes
-    /// them: the menu and settings rows of the screen in front, the commands of its view model, the server stand-in.
+    /// them through the views of the screen in front (rows, buttons, fields, switches, spinners), with the server stand-in.
     /// </summary>
     public class AccountJobsTests : JobSteps
     {
-        /// <summary>Taps the settings row with the given code and gives the activity of the type it opens.</summary>
-        private static async Task<T> Row<T>(SettingsViewModel settings, int code) where T : Activity => (T)await Row(settings, code, typeof(T));
+        /// <summary>The views of the screen in front.</summary>
+        private static View Content => Top.FindViewById(global::Android.Resource.Id.Content);
 
-        private static async Task<Activity> Row(SettingsViewModel settings, int code, Type screen)
+        /// <summary>Taps the view of the screen in front that shows this text (a row, a button, a switch), once it shows.</summary>
+        private static async Task TapText(string text)
         {
-            // The page rebuilds its rows on another thread each time it shows.
-            GenericItem row = null;
-            await Until(() => (row = settings.SettingsItems.ToArray().FirstOrDefault(i => i.Integer1 == code)) != null);
-            settings.ClickCommand.Execute(row);
-            await Until(() => screen.IsInstanceOfType(Top));
-            await Synced();
-            return Top;
+            TextView shown = null;
+            await Until(() => (shown = TextViews(Content).FirstOrDefault(t => t.Text == text)) != null);
+            Tap(shown);
+        }
+
+        /// <summary>Taps the row or button showing this text and gives the settings screen it opens, once resumed.</summary>
+        private static async Task<T> Open<T>(string text) where T : AndroidX.AppCompat.App.AppCompatActivity
+        {
+            await TapText(text);
+            return await Resumed<T>();
         }
 
         /// <summary>The settings screen in front once resumed (its toolbar has its title), when another thread showed it.</summary>
@@ -47,6 +51,48 @@ namespace BravoLia.Runner.Tests
         {
             await Until(() => Top is T shown && shown.SupportActionBar?.Title != null);
             return (T)Top;
+        }
+
+        /// <summary>The settings page, opened from the menu's row.</summary>
+        private static async Task Settings(MainActivity main)
+        {
+            var shown = main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment));
+            await TapText("settings");
+            await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment)) is MainSettingsFragment page && page != shown);
+        }
+
+        /// <summary>A user's typing: the field takes the focus (the field left loses it), then the text.</summary>
+        private static void Type(int field, string text)
+        {
+            View<EditText>(field).RequestFocus();
+            View<EditText>(field).Text = text;
+        }
+
+        private static CompoundButton Switch(string text) => Assert.IsAssignableFrom<CompoundButton>(Showing(Content, text));
+
+        private static List<string> Choices(int spinner)
+        {
+            var items = (ArrayAdapter<object>)View<Spinner>(spinner).Adapter;
+            return Enumerable.Range(0, items?.Count ?? 0).Select(i => items.GetItem(i)?.ToString()).ToList();
+        }
+
+        private static string Chosen(int spinner) => Choices(spinner)[View<Spinner>(spinner).SelectedItemPosition];
+
+        /// <summary>Picks the spinner's choice that shows this text, once it is there.</summary>
+        private static async Task Pick(int spinner, string text)
+        {
+            await Until(() => Choices(spinner).Contains(text));
+            View<Spinner>(spinner).SetSelection(Choices(spinner).IndexOf(text));
+        }
+
+        /// <summary>Picks a date in the date picker that a tap on the birthday opens.</summary>
+        private static void PickBirthday(int year, int month, int day)
+        {
+            var shown = Host.Dialogs.Count;
+            Tap(View<TextView>(Resource.Id.date_picker_text));
+            var picker = Assert.IsType<DatePickerDialog>(Host.Dialogs[shown]);
+            picker.DatePicker.UpdateDate(year, month - 1, day);
+            picker.PressButton("OK");
         }
 
         private static string NewEmail() => "runner-" + Guid.NewGuid().ToString("N") + "@example.org";
@@ -59,20 +105,27 @@ namespace BravoLia.Runner.Tests
             return email;
         }
 
-        /// <summary>Signs in on the sign-in screen that the menu's profile card opens.</summary>
-        private static async Task<MainActivity> SignIn(string email, string password = "password-1")
+        /// <summary>The sign-in screen, from the sign-in prompt that the menu's profile card opens.</summary>
+        private static async Task<MainActivity> Login()
         {
             var main = await StartOnHome();
-            Menu(main).GoToUserSettingsCommand.Execute();
-            Assert.IsType<AskCloudActivity>(Top).ViewModel.SignInCommand.Execute();
-            var login = Assert.IsType<LoginActivity>(Top).ViewModel;
-            login.Username = email;
-            login.Password = password;
-            login.SignInCommand.Execute();
-            // The command ends once the next screen is shown; the sync it started runs on.
-            await Until(() => !login.IsLoading);
+            Tap(View<View>(Resource.Id.menu_profile_card));
+            await TapText("Sign in");
+            Assert.IsType<LoginActivity>(Top);
+            return main;
+        }
+
+        /// <summary>Signs in on the sign-in screen, then leaves the profile it opens.</summary>
+        private static async Task<MainActivity> SignIn(string email, string password = "password-1")
+        {
+            var main = await Login();
+            View<EditText>(Resource.Id.login_email).Text = email;
+            View<EditText>(Resource.Id.login_password).Text = password;
+            await TapText("Sign in");
+            await Resumed<UserSettingsActivity>();
+            // The sync the sign-in started runs on.
             await Synced();
-            Assert.IsType<UserSettingsActivity>(Top).OnBackPressed();
+            Top.OnBackPressed();
             return main;
         }
 
@@ -80,41 +133,38 @@ namespace BravoLia.Runner.Tests
         public async Task SignUpChecksTheFormThenRegistersSignsInAndOpensTheProfile()
         {
             var taken = await Registered();
-            var main = await StartOnHome();
-            Menu(main).GoToUserSettingsCommand.Execute();
-            var ask = Assert.IsType<AskCloudActivity>(Top).ViewModel;
-            Assert.True(ask.ShowNotNow);
-            ask.SignUpCommand.Execute();
-            var signUp = Assert.IsType<SignUpActivity>(Top).ViewModel;
+            await StartOnHome();
+            Tap(View<View>(Resource.Id.menu_profile_card));
+            Assert.IsType<AskCloudActivity>(Top);
+            Assert.Equal(new[] { "Sign in", "Sign up", "Not now" }, Texts(Content));
+            await TapText("Sign up");
+            Assert.IsType<SignUpActivity>(Top);
             var users = TestApp.Cloud.Store.Users.Count;
+            var register = Showing(Content, "Sign up");
 
-            signUp.Password = "secret";
-            signUp.Username = "runner.example.org";
-            signUp.RegisterCommand.Execute();
-            Assert.Equal(("*", "Please enter a valid e-mail address.", "The password must be at least 6 characters long and contain a number."), (signUp.NameErrorMessage, signUp.UsernameErrorMessage, signUp.PasswordErrorMessage));
-            signUp.FirstName = "Grace";
-            signUp.Password = "secret-1";
-            // Each check of the e-mail asks the server and ends by showing its message.
-            var checks = 0;
-            signUp.PropertyChanged += (sender, e) => { if (e.PropertyName == nameof(signUp.UsernameErrorMessage)) Interlocked.Increment(ref checks); };
-            signUp.Username = taken;
-            await Until(() => Volatile.Read(ref checks) == 1);
-            Assert.Equal("This e-mail address is already registered.", signUp.UsernameErrorMessage);
-            // The form is checked as the button is pressed: a taken e-mail sends nothing, and is checked again.
-            signUp.RegisterCommand.Execute();
-            Assert.False(signUp.RegistrationButtonIsEnabled);
+            Type(Resource.Id.signup_password, "secret");
+            Type(Resource.Id.signup_email, "runner.example.org");
+            Assert.Equal(new[] { "*", "runner.example.org", "Please enter a valid e-mail address.", "secret", "The password must be at least 6 characters long and contain a number." }, Texts(Content).Take(5));
+            Assert.False(register.Enabled);
+            Type(Resource.Id.signup_name, "Grace");
+            Type(Resource.Id.signup_password, "secret-1");
+            // The e-mail is checked on the server as it is typed.
+            Type(Resource.Id.signup_email, taken);
+            await Until(() => Texts(Content).Contains("This e-mail address is already registered."));
+            Assert.False(register.Enabled);
             Assert.Equal(users, TestApp.Cloud.Store.Users.Count);
-            await Until(() => Volatile.Read(ref checks) == 2);
+            PickBirthday(1985, 3, 3);
+            Assert.Equal(new DateTime(1985, 3, 3).ToShortDateString(), View<TextView>(Resource.Id.date_picker_text).Text);
 
             var email = NewEmail();
-            signUp.Username = email;
-            await Until(() => signUp.RegistrationButtonIsEnabled);
-            signUp.RegisterCommand.Execute();
+            Type(Resource.Id.signup_email, email);
+            await Until(() => register.Enabled);
+            Tap(register);
 
-            await Until(() => !signUp.IsLoading);
-            Assert.IsType<UserSettingsActivity>(Top);
+            await Resumed<UserSettingsActivity>();
             Assert.True(UserManager.Instance.IsAuthenticated);
-            Assert.Equal("Grace", TestApp.Cloud.Store.FindUser(email).Profile["FirstName"].ToString());
+            var profile = TestApp.Cloud.Store.FindUser(email).Profile;
+            Assert.Equal(("Grace", new DateTime(1985, 3, 3)), (profile["FirstName"].ToString(), (DateTime)profile["Birthday"]));
             Assert.Equal(email, PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER).Email);
         }
 
@@ -126,44 +176,38 @@ namespace BravoLia.Runner.Tests
             var run = new BravoLia.Commons.Models.FitnessActivity { Id = Guid.NewGuid(), FitnessActivityTypeId = BravoLia.Commons.Models.TypeLists.FitnessActivityType.TYPEID_RUNNING, StartDate = DateTimeOffset.Now, TotalSeconds = 1800, TotalDistance = 5000, CreatedDateTime = DateTime.UtcNow, LastModifiedDateTime = DateTime.UtcNow };
             lock (TestApp.Cloud.Store.Gate)
                 TestApp.Cloud.Store.FindUser(email).Activities[run.Id] = Newtonsoft.Json.Linq.JObject.FromObject(run);
-            var main = await StartOnHome();
-            var menu = Menu(main);
-            menu.GoToUserSettingsCommand.Execute();
-            Assert.IsType<AskCloudActivity>(Top).ViewModel.SignInCommand.Execute();
-            var login = Assert.IsType<LoginActivity>(Top).ViewModel;
+            var main = await Login();
 
-            login.Username = email;
-            login.Password = "password-2";
-            login.SignInCommand.Execute();
-            await Until(() => !login.IsLoading && login.ErrorMessage == "Wrong e-mail or password.");
+            View<EditText>(Resource.Id.login_email).Text = email;
+            View<EditText>(Resource.Id.login_password).Text = "password-2";
+            await TapText("Sign in");
+            await Until(() => Texts(Content).Contains("Wrong e-mail or password."));
             Assert.False(UserManager.Instance.IsAuthenticated);
 
-            login.Password = "password-1";
-            login.SignInCommand.Execute();
+            View<EditText>(Resource.Id.login_password).Text = "password-1";
+            Assert.DoesNotContain("Wrong e-mail or password.", Texts(Content));
+            await TapText("Sign in");
 
-            await Until(() => !login.IsLoading);
-            Assert.IsType<UserSettingsActivity>(Top);
-            Assert.Equal(email, UserManager.Instance.User.Email);
-            await Until(() => menu.UserEmail == email && menu.UserDisplayName == "Ada");
+            await Resumed<UserSettingsActivity>();
+            Top.OnBackPressed();
+            await Until(() => Top == main && Texts(View<View>(Resource.Id.menu_profile_card)).Take(2).SequenceEqual(new[] { "Ada", email }));
             await Until(() => BravoLia.Runner.Commons.Models.Database.DataContext.Instance.GetAllFitnessActivities().Any(a => a.Id == run.Id));
 
             // Facebook's login button: an account linked to nobody gets the code's message, the user's own signs in.
             UserManager.Instance.Disconnect();
             var facebook = "facebook-" + Guid.NewGuid().ToString("N");
             TestApp.Cloud.Store.SignInAtProvider("Facebook", facebook);
-            menu = Menu(await StartOnHome());
-            menu.GoToUserSettingsCommand.Execute();
-            Assert.IsType<AskCloudActivity>(Top).ViewModel.SignInCommand.Execute();
-            var screen = Assert.IsType<LoginActivity>(Top);
+            await Login();
             var shown = Host.Dialogs.Count;
-            screen.FindViewById(Resource.Id.facebookLoginButton).PerformClick();
+            Tap(View<View>(Resource.Id.facebookLoginButton));
             await PressOk(shown, "The connection could not be made. Please try again.");
             Assert.False(UserManager.Instance.IsAuthenticated);
 
             lock (TestApp.Cloud.Store.Gate)
                 TestApp.Cloud.Store.Link(TestApp.Cloud.Store.FindUser(email), TestApp.Cloud.Store.ProviderAccountByKey("Facebook", facebook));
-            screen.FindViewById(Resource.Id.facebookLoginButton).PerformClick();
-            await Until(() => Top is UserSettingsActivity && menu.UserEmail == email && menu.UserDisplayName == "Ada");
+            Tap(View<View>(Resource.Id.facebookLoginButton));
+            await Resumed<UserSettingsActivity>();
+            Assert.Equal(email, UserManager.Instance.User.Email);
             await Synced();
         }
 
@@ -175,41 +219,48 @@ namespace BravoLia.Runner.Tests
             var key = "twitter-" + Guid.NewGuid().ToString("N");
             TestApp.Cloud.Store.SignInAtProvider("Twitter", key);
             // Linked from the sharing settings, so the Twitter account belongs to this user.
-            var sharing = await Row<ShareSettingsActivity>(await OpenSettings(main), 2);
-            sharing.ViewModel.SocialClickCommand.Execute(sharing.ViewModel.SocialProviders[1]);
+            await Settings(main);
+            await Open<ShareSettingsActivity>("Sharing");
+            await TapText("twitter");
             await Resumed<TwitterShareSettingsActivity>();
             UserManager.Instance.Disconnect();
 
-            main = await StartOnHome();
-            Menu(main).GoToUserSettingsCommand.Execute();
-            Assert.IsType<AskCloudActivity>(Top).ViewModel.SignInCommand.Execute();
-            var login = Assert.IsType<LoginActivity>(Top).ViewModel;
-            login.SignInTwitterCommand.Execute();
+            await Login();
+            await TapText("Sign in with Twitter");
 
-            await Until(() => Top is UserSettingsActivity);
+            await Resumed<UserSettingsActivity>();
             Assert.Equal(email, UserManager.Instance.User.Email);
         }
 
         [Fact]
         public async Task TheSettingsMenuOpensEachScreenAndSendsASignedOutUserToSignInFirst()
         {
-            var settings = await OpenSettings(await StartOnHome());
-            Assert.DoesNotContain(settings.SettingsItems, i => i.Integer1 == 6);
-            // "Not now" goes on to the screen the row asked for, if it names one.
-            foreach (var (code, notNow, next) in new[] { (1, true, typeof(UserSettingsActivity)), (0, false, typeof(PremiumActivity)), (8, false, typeof(MainActivity)) })
+            var main = await StartOnHome();
+            await Settings(main);
+            await Until(() => Texts(Content).Contains("Device"));
+            Assert.DoesNotContain("Change password", Texts(Content));
+            // "Not now", where the prompt offers it, goes on to the screen the row asked for.
+            foreach (var (row, next) in new[] { ("User", typeof(UserSettingsActivity)), ("Subscription", null), ("Interval trainings", null) })
             {
-                var ask = (await Row<AskCloudActivity>(settings, code)).ViewModel;
-                Assert.Equal(notNow, ask.ShowNotNow);
-                ask.NotNowCommand.Execute();
-                Assert.IsType(next, Top);
-                if (!(Top is MainActivity))
-                    Top.OnBackPressed();
+                await TapText(row);
+                Assert.IsType<AskCloudActivity>(Top);
+                Assert.Equal(next != null, Texts(Content).Contains("Not now"));
+                if (next != null)
+                {
+                    await TapText("Not now");
+                    Assert.IsType(next, Top);
+                }
+                Top.OnBackPressed();
+                Assert.IsType<MainActivity>(Top);
             }
 
-            settings = await OpenSettings(await SignIn(await Registered()));
-            foreach (var (code, screen) in new[] { (1, typeof(UserSettingsActivity)), (2, typeof(ShareSettingsActivity)), (3, typeof(AudioSettingsActivity)), (5, typeof(WearablesSettingsActivity)), (6, typeof(ChangePasswordActivity)), (7, typeof(DeviceSettingsActivity)) })
+            main = await SignIn(await Registered());
+            await Settings(main);
+            foreach (var (row, screen) in new[] { ("User", typeof(UserSettingsActivity)), ("Sharing", typeof(ShareSettingsActivity)), ("Audio cues", typeof(AudioSettingsActivity)), ("Heart rate and sensors", typeof(WearablesSettingsActivity)), ("Change password", typeof(ChangePasswordActivity)), ("Device", typeof(DeviceSettingsActivity)) })
             {
-                (await Row(settings, code, screen)).OnBackPressed();
+                await TapText(row);
+                Assert.IsType(screen, Top);
+                Top.OnBackPressed();
                 Assert.IsType<MainActivity>(Top);
             }
         }
@@ -218,19 +269,19 @@ namespace BravoLia.Runner.Tests
         public async Task TheProfileKeepsTheWeightAndBirthdayLocallyAndOnTheServer()
         {
             var email = await Registered();
-            var profile = await Row<UserSettingsActivity>(await OpenSettings(await SignIn(email)), 1);
+            var main = await SignIn(email);
+            await Settings(main);
+            await Open<UserSettingsActivity>("User");
 
-            var weight = profile.FindViewById<EditText>(Resource.Id.txtWeight);
-            weight.Text = "81.5";
-            weight.OnEditorAction(ImeAction.Done);
+            Type(Resource.Id.txtWeight, "81.5");
+            View<EditText>(Resource.Id.txtWeight).OnEditorAction(ImeAction.Done);
             await Synced();
-            var shown = Host.Dialogs.Count;
-            profile.FindViewById<TextView>(Resource.Id.date_picker_text).PerformClick();
-            var picker = Assert.IsType<DatePickerDialog>(Host.Dialogs[shown]);
-            picker.DatePicker.UpdateDate(1985, 2, 3);
-            picker.PressButton("OK");
+            PickBirthday(1985, 3, 3);
+            Top.OnBackPressed();
 
-            Assert.Equal("81.5", weight.Text);
+            await Open<UserSettingsActivity>("User");
+            Assert.Equal("81.5", View<EditText>(Resource.Id.txtWeight).Text);
+            Assert.Equal(new DateTime(1985, 3, 3).ToShortDateString(), View<TextView>(Resource.Id.date_picker_text).Text);
             var saved = PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER);
             Assert.Equal((81.5, new DateTime(1985, 3, 3)), (saved.Weight, saved.Birthday));
             var onServer = TestApp.Cloud.Store.FindUser(email).Profile;
@@ -241,34 +292,39 @@ namespace BravoLia.Runner.Tests
         public async Task ChangePasswordChecksTheFieldsAndChangesItOnTheServer()
         {
             var email = await Registered();
-            var screen = await Row<ChangePasswordActivity>(await OpenSettings(await SignIn(email)), 6);
-            var form = screen.ViewModel;
-            var (old, fresh, confirm) = (screen.FindViewById<EditText>(Resource.Id.changePwd_oldPassword), screen.FindViewById<EditText>(Resource.Id.changePwd_newPassword), screen.FindViewById<EditText>(Resource.Id.changePwd_confirmNewPassword));
+            await Settings(await SignIn(email));
+            await Open<ChangePasswordActivity>("Change password");
+            var (old, fresh, confirm) = (Resource.Id.changePwd_oldPassword, Resource.Id.changePwd_newPassword, Resource.Id.changePwd_confirmNewPassword);
+            var change = Showing(Content, "Change password");
 
-            form.NewPassword = "short";
-            fresh.RequestFocus();
-            confirm.RequestFocus();
-            Assert.Equal("The password must be at least 6 characters long and contain a number.", form.NewPasswordErrorMessage);
-            form.NewPassword = "password-2";
-            form.ConfirmNewPassword = "password-3";
-            old.RequestFocus();
-            Assert.Equal("The passwords do not match.", form.ConfirmNewPasswordErrorMessage);
-            Assert.False(form.ChangePasswordButtonIsEnabled);
+            // Each field is checked as the user leaves it.
+            Type(fresh, "short");
+            View<EditText>(confirm).RequestFocus();
+            Assert.Contains("The password must be at least 6 characters long and contain a number.", Texts(Content));
+            Type(fresh, "password-2");
+            Type(confirm, "password-3");
+            Type(old, "password-9");
+            Assert.Contains("The passwords do not match.", Texts(Content));
+            Assert.False(change.Enabled);
 
-            form.OldPassword = "password-9";
-            form.ConfirmNewPassword = "password-2";
+            Type(confirm, "password-2");
+            Type(fresh, "password-2");
+            View<EditText>(old).RequestFocus();
+            Assert.True(change.Enabled);
             var shown = Host.Dialogs.Count;
-            form.ChangePasswordCommand.Execute();
+            Tap(change);
             await PressOk(shown, "The password could not be changed. Please try again.");
-            Assert.Equal("", form.OldPassword);
+            Assert.Equal("", View<EditText>(old).Text);
 
-            form.OldPassword = "password-1";
-            (form.NewPassword, form.ConfirmNewPassword) = ("password-2", "password-2");
+            Type(old, "password-1");
+            Type(fresh, "password-2");
+            Type(confirm, "password-2");
+            View<EditText>(old).RequestFocus();
             shown = Host.Dialogs.Count;
-            form.ChangePasswordCommand.Execute();
+            Tap(change);
             await PressOk(shown, "Your password has been changed.");
 
-            await Until(() => Top is UserSettingsActivity);
+            await Resumed<UserSettingsActivity>();
             Assert.Equal("password-2", TestApp.Cloud.Store.FindUser(email).Password);
         }
 
@@ -276,12 +332,14 @@ namespace BravoLia.Runner.Tests
         public async Task AudioCueAndDeviceSettingsAreSavedAndReadBackAndPremiumCuesStayOffWithoutPremium()
         {
             var email = await Registered();
-            var settings = await OpenSettings(await SignIn(email));
-            var audio = (await Row<AudioSettingsActivity>(settings, 3)).ViewModel;
-            audio.UserSettingsAudioCueDistance = false;
-            audio.SelectedAudioCueSpeakInterval = audio.AudioCueSpeakIntervals[2];
-            audio.UserSettingsAudioCueHeartRate = true;
-            audio.GoToPremiumPageCommand.Execute();
+            await Settings(await SignIn(email));
+            await Open<AudioSettingsActivity>("Audio cues");
+            Tap(Switch("Distance"));
+            var interval = Choices(Resource.Id.audio_interval)[2];
+            View<Spinner>(Resource.Id.audio_interval).SetSelection(2);
+            Tap(Switch("Heart rate"));
+            Assert.False(Switch("Heart rate").Checked);
+            await TapText("Premium");
             var premium = (await Program.Screen()).Select(line => line.Trim()).ToList();
             Assert.Equal("activity PremiumActivity (PremiumViewModel)", premium[0]);
             Assert.Contains("PremiumView (PremiumViewModel)", premium);
@@ -291,19 +349,19 @@ namespace BravoLia.Runner.Tests
             await Until(() => PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER)?.Settings.Audio_Cue_Distance == false
                 && (bool?)TestApp.Cloud.Store.FindUser(email).Profile["Settings"]?["Audio_Cue_Distance"] == false);
             Assert.False(PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER).Settings.Audio_Cue_HeartRate);
-            var device = (await Row<DeviceSettingsActivity>(settings, 7)).ViewModel;
-            device.PreventLockScreen = true;
+            await Open<DeviceSettingsActivity>("Device");
+            Tap(Switch("Keep the screen on while running"));
             Top.OnBackPressed();
             await Until(() => PortableStorage<LocalSettings>.LoadObject("localsettings")?.PreventLockScreen == true);
 
-            audio = (await Row<AudioSettingsActivity>(settings, 3)).ViewModel;
-            Assert.Same(audio.AudioCueSpeakIntervals[2], audio.SelectedAudioCueSpeakInterval);
-            Assert.False(audio.UserSettingsAudioCueHeartRate);
+            await Open<AudioSettingsActivity>("Audio cues");
+            Assert.Equal(interval, Chosen(Resource.Id.audio_interval));
+            Assert.False(Switch("Distance").Checked || Switch("Heart rate").Checked);
             Top.OnBackPressed();
-            Assert.True((await Row<DeviceSettingsActivity>(settings, 7)).ViewModel.PreventLockScreen);
+            await Open<DeviceSettingsActivity>("Device");
+            Tap(Switch("Keep the screen on while running"));
             Top.OnBackPressed();
-            device.PreventLockScreen = false;
-            LocalSettings.SaveLocalSettingsToLocalStorage();
+            await Until(() => PortableStorage<LocalSettings>.LoadObject("localsettings")?.PreventLockScreen == false);
         }
 
         [Fact]
@@ -313,25 +371,25 @@ namespace BravoLia.Runner.Tests
             TestApp.Cloud.Store.SetPremium(email, true);
             Host.Features.Add(global::Android.Content.PM.PackageManager.FeatureSensorStepCounter);
             Mvx.IoCProvider.Resolve<IStepSensorEnumerator>().Reset();
-            var settings = await OpenSettings(await SignIn(email));
-            var accessories = (await Row<WearablesSettingsActivity>(settings, 5)).ViewModel;
+            await Settings(await SignIn(email));
+            await Open<WearablesSettingsActivity>("Heart rate and sensors");
 
             var monitor = new Plugin.BluetoothLE.Device("HRM " + Guid.NewGuid(), new Plugin.BluetoothLE.GattCharacteristic(Guid.Parse("0000180d-0000-1000-8000-00805f9b34fb"), Guid.Parse("00002a37-0000-1000-8000-00805f9b34fb")));
             using var inRange = Plugin.BluetoothLE.CrossBleAdapter.Current.Feed(monitor);
-            await Until(() => accessories.HRDevices.Any(d => d.String1 == monitor.Name));
-            accessories.HeartRateEnabled = true;
-            accessories.StepSensorEnabled = true;
-            accessories.SelectedStepSensor = accessories.StepSensors.Single(s => s.String2 == "MOBILE");
-            accessories.SelectedHRMax = accessories.HRMax_Values.Single(v => v.Integer1 == 180);
+            await Pick(Resource.Id.accessories_monitor, monitor.Name);
+            Tap(Switch("Heart rate monitor"));
+            Tap(Switch("Step sensor"));
+            await Pick(Resource.Id.accessories_step_sensor, "Android's pedometer");
+            await Pick(Resource.Id.accessories_hrmax, "180bpm");
             Top.OnBackPressed();
             Host.Features.Remove(global::Android.Content.PM.PackageManager.FeatureSensorStepCounter);
 
-            accessories = (await Row<WearablesSettingsActivity>(settings, 5)).ViewModel;
-            Assert.Equal(monitor.Name, accessories.SelectedHeartRateMonitor.String1);
-            Assert.True(accessories.HeartRateEnabled && accessories.StepSensorEnabled);
-            Assert.Equal("Android's pedometer", accessories.SelectedStepSensor.String1);
-            Assert.Equal(180, accessories.SelectedHRMax.Integer1);
-            Assert.Equal(new[] { "<108bpm", "108-125bpm", "125-144bpm", ">144bpm" }, new[] { accessories.Zone1Text, accessories.Zone2Text, accessories.Zone3Text, accessories.Zone4Text });
+            await Open<WearablesSettingsActivity>("Heart rate and sensors");
+            Assert.Equal(monitor.Name, Chosen(Resource.Id.accessories_monitor));
+            Assert.True(Switch("Heart rate monitor").Checked && Switch("Step sensor").Checked);
+            Assert.Equal("Android's pedometer", Chosen(Resource.Id.accessories_step_sensor));
+            Assert.Equal("180bpm", Chosen(Resource.Id.accessories_hrmax));
+            Assert.Equal(new[] { "<108bpm", "108-125bpm", "125-144bpm", ">144bpm" }, Texts(Content).Where(t => t.EndsWith("bpm")));
             Top.OnBackPressed();
             (LocalSettings.Instance.HeartRateMonitor, LocalSettings.Instance.StepSensorMonitor) = (false, false);
             LocalSettings.SaveLocalSettingsToLocalStorage();
@@ -342,25 +400,25 @@ namespace BravoLia.Runner.Tests
         {
             var email = await Registered();
             TestApp.Cloud.Store.SignInAtProvider("Strava", "strava-" + Guid.NewGuid().ToString("N"), "Grace Hopper");
-            var settings = await OpenSettings(await SignIn(email));
-            var sharing = await Row<ShareSettingsActivity>(settings, 2);
-            Assert.All(sharing.ViewModel.SocialProviders, p => Assert.Equal("", p.String3));
+            await Settings(await SignIn(email));
+            var sharing = await Open<ShareSettingsActivity>("Sharing");
+            await Until(() => Texts(Content).Contains("sensoria"));
+            Assert.DoesNotContain("Connected", Texts(Content));
 
-            sharing.ViewModel.SocialClickCommand.Execute(sharing.ViewModel.SocialProviders[3]);
-            var strava = (await Resumed<StravaShareSettingsActivity>()).ViewModel;
-            await Until(() => strava.NameProfile.StartsWith("Grace Hopper"));
-            Assert.StartsWith(TestApp.Cloud.BaseUrl + "/", strava.ImageProfile);
-            strava.SharingDefault = true;
+            await TapText("strava");
+            await Resumed<StravaShareSettingsActivity>();
+            await Until(() => Texts(Content).Any(t => t.StartsWith("Grace Hopper")) && View<MvxCachedImageView>(Resource.Id.share_profile_picture).ImagePath != null);
+            Assert.StartsWith(TestApp.Cloud.BaseUrl + "/", View<MvxCachedImageView>(Resource.Id.share_profile_picture).ImagePath);
+            Tap(Switch("Your activities are not shared automatically."));
+            Assert.True(Switch("Your activities are shared automatically.").Checked);
             Assert.True(UserManager.Instance.User.Settings.StravaSharingDefault);
-            Assert.Equal("Your activities are shared automatically.", strava.SharingDefault_Text);
             Top.OnBackPressed();
-            await Until(() => sharing.ViewModel.SocialProviders[3].String3 == "Connected");
-            Top.OnBackPressed();
+            await Until(() => Top == sharing && Texts(Content).SkipWhile(t => t != "strava").Skip(1).FirstOrDefault() == "Connected");
 
-            sharing = await Row<ShareSettingsActivity>(settings, 2);
-            sharing.ViewModel.SocialClickCommand.Execute(sharing.ViewModel.SocialProviders[3]);
+            await TapText("strava");
+            await Resumed<StravaShareSettingsActivity>();
             var shown = Host.Dialogs.Count;
-            (await Resumed<StravaShareSettingsActivity>()).ViewModel.DisconnectFromStravaCommand.Execute();
+            await TapText("Disconnect");
             await PressOk(shown, "Do you want to disconnect your Strava account?");
 
             await Until(() => Top == sharing);
@@ -370,13 +428,13 @@ namespace BravoLia.Runner.Tests
             // Facebook: its screen's login button signs in at Facebook's login dialog and links that account.
             var key = "facebook-" + Guid.NewGuid().ToString("N");
             TestApp.Cloud.Store.SignInAtProvider("Facebook", key, "Ada Lovelace");
-            sharing.ViewModel.SocialClickCommand.Execute(sharing.ViewModel.SocialProviders[0]);
-            var facebook = await Resumed<FacebookShareSettingsActivity>();
-            facebook.FindViewById(Resource.Id.facebookLoginButton).PerformClick();
-            await Until(() => facebook.ViewModel.NameProfile == "Ada Lovelace" && facebook.ViewModel.FacebookIsConnected);
+            await TapText("facebook");
+            await Resumed<FacebookShareSettingsActivity>();
+            Tap(View<View>(Resource.Id.facebookLoginButton));
+            await Until(() => Texts(Content).Contains("Ada Lovelace") && Texts(Content).Contains("Disconnect"));
             Assert.Equal(key, TestApp.Cloud.Store.LinkedAccount(TestApp.Cloud.Store.FindUser(email), "Facebook").Key);
             shown = Host.Dialogs.Count;
-            facebook.ViewModel.DisconnectFromFacebookCommand.Execute();
+            await TapText("Disconnect");
             await PressOk(shown, "Do you want to disconnect your Facebook account?");
 
             await Until(() => Top == sharing);
@@ -388,8 +446,7 @@ namespace BravoLia.Runner.Tests
         public async Task TheAboutPageShowsTheVersionAndOpensTheWebPagesAndTheGpsGuideShowsThePhonesTips()
         {
             var main = await StartOnHome();
-            var menu = Menu(main);
-            menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "about"));
+            await TapText("about");
             await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainAboutFragment)) != null);
             var screen = (await Program.Screen()).Select(line => line.Trim()).ToList();
             Assert.Contains("MainAboutView (MainAboutViewModel)", screen);
@@ -400,12 +457,11 @@ namespace BravoLia.Runner.Tests
             about.PrivacyPolicyCommand.Execute();
             Assert.Equal(new[] { "https://www.runapp.example/", "https://www.runapp.example/privacy/" }, Host.StartedActivities.Skip(asked).Where(i => i.Action == global::Android.Content.Intent.ActionView).Select(i => i.Data.ToString()));
 
-            menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "gps user guide"));
-            await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainGpsUserGuideFragment)) != null);
-            var guide = ((MainGpsUserGuideFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainGpsUserGuideFragment))).ViewModel;
-            Assert.Equal("Your phone: Google, Android 9", guide.DeviceDescription);
-            Assert.True(guide.IsNexusPixelGoogle && guide.IsAndroid9);
-            Assert.False(guide.IsSamsung || guide.IsAndroid7);
+            await TapText("gps user guide");
+            await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainGpsUserGuideFragment))?.View != null);
+            var tips = Texts(main.SupportFragmentManager.FindFragmentByTag(nameof(MainGpsUserGuideFragment)).View);
+            Assert.Equal("Your phone: Google, Android 9", tips[0]);
+            Assert.Equal(new[] { "Android 9:", "Android 8 and 9:", "Android 6 to 9:", "Android 7 to 9:", "Google:" }, tips.Skip(1).Select(t => t.Substring(0, t.IndexOf(':') + 1)));
         }
 
         [Fact]
