@@ -567,12 +567,16 @@ namespace MvvmCross.Platforms.Android.Binding.Views
             set => _items.Items = value;
         }
 
+        /// <summary>One rebuild at a time, each from the list as it then is, when several threads change the list.</summary>
         private void ItemsChanged()
         {
-            RemoveAllViews();
-            foreach (var item in _items.List)
+            lock (_items)
             {
-                AddView(MvxItemsSource.Row(Context, ItemTemplateId, item, () => ItemClick));
+                RemoveAllViews();
+                foreach (var item in _items.List)
+                {
+                    AddView(MvxItemsSource.Row(Context, ItemTemplateId, item, () => ItemClick));
+                }
             }
         }
     }

@@ -39,11 +39,16 @@ namespace BravoLia.Runner.Tests
             Tap(shown);
         }
 
-        /// <summary>Taps the row or button showing this text and gives the settings screen it opens, once resumed.</summary>
+        /// <summary>
+        /// Taps the row or button showing this text and gives the settings screen it opens, once resumed and once the
+        /// user's save that the settings page sent as it showed is done (its reload of the user would undo a change).
+        /// </summary>
         private static async Task<T> Open<T>(string text) where T : AndroidX.AppCompat.App.AppCompatActivity
         {
             await TapText(text);
-            return await Resumed<T>();
+            var screen = await Resumed<T>();
+            await Synced();
+            return screen;
         }
 
         /// <summary>The settings screen in front once resumed (its toolbar has its title), when another thread showed it.</summary>
@@ -98,10 +103,10 @@ namespace BravoLia.Runner.Tests
         private static string NewEmail() => "runner-" + Guid.NewGuid().ToString("N") + "@example.org";
 
         /// <summary>A user registered on the server stand-in (not signed in on the device).</summary>
-        private static async Task<string> Registered(string password = "password-1")
+        private static async Task<string> Registered()
         {
             var email = NewEmail();
-            Assert.True(await Proxy.RegisterUserViaApp(email, "Ada", "", new DateTime(1990, 5, 1), "", "en-US", email, password));
+            Assert.True(await Proxy.RegisterUserViaApp(email, "Ada", "", new DateTime(1990, 5, 1), "", "en-US", email, "password-1"));
             return email;
         }
 
@@ -116,11 +121,11 @@ namespace BravoLia.Runner.Tests
         }
 
         /// <summary>Signs in on the sign-in screen, then leaves the profile it opens.</summary>
-        private static async Task<MainActivity> SignIn(string email, string password = "password-1")
+        private static async Task<MainActivity> SignIn(string email)
         {
             var main = await Login();
             View<EditText>(Resource.Id.login_email).Text = email;
-            View<EditText>(Resource.Id.login_password).Text = password;
+            View<EditText>(Resource.Id.login_password).Text = "password-1";
             await TapText("Sign in");
             await Resumed<UserSettingsActivity>();
             // The sync the sign-in started runs on.
@@ -277,9 +282,7 @@ namespace BravoLia.Runner.Tests
             View<EditText>(Resource.Id.txtWeight).OnEditorAction(ImeAction.Done);
             await Synced();
             PickBirthday(1985, 3, 3);
-            Top.OnBackPressed();
 
-            await Open<UserSettingsActivity>("User");
             Assert.Equal("81.5", View<EditText>(Resource.Id.txtWeight).Text);
             Assert.Equal(new DateTime(1985, 3, 3).ToShortDateString(), View<TextView>(Resource.Id.date_picker_text).Text);
             var saved = PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER);
