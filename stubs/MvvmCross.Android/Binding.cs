@@ -206,13 +206,13 @@ namespace MvvmCross.Platforms.Android.Binding
             }
         }
 
+        /// <summary>The view's change written to the source; a change the source raises as it takes it (a value it refuses) comes back to the view.</summary>
         private void TargetChanged(object value)
         {
             if (_updating)
             {
                 return;
             }
-            _updating = true;
             try
             {
                 if (_converter != null)
@@ -232,10 +232,6 @@ namespace MvvmCross.Platforms.Android.Binding
             }
             catch (NotSupportedException)
             {
-            }
-            finally
-            {
-                _updating = false;
             }
         }
 
@@ -623,12 +619,16 @@ namespace MvvmCross.Platforms.Android.Binding.Views
             set => _items.Items = value;
         }
 
+        /// <summary>One rebuild at a time, each from the list as it then is, when several threads change the list.</summary>
         private void ItemsChanged()
         {
-            RemoveAllViews();
-            foreach (var item in _items.List)
+            lock (_items)
             {
-                AddView(MvxItemsSource.Row(Context, ItemTemplateId, item, () => ItemClick));
+                RemoveAllViews();
+                foreach (var item in _items.List)
+                {
+                    AddView(MvxItemsSource.Row(Context, ItemTemplateId, item, () => ItemClick));
+                }
             }
         }
     }
