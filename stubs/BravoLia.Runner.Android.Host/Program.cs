@@ -128,7 +128,7 @@ namespace BravoLia.Runner.Android.Host
             return lines;
         }
 
-        /// <summary>The visible native views' texts in the layout's order: a button as [text], a switch as [on] or [off] and its text, a spinner's choice as &lt;text&gt;, a toolbar's title.</summary>
+        /// <summary>The visible native views' texts in the layout's order: a button as [text], a switch as [on] or [off] and its text, a spinner's choice as &lt;text&gt; (or its row), a toolbar's title.</summary>
         static void Describe(View view, string indent, List<string> lines, HashSet<View> skipped)
         {
             if (view == null || view.Visibility != ViewStates.Visible || skipped.Contains(view))
@@ -139,7 +139,7 @@ namespace BravoLia.Runner.Android.Host
                 global::Android.Widget.Button button when button.Text.Length > 0 => "[" + button.Text + "]",
                 TextView label => label.Text,
                 AndroidX.AppCompat.Widget.Toolbar toolbar => toolbar.Title,
-                Spinner spinner when spinner.SelectedItemPosition >= 0 && spinner.Adapter is ArrayAdapter<object> items => "<" + items.GetItem(spinner.SelectedItemPosition) + ">",
+                Spinner spinner when spinner.ChildCount == 0 && spinner.SelectedItemPosition >= 0 && spinner.Adapter is ArrayAdapter<object> items => "<" + items.GetItem(spinner.SelectedItemPosition) + ">",
                 _ => null,
             };
             if (!string.IsNullOrEmpty(text))

@@ -104,9 +104,17 @@ namespace MvvmCross.Platforms.Android.Binding
 
         public static void Bind(View view, IAttributeSet attrs, object dataContext)
         {
-            if (attrs.GetAttributeValue(ResAuto, "MvxItemTemplate") is string template && view is IMvxItemTemplated list)
+            if (attrs.GetAttributeValue(ResAuto, "MvxItemTemplate") is string template)
             {
-                list.ItemTemplateId = view.Context.Resources.GetIdentifier(template.Substring(template.IndexOf('/') + 1), "layout", null);
+                var templateId = view.Context.Resources.GetIdentifier(template.Substring(template.IndexOf('/') + 1), "layout", null);
+                if (view is IMvxItemTemplated list)
+                {
+                    list.ItemTemplateId = templateId;
+                }
+                else if (view is MvxSpinner spinner)
+                {
+                    spinner.ItemTemplateId = templateId;
+                }
             }
             if (dataContext == null)
             {
@@ -561,6 +569,9 @@ namespace MvvmCross.Platforms.Android.Binding.Views
             ItemSelected += (s, e) => SelectedItem = e.Position < 0 ? null : _items.List[e.Position];
         }
 
+        /// <summary>The layout that shows the chosen item, bound to it; without one the adapter's text is the item's.</summary>
+        public int ItemTemplateId { get; set; }
+
         public IEnumerable ItemsSource
         {
             get => _items.Items;
@@ -583,6 +594,7 @@ namespace MvvmCross.Platforms.Android.Binding.Views
                 {
                     SetSelection(position);
                 }
+                ShowSelectedItem();
                 SelectedItemChanged?.Invoke(this, EventArgs.Empty);
             }
         }
@@ -596,6 +608,15 @@ namespace MvvmCross.Platforms.Android.Binding.Views
             if (position >= 0)
             {
                 SetSelection(position);
+            }
+        }
+
+        private void ShowSelectedItem()
+        {
+            RemoveAllViews();
+            if (ItemTemplateId != 0 && _selectedItem != null)
+            {
+                AddView(MvxBindingInflater.Inflate(Context, ItemTemplateId, null, _selectedItem));
             }
         }
     }

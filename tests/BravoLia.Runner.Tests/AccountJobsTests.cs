@@ -28,17 +28,6 @@ namespace BravoLia.Runner.Tests
     /// </summary>
     public class AccountJobsTests : JobSteps
     {
-        /// <summary>The views of the screen in front.</summary>
-        private static View Content => Top.FindViewById(global::Android.Resource.Id.Content);
-
-        /// <summary>Taps the view of the screen in front that shows this text (a row, a button, a switch), once it shows.</summary>
-        private static async Task TapText(string text)
-        {
-            TextView shown = null;
-            await Until(() => (shown = TextViews(Content).FirstOrDefault(t => t.Text == text)) != null);
-            Tap(shown);
-        }
-
         /// <summary>
         /// Taps the row or button showing this text and gives the settings screen it opens, once resumed and once the
         /// user's save that the settings page sent as it showed is done (its reload of the user would undo a change).
@@ -71,23 +60,6 @@ namespace BravoLia.Runner.Tests
         {
             View<EditText>(field).RequestFocus();
             View<EditText>(field).Text = text;
-        }
-
-        private static CompoundButton Switch(string text) => Assert.IsAssignableFrom<CompoundButton>(Showing(Content, text));
-
-        private static List<string> Choices(int spinner)
-        {
-            var items = (ArrayAdapter<object>)View<Spinner>(spinner).Adapter;
-            return Enumerable.Range(0, items?.Count ?? 0).Select(i => items.GetItem(i)?.ToString()).ToList();
-        }
-
-        private static string Chosen(int spinner) => Choices(spinner)[View<Spinner>(spinner).SelectedItemPosition];
-
-        /// <summary>Picks the spinner's choice that shows this text, once it is there.</summary>
-        private static async Task Pick(int spinner, string text)
-        {
-            await Until(() => Choices(spinner).Contains(text));
-            View<Spinner>(spinner).SetSelection(Choices(spinner).IndexOf(text));
         }
 
         /// <summary>Picks a date in the date picker that a tap on the birthday opens.</summary>

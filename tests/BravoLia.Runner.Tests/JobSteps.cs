@@ -68,6 +68,36 @@ namespace BravoLia.Runner.Tests
         /// <summary>The visible texts under a view.</summary>
         public static List<string> Texts(global::Android.Views.View view) => TextViews(view).Select(t => t.Text).Where(t => t.Length > 0).ToList();
 
+        /// <summary>The screen in front's views.</summary>
+        public static View Content => Top.FindViewById(global::Android.Resource.Id.Content);
+
+        /// <summary>A user's tap on the row or button that shows this text, once it shows.</summary>
+        public static async Task TapText(string text)
+        {
+            TextView shown = null;
+            await Until(() => (shown = TextViews(Content).FirstOrDefault(t => t.Text == text)) != null);
+            Tap(shown);
+        }
+
+        /// <summary>The switch or check box that shows this text.</summary>
+        public static CompoundButton Switch(string text) => Assert.IsAssignableFrom<CompoundButton>(Showing(Content, text));
+
+        /// <summary>The texts of a spinner's choices.</summary>
+        public static List<string> Choices(int spinner)
+        {
+            var items = (ArrayAdapter<object>)View<Spinner>(spinner).Adapter;
+            return Enumerable.Range(0, items?.Count ?? 0).Select(i => items.GetItem(i)?.ToString()).ToList();
+        }
+
+        public static string Chosen(int spinner) => Choices(spinner)[View<Spinner>(spinner).SelectedItemPosition];
+
+        /// <summary>Picks the spinner's choice that shows this text, once it is there.</summary>
+        public static async Task Pick(int spinner, string text)
+        {
+            await Until(() => Choices(spinner).Contains(text));
+            View<Spinner>(spinner).SetSelection(Choices(spinner).IndexOf(text));
+        }
+
         /// <summary>The first visible text view under a view that shows this text.</summary>
         public static TextView Showing(global::Android.Views.View view, string text) =>
             TextViews(view).FirstOrDefault(t => t.Text == text) ?? throw new Xunit.Sdk.XunitException($"no view shows {text}: {string.Join(" | ", Texts(view))}");

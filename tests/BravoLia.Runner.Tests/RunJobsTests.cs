@@ -22,6 +22,7 @@ using BravoLia.Runner.Commons.Models.Proxies;
 using BravoLia.Runner.Commons.Models.Running;
 using BravoLia.Runner.Commons.ViewModels;
 using BravoLia.Commons.Models;
+using MvvmCross.Platforms.Android.Binding.Views;
 using MvvmCross.Platforms.Android.Views;
 using Plugin.BluetoothLE;
 using Xunit;
@@ -81,10 +82,10 @@ namespace BravoLia.Runner.Tests
             var start = await OpenStart();
             Tap(Panel(0, Resource.Id.StartSelectActivityPanel));
             var edit = Assert.IsType<SelectActivityEdit>(Top).ViewModel;
-            edit.SelectedActivityType = edit.ActivityTypes.Single(t => t.String2 == FitnessActivityType.GetTypeById(FitnessActivityType.TYPEID_CYCLING).InternalName);
-            edit.SelectedEquipment = edit.Equipments.Last();
-            edit.SelectedMusicPlayer = edit.MusicPlayersList.Last();
-            edit.SaveCommand.Execute();
+            await Pick(Resource.Id.spinner_activitytype, "Cycling");
+            await Pick(Resource.Id.spinner_equipment, edit.Equipments.Last().String1);
+            await Pick(Resource.Id.spinner_musicplayer, edit.MusicPlayersList.Last().String1);
+            Top.OnBackPressed();
             await Until(() => Top is StartActivity);
 
             Assert.Equal(FitnessActivityType.GetTypeById(FitnessActivityType.TYPEID_CYCLING).InternalName, PortableStorage<LocalSettings>.LoadObject("localsettings").NewActivity_Type);
@@ -93,16 +94,15 @@ namespace BravoLia.Runner.Tests
             // A distance target, raised by one step; then the training plan, with no plan started, sends the user to the plan list.
             var plan = Panel(1, Resource.Id.StartSelectPlanPanel);
             Tap(plan);
-            var planEdit = Assert.IsType<SelectPlanEdit>(Top).ViewModel;
-            planEdit.SelectedWorkoutType = planEdit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_TARGET_DISTANCE);
+            Assert.IsType<SelectPlanEdit>(Top);
+            await Pick(Resource.Id.spinner_workouttype, "Target distance");
             var target = LocalSettings.Instance.NewActivity_TargetDistance_InUnits + 0.1;
-            planEdit.IncrementDistanceCommand.Execute();
-            planEdit.SaveCommand.Execute();
+            Tap(View<Button>(Resource.Id.button_distance_up));
+            Top.OnBackPressed();
             await Until(() => Top is StartActivity);
             Assert.Equal(new[] { $"Target: {target:0.00} Km" }, Texts(plan));
             Tap(plan);
-            planEdit = Assert.IsType<SelectPlanEdit>(Top).ViewModel;
-            planEdit.SelectedWorkoutType = planEdit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_PLAN);
+            await Pick(Resource.Id.spinner_workouttype, "Training plan");
             await Until(() => Top is TrainingPlanListActivity);
             Assert.True(start.IsFinishing);
         }
@@ -117,8 +117,8 @@ namespace BravoLia.Runner.Tests
             Assert.False(UserManager.Instance.User.Settings.LiveActivity || live.Checked);
             Top.OnBackPressed();
             Tap(Panel(1, Resource.Id.StartSelectPlanPanel));
-            var planEdit = Assert.IsType<SelectPlanEdit>(Top).ViewModel;
-            planEdit.SelectedWorkoutType = planEdit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_TARGET_TIME);
+            Assert.IsType<SelectPlanEdit>(Top);
+            await Pick(Resource.Id.spinner_workouttype, "Target time");
             await Until(() => (Top as IMvxAndroidView)?.ViewModel is PremiumViewModel);
             Assert.Equal(WorkoutTypeList.WORKOUTTYPE_FREE, LocalSettings.Instance.NewActivity_WorkoutType);
             Top.OnBackPressed();
@@ -275,7 +275,8 @@ namespace BravoLia.Runner.Tests
             var email = await SignedIn(true);
             Settings();
             UserManager.Instance.User.Settings.SelectedCountDown = 10;
-            UserManager.Instance.MyInternvalTrainings = new System.Collections.Generic.List<Workout> { new Workout { Id = 7, Name = "Two fast laps", Segments = new System.Collections.Generic.List<WorkoutSegment> { new WorkoutSegment { Mode = WorkoutSegment.MODE_DISTANCE, Type = WorkoutSegment.TYPE_FAST, TotalMeters = 200 }, new WorkoutSegment { Mode = WorkoutSegment.MODE_DISTANCE, Type = WorkoutSegment.TYPE_SLOW, TotalMeters = 200 } } } };
+            // The user's second interval training is picked (the spinner shows the first one chosen).
+            UserManager.Instance.MyInternvalTrainings = new System.Collections.Generic.List<Workout> { new Workout { Id = 6, Name = "Easy", Segments = new System.Collections.Generic.List<WorkoutSegment>() }, new Workout { Id = 7, Name = "Two fast laps", Segments = new System.Collections.Generic.List<WorkoutSegment> { new WorkoutSegment { Mode = WorkoutSegment.MODE_DISTANCE, Type = WorkoutSegment.TYPE_FAST, TotalMeters = 200 }, new WorkoutSegment { Mode = WorkoutSegment.MODE_DISTANCE, Type = WorkoutSegment.TYPE_SLOW, TotalMeters = 200 } } } };
             var heartRate = new GattCharacteristic(Guid.Parse("0000180d-0000-1000-8000-00805f9b34fb"), Guid.Parse("00002a37-0000-1000-8000-00805f9b34fb"));
             var sensor = new Plugin.BluetoothLE.Device("HRM " + Guid.NewGuid(), heartRate);
             using var inRange = CrossBleAdapter.Current.Feed(sensor);
@@ -286,18 +287,17 @@ namespace BravoLia.Runner.Tests
             var plan = Panel(1, Resource.Id.StartSelectPlanPanel);
             Tap(plan);
             var edit = Assert.IsType<SelectPlanEdit>(Top).ViewModel;
-            edit.SelectedWorkoutType = edit.WorkoutTypes.Single(t => t.Id == WorkoutTypeList.WORKOUTTYPE_INTERVAL);
-            edit.SelectedIntervalTraining = edit.IntervalTrainings.Single(w => w.Name == "Two fast laps");
-            edit.SaveCommand.Execute();
+            await Pick(Resource.Id.spinner_workouttype, "Interval training");
+            View<MvxSpinner>(Resource.Id.spinner_interval).SetSelection(edit.IntervalTrainings.FindIndex(w => w.Name == "Two fast laps"));
+            Top.OnBackPressed();
             await Until(() => Top is StartActivity);
             Assert.Equal(new[] { "Two fast laps" }, Texts(plan));
             // The wearables panel opens the accessories settings, where the heart-rate sensor in range is chosen.
             var wearables = Panel(2, Resource.Id.StartSelectWearablesPanel);
             Tap(wearables);
-            var accessories = Assert.IsType<WearablesSettingsActivity>(Top).ViewModel;
-            await Until(() => accessories.HRDevices.Any(d => d.String1 == sensor.Name));
-            accessories.HeartRateEnabled = true;
-            accessories.SelectedHeartRateMonitor = accessories.HRDevices.Single(d => d.String1 == sensor.Name);
+            Assert.IsType<WearablesSettingsActivity>(Top);
+            await Pick(Resource.Id.accessories_monitor, sensor.Name);
+            Tap(Switch("Heart rate monitor"));
             Top.OnBackPressed();
             Assert.Equal(new[] { sensor.Name }, Texts(wearables));
 
