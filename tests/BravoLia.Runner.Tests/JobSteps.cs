@@ -102,11 +102,16 @@ namespace BravoLia.Runner.Tests
         public static TextView Showing(global::Android.Views.View view, string text) =>
             TextViews(view).FirstOrDefault(t => t.Text == text) ?? throw new Xunit.Sdk.XunitException($"no view shows {text}: {string.Join(" | ", Texts(view))}");
 
+        /// <summary>Waits until the condition holds, once (a view found may be replaced right after, as a list rebuilds).</summary>
         public static async Task Until(Func<bool> done, int seconds = 10)
         {
-            for (var wait = 0; wait < seconds * 20 && !done(); wait++)
+            var held = done();
+            for (var wait = 0; wait < seconds * 20 && !held; wait++)
+            {
                 await Task.Delay(50);
-            Assert.True(done(), "in front: " + Top?.GetType().Name);
+                held = done();
+            }
+            Assert.True(held, "in front: " + Top?.GetType().Name);
         }
 
         /// <summary>The app started as the host example starts it, settled on the home page.</summary>
