@@ -314,7 +314,7 @@ namespace BravoLia.Runner.Tests
                 Tap(View<Button>(Resource.Id.StartActivityBeginButton));
                 var running = Assert.IsType<RunningActivity>(Top);
                 var ticked = false;
-                running.ViewModel.GPSTuningSkipCommand.Execute();
+                Tap(View<Button>(Resource.Id.runningSkipTuning));
                 await Until(() => running.ViewModel.Activity_Running && DataContext.Instance.GetCurrentFitnessActivity() != null, 10);
                 // Stopped after the run's first tick, as a user can at the soonest; the schedulers start after the running mark.
                 BravoLia.Runner.Commons.Models.Running.RunningScheduler.Instance.OnUpdateUIFast += () => ticked = true;

@@ -329,11 +329,12 @@ namespace BravoLia.Runner.Tests
             Assert.True((double)cloud.Live.Updates.Last()["TotalDistance"] > 0);
             // Back home, the diary's pull to refresh syncs the activity to the server.
             Top.OnBackPressed();
+            // The pull waits for the diary's own load as it shows, as a user sees the list first.
             var main = Assert.IsType<MainActivity>(Top);
-            var menu = ((HamburgerMenuFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(HamburgerMenuFragment))).ViewModel;
-            menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "diary"));
-            await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainListFragment)) != null);
-            ((MainListFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainListFragment))).ViewModel.ReloadDataCommand.Execute();
+            await TapText("diary");
+            MainListViewModel diary = null;
+            await Until(() => (diary = (main.SupportFragmentManager.FindFragmentByTag(nameof(MainListFragment)) as MainListFragment)?.ViewModel) != null && diary.Activities.Count > 0 && !diary.SynchronizingData);
+            diary.ReloadDataCommand.Execute();
             await Until(() => cloud.Activities.Values.Any(a => (double)a["TotalDistance"] > 400), 10);
         }
     }
