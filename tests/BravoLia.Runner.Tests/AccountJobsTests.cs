@@ -142,7 +142,7 @@ namespace BravoLia.Runner.Tests
             Assert.True(UserManager.Instance.IsAuthenticated);
             var profile = TestApp.Cloud.Store.FindUser(email).Profile;
             Assert.Equal(("Grace", new DateTime(1985, 3, 3)), (profile["FirstName"].ToString(), (DateTime)profile["Birthday"]));
-            Assert.Equal(email, PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER).Email);
+            Assert.Equal(email, (await Saved<User>(UserManager.SETTINGS_PRINOVO_USER)).Email);
         }
 
         [Fact]
@@ -257,7 +257,7 @@ namespace BravoLia.Runner.Tests
 
             Assert.Equal("81.5", View<EditText>(Resource.Id.txtWeight).Text);
             Assert.Equal(new DateTime(1985, 3, 3).ToShortDateString(), View<TextView>(Resource.Id.date_picker_text).Text);
-            var saved = PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER);
+            var saved = await Saved<User>(UserManager.SETTINGS_PRINOVO_USER);
             Assert.Equal((81.5, new DateTime(1985, 3, 3)), (saved.Weight, saved.Birthday));
             var onServer = TestApp.Cloud.Store.FindUser(email).Profile;
             await Until(() => (double?)onServer["Weight"] == 81.5 && (DateTime?)onServer["Birthday"] == new DateTime(1985, 3, 3));
@@ -321,9 +321,9 @@ namespace BravoLia.Runner.Tests
             Top.OnBackPressed();
             Top.OnBackPressed();
             // The settings page saves the user and the device's settings each time it shows again.
-            await Until(() => PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER)?.Settings.Audio_Cue_Distance == false
+            // One read of the saved file (a save in progress rewrites it).
+            await Until(() => PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER) is User saved && !saved.Settings.Audio_Cue_Distance && !saved.Settings.Audio_Cue_HeartRate
                 && (bool?)TestApp.Cloud.Store.FindUser(email).Profile["Settings"]?["Audio_Cue_Distance"] == false);
-            Assert.False(PortableStorage<User>.LoadObject(UserManager.SETTINGS_PRINOVO_USER).Settings.Audio_Cue_HeartRate);
             await Open<DeviceSettingsActivity>("Device");
             Tap(Switch("Keep the screen on while running"));
             Top.OnBackPressed();
@@ -451,7 +451,7 @@ namespace BravoLia.Runner.Tests
             Assert.Contains("Track your runs", screen);
             Assert.IsType<OnBoardingActivity>(Top).ViewModel.NextCommand.Execute();
             Assert.IsType<MainActivity>(Top);
-            Assert.Equal(version, PortableStorage<LocalSettings>.LoadObject("localsettings").OnboardingShown);
+            Assert.Equal(version, (await Saved<LocalSettings>("localsettings")).OnboardingShown);
 
             await StartOnHome();
         }

@@ -98,6 +98,14 @@ namespace BravoLia.Runner.Tests
             View<Spinner>(spinner).SetSelection(Choices(spinner).IndexOf(text));
         }
 
+        /// <summary>A file the app saved, read once it reads whole (a save in progress rewrites it).</summary>
+        public static async Task<T> Saved<T>(string name) where T : class
+        {
+            T saved = null;
+            await Until(() => (saved = PortableStorage<T>.LoadObject(name)) != null);
+            return saved;
+        }
+
         /// <summary>The first visible text view under a view that shows this text.</summary>
         public static TextView Showing(global::Android.Views.View view, string text) =>
             TextViews(view).FirstOrDefault(t => t.Text == text) ?? throw new Xunit.Sdk.XunitException($"no view shows {text}: {string.Join(" | ", Texts(view))}");

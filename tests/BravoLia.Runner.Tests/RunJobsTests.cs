@@ -88,7 +88,7 @@ namespace BravoLia.Runner.Tests
             Top.OnBackPressed();
             await Until(() => Top is StartActivity);
 
-            Assert.Equal(FitnessActivityType.GetTypeById(FitnessActivityType.TYPEID_CYCLING).InternalName, PortableStorage<LocalSettings>.LoadObject("localsettings").NewActivity_Type);
+            Assert.Equal(FitnessActivityType.GetTypeById(FitnessActivityType.TYPEID_CYCLING).InternalName, (await Saved<LocalSettings>("localsettings")).NewActivity_Type);
             Assert.Equal(new[] { "Cycling", edit.Equipments.Last().String1, "Indoor", edit.MusicPlayersList.Last().String1 }, Texts(View<View>(Resource.Id.StartSelectActivityPanel)));
 
             // A distance target, raised by one step; then the training plan, with no plan started, sends the user to the plan list.

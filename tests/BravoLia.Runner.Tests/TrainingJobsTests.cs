@@ -135,7 +135,7 @@ namespace BravoLia.Runner.Tests
             list.OnBackPressed();
 
             // Kept across a restart: what the storage holds.
-            var kept = PortableStorage<System.Collections.Generic.List<Workout>>.LoadObject(UserManager.SETTINGS_PRINOVO_MYINTERVALTRAINING, null);
+            var kept = await Saved<System.Collections.Generic.List<Workout>>(UserManager.SETTINGS_PRINOVO_MYINTERVALTRAINING);
             Assert.Equal(new[] { "Pyramid" }.Concat(samples.Skip(1)), kept.Select(w => w.Name));
             var rows = new[] { (WorkoutSegment.TYPE_WARMUP, 180), (WorkoutSegment.TYPE_FAST, 120), (WorkoutSegment.TYPE_SLOW, 45), (WorkoutSegment.TYPE_SLOW, 60) };
             Assert.Equal(rows, kept[0].Segments.Select(s => (s.Type, s.TotalSeconds)));
@@ -192,7 +192,7 @@ namespace BravoLia.Runner.Tests
                 day.OnBackPressed();
                 Assert.Same(calendar, Top);
                 Assert.True(TextViews((await Rows(Resource.Id.trainingPlanWorkouts, 4))[0]).OfType<CheckBox>().Single().Checked);
-                Assert.Equal(Workout.STATUS_DONE, PortableStorage<TrainingPlan>.LoadObject(UserManager.SETTINGS_PRINOVO_CURRENTTRAININGPLAN).Workouts.First().UserStatus);
+                Assert.Equal(Workout.STATUS_DONE, (await Saved<TrainingPlan>(UserManager.SETTINGS_PRINOVO_CURRENTTRAININGPLAN)).Workouts.First().UserStatus);
 
                 // The next day's workout starts a run with it selected.
                 Tap((await Rows(Resource.Id.trainingPlanWorkouts, 4))[1]);
