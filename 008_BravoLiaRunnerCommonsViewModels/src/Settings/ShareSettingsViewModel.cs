@@ -179,8 +179,10 @@ namespace BravoLia.Runner.Commons.ViewModels.Settings
 
         /// <summary>
         /// Replaces the list rather than editing it, so bindings see a new instance; the second
-        /// notification covers views that bound to the empty list before it was filled.
+        /// notification covers views that bound to the empty list before it was filled. Two loads at once
+        /// (Init on pool threads, by convention and again on resume) run one after the other.
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private void PopulateProviders()
         {
             SocialProviders = new List<GenericItem>();
