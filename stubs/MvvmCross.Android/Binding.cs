@@ -214,7 +214,7 @@ namespace MvvmCross.Platforms.Android.Binding
             }
         }
 
-        /// <summary>The view's change written to the source; a change the source raises as it takes it (a value it refuses) comes back to the view.</summary>
+        /// <summary>The view's change written to the source; a value the source refuses (it keeps another) comes back to the view.</summary>
         private void TargetChanged(object value)
         {
             if (_updating)
@@ -230,10 +230,8 @@ namespace MvvmCross.Platforms.Android.Binding
                 if (MvxTypes.TryChange(value, _source.Type, out var converted))
                 {
                     _source.Value = converted;
-                    // A view model that keeps another value than the one set (a refused switch) puts the view back.
                     if (!Equals(_source.Value, converted))
                     {
-                        _updating = false;
                         SourceChanged();
                     }
                 }

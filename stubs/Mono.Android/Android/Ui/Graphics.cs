@@ -188,9 +188,6 @@ namespace Android.Text
 
     public class TextChangedEventArgs : System.EventArgs
     {
-        public TextChangedEventArgs(string text) { Text = text; }
-
-        public System.Collections.Generic.IEnumerable<char> Text { get; }
     }
 }
 

@@ -245,8 +245,6 @@ namespace Android.Views
 
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
 
-        public LayoutInflater CloneInContext(Context newContext) => new LayoutInflater(newContext) { Factory2 = Factory2 };
-
         /// <summary>Builds the views of res/layout/&lt;name&gt;.xml; with a root, they are added to it and the root is returned.</summary>
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 

@@ -37,7 +37,7 @@ namespace Android.Widget
                 if (_text == value)
                     return;
                 _text = value;
-                TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs(value));
+                TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs());
             }
         }
 
@@ -139,12 +139,6 @@ namespace Android.Widget
     {
         public CheckBox(Context context) : base(context) { }
         public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class ProgressBar : View
-    {
-        public ProgressBar(Context context) : base(context) { }
-        public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class ImageView : View
