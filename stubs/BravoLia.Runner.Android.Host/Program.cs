@@ -45,24 +45,52 @@ namespace BravoLia.Runner.Android.Host
 
         /// <summary>
         /// A user's tap on the first visible view that shows this text: a native view (or the row or card holding it),
-        /// else a Forms button; waits up to 30 s for one to show, as a user waits.
+        /// else a Forms button, or the element with a tap gesture or the list row that holds the text; waits up to 30 s
+        /// for one to show, as a user waits.
         /// </summary>
         public static async Task<bool> Tap(string text)
         {
             for (var wait = 0; wait < 300; wait++, await Task.Delay(100))
             {
                 var activity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
-                for (View view = Visible(activity.FindViewById(global::Android.Resource.Id.Content)).OfType<TextView>().FirstOrDefault(v => v.Text == text); view != null; view = view.Parent)
+                var content = activity.FindViewById(global::Android.Resource.Id.Content);
+                for (View view = Visible(content).OfType<TextView>().FirstOrDefault(v => v.Text == text); view != null; view = view.Parent)
                     if (view.PerformClick())
                         return true;
-                var pages = (activity as FragmentActivity)?.SupportFragmentManager.Fragments.OfType<PageFragment>().Select(f => f.Page) ?? Enumerable.Empty<Page>();
-                if (pages.SelectMany(Visible).OfType<Button>().FirstOrDefault(b => b.Text == text && b.IsEnabled) is IButtonController button)
+                var shown = Shown(activity).OfType<PageFragment>().SelectMany(f => Visible(f.Page)).FirstOrDefault(e => e is Button b ? b.Text == text && b.IsEnabled : e is Label l && l.Text == text);
+                if (shown is IButtonController button)
                 {
                     button.SendClicked();
                     return true;
                 }
+                for (var element = shown; element != null; element = element.Parent)
+                {
+                    if (element is Xamarin.Forms.View tapped && tapped.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer gesture)
+                    {
+                        gesture.SendTapped(tapped);
+                        return true;
+                    }
+                    if (element.Parent?.Parent is Syncfusion.ListView.XForms.SfListView list)
+                    {
+                        list.TapItem(element.BindingContext);
+                        return true;
+                    }
+                }
             }
             return false;
+        }
+
+        /// <summary>The activity's fragments whose view is on its screen (a fragment's view goes with the view that holds it).</summary>
+        static List<Fragment> Shown(Activity activity)
+        {
+            var content = activity.FindViewById(global::Android.Resource.Id.Content);
+            return ((activity as FragmentActivity)?.SupportFragmentManager.Fragments ?? new List<Fragment>()).Where(f =>
+            {
+                var view = f.View;
+                while (view != null && view != content)
+                    view = view.Parent;
+                return view != null;
+            }).ToList();
         }
 
         static IEnumerable<Element> Visible(Element element)
@@ -114,8 +142,8 @@ namespace BravoLia.Runner.Android.Host
         {
             var activity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
             var lines = new List<string> { "activity " + Name(activity) };
-            var fragments = (activity as FragmentActivity)?.SupportFragmentManager.Fragments.ToList() ?? new List<Fragment>();
-            var fragmentViews = new HashSet<View>(fragments.Where(f => f.View != null).Select(f => f.View));
+            var fragments = Shown(activity);
+            var fragmentViews = new HashSet<View>(fragments.Select(f => f.View));
             Describe(activity.FindViewById(global::Android.Resource.Id.Content), "  ", lines, fragmentViews);
             foreach (var fragment in fragments)
             {
@@ -140,6 +168,7 @@ namespace BravoLia.Runner.Android.Host
                 TextView label => label.Text,
                 AndroidX.AppCompat.Widget.Toolbar toolbar => toolbar.Title,
                 Spinner spinner when spinner.ChildCount == 0 && spinner.SelectedItemPosition >= 0 && spinner.Adapter is ArrayAdapter<object> items => "<" + items.GetItem(spinner.SelectedItemPosition) + ">",
+                Spinner spinner when spinner.SelectedItemPosition >= 0 && spinner.Adapter is ArrayAdapter<string> texts => "<" + texts.GetItem(spinner.SelectedItemPosition) + ">",
                 _ => null,
             };
             if (!string.IsNullOrEmpty(text))

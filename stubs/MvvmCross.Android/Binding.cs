@@ -204,9 +204,9 @@ namespace MvvmCross.Platforms.Android.Binding
             _updating = true;
             try
             {
-                SetTarget(_view, _description.Target, _converter != null
+                View.UiWork(() => SetTarget(_view, _description.Target, _converter != null
                     ? _converter.Convert(value, property.PropertyType, _description.ConverterParameter, CultureInfo.CurrentUICulture)
-                    : value);
+                    : value));
             }
             finally
             {
@@ -543,7 +543,7 @@ namespace MvvmCross.Platforms.Android.Binding.Views
 
         public List<object> List => _items?.Cast<object>().ToList() ?? new List<object>();
 
-        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => _changed();
+        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => View.UiWork(_changed);
 
         /// <summary>The row of one item: its template bound to it, or a text view with the item's text.</summary>
         public static View Row(Context context, int templateId, object item, Func<ICommand> click)

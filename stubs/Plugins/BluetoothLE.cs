@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
@@ -82,11 +83,13 @@ namespace Plugin.BluetoothLE
         /// <summary>The sensor sends a notification; only subscribers of RegisterAndNotify get it.</summary>
         public void Notify(byte[] data) => _notifications.OnNext(new CharacteristicGattResult(data));
 
-        public IObservable<CharacteristicGattResult> RegisterAndNotify()
+        /// <summary>Notifications are on once the subscriber is there to get them.</summary>
+        public IObservable<CharacteristicGattResult> RegisterAndNotify() => Observable.Create<CharacteristicGattResult>(observer =>
         {
+            var subscription = _notifications.Subscribe(observer);
             IsNotifying = true;
-            return _notifications;
-        }
+            return subscription;
+        });
 
         public void EnableNotifications(bool useIndicationIfAvailable = false) { IsNotifying = true; }
         public void DisableNotifications() { IsNotifying = false; }
@@ -107,7 +110,8 @@ namespace Plugin.BluetoothLE
             return Disposable.Create(() => { lock (_gone) _gone.Add(result); });
         }
 
-        public IObservable<ScanResult> Scan() => _fed.Where(r => { lock (_gone) return !_gone.Contains(r); });
+        /// <summary>The devices in range, each reported as a radio reports it: on its own thread, once the scan has begun.</summary>
+        public IObservable<ScanResult> Scan() => _fed.Where(r => { lock (_gone) return !_gone.Contains(r); }).ObserveOn(TaskPoolScheduler.Default);
 
         public IObservable<ScanResult> ScanForHeartRateSensors() =>
             Scan().Where(r => ((Device)r.Device).Services.Contains(HeartRateService));

@@ -1,6 +1,6 @@
 // Stands in for Syncfusion.ListView.XForms.SfListView (Syncfusion.SfListView.XForms): one row a bound item,
 // built from ItemTemplate with the item as BindingContext, rebuilt when the items or their collection change.
-// Swiping and tapping are the user's; their events are declared for the page to handle.
+// Swiping is the user's; its event is declared for the page to handle. TapItem stands for a user's tap on a row.
 using System;
 using System.Collections;
 using System.Collections.Specialized;
@@ -50,6 +50,12 @@ namespace Syncfusion.ListView.XForms
         public event EventHandler<ItemTappedEventArgs> ItemTapped;
 
         public event EventHandler<SwipeEndedEventArgs> SwipeEnded;
+
+        /// <summary>A user's tap on the row of this item.</summary>
+        public void TapItem(object item)
+        {
+            ItemTapped?.Invoke(this, new ItemTappedEventArgs { ItemData = item });
+        }
 
         private static void ItemsSourcePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {

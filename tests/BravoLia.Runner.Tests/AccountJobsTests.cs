@@ -354,7 +354,6 @@ namespace BravoLia.Runner.Tests
             await Pick(Resource.Id.accessories_monitor, monitor.Name);
             Tap(Switch("Heart rate monitor"));
             Tap(Switch("Step sensor"));
-            await Pick(Resource.Id.accessories_step_sensor, "Android's pedometer");
             await Pick(Resource.Id.accessories_hrmax, "180bpm");
             Top.OnBackPressed();
             Host.Features.Remove(global::Android.Content.PM.PackageManager.FeatureSensorStepCounter);
@@ -363,10 +362,12 @@ namespace BravoLia.Runner.Tests
             Assert.Equal(monitor.Name, Chosen(Resource.Id.accessories_monitor));
             Assert.True(Switch("Heart rate monitor").Checked && Switch("Step sensor").Checked);
             Assert.Equal("Android's pedometer", Chosen(Resource.Id.accessories_step_sensor));
+            // The spinner's only choice, shown as chosen, is the one saved.
+            await Until(() => PortableStorage<LocalSettings>.LoadObject("localsettings")?.StepSensorMonitorName == "Android's pedometer");
             Assert.Equal("180bpm", Chosen(Resource.Id.accessories_hrmax));
             Assert.Equal(new[] { "<108bpm", "108-125bpm", "125-144bpm", ">144bpm" }, Texts(Content).Where(t => t.EndsWith("bpm")));
             Top.OnBackPressed();
-            (LocalSettings.Instance.HeartRateMonitor, LocalSettings.Instance.StepSensorMonitor) = (false, false);
+            (LocalSettings.Instance.HeartRateMonitor, LocalSettings.Instance.StepSensorMonitor, LocalSettings.Instance.StepSensorMonitorType, LocalSettings.Instance.StepSensorMonitorName) = (false, false, null, null);
             LocalSettings.SaveLocalSettingsToLocalStorage();
         }
 

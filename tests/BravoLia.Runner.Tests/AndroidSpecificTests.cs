@@ -113,6 +113,8 @@ namespace BravoLia.Runner.Tests
             var monitor = Mvx.IoCProvider.Resolve<IBLEEnumerator>().GetHeartRate(device.Name);
 
             Assert.True(monitor.Start());
+            // The scan finds the strap on its own thread; its notifications reach the monitor once it has subscribed.
+            await Until(() => heartRate.IsNotifying);
             Assert.True(device.IsConnected);
             heartRate.Notify(new byte[] { 0x00, 72 });
             await Until(() => monitor.GetCurrentHeartRateValue().BatteryLevel == 87);

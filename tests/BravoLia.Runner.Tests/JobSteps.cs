@@ -24,13 +24,21 @@ namespace BravoLia.Runner.Tests
     /// The steps the job tests take as a user does: the app's start, the menu, waiting for the screen. Each test
     /// shows its screens through the app's presenter and begins and ends signed out.
     /// </summary>
-    public abstract class JobSteps : IDisposable
+    public abstract class JobSteps : IAsyncLifetime, IDisposable
     {
         protected JobSteps()
         {
             Mvx.IoCProvider.RegisterSingleton<IMvxViewPresenter>(Mvx.IoCProvider.Resolve<IMvxAndroidViewPresenter>());
             UserManager.Instance.Disconnect();
         }
+
+        public Task InitializeAsync() => Task.CompletedTask;
+
+        /// <summary>
+        /// The test ends once the background sync it started is done, before signing out: a settings page's save sends
+        /// the user and reads it back, and a reply that came after the sign-out stored the user again.
+        /// </summary>
+        public Task DisposeAsync() => Synced();
 
         public virtual void Dispose()
         {
@@ -82,11 +90,14 @@ namespace BravoLia.Runner.Tests
         /// <summary>The switch or check box that shows this text.</summary>
         public static CompoundButton Switch(string text) => Assert.IsAssignableFrom<CompoundButton>(Showing(Content, text));
 
-        /// <summary>The texts of a spinner's choices.</summary>
+        /// <summary>The texts of a spinner's choices, as its item template shows them.</summary>
         public static List<string> Choices(int spinner)
         {
-            var items = (ArrayAdapter<object>)View<Spinner>(spinner).Adapter;
-            return Enumerable.Range(0, items?.Count ?? 0).Select(i => items.GetItem(i)?.ToString()).ToList();
+            var view = View<Spinner>(spinner);
+            var items = (ArrayAdapter<object>)view.Adapter;
+            return Enumerable.Range(0, items?.Count ?? 0).Select(i => view is MvvmCross.Platforms.Android.Binding.Views.MvxSpinner { ItemTemplateId: not 0 } templated
+                ? string.Join(" ", Texts(MvvmCross.Platforms.Android.Binding.MvxBindingInflater.Inflate(view.Context, templated.ItemTemplateId, null, items.GetItem(i))))
+                : items.GetItem(i)?.ToString()).ToList();
         }
 
         public static string Chosen(int spinner) => Choices(spinner)[View<Spinner>(spinner).SelectedItemPosition];

@@ -275,7 +275,7 @@ namespace BravoLia.Runner.Tests
             var email = await SignedIn(true);
             Settings();
             UserManager.Instance.User.Settings.SelectedCountDown = 10;
-            // The user's second interval training is picked (the spinner shows the first one chosen).
+            // The user's second interval training is picked (the spinner reports the first one as chosen).
             UserManager.Instance.MyInternvalTrainings = new System.Collections.Generic.List<Workout> { new Workout { Id = 6, Name = "Easy", Segments = new System.Collections.Generic.List<WorkoutSegment>() }, new Workout { Id = 7, Name = "Two fast laps", Segments = new System.Collections.Generic.List<WorkoutSegment> { new WorkoutSegment { Mode = WorkoutSegment.MODE_DISTANCE, Type = WorkoutSegment.TYPE_FAST, TotalMeters = 200 }, new WorkoutSegment { Mode = WorkoutSegment.MODE_DISTANCE, Type = WorkoutSegment.TYPE_SLOW, TotalMeters = 200 } } } };
             var heartRate = new GattCharacteristic(Guid.Parse("0000180d-0000-1000-8000-00805f9b34fb"), Guid.Parse("00002a37-0000-1000-8000-00805f9b34fb"));
             var sensor = new Plugin.BluetoothLE.Device("HRM " + Guid.NewGuid(), heartRate);
@@ -286,9 +286,9 @@ namespace BravoLia.Runner.Tests
             Assert.True(UserManager.Instance.User.Settings.LiveActivity);
             var plan = Panel(1, Resource.Id.StartSelectPlanPanel);
             Tap(plan);
-            var edit = Assert.IsType<SelectPlanEdit>(Top).ViewModel;
+            Assert.IsType<SelectPlanEdit>(Top);
             await Pick(Resource.Id.spinner_workouttype, "Interval training");
-            View<MvxSpinner>(Resource.Id.spinner_interval).SetSelection(edit.IntervalTrainings.FindIndex(w => w.Name == "Two fast laps"));
+            await Pick(Resource.Id.spinner_interval, "Two fast laps");
             Top.OnBackPressed();
             await Until(() => Top is StartActivity);
             Assert.Equal(new[] { "Two fast laps" }, Texts(plan));

@@ -58,11 +58,19 @@ namespace BravoLia.Runner.Tests
             Assert.Contains("Quick start", screen);
             Assert.Equal(new[] { "0.00 Km", "0", "0.00 Km", "0", "0.00 Km", "0" }, Summaries(screen));
 
-            // The menu's settings row, tapped, shows the settings page's rows.
+            // The home page's Start, tapped, shows the start screen's panels; Back returns.
+            Assert.True(await Program.Tap("Start"));
+            screen = (await Program.Screen()).Select(line => line.Trim()).ToList();
+            Assert.Equal(new[] { "activity StartActivity (StartViewModel)", "[off] Live tracking", "[Start]", "fragment StartSelectActivityFragment (StartSelectActivityViewModel)" }, screen.Take(4));
+            Assert.Contains("fragment StartSelectPlanFragment (StartSelectPlanVewModel)", screen);
+            TestApp.Launched.Activity.OnBackPressed();
+
+            // The menu's settings row, tapped, shows the settings page's rows in place of the home page.
             Assert.True(await Program.Tap("settings"));
             screen = (await Program.Screen()).Select(line => line.Trim()).ToList();
             Assert.Equal(new[] { "fragment MainSettingsFragment (SettingsViewModel)", "User" }, screen.SkipWhile(line => !line.StartsWith("fragment MainSettingsFragment")).Take(2));
             Assert.Contains("Audio cues", screen);
+            Assert.DoesNotContain("MainPageView (MainPageViewModel)", screen);
         }
 
         [Fact]

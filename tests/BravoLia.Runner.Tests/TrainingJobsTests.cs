@@ -90,10 +90,11 @@ namespace BravoLia.Runner.Tests
             // Two times 2 min fast then 1 min slow, picked on the type and duration spinners.
             Tap(View<Button>(Resource.Id.button_add_segment));
             Tap(View<Button>(Resource.Id.button_build_sequence));
+            Assert.Equal(new[] { "Time", "Time", "4 times" }, new[] { Resource.Id.spinner_mode1, Resource.Id.spinner_mode2, Resource.Id.spinner_repeat }.Select(id => Texts(View<MvxSpinner>(id)).Single()));
             View<MvxSpinner>(Resource.Id.spinner_type1).SetSelection(WorkoutSegment.TYPE_FAST);
             View<TimespanView>(Resource.Id.timespanview_duration1).FindViewById<Spinner>(Resource.Id.spinnerMinutes).SetSelection(2);
             View<MvxSpinner>(Resource.Id.spinner_type2).SetSelection(WorkoutSegment.TYPE_SLOW);
-            View<MvxSpinner>(Resource.Id.spinner_repeat).SetSelection(0);
+            await Pick(Resource.Id.spinner_repeat, "2 times");
             Tap(View<Button>(Resource.Id.button_save_segment));
             await Until(() => Top == edit);
             var segments = await Rows(Resource.Id.interval_training_recyclerview_intervals, 4);
@@ -114,6 +115,9 @@ namespace BravoLia.Runner.Tests
             Tap(TextViews(segments[2])[0]);
             Assert.IsType<IntervalTrainingEditSegmentActivity>(Top);
             Assert.Equal((WorkoutSegment.TYPE_SLOW, 60.0), (View<MvxSpinner>(Resource.Id.spinner_type1).SelectedItemPosition, View<TimespanView>(Resource.Id.timespanview_duration1).TotalSeconds));
+            // Distance, picked by its name, shows the distance field for the duration; Back leaves the segment as it was.
+            await Pick(Resource.Id.spinner_mode1, "Distance");
+            Assert.Equal((global::Android.Views.ViewStates.Gone, global::Android.Views.ViewStates.Visible), (View<TimespanView>(Resource.Id.timespanview_duration1).Visibility, View<EditText>(Resource.Id.entry_distance1).Visibility));
             Top.OnBackPressed();
             await Until(() => Top == edit);
             Assert.Equal(new[] { "Fast", "02:00", "Slow", "00:45", "Slow", "01:00" }, (await Rows(Resource.Id.interval_training_recyclerview_intervals, 3)).SelectMany(Texts));

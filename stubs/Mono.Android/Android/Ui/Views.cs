@@ -132,6 +132,44 @@ namespace Android.Views
         public virtual void Draw(Graphics.Canvas canvas) { }
         public void Invalidate() { }
 
+        [ThreadStatic] static List<View> _layoutRequests;
+
+        /// <summary>
+        /// Android lays a view out on the frame after the UI work that asked for it. No UI thread here: a request made
+        /// within UiWork on this thread is laid out once that work is done, any other at once.
+        /// </summary>
+        public void RequestLayout()
+        {
+            if (_layoutRequests == null)
+                OnLayout(true, Left, Top, Right, Bottom);
+            else if (!_layoutRequests.Contains(this))
+                _layoutRequests.Add(this);
+        }
+
+        /// <summary>One turn of the UI thread (inflating a layout, a binding's update): the layouts it asks for follow it.</summary>
+        public static void UiWork(Action work)
+        {
+            if (_layoutRequests != null)
+            {
+                work();
+                return;
+            }
+            _layoutRequests = new List<View>();
+            try
+            {
+                work();
+            }
+            finally
+            {
+                var requested = _layoutRequests;
+                _layoutRequests = null;
+                foreach (var view in requested)
+                    view.OnLayout(true, view.Left, view.Top, view.Right, view.Bottom);
+            }
+        }
+
+        protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom) { }
+
         protected virtual void OnScrollChanged(int l, int t, int oldl, int oldt) { }
 
         public interface IOnClickListener : IJavaObject
@@ -248,8 +286,12 @@ namespace Android.Views
         /// <summary>Builds the views of res/layout/&lt;name&gt;.xml; with a root, they are added to it and the root is returned.</summary>
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
-        public View Inflate(int resource, ViewGroup root, bool attachToRoot) =>
-            LayoutBuilder.Inflate(this, ResourceFiles.Load("layout", resource), root, attachToRoot);
+        public View Inflate(int resource, ViewGroup root, bool attachToRoot)
+        {
+            View view = null;
+            View.UiWork(() => view = LayoutBuilder.Inflate(this, ResourceFiles.Load("layout", resource), root, attachToRoot));
+            return view;
+        }
 
         /// <summary>The view of a layout element's name (prefix + name), made with its attributes.</summary>
         public View CreateView(string name, string prefix, IAttributeSet attrs) => LayoutBuilder.CreateView(Context, prefix + name, attrs);

@@ -225,11 +225,20 @@ namespace Android.Widget
         protected AdapterView(Context context) : base(context) { }
         protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
+        // The selection last reported to ItemSelected.
+        int _reported = -1;
+
         public int SelectedItemPosition { get; private set; } = -1;
 
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
 
-        internal void AdapterChanged(IAdapter adapter) => SelectedItemPosition = adapter?.Count > 0 ? 0 : -1;
+        /// <summary>A new adapter's first item is selected, and reported once the view is laid out, as on Android.</summary>
+        internal void AdapterChanged(IAdapter adapter)
+        {
+            SelectedItemPosition = adapter?.Count > 0 ? 0 : -1;
+            _reported = -1;
+            RequestLayout();
+        }
 
         /// <summary>Selects the item at this position; a new selection is reported to ItemSelected.</summary>
         public void SetSelection(int position)
@@ -237,7 +246,19 @@ namespace Android.Widget
             if (position == SelectedItemPosition)
                 return;
             SelectedItemPosition = position;
-            ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, null, position, position));
+            Report();
+        }
+
+        protected override void OnLayout(bool changed, int left, int top, int right, int bottom)
+        {
+            if (SelectedItemPosition != _reported)
+                Report();
+        }
+
+        void Report()
+        {
+            _reported = SelectedItemPosition;
+            ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, null, _reported, _reported));
         }
 
         public class ItemSelectedEventArgs : EventArgs
