@@ -564,7 +564,8 @@ namespace MvvmCross.Platforms.Android.Binding.Views
         public MvxSpinner(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             _items = new MvxItemsSource(ItemsChanged);
-            ItemSelected += (s, e) => SelectedItem = e.Position < 0 ? null : _items.List[e.Position];
+            Adapter = new ArrayAdapter<object>(context, 0, new List<object>());
+            ItemSelected += (s, e) => SelectedItem = e.Position < 0 ? null : ((ArrayAdapter<object>)Adapter).GetItem(e.Position);
         }
 
         /// <summary>The layout that shows the chosen item, bound to it; without one the adapter's text is the item's.</summary>
@@ -601,7 +602,7 @@ namespace MvvmCross.Platforms.Android.Binding.Views
 
         private void ItemsChanged()
         {
-            Adapter = new ArrayAdapter<object>(Context, 0, _items.List);
+            ChangeItems(new ArrayAdapter<object>(Context, 0, _items.List));
             var position = _items.List.IndexOf(_selectedItem);
             if (position >= 0)
             {

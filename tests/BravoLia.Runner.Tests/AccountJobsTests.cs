@@ -351,7 +351,8 @@ namespace BravoLia.Runner.Tests
 
             var monitor = new Plugin.BluetoothLE.Device("HRM " + Guid.NewGuid(), new Plugin.BluetoothLE.GattCharacteristic(Guid.Parse("0000180d-0000-1000-8000-00805f9b34fb"), Guid.Parse("00002a37-0000-1000-8000-00805f9b34fb")));
             using var inRange = Plugin.BluetoothLE.CrossBleAdapter.Current.Feed(monitor);
-            await Pick(Resource.Id.accessories_monitor, monitor.Name);
+            // The scan's report can come before the screen's list is made (no UI thread here); the scan starts again every 10 s.
+            await Pick(Resource.Id.accessories_monitor, monitor.Name, 25);
             Tap(Switch("Heart rate monitor"));
             Tap(Switch("Step sensor"));
             await Pick(Resource.Id.accessories_hrmax, "180bpm");

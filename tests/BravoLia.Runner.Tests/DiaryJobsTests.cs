@@ -214,7 +214,8 @@ namespace BravoLia.Runner.Tests
                 var diary = (await FromMenu<MainListFragment>(await StartOnHome(), "diary")).ViewModel;
                 await Until(() => !diary.SynchronizingData && diary.Activities.Count == 1);
 
-                diary.GoToDataDetailCommand.Execute(diary.Activities.Single());
+                // The row, tapped by the date it shows, opens its detail.
+                Assert.True(await BravoLia.Runner.Android.Host.Program.Tap(DateTime.Today.ToString("d")));
 
                 Assert.IsType<BravoLia.Runner.Android.Activities.FitnessActivity>(Top);
                 var dashboard = Tab(0);

@@ -103,9 +103,9 @@ namespace BravoLia.Runner.Tests
         public static string Chosen(int spinner) => Choices(spinner)[View<Spinner>(spinner).SelectedItemPosition];
 
         /// <summary>Picks the spinner's choice that shows this text, once it is there.</summary>
-        public static async Task Pick(int spinner, string text)
+        public static async Task Pick(int spinner, string text, int seconds = 10)
         {
-            await Until(() => Choices(spinner).Contains(text));
+            await Until(() => Choices(spinner).Contains(text), seconds);
             View<Spinner>(spinner).SetSelection(Choices(spinner).IndexOf(text));
         }
 

@@ -296,7 +296,8 @@ namespace BravoLia.Runner.Tests
             var wearables = Panel(2, Resource.Id.StartSelectWearablesPanel);
             Tap(wearables);
             Assert.IsType<WearablesSettingsActivity>(Top);
-            await Pick(Resource.Id.accessories_monitor, sensor.Name);
+            // The scan's report can come before the screen's list is made (no UI thread here); the scan starts again every 10 s.
+            await Pick(Resource.Id.accessories_monitor, sensor.Name, 25);
             Tap(Switch("Heart rate monitor"));
             Top.OnBackPressed();
             Assert.Equal(new[] { sensor.Name }, Texts(wearables));

@@ -249,9 +249,16 @@ namespace Android.Widget
             Report();
         }
 
+        /// <summary>The adapter's items changed: the selection keeps its position among them (the first item when there was none), reported once laid out if it moved.</summary>
+        internal void DataChanged(int count)
+        {
+            SelectedItemPosition = count == 0 ? -1 : Math.Clamp(SelectedItemPosition, 0, count - 1);
+            RequestLayout();
+        }
+
         protected override void OnLayout(bool changed, int left, int top, int right, int bottom)
         {
-            if (SelectedItemPosition != _reported)
+            if (SelectedItemPosition >= 0 && SelectedItemPosition != _reported)
                 Report();
         }
 
@@ -299,6 +306,16 @@ namespace Android.Widget
                 _adapter = value;
                 AdapterChanged(value);
             }
+        }
+
+        /// <summary>
+        /// The adapter's data set changed (as a list adapter notifies it), handed on as the adapter that now holds the
+        /// items, so that a reader on another thread sees one whole list.
+        /// </summary>
+        protected void ChangeItems(ISpinnerAdapter adapter)
+        {
+            _adapter = adapter;
+            DataChanged(adapter.Count);
         }
     }
 
