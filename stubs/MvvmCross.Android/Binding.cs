@@ -602,8 +602,9 @@ namespace MvvmCross.Platforms.Android.Binding.Views
 
         private void ItemsChanged()
         {
-            ChangeItems(new ArrayAdapter<object>(Context, 0, _items.List));
-            var position = _items.List.IndexOf(_selectedItem);
+            var items = _items.List;
+            ChangeItems(new ArrayAdapter<object>(Context, 0, items));
+            var position = items.IndexOf(_selectedItem);
             if (position >= 0)
             {
                 SetSelection(position);
