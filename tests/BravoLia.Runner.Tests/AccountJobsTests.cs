@@ -289,7 +289,8 @@ namespace BravoLia.Runner.Tests
             var shown = Host.Dialogs.Count;
             Tap(change);
             await PressOk(shown, "The password could not be changed. Please try again.");
-            Assert.Equal("", View<EditText>(old).Text);
+            // The command goes on once the message is answered: it empties the fields, then turns the button off.
+            await Until(() => View<EditText>(old).Text == "" && !change.Enabled);
 
             Type(old, "password-1");
             Type(fresh, "password-2");

@@ -310,9 +310,8 @@ namespace BravoLia.Runner.Tests
             await Until(() => int.TryParse(View<TextView>(Resource.Id.runningCountdown).Text, out var second) && second < 10, 10);
             Tap(View<Button>(Resource.Id.runningForceStart));
             await Until(() => running.ViewModel.Activity_Running, 2);
-            Assert.True(sensor.IsConnected);
-            await Until(() => Cell(Resource.Id.cellHeart) == "150", 10);
-            Assert.Equal("Zone 4 - Hard", View<RunningGaugeView>(Resource.Id.cellHeart).FooterText);
+            // The sensor connects from the scan's thread; the dashboard shows the rate, then its zone.
+            await Until(() => sensor.IsConnected && Cell(Resource.Id.cellHeart) == "150" && View<RunningGaugeView>(Resource.Id.cellHeart).FooterText == "Zone 4 - Hard", 10);
             // The dashboard shows the segment's pace and the distance left in it.
             await Until(() => Texts(View<View>(Resource.Id.chartIntervalTrainingPanel)).LastOrDefault()?.EndsWith("Km>") == true);
             // Each 200 m segment is announced as it begins (and again near its end), then the workout completes.
