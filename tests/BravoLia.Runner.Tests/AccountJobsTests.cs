@@ -52,7 +52,7 @@ namespace BravoLia.Runner.Tests
         {
             var shown = main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment));
             await TapText("settings");
-            await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment)) is MainSettingsFragment page && page != shown);
+            await SettingsShown(main, shown);
         }
 
         /// <summary>A user's typing: the field takes the focus (the field left loses it), then the text.</summary>

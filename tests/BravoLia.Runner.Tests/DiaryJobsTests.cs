@@ -253,7 +253,8 @@ namespace BravoLia.Runner.Tests
             Made(FitnessActivityType.TYPEID_CYCLING, new DateTime(year, 7, 5, 7, 0, 0), 30000);
             var fragment = await FromMenu<MainReportingFragment>(await StartOnHome(), "statistics");
             var report = fragment.ViewModel;
-            await Until(() => report.TotalActivities == "3");
+            // The page's first load sets the totals, then the charts, the average last.
+            await Until(() => report.TotalActivities == "3" && report.AvgDistancePerActivity != null);
             Assert.Equal(("45.0", "4500"), (report.TotalDistance, report.TotalCalories));
 
             report.SelectedYear = report.Years.Single(y => y.Integer1 == year);

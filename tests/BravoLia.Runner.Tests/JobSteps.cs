@@ -150,9 +150,18 @@ namespace BravoLia.Runner.Tests
             var menu = Menu(main);
             var shown = main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment));
             menu.MenuClickCommand.Execute(menu.MenuItems.Single(i => i.String1 == "settings"));
-            await Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment)) is MainSettingsFragment page && page != shown);
+            await SettingsShown(main, shown);
             return ((MainSettingsFragment)main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment))).ViewModel;
         }
+
+        /// <summary>
+        /// Waits for the settings page that the menu shows in place of the one shown before, until it is resumed. The menu
+        /// shows it from another thread, and the page sets its title only once it has pushed its save of the user: a save
+        /// pushed after a test's wait for the sync would read the user back over a change made meanwhile.
+        /// </summary>
+        public static Task SettingsShown(MainActivity main, AndroidX.Fragment.App.Fragment shown) =>
+            Until(() => main.SupportFragmentManager.FindFragmentByTag(nameof(MainSettingsFragment)) is MainSettingsFragment page && page != shown
+                && main.FindViewById<AndroidX.AppCompat.Widget.Toolbar>(BravoLia.Runner.Android.Resource.Id.toolbar).Title == "Settings");
 
         /// <summary>
         /// Empties the device's database through the app's own deletes, which lock the connection that a screen's
