@@ -352,25 +352,35 @@ namespace BravoLia.Runner.Tests
 
             var monitor = new Plugin.BluetoothLE.Device("HRM " + Guid.NewGuid(), new Plugin.BluetoothLE.GattCharacteristic(Guid.Parse("0000180d-0000-1000-8000-00805f9b34fb"), Guid.Parse("00002a37-0000-1000-8000-00805f9b34fb")));
             using var inRange = Plugin.BluetoothLE.CrossBleAdapter.Current.Feed(monitor);
-            // The scan's report can come before the screen's list is made (no UI thread here); the scan starts again every 10 s.
-            await Pick(Resource.Id.accessories_monitor, monitor.Name, 25);
-            Tap(Switch("Heart rate monitor"));
-            Tap(Switch("Step sensor"));
-            await Pick(Resource.Id.accessories_hrmax, "180bpm");
-            Top.OnBackPressed();
-            Host.Features.Remove(global::Android.Content.PM.PackageManager.FeatureSensorStepCounter);
+            try
+            {
+                // The scan's report can come before the screen's list is made (no UI thread here); the scan starts again every 10 s.
+                await Pick(Resource.Id.accessories_monitor, monitor.Name, 25);
+                Tap(Switch("Heart rate monitor"));
+                Tap(Switch("Step sensor"));
+                await Pick(Resource.Id.accessories_hrmax, "180bpm");
+                Top.OnBackPressed();
+                Host.Features.Remove(global::Android.Content.PM.PackageManager.FeatureSensorStepCounter);
+                // Out of range, the monitor is shown from what was saved alone, not from a scan's report that adds to the list
+                // on its own thread while the screen builds it.
+                inRange.Dispose();
 
-            await Open<WearablesSettingsActivity>("Heart rate and sensors");
-            Assert.Equal(monitor.Name, Chosen(Resource.Id.accessories_monitor));
-            Assert.True(Switch("Heart rate monitor").Checked && Switch("Step sensor").Checked);
-            Assert.Equal("Android's pedometer", Chosen(Resource.Id.accessories_step_sensor));
-            // The spinner's only choice, shown as chosen, is the one saved.
-            await Until(() => PortableStorage<LocalSettings>.LoadObject("localsettings")?.StepSensorMonitorName == "Android's pedometer");
-            Assert.Equal("180bpm", Chosen(Resource.Id.accessories_hrmax));
-            Assert.Equal(new[] { "<108bpm", "108-125bpm", "125-144bpm", ">144bpm" }, Texts(Content).Where(t => t.EndsWith("bpm")));
-            Top.OnBackPressed();
-            (LocalSettings.Instance.HeartRateMonitor, LocalSettings.Instance.StepSensorMonitor, LocalSettings.Instance.StepSensorMonitorType, LocalSettings.Instance.StepSensorMonitorName) = (false, false, null, null);
-            LocalSettings.SaveLocalSettingsToLocalStorage();
+                await Open<WearablesSettingsActivity>("Heart rate and sensors");
+                Assert.Equal(monitor.Name, Chosen(Resource.Id.accessories_monitor));
+                Assert.True(Switch("Heart rate monitor").Checked && Switch("Step sensor").Checked);
+                Assert.Equal("Android's pedometer", Chosen(Resource.Id.accessories_step_sensor));
+                // The spinner's only choice, shown as chosen, is the one saved.
+                await Until(() => PortableStorage<LocalSettings>.LoadObject("localsettings")?.StepSensorMonitorName == "Android's pedometer");
+                Assert.Equal("180bpm", Chosen(Resource.Id.accessories_hrmax));
+                Assert.Equal(new[] { "<108bpm", "108-125bpm", "125-144bpm", ">144bpm" }, Texts(Content).Where(t => t.EndsWith("bpm")));
+                Top.OnBackPressed();
+            }
+            finally
+            {
+                Host.Features.Remove(global::Android.Content.PM.PackageManager.FeatureSensorStepCounter);
+                (LocalSettings.Instance.HeartRateMonitor, LocalSettings.Instance.StepSensorMonitor, LocalSettings.Instance.StepSensorMonitorType, LocalSettings.Instance.StepSensorMonitorName) = (false, false, null, null);
+                LocalSettings.SaveLocalSettingsToLocalStorage();
+            }
         }
 
         [Fact]
