@@ -196,7 +196,7 @@ namespace BravoLia.Commons.ExternalProviders.RunKeeper
 		/// Instance field with no DataMember, so it is not serialized; it fixes en-US formatting
 		/// for the date and number helpers.
 		/// </summary>
-		private CultureInfo ci = new CultureInfo("en-us");
+		private static CultureInfo ci = new CultureInfo("en-us");
 		#endregion
 
 		#endregion
