@@ -10,9 +10,9 @@ namespace BravoLia.Commons.ExternalProviders.Smashrun.Helpers
         public static double DateToUnixTimestamp2(DateTime date)
         {
             DateTime unixStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-            // Local and unspecified values are not converted to UTC first, so the result shifts by
+            // Local and unspecified values are converted to UTC first, so the result does not shift by
             // the zone offset. Example: 1970-01-02 00:00 UTC gives 86400.
-            return (date - unixStart).TotalSeconds;
+            return (date.ToUniversalTime() - unixStart).TotalSeconds;
         }
     }
 }
