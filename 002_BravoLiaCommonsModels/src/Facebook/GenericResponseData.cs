@@ -17,7 +17,7 @@ namespace BravoLia.Commons.Models.Facebook
     {
         public int code { get; set; }
         public int error_subcode { get; set; }
-        public int message { get; set; }
-        public int type { get; set; }
+        public string message { get; set; }
+        public string type { get; set; }
     }
 }
