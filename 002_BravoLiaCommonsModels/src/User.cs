@@ -49,9 +49,12 @@ namespace BravoLia.Commons.Models
 		public int Age {get {
                 if (Birthday == null)
                     return 0;
-                // Counts years only, so someone whose birthday falls later this year is reported
-                // one year older.
-                return DateTime.Now.Year - Birthday.Value.Year;
+                // Counts years, less one when the birthday has not yet occurred this year.
+                DateTime today = DateTime.Now.Date;
+                int age = today.Year - Birthday.Value.Year;
+                if (Birthday.Value.Date > today.AddYears(-age))
+                    age--;
+                return age;
          }
 		}
 
