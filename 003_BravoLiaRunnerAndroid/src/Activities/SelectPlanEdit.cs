@@ -235,6 +235,7 @@ namespace BravoLia.Runner.Android.Activities
         /// </summary>
         public bool OnLongClick(View? v)
         {
+            _longPressTimer?.Dispose();
             if (v == _buttonDistanceUp)
             {
                 int state = 0;
@@ -363,12 +364,13 @@ namespace BravoLia.Runner.Android.Activities
         }
 
         /// <summary>
-        /// Only the Up action on a step button ends the repeat; other actions leave the timer
-        /// running.
+        /// Only the Up or Cancel action on a step button ends the repeat; other actions leave the
+        /// timer running.
         /// </summary>
         public bool OnTouch(View? v, MotionEvent? e)
         {
-            if ((v == _buttonDistanceUp && e.Action == MotionEventActions.Up) ||
+            if (e.Action == MotionEventActions.Cancel ||
+                (v == _buttonDistanceUp && e.Action == MotionEventActions.Up) ||
                 (v == _buttonDistanceDown && e.Action == MotionEventActions.Up) ||
                 (v == _buttonTimeUp && e.Action == MotionEventActions.Up) ||
                 (v == _buttonTimeDown && e.Action == MotionEventActions.Up) ||
