@@ -59,6 +59,7 @@ namespace BravoLia.Runner.Android.Activities.Settings
             if (keyCode == Keycode.Back)
             {
                 this.OnBackPressed();
+                return true;
             }
 
             return base.OnKeyDown(keyCode, e);
