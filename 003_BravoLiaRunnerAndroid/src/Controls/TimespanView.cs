@@ -21,7 +21,7 @@ namespace BravoLia.Runner.Android.Controls
         #endregion
 
         #region Class Variables
-        private bool _enabled;
+        private bool _enabled = true;
 
         List<string> hours;
         List<string> minutes;
@@ -49,7 +49,7 @@ namespace BravoLia.Runner.Android.Controls
                 // spinners.
                 _totalTime = TimeSpan.FromSeconds(value);
 
-                spinnerHours?.SetSelection(_totalTime.Hours > 99 ? 99 : _totalTime.Hours);
+                spinnerHours?.SetSelection((int)_totalTime.TotalHours > 99 ? 99 : (int)_totalTime.TotalHours);
                 spinnerMinutes?.SetSelection(_totalTime.Minutes);
                 spinnerSeconds?.SetSelection(_totalTime.Seconds);
             }
@@ -128,7 +128,7 @@ namespace BravoLia.Runner.Android.Controls
             hoursAdapter.SetDropDownViewResource(Resource.Layout.spinner_item);
             spinnerHours.Adapter = hoursAdapter;
             spinnerHours.ItemSelected += SpinnerHours_ItemSelected;
-            spinnerHours.SetSelection(_totalTime.Hours > 99 ? 99 : _totalTime.Hours);
+            spinnerHours.SetSelection((int)_totalTime.TotalHours > 99 ? 99 : (int)_totalTime.TotalHours);
 
             minutes = new List<string>();
             for (int i = 0; i < 60; i++) minutes.Add(i.ToString("00"));
@@ -147,23 +147,25 @@ namespace BravoLia.Runner.Android.Controls
             spinnerSeconds.Adapter = secondsAdapter;
             spinnerSeconds.ItemSelected += SpinnerSeconds_ItemSelected;
             spinnerSeconds.SetSelection(_totalTime.Seconds);
+
+            Enabled = _enabled;
         }
         #endregion
 
         /// <summary>
-        /// Rebuilds the total from the current hours and minutes plus the new seconds only, so days
-        /// and fractions of a second are dropped. The spinner's own event arguments are passed on
+        /// Rebuilds the total from the current hours and minutes plus the new seconds only, so
+        /// fractions of a second are dropped. The spinner's own event arguments are passed on
         /// to listeners.
         /// </summary>
         private void SpinnerSeconds_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
-            _totalTime = new TimeSpan(_totalTime.Hours, _totalTime.Minutes, e.Position);
+            _totalTime = new TimeSpan((int)_totalTime.TotalHours, _totalTime.Minutes, e.Position);
             OnValueChanged?.Invoke(this, e);
         }
 
         private void SpinnerMinutes_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
-            _totalTime = new TimeSpan(_totalTime.Hours, e.Position, _totalTime.Seconds);
+            _totalTime = new TimeSpan((int)_totalTime.TotalHours, e.Position, _totalTime.Seconds);
             OnValueChanged?.Invoke(this, e);
         }
 
