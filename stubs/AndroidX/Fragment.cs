@@ -21,6 +21,7 @@ namespace AndroidX.Fragment.App
         public View View { get; internal set; }
         public string Tag { get; internal set; }
         public FragmentManager ParentFragmentManager { get; internal set; }
+        public Bundle Arguments { get; set; }
         public bool RetainInstance { get; set; }
         public bool HasOptionsMenu { get; set; }
 

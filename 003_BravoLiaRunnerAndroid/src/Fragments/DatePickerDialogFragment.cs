@@ -24,10 +24,12 @@ namespace BravoLia.Runner.Android.Fragments
         /// </summary>
         private readonly DatePickerDialog.IOnDateSetListener _listener;
 
+        private const string DateTicksKey = "date_ticks";
+
 
         /// <summary>
-        /// These constructors are used when Android recreates the dialog. They leave the date at
-        /// its default value and the listener null.
+        /// These constructors are used when Android recreates the dialog. The date is restored from
+        /// the arguments and the listener is taken from the hosting activity when it implements it.
         /// </summary>
         public DatePickerDialogFragment()
         {
@@ -45,12 +47,18 @@ namespace BravoLia.Runner.Android.Fragments
             _context = context;
             _date = date;
             _listener = listener;
+            Arguments = new Bundle();
+            Arguments.PutLong(DateTicksKey, date.Ticks);
         }
 
         public override Dialog OnCreateDialog(Bundle savedState)
         {
+            var date = Arguments != null && Arguments.ContainsKey(DateTicksKey)
+                ? new DateTime(Arguments.GetLong(DateTicksKey))
+                : _date;
+            var listener = _listener ?? Activity as DatePickerDialog.IOnDateSetListener;
             // Android months are zero-based, so March (3) is passed as 2.
-            return new DatePickerDialog(_context, _listener, _date.Year, _date.Month - 1, _date.Day);
+            return new DatePickerDialog(_context, listener, date.Year, date.Month - 1, date.Day);
         }
     }
 }

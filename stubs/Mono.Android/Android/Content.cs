@@ -17,9 +17,12 @@ namespace Android.OS
 
         public void PutString(string key, string value) => _values[key] = value;
         public void PutInt(string key, int value) => _values[key] = value;
+        public void PutLong(string key, long value) => _values[key] = value;
         internal void Put(string key, object value) => _values[key] = value;
         public object Get(string key) => _values.TryGetValue(key, out var value) ? value : null;
         public string GetString(string key) => Get(key) as string;
+        public long GetLong(string key) => Get(key) is long value ? value : 0;
+        public bool ContainsKey(string key) => _values.ContainsKey(key);
     }
 }
 
