@@ -36,6 +36,7 @@ namespace AndroidX.Fragment.App
         public virtual void OnActivityCreated(Bundle savedInstanceState) { }
         public virtual void OnConfigurationChanged(Configuration newConfig) { }
         public virtual void OnResume() { }
+        public virtual void OnDestroyView() { }
         public virtual void OnDestroy() { }
         public virtual void OnDetach() { }
         public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
@@ -150,6 +151,7 @@ namespace AndroidX.Fragment.App
             fragment.Container?.RemoveView(fragment.View);
             fragment.Container = null;
             fragment.Resumed = false;
+            fragment.OnDestroyView();
             fragment.OnDestroy();
             fragment.OnDetach();
             fragment.Activity = null;

@@ -65,6 +65,14 @@ namespace BravoLia.Runner.Android.Fragments
             }
         }
 
+        public override void OnDestroyView()
+        {
+            this.ViewModel.OnSelectedMenuItem -= ViewModel_OnSelectedMenuItem;
+            this.ViewModel.OnShowSupportPage -= ViewModel_OnShowSupportPage;
+
+            base.OnDestroyView();
+        }
+
         public override void OnResume()
         {
             base.OnResume();
