@@ -36,6 +36,7 @@ namespace AndroidX.Fragment.App
         public virtual void OnActivityCreated(Bundle savedInstanceState) { }
         public virtual void OnConfigurationChanged(Configuration newConfig) { }
         public virtual void OnResume() { }
+        public virtual void OnSaveInstanceState(Bundle outState) { }
         public virtual void OnDestroyView() { }
         public virtual void OnDestroy() { }
         public virtual void OnDetach() { }

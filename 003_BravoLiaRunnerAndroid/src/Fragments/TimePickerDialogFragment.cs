@@ -18,9 +18,18 @@ namespace BravoLia.Runner.Android.Fragments
     private TimeSpan _time;
     private readonly TimePickerDialog.IOnTimeSetListener _listener;
 
+    private const string TimeTicksKey = "time_ticks";
+
     /// <summary>
-    /// State lives only in fields, so a fragment recreated by the system without this constructor
-    /// loses context, time and listener.
+    /// Used by the system when it recreates the fragment; the time comes back from the saved state,
+    /// while context and listener are taken from the hosting activity.
+    /// </summary>
+    public TimePickerDialogFragment()
+    {
+    }
+
+    /// <summary>
+    /// The time is kept in the saved state; a recreated fragment takes context and listener from its activity.
     /// </summary>
     public TimePickerDialogFragment(Context context, TimeSpan time, TimePickerDialog.IOnTimeSetListener listener)
     {
@@ -29,9 +38,17 @@ namespace BravoLia.Runner.Android.Fragments
       _listener = listener;
     }
 
+    public override void OnSaveInstanceState(Bundle outState)
+    {
+      base.OnSaveInstanceState(outState);
+      outState.PutLong(TimeTicksKey, _time.Ticks);
+    }
+
     public override Dialog OnCreateDialog(Bundle savedState)
     {
-      return new TimePickerDialog(_context, _listener, _time.Hours, _time.Minutes, true);
+      if (savedState != null && savedState.ContainsKey(TimeTicksKey))
+        _time = TimeSpan.FromTicks(savedState.GetLong(TimeTicksKey));
+      return new TimePickerDialog(_context ?? Activity, _listener ?? Activity as TimePickerDialog.IOnTimeSetListener, _time.Hours, _time.Minutes, true);
     }
   }
 }
