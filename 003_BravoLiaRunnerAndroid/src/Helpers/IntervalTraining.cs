@@ -143,6 +143,7 @@ namespace BravoLia.Runner.Android.Helpers
                 if (_chart.Data != null && ((LineData)_chart.Data).DataSetCount > 0)
                 {
                     ((LineDataSet)((LineData)_chart.Data).GetDataSetByIndex(0)).Values = entries;
+                    ((LineData)_chart.Data).NotifyDataChanged();
                     _chart.NotifyDataSetChanged();
                 }
                 else
