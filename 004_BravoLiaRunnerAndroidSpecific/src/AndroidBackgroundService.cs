@@ -27,9 +27,9 @@ namespace BravoLia.Runner.Android.Specific
             {
                 channelId = channelid_in;
                 var channel = new NotificationChannel(channelId, channel_name, NotificationImportance.Default);
-                // The null-conditional chain can still yield null, and the next line would then
-                // throw, since no top activity means no NotificationManager.
-                var notificationManager = Mvx.IoCProvider.Resolve<MvvmCross.Platforms.Android.IMvxAndroidCurrentTopActivity>()?.Activity?.GetSystemService(Context.NotificationService) as NotificationManager;
+                // The application context is used so that the channel is registered even when no
+                // activity is on top.
+                var notificationManager = global::Android.App.Application.Context.GetSystemService(Context.NotificationService) as NotificationManager;
                 notificationManager.CreateNotificationChannel(channel);
             }
             return channelId;
