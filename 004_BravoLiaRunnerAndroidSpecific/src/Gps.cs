@@ -274,11 +274,11 @@ namespace BravoLia.Runner.Android.Specific
             var mvxCurrentTopActivity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
             var activity = mvxCurrentTopActivity.Activity;
 
-            // Takes a coarse best provider; with none enabled no updates are requested, yet the
+            // Takes a fine best provider; with none enabled no updates are requested, yet the
             // method still returns true.
             _locationManager = activity.GetSystemService(Context.LocationService) as LocationManager;
             var locationCriteria = new Criteria();
-            locationCriteria.Accuracy = Accuracy.Coarse;
+            locationCriteria.Accuracy = Accuracy.Fine;
             locationCriteria.PowerRequirement = Power.NoRequirement;
             var locationProvider = _locationManager.GetBestProvider(locationCriteria, true);
 
@@ -362,7 +362,14 @@ namespace BravoLia.Runner.Android.Specific
         {
             var activity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
             string[] permissions;
-            if ((int)Build.VERSION.SdkInt >= 29)
+            if ((int)Build.VERSION.SdkInt >= 30)
+            {
+                // From API 30, background location must be asked for on its own, after fine location is granted.
+                permissions = ContextCompat.CheckSelfPermission(activity.Activity, global::Android.Manifest.Permission.AccessFineLocation) == Permission.Granted
+                    ? new string[] { global::Android.Manifest.Permission.AccessBackgroundLocation }
+                    : new string[] { global::Android.Manifest.Permission.AccessFineLocation };
+            }
+            else if ((int)Build.VERSION.SdkInt >= 29)
             {
                 permissions = new string[] { global::Android.Manifest.Permission.AccessFineLocation, global::Android.Manifest.Permission.AccessBackgroundLocation };
             }
