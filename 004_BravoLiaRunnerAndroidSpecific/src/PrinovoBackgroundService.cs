@@ -20,8 +20,8 @@ namespace BravoLia.Runner.Android.Specific
         public static string Message1 = ">>>";
         public static string Message2 = "<<<";
         public static string ActivityType = "";
-        // Null means no channel exists below API 26. The empty default still goes to the channel
-        // builder, so StartActivity must run first.
+        // Null means no channel exists below API 26. With the empty default the service stops
+        // itself on API 26 and above, so StartActivity must run first.
         public static string ChannelId = "";
 
         // Started only, never bound.
@@ -37,10 +37,16 @@ namespace BravoLia.Runner.Android.Specific
             Intent notificationIntent = new Intent(context, typeof(PrinovoRunningService));
             PendingIntent pendingIntent = PendingIntent.GetActivity(context, 0, notificationIntent, 0);
 
+            if (string.IsNullOrEmpty(ChannelId) && Build.VERSION.SdkInt >= BuildVersionCodes.O)
+            {
+                StopSelf();
+                return StartCommandResult.NotSticky;
+            }
+
             Notification notification = null;
-            // The channel-less builder is used only when ChannelId is null; any other value,
-            // including empty, goes to the channel builder.
-            if (ChannelId == null)
+            // The channel-less builder is used when ChannelId is null or empty, or below API 26;
+            // otherwise the channel builder is used.
+            if (string.IsNullOrEmpty(ChannelId) || Build.VERSION.SdkInt < BuildVersionCodes.O)
                 notification = new Notification.Builder(context)
                     .SetContentTitle(ActivityType + " - " + Message1)
                     .SetContentText(Message2)

@@ -38,6 +38,8 @@ namespace Android.App
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
         public virtual void OnDestroy() { }
 
+        public void StopSelf() => StopService(new Intent(this, GetType()));
+
         public void StartForeground(int id, Notification notification) =>
             ((NotificationManager)Host.Device.GetSystemService("notification")).Notify(id, notification);
     }
