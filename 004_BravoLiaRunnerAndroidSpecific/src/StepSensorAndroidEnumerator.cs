@@ -17,7 +17,7 @@ namespace BravoLia.Runner.Android.Specific
 
         public void Reset()
         {
-            // Sensors that are also Android sensor listeners are disposed before the cache is
+            // Sensors that are also Android sensor listeners are unregistered and disposed before the cache is
             // dropped; the next enumeration builds fresh instances.
             if (_list != null)
             {
@@ -25,6 +25,8 @@ namespace BravoLia.Runner.Android.Specific
                 {
                     if (item is ISensorEventListener listener)
                     {
+                        var sensorManager = Application.Context.GetSystemService(global::Android.Content.Context.SensorService) as SensorManager;
+                        sensorManager?.UnregisterListener(listener);
                         ((ISensorEventListener)listener).Dispose();
                     }
                 }
