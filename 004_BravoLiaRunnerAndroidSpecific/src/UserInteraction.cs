@@ -169,6 +169,7 @@ namespace BravoLia.Runner.Android.Specific
             });
 
             AlertDialog dialog = builder.Create();
+            dialog.CancelEvent += (sender, args) => tcs.TrySetResult(false);
             dialog.Show();
             return tcs.Task;
         }

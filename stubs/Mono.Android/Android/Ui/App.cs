@@ -170,6 +170,15 @@ namespace Android.App
         }
 
         public virtual void Dismiss() => IsShowing = false;
+
+        public event EventHandler CancelEvent;
+
+        /// <summary>Back or a tap outside: the dialog closes and tells its cancel listeners, as on Android.</summary>
+        public void Cancel()
+        {
+            Dismiss();
+            CancelEvent?.Invoke(this, EventArgs.Empty);
+        }
     }
 
     public class AlertDialog : Dialog
