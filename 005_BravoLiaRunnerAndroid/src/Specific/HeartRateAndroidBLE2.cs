@@ -44,10 +44,12 @@ namespace BravoLia.Runner.Android.Specific
             }
             // The scan ends after 10 s, and DeviceScanTimeout is raised at that point even if
             // StopDeviceScan already ended it.
+            var scanCts = cts;
             Task.Delay(10000).ContinueWith(action =>
             {
-                cts.Cancel();
-                DeviceScanTimeout?.Invoke(this, new EventArgs());
+                scanCts.Cancel();
+                if (scanCts == cts)
+                    DeviceScanTimeout?.Invoke(this, new EventArgs());
             });
             return true;
         }
@@ -80,6 +82,7 @@ namespace BravoLia.Runner.Android.Specific
         private const int CONST_KEEPALIVE_SLEEPTIME_SECONDS = 20;
 
         private bool _isRunning = false;
+        private int _runGeneration = 0;
         private string _deviceName = "";
         private IDevice _device;
         private IGattCharacteristic _hrCharacteristic;
@@ -115,6 +118,7 @@ namespace BravoLia.Runner.Android.Specific
             // values from an earlier session are never reported.
             _lastValue = new HeartRateData();
             _isRunning = true;
+            _runGeneration++;
             _keepAliveService();
             _startInternal();
             return true;
@@ -126,7 +130,14 @@ namespace BravoLia.Runner.Android.Specific
         public async void Stop()
         {
             // The short delay makes the rest of Stop run after control returns to the caller.
+            var generation = _runGeneration;
+            var stopCts = cts;
             await Task.Delay(1);
+            if (generation != _runGeneration)
+            {
+                stopCts.Cancel();
+                return;
+            }
             _isRunning = false;
             try
             {
@@ -314,15 +325,16 @@ namespace BravoLia.Runner.Android.Specific
 
         private void _keepAliveService()
         {
+            var generation = _runGeneration;
             Task.Run(async () =>
             {
-                // The loop ends only after Stop clears _isRunning, and it may sleep up to three 20
-                // s delays first.
-                while (IsRunning)
+                // The loop ends only after Stop clears _isRunning or a later Start replaces it, and
+                // it may sleep up to three 20 s delays first.
+                while (IsRunning && generation == _runGeneration)
                 {
                     _log("BT KeepaliveService - LOOP");
                     await Task.Delay(CONST_KEEPALIVE_SLEEPTIME_SECONDS * 1000);
-                    if (_lastValue != null)
+                    if (_lastValue != null && IsRunning && generation == _runGeneration)
                     {
                         // A fresh Start leaves Timestamp at its default, so the first check after
                         // 20 s restarts the link unless a valid pulse arrived in the meantime.
@@ -337,6 +349,8 @@ namespace BravoLia.Runner.Android.Specific
                                 // sensor is retried roughly once a minute.
                                 _stopInternal();
                                 await Task.Delay(CONST_KEEPALIVE_SLEEPTIME_SECONDS * 1000);
+                                if (!IsRunning || generation != _runGeneration)
+                                    break;
                                 _log("BT KeepaliveService - STARTING");
                                 _startInternal();
                                 await Task.Delay(CONST_KEEPALIVE_SLEEPTIME_SECONDS * 1000);
