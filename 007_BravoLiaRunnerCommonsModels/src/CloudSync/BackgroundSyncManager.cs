@@ -66,9 +66,12 @@ namespace BravoLia.Runner.Commons.Models.CloudSync
                 return;
             }
 
-            if (!activities.ContainsKey(activity.Key))
+            lock (activities)
             {
-                activities.Add(activity.Key, activity);
+                if (!activities.ContainsKey(activity.Key))
+                {
+                    activities.Add(activity.Key, activity);
+                }
             }
         }
 
@@ -101,7 +104,7 @@ namespace BravoLia.Runner.Commons.Models.CloudSync
             _forceStop = false;
             if (UserManager.Instance.IsAuthenticated)
             {
-                if (runSyncActivity || activities.Count > 0)
+                if (runSyncActivity || ActivityCount() > 0)
                 {
                     IRunnerBackgroundActivity? activity = null;
                     OnBegin?.Invoke();
@@ -121,12 +124,12 @@ namespace BravoLia.Runner.Commons.Models.CloudSync
                         _sync = null;
                         // Jobs pushed during the run are still processed because the loop rechecks
                         // Count, so current can exceed total.
-                        int total = activities.Count;
+                        int total = ActivityCount();
                         int current = 0;
 
-                        while (activities.Count > 0)
+                        while (ActivityCount() > 0)
                         {
-                            activity = activities.FirstOrDefault().Value;
+                            activity = NextActivity();
                             // Progress is reported before each job runs, so the first job shows 0
                             // of total.
                             OnIteration?.Invoke(activity.Key, current, total);
@@ -136,7 +139,10 @@ namespace BravoLia.Runner.Commons.Models.CloudSync
                             // A job is removed only after ExecuteAction completes, even when it
                             // returns false. A job that throws stays queued, ends this run, and is
                             // retried next time.
-                            _ = activities.Remove(activity.Key);
+                            lock (activities)
+                            {
+                                _ = activities.Remove(activity.Key);
+                            }
                         }
                     }
                     catch (ForcedStopSyncActivityException)
@@ -191,6 +197,22 @@ namespace BravoLia.Runner.Commons.Models.CloudSync
 
             return true;
 
+        }
+
+        private int ActivityCount()
+        {
+            lock (activities)
+            {
+                return activities.Count;
+            }
+        }
+
+        private IRunnerBackgroundActivity NextActivity()
+        {
+            lock (activities)
+            {
+                return activities.FirstOrDefault().Value;
+            }
         }
 
         private void LogWrite(string s, params object[] args)
