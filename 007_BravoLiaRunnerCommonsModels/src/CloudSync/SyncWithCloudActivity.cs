@@ -169,7 +169,7 @@ namespace BravoLia.Runner.Commons.Models.CloudSync
 							}
 
 							// Removing matches leaves only workouts absent from the cloud, which
-							// the next loop deletes.
+							// the next loop deletes unless they still await upload.
 							localActivities.Remove(found);
 
 							i++;
@@ -185,11 +185,15 @@ namespace BravoLia.Runner.Commons.Models.CloudSync
 						Mvx.IoCProvider.Resolve<BravoLia.Runner.Commons.Abstractions.IBackgroundService>().UpdateSyncString($"SYNC <->{i}/{totalActivities}");
 					}
 
-					// These local orphans have no remote counterpart and are deleted.
+					// These local orphans have no remote counterpart; those not awaiting upload are deleted.
+					var pendingUpload = DataContext.Instance.GetAllUpdatedFitnessActivities().Select(a => a.LocalId).ToList();
 					foreach(var local in localActivities)
 					{
 						await ThreadSleep();
-						DataContext.Instance.DeleteFitnessActivity(local);
+						if(!pendingUpload.Contains(local.LocalId))
+						{
+							DataContext.Instance.DeleteFitnessActivity(local);
+						}
 						i++;
 						onIteration?.Invoke("deleting orphan local activities...", i, totalActivities);
 						LogWrite($"$$deleting orphan activities - iterarion {i}/{totalActivities}");
