@@ -102,6 +102,7 @@ namespace BravoLia.Runner.Commons.Models.Detail
         public async  Task<bool> DownloadAllActivityData(Guid activityId, bool force = false)
         {
             bool return_value = false;
+            bool claimed = false;
             try
             {
                 // The slot is claimed atomically, so a second call made while one is running does
@@ -112,6 +113,7 @@ namespace BravoLia.Runner.Commons.Models.Detail
                 } 
                 else
                 {
+                    claimed = true;
                     activity = DataContext.Instance.GetFitnessActivity(activityId, true);
                     if (activity != null)
                     {
@@ -141,11 +143,9 @@ namespace BravoLia.Runner.Commons.Models.Detail
                             _isDownloading = false;
                         }
 
-                        this.OnDownloadAllActivityDataCompleted?.Invoke(this, return_value);
+                        return_value = true;
                     }
                 }
-
-                return_value = true;
             }
             catch (Exception ex)
             {
@@ -154,10 +154,13 @@ namespace BravoLia.Runner.Commons.Models.Detail
             }
             finally
             {
-                // This runs on every path, so the downloading flag and the slot are cleared even
-                // after an exception.
-                _isDownloading = false;
-                Interlocked.Exchange(ref currentRunning, 0);
+                // This runs on every path, so the call that claimed the slot clears the downloading
+                // flag and the slot even after an exception.
+                if (claimed)
+                {
+                    _isDownloading = false;
+                    Interlocked.Exchange(ref currentRunning, 0);
+                }
             }
 
             this.OnDownloadAllActivityDataCompleted?.Invoke(this, return_value);
