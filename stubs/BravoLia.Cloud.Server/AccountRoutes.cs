@@ -2,7 +2,6 @@
 // and the sign-in page (Account/ExternalLogin) that stands in for the providers' consent pages.
 using System;
 using System.Linq;
-using System.Net;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json.Linq;
@@ -18,12 +17,12 @@ namespace BravoLia.Cloud.Server
 
         public static void Map(WebApplication app, CloudStore store)
         {
-            // The app sends the password grant form-encoded as text/plain, so the raw body is parsed.
+            // The password grant, as a token endpoint takes it: a form (another body gives 400).
             app.MapPost("/v1.0/Token", async (HttpContext context) =>
             {
-                var form = (await Json.ReadText(context.Request)).Split('&')
-                    .Select(pair => pair.Split('=', 2))
-                    .ToDictionary(pair => WebUtility.UrlDecode(pair[0]), pair => WebUtility.UrlDecode(pair[1]));
+                if (!context.Request.HasFormContentType)
+                    return Results.StatusCode(StatusCodes.Status400BadRequest);
+                var form = await context.Request.ReadFormAsync();
                 lock (store.Gate)
                 {
                     var user = store.UserByLogin(form["username"]);

@@ -28,7 +28,7 @@ namespace BravoLia.Runner.Commons.Models.Proxies
                     // The OAuth password grant is sent form-encoded; both values are escaped so
                     // characters such as '&', '=' or '+' in a password cannot split or alter the
                     // form fields.
-                    var requestContent = new StringContent($"grant_type=password&username={Uri.EscapeDataString(username)}&password={Uri.EscapeDataString(password)}", System.Text.Encoding.UTF8);
+                    var requestContent = new StringContent($"grant_type=password&username={Uri.EscapeDataString(username)}&password={Uri.EscapeDataString(password)}", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded");
 
                     HttpResponseMessage response = await client.PostAsync(ApiUrlAuth, requestContent);
                     if (response.IsSuccessStatusCode)
