@@ -1127,16 +1127,16 @@ namespace BravoLia.Runner.Commons.Models.Reporting
             GroupByType groupby, DateTimeOffset? startDate)
         {
             // With no start date, the series goes back to the first of the current month two years
-            // ago, or further if the last bucket is older. For example, in March 2024 with no
-            // older data it starts at 1 March 2022. The last element counts as the oldest only
-            // when the input is ordered newest first.
+            // ago, or further if the oldest bucket is older. For example, in March 2024 with no
+            // older data it starts at 1 March 2022. The oldest bucket is found whatever the order
+            // of the input.
             if (!startDate.HasValue)
             {
                 if (_chartlist.Count() > 0)
                 {
-                    if (_chartlist.Last().Item1 < DateTime.Now.AddYears(-2))
+                    if (_chartlist.Min(p => p.Item1) < DateTime.Now.AddYears(-2))
                     {
-                        startDate = _chartlist.Last().Item1.DateTime;
+                        startDate = _chartlist.Min(p => p.Item1).DateTime;
                     }
                     else
                     {
@@ -1155,10 +1155,10 @@ namespace BravoLia.Runner.Commons.Models.Reporting
 
             var date = _calculateEndDate(groupby);
             int i = 0;
-            // The comparison is by instant. Slots are at 01:01:01 UTC, while startDate may carry a
-            // local offset, so a slot near the boundary can fall on either side. The 5000 cap
+            // The comparison is by calendar date, so slots at 01:01:01 UTC and a startDate with a
+            // local offset line up on the same day. The 5000 cap
             // limits the series length: about 13.7 years of days, or 96 years of weeks.
-            while (date >= startDate.Value  && i < 5000)
+            while (date.Date >= startDate.Value.Date  && i < 5000)
             {
                 list.Add(new Tuple<int, DateTime, float>(i, date.DateTime, 0));
                 // The step size must match the slots returned by _calculateEndDate. For the
