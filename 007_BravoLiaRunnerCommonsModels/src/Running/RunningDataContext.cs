@@ -761,7 +761,7 @@ namespace BravoLia.Runner.Commons.Models.Running
                     CurrentIntervalTraining.Segments.First().TotalMeters = distanceRemaining;
                     CurrentIntervalTraining.Segments.Last().TotalMeters = CurrentIntervalTraining.TotalMeters.Value - distanceRemaining;
                     CurrentIntervalTraining.BaloonRightText = $"{Converters.Distance_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, distanceRemaining)}{Converters.Unit_ToDistanceString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units)}";
-                    if ((CurrentIntervalTraining.CurrentSegmentData.Lenght - (distanceRemaining)) < 100.0 && !CurrentIntervalTraining.Segment_30_100_Message)
+                    if ((distanceRemaining) < 100.0 && !CurrentIntervalTraining.Segment_30_100_Message)
                     {
                         // AUDIO HERE (SPEAK)
                         await this._runningAudioCueManager.Speak(RunningAudioCueManager.SpeakEvent.SPEAK_INTERVAL_MESSAGE);
@@ -808,7 +808,7 @@ namespace BravoLia.Runner.Commons.Models.Running
                     CurrentIntervalTraining.Segments.Last().TotalSeconds = CurrentIntervalTraining.TotalSeconds.Value - (int)durationRemaining;
                     CurrentIntervalTraining.BaloonRightText = $"{Converters.Time_ToString_Short(durationRemaining)}{""}";
 
-                    if ((CurrentIntervalTraining.CurrentSegmentData.Lenght - (durationRemaining)) < 30.0 && !CurrentIntervalTraining.Segment_30_100_Message)
+                    if ((durationRemaining) < 30.0 && !CurrentIntervalTraining.Segment_30_100_Message)
                     {
                         // AUDIO HERE (SPEAK)
                         await this._runningAudioCueManager.Speak(RunningAudioCueManager.SpeakEvent.SPEAK_INTERVAL_MESSAGE);
@@ -853,7 +853,7 @@ namespace BravoLia.Runner.Commons.Models.Running
                     CurrentIntervalTraining.Segments.First().TotalCalories = (int)caloriesRemaining;
                     CurrentIntervalTraining.Segments.Last().TotalCalories = CurrentIntervalTraining.TotalCalories.Value - (int)caloriesRemaining;
                     CurrentIntervalTraining.BaloonRightText = $"{Convert.ToInt64(caloriesRemaining)}{"kcal"}";
-                    if ((CurrentIntervalTraining.CurrentSegmentData.Lenght - (caloriesRemaining)) < 30.0 && !CurrentIntervalTraining.Segment_30_100_Message)
+                    if ((caloriesRemaining) < 30.0 && !CurrentIntervalTraining.Segment_30_100_Message)
                     {
                         // AUDIO HERE (SPEAK)
                         await this._runningAudioCueManager.Speak(RunningAudioCueManager.SpeakEvent.SPEAK_INTERVAL_MESSAGE);
@@ -1650,7 +1650,7 @@ namespace BravoLia.Runner.Commons.Models.Running
                         FitnessActivity.FitnessActivityTypeId,
                         true,
                         UserManager.Instance.User.Age,
-                        this.CurrentHeartRateMonitor?.GetCurrentHeartRateValue().Value);
+                        this.CurrentHeartRateMonitor?.GetCurrentHeartRateValue()?.Value);
 
                 localFitnessActivityPoint.SentToPrinovo = false;
                 localFitnessActivityPoint.SentToRunKeeper = false;
@@ -1803,7 +1803,7 @@ namespace BravoLia.Runner.Commons.Models.Running
                     FitnessActivity.FitnessActivityTypeId,
                     true,
                     UserManager.Instance.User.Age,
-                    this.CurrentHeartRateMonitor?.GetCurrentHeartRateValue().Value);
+                    this.CurrentHeartRateMonitor?.GetCurrentHeartRateValue()?.Value);
             localFitnessActivityPoint.SentToPrinovo = false;
             localFitnessActivityPoint.SentToRunKeeper = false;
 
