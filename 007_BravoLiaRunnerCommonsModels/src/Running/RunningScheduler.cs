@@ -18,6 +18,7 @@ namespace BravoLia.Runner.Commons.Models.Running
 
 		private static RunningScheduler _runningScheduler;
 		private bool bEnd;		
+		private int _runGeneration;
 
 		public event UpdateUI OnUpdateUIFast;
 		public event UpdateUI OnUpdateUISlow;
@@ -47,13 +48,14 @@ namespace BravoLia.Runner.Commons.Models.Running
 		public async Task<bool> StartFastScheduler()
 		{
 			bEnd = false;
+			int runGeneration = _runGeneration;
 			LogWrite("FAST start");
 
 			RunningDataContext.Instance.CurrentGpsDevice?.ClearCache();
 			RunningDataContext.Instance.CurrentPedometer?.Initialize();
 			RunningDataContext.Instance.CurrentPedometer?.Start();
 
-			while (!bEnd)
+			while (!bEnd && runGeneration == _runGeneration)
 			{
 				// The delay comes before the work, so the first iteration runs one interval after
 				// start.
@@ -80,8 +82,9 @@ namespace BravoLia.Runner.Commons.Models.Running
 		public async Task<bool> StartSlowScheduler()
 		{
 			bEnd = false;
+			int runGeneration = _runGeneration;
 			LogWrite("SLOW start");
-			while (!bEnd)
+			while (!bEnd && runGeneration == _runGeneration)
 			{
 				await Task.Delay(this.CONST_SLOWUPDATE);
 				try
@@ -108,6 +111,7 @@ namespace BravoLia.Runner.Commons.Models.Running
 		public void Stop()
 		{
 			bEnd = true;
+			_runGeneration++;
 
 			var delegateList = OnUpdateUIFast?.GetInvocationList();
 			if (delegateList != null)
