@@ -367,13 +367,12 @@ namespace BravoLia.Commons.ViewModels.Utilities
         public static string Pace_ToString(double pace)
         {
             string paceString = "";
-            // Only minutes and seconds are read below, so paces of an hour or more wrap around
-            // into the minutes range.
+            // Minutes and seconds are formatted below; the total minutes decide the ">30" marker.
             var timeOfPace = new TimeSpan(0, 0, 0, (int)pace);
             if (timeOfPace.Minutes < 12) { paceString = string.Format("{0,1:0}:{1,2:00}", timeOfPace.Minutes, timeOfPace.Seconds); }
             if (timeOfPace.Minutes >= 12 && timeOfPace.Minutes < 30) { paceString = string.Format("{0,1:0}:{1,1:00}", timeOfPace.Minutes, timeOfPace.Seconds); }
             // Paces of 30 minutes or more show as ">30" instead of a number.
-            if (timeOfPace.Minutes >= 30) { paceString = ">30"; }
+            if (timeOfPace.TotalMinutes >= 30) { paceString = ">30"; }
             return paceString;
         }
 
