@@ -93,9 +93,6 @@ namespace BravoLia.Runner.Commons.ViewModels
         public override void Start()
         {
             base.Start();
-            // Start closes this view model as soon as it has started, the same way Save and Undo
-            // close it.
-            _navigationService.Close(this);
         }
 
         #region Commands
@@ -255,10 +252,11 @@ namespace BravoLia.Runner.Commons.ViewModels
             {
                 _startTime = value;
 
-                // The date comes from StartDate and the time from the picker, with a zero UTC
-                // offset. For example, a date of 5 March and a time of 07:30:00 give 5 March
-                // 07:30:00 +00:00.
-                activity.StartDate = new DateTimeOffset(StartDate.Year, StartDate.Month, StartDate.Day, value.Hours, value.Minutes, value.Seconds, TimeSpan.Zero);
+                // The date comes from StartDate and the time from the picker, with the local UTC
+                // offset for that date and time. For example, a date of 5 March and a time of
+                // 07:30:00 give 5 March 07:30:00 local time.
+                var localStart = new DateTime(StartDate.Year, StartDate.Month, StartDate.Day, value.Hours, value.Minutes, value.Seconds);
+                activity.StartDate = new DateTimeOffset(localStart, TimeZoneInfo.Local.GetUtcOffset(localStart));
 
                 RaisePropertyChanged(() => StartTime);
             }
