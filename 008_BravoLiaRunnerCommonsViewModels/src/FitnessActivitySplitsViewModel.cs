@@ -68,7 +68,7 @@ namespace BravoLia.Runner.Commons.ViewModels
 	        {
 		        // Seconds per distance unit; a zero distance yields 0 instead of a division by
 		        // zero.
-		        double averagePace = activity.TotalDistance != 0 ? activity.TotalSeconds / activity.TotalDistance : 0;
+		        double averagePace = activity != null && activity.TotalDistance != 0 ? activity.TotalSeconds / activity.TotalDistance : 0;
 		        return Converters.Pace_ToUnits_ToString ((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, averagePace);
 	        }
         }
