@@ -93,7 +93,7 @@ namespace BravoLia.Runner.Commons.ViewModels
         private void _goToUserSettingsCommandImplementation()
         {
             if (UserManager.Instance.IsAuthenticated)
-               _navigationService.Navigate<SettingsViewModel>();
+               _navigationService.Navigate<UserSettingsViewModel>();
             else
                 _navigationService.Navigate<AskCloudViewModel, SignInParameters>(new SignInParameters() { ShowNotNow = true, NextViewModelTypeName = typeof(UserSettingsViewModel).FullName });
 
