@@ -413,10 +413,10 @@ namespace BravoLia.Runner.Commons.ViewModels.IntervalTrainings
 
         async void SaveSegmentCommandImplementation()
         {
-            // Validation checks both segments even when only _segment1 is saved, so _segment2 must
-            // keep a non-zero Lenght for a single segment or an edit to pass; Prepare creates it
-            // fresh each time with only Type set.
-            if ((_segment1.Lenght == 0) || (_segment2.Lenght == 0))
+            // Validation checks _segment2 only when a sequence is saved, since a single segment or
+            // an edit saves only _segment1; Prepare creates _segment2 fresh each time with only
+            // Type set.
+            if ((_segment1.Lenght == 0) || (IsSequence && (_segment2.Lenght == 0)))
             {
                 await Mvx.IoCProvider.Resolve<IUserInteraction>().AlertAsync(TextSource.GetText("String_EnterValidValue"), "", "OK");
                 return;
