@@ -278,9 +278,11 @@ namespace BravoLia.Runner.Commons.ViewModels
                         await _navigationService.Navigate(Type.GetType(Parameters.NextViewModelTypeName));
                     }
 
-                    // Unlike password sign-in, only a sync request is queued here; ExecuteAsync is
-                    // not called and no UserMessage is published.
+                    // As with password sign-in, a sync request is queued and started, and a
+                    // UserMessage is published.
                     BackgroundSyncManager.Instance.Push(new RequestSyncActivity());
+                    BackgroundSyncManager.Instance.ExecuteAsync();
+                    _messenger.Publish(new UserMessage(this, true,false));
                     return;
 
                 }
