@@ -742,8 +742,9 @@ namespace BravoLia.Runner.Commons.ViewModels
 
                 BackgroundSyncManager.Instance.Push(new RequestSyncActivity());
 
-                // The row leaves the visible list only. allActivities still holds it until the
-                // next full refresh.
+                // The row leaves both the visible list and allActivities, so later filtering does
+                // not bring it back.
+                allActivities.Remove(allActivities.FirstOrDefault(a => a.ItemKey == item.ItemKey));
                 Activities.Remove(item);
             }
             else
