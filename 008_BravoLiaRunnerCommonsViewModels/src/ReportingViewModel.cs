@@ -516,7 +516,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             get
             {
                 if (this.allActivities == null) return true;
-                return this.allActivities.Count() > 0;
+                return this.allActivities.Count() == 0;
             }
         }
 
