@@ -252,7 +252,7 @@ namespace BravoLia.Runner.Commons.ViewModels
 
         #region Cells / Cell TotalClimb
 
-        public string Cell_TotalClimb_Body => $"{RunningDataContext.Instance.FitnessActivity.TotalClimb}";
+        public string Cell_TotalClimb_Body => Converters.Elevation_ToUnits_ToString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, RunningDataContext.Instance.FitnessActivity.TotalClimb);
         public string Cell_TotalClimb_Footer => Converters.Unit_ToClimbString((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units);
 
         #endregion
