@@ -45,9 +45,19 @@ namespace BravoLia.Runner.Commons.ViewModels
         {
             this.MapAllGesturesEnabled = false;
             this.batteryManager = Mvx.IoCProvider.Resolve<IBatteryManager>();
-            // Same pattern as the keyboard screen: subscribed to the singleton scheduler with no
-            // matching unsubscribe here.
+            // Same pattern as the keyboard screen: subscribed to the singleton scheduler; the
+            // handler is removed in ViewDestroy when the view finishes.
             RunningScheduler.Instance.OnUpdateUIFast += RunningMap_OnUpdateUIFast;
+        }
+
+        public override void ViewDestroy(bool viewFinishing = true)
+        {
+            if (viewFinishing)
+            {
+                RunningScheduler.Instance.OnUpdateUIFast -= RunningMap_OnUpdateUIFast;
+            }
+
+            base.ViewDestroy(viewFinishing);
         }
 
         private void RunningMap_OnUpdateUIFast()

@@ -78,7 +78,7 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
 {
     using AndroidX.Fragment.App;
 
-    /// <summary>Tells the view model ViewAppearing and ViewAppeared as the fragment is resumed.</summary>
+    /// <summary>Tells the view model ViewAppearing and ViewAppeared as the fragment is resumed, and ViewDestroy as it is destroyed.</summary>
     public class MvxFragment : Fragment, IMvxAndroidView
     {
         public IMvxViewModel ViewModel { get; set; }
@@ -88,6 +88,12 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
             ViewModel?.ViewAppearing();
             base.OnResume();
             ViewModel?.ViewAppeared();
+        }
+
+        public override void OnDestroy()
+        {
+            base.OnDestroy();
+            ViewModel?.ViewDestroy();
         }
     }
 

@@ -26,6 +26,9 @@ namespace MvvmCross.ViewModels
 
         /// <summary>The platform's view calls it once it is shown, in front.</summary>
         void ViewAppeared();
+
+        /// <summary>The platform's view calls it as it is destroyed; viewFinishing is false when it is only recreated.</summary>
+        void ViewDestroy(bool viewFinishing = true);
     }
 
     public interface IMvxViewModel<TParameter> : IMvxViewModel
@@ -84,6 +87,10 @@ namespace MvvmCross.ViewModels
         }
 
         public virtual void ViewAppeared()
+        {
+        }
+
+        public virtual void ViewDestroy(bool viewFinishing = true)
         {
         }
 
