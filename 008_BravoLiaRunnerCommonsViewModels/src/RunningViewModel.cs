@@ -413,6 +413,9 @@ namespace BravoLia.Runner.Commons.ViewModels
                     // pass.
                     if (GPSTuningCancel)
                     {
+                        RunningScheduler.Instance.OnUpdateUIFast -= _runningScheduler_Running_UpdateUIFast;
+                        RunningScheduler.Instance.OnEnd -= Instance_OnEnd;
+                        Mvx.IoCProvider.Resolve<IWakelockManager>().EndWakeLock();
                         await _navigationService.Close(this);
                         return false;
                     }
@@ -554,6 +557,9 @@ namespace BravoLia.Runner.Commons.ViewModels
                     {
                         IsContdownRunning = false;
                         await RaisePropertyChanged(() => IsContdownRunning);
+                        RunningScheduler.Instance.OnUpdateUIFast -= _runningScheduler_Running_UpdateUIFast;
+                        RunningScheduler.Instance.OnEnd -= Instance_OnEnd;
+                        Mvx.IoCProvider.Resolve<IWakelockManager>().EndWakeLock();
                         await _navigationService.Close(this);
                         return false;
                     }
