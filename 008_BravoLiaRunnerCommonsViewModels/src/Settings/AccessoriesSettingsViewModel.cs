@@ -233,7 +233,6 @@ namespace BravoLia.Runner.Commons.ViewModels.Settings
                 _bleEnumerator = Mvx.IoCProvider.Resolve<IBLEEnumerator>();
                 _bleEnumerator.DeviceScanUpdate += _bleEnumerator_DeviceScanUpdate;
                 _bleEnumerator.DeviceScanTimeout += _bleEnumerator_DeviceScanTimeout;
-                _bleEnumerator.StartDeviceScan();
                 _hrDevices = new ObservableCollection<GenericItem>();
                 _hrDevices = new ObservableCollection<GenericItem>();
                 // The "none" entry comes first, then the stored monitor, so a remembered device
@@ -257,6 +256,9 @@ namespace BravoLia.Runner.Commons.ViewModels.Settings
                     SelectedHeartRateMonitor = device;
                 }
                 RaisePropertyChanged(() => HRDevices);
+                // The scan starts once the list is made, so a device that it reports at once is
+                // added to the list shown, not to the one being replaced.
+                _bleEnumerator.StartDeviceScan();
             }
         }
         private void _stopRefreshBleCommandImplementation()
@@ -294,9 +296,10 @@ namespace BravoLia.Runner.Commons.ViewModels.Settings
                     Image1 = deviceInformation.ImageRepositoryBasePath + "/HeartMonitors/BLE.png",
                 };
                 _hrDevices.Add(d);
-                // Each newly found device becomes the selected and stored monitor, so the last one
-                // reported wins.
-                SelectedHeartRateMonitor = d;
+                // A newly found device becomes the selected and stored monitor only when none is
+                // stored yet, so a saved monitor is kept.
+                if (string.IsNullOrEmpty(LocalSettings.Instance.HeartRateMonitorType) || string.IsNullOrEmpty(LocalSettings.Instance.HeartRateMonitorName))
+                    SelectedHeartRateMonitor = d;
                 RaisePropertyChanged(() => HRDevices);
             }
         }
