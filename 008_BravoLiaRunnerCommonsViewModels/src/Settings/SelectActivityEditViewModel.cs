@@ -201,9 +201,14 @@ namespace BravoLia.Runner.Commons.ViewModels.Settings
 
         private void OpenMusicPlayerCommandImplementation()
         {
-            // Throws if no player matches the saved id, since SelectedMusicPlayer is then null.
-            PrinovoTelemetry.SendEvent("button", "open-musicplayer-start-2", SelectedMusicPlayer.String1);
-            _musicplayer.StartPlayer(SelectedMusicPlayer.Integer1);
+            // Does nothing if no player matches the saved id, since SelectedMusicPlayer is then null.
+            var selectedPlayer = SelectedMusicPlayer;
+            if (selectedPlayer == null)
+            {
+                return;
+            }
+            PrinovoTelemetry.SendEvent("button", "open-musicplayer-start-2", selectedPlayer.String1);
+            _musicplayer.StartPlayer(selectedPlayer.Integer1);
         }
 
 
