@@ -239,11 +239,11 @@ namespace BravoLia.Runner.Commons.ViewModels.Settings
                 await RefreshUI();
             }
         }
-        public void OnResume()
+        public async void OnResume()
         {
-            // Runs the refresh on a thread-pool thread without awaiting; exceptions from it are
-            // not observed here.
-            System.Threading.Tasks.Task.Run(() => { return RefreshUI(); });
+            // Runs the refresh on the calling main thread, since it replaces and fills the bound
+            // collection.
+            await RefreshUI();
         }
         /// <summary>
         /// Rebuilds from scratch so rows that depend on sign-in and premium state appear or
