@@ -19,6 +19,7 @@ namespace BravoLia.Runner.Commons.ViewModels
     public class SignUpViewModel : BaseViewModel<SignInParameters>
     {
         private readonly IMvxNavigationService _navigationService;
+        private int _emailCheckId;
         private bool isNameValid,
             isEmailValid,
             isPasswordValid;
@@ -61,7 +62,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             {
                 _username = value;
                 // Every keystroke starts an asynchronous existence lookup; replies can arrive out
-                // of order, so the last one to finish decides the flag.
+                // of order, so only the latest lookup decides the flag.
                 CheckEmailCommandImplementation();
             }
         }
@@ -148,7 +149,7 @@ namespace BravoLia.Runner.Commons.ViewModels
 
                         var language = Mvx.IoCProvider.Resolve<IText2Speech>().GetCurrentLanguage();
                         // The e-mail is passed both as the address and as the login name.
-                        bool res = await Proxy.RegisterUserViaApp(Username, FirstName, string.Empty, Birthday, string.Empty, language, Username, Password);
+                        bool res = await Proxy.RegisterUserViaApp(Username.Trim(), FirstName, string.Empty, Birthday, string.Empty, language, Username.Trim(), Password);
                         if (!res)
                         {
                             ErrorMessage = TextSource.GetText("RegistrationForm_Error");
@@ -158,7 +159,7 @@ namespace BravoLia.Runner.Commons.ViewModels
 
                         // Logging in straight after registering means the user does not have to
                         // sign in by hand.
-                        res = await Proxy.Authenticate(Username, Password);
+                        res = await Proxy.Authenticate(Username.Trim(), Password);
                         if (res)
                         {
                             var saveuser = await UserManager.Instance.SaveUser();
@@ -200,28 +201,31 @@ namespace BravoLia.Runner.Commons.ViewModels
 
         /// <summary>
         /// Order matters: the cheap local checks run first, so the server is only asked about
-        /// addresses that are well-formed. The address is trimmed for the lookup but not for the
-        /// local check.
+        /// addresses that are well-formed. The address is trimmed for both the local check and
+        /// the lookup.
         /// </summary>
         async void CheckEmailCommandImplementation()
         {
+            var check = ++_emailCheckId;
             if (string.IsNullOrEmpty(Username))
             {
                 isEmailValid = false;
                 UsernameErrorMessage = "*";
             }
-            else if (!IsEmail(Username))
+            else if (!IsEmail(Username.Trim()))
             {
                 isEmailValid = false;
                 UsernameErrorMessage = TextSource.GetText("RegistrationForm_EmailNotValid");
             }
             else if (!await Proxy.EmailExists(Username.Trim()))
             {
+                if (check != _emailCheckId) return;
                 isEmailValid = true;
                 UsernameErrorMessage = string.Empty;
             }
             else
             {
+                if (check != _emailCheckId) return;
                 isEmailValid = false;
                 UsernameErrorMessage = TextSource.GetText("RegistrationForm_EmailExists");
             }
@@ -292,7 +296,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             if (string.IsNullOrEmpty(email))
                 return false;
 
-            return Regex.IsMatch(email, @"\b[a-zA-Z0-9._%+-]+@[a-zA-Z0-9.-]+\.[a-zA-Z]{2,4}\b");
+            return Regex.IsMatch(email, @"^[a-zA-Z0-9._%+-]+@[a-zA-Z0-9.-]+\.[a-zA-Z]{2,}\z");
         }
 
         /// <summary>
