@@ -45,6 +45,7 @@ namespace BravoLia.Runner.Commons.ViewModels
             RaisePropertyChanged(() => IntervalTrainingDescriptionText);
             RaisePropertyChanged(() => PlanTitleText);
             RaisePropertyChanged(() => PlanDescriptionText);
+            RaisePropertyChanged(() => Interval_AllData);
 
             _refreshUIWithoutBinding();
         }
@@ -157,13 +158,13 @@ namespace BravoLia.Runner.Commons.ViewModels
 
         public string IntervalTrainingTitleText
         {
-            // Throws if the interval list is empty, because the helper then returns null.
-            get { return _getSelectedIntervalTraininig().Name; }
+            // Empty if the interval list is empty, because the helper then returns null.
+            get { var w = _getSelectedIntervalTraininig(); return w == null ? "" : w.Name; }
         }
 
         public string IntervalTrainingDescriptionText
         {
-            get { return _getSelectedIntervalTraininig().Description; }
+            get { var w = _getSelectedIntervalTraininig(); return w == null ? "" : w.Description; }
         }
 
         public string PlanTitleText
@@ -171,15 +172,14 @@ namespace BravoLia.Runner.Commons.ViewModels
             get
             {
                 var w = _getSelectedPlan();
-                // The only plan text that guards against null; PlanDescriptionText throws when the
-                // plan has no workouts.
+                // Plan texts are empty when the plan has no workouts.
                 return w == null ? "" : w.Name;
             }
         }
 
         public string PlanDescriptionText
         {
-            get { return _getSelectedPlan().Description; }
+            get { var w = _getSelectedPlan(); return w == null ? "" : w.Description; }
         }
 
         /// <summary>
