@@ -87,13 +87,20 @@ namespace BravoLia.Runner.Commons.ViewModels.TrainingPlans
 
         /// <summary>
         /// The calendar opens only after the plan download finishes; an exception there skips the
-        /// navigation, and since this is async void it is not caught here.
+        /// navigation and is caught here, since this is async void, so the user stays on this screen.
         /// </summary>
         private async void StartTrainingPlanCommandImplementation ()
         {
-            await this.StartTrainingPlan ();
-            await this._navigationService.Close (this);
-            await this._navigationService.Navigate<TrainingPlanCalendarViewModel> ();
+            try
+            {
+                await this.StartTrainingPlan ();
+                await this._navigationService.Close (this);
+                await this._navigationService.Navigate<TrainingPlanCalendarViewModel> ();
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine (ex);
+            }
         }
 
         #region Properties
