@@ -56,8 +56,8 @@ namespace BravoLia.Runner.Android.Specific
         {
             var activity = Mvx.IoCProvider.Resolve<MvvmCross.Platforms.Android.IMvxAndroidCurrentTopActivity>().Activity;
 
-            // The task completes only when the button is pressed; dismissing the dialog another
-            // way leaves it pending.
+            // The task completes when the button is pressed or the dialog is dismissed another
+            // way.
             var tcs = new TaskCompletionSource<bool>();
 
             var builder = new AlertDialog.Builder(activity);
@@ -72,6 +72,7 @@ namespace BravoLia.Runner.Android.Specific
             });
 
             Dialog dialog = builder.Create();
+            dialog.CancelEvent += (sender, args) => tcs.TrySetResult(true);
             dialog.Show();
             
             return tcs.Task;
@@ -93,7 +94,7 @@ namespace BravoLia.Runner.Android.Specific
         /// <returns>
         /// 1:positiveButton
         /// 2:neutralButton
-        /// 3:negativeButton
+        /// 3:negativeButton, or the dialog dismissed
         /// </returns>
         /// <param name="message">Mensaje.</param>
         /// <param name="title">Título.</param>
@@ -130,6 +131,7 @@ namespace BravoLia.Runner.Android.Specific
             });
 
             AlertDialog dialog = builder.Create();
+            dialog.CancelEvent += (sender, args) => tcs.TrySetResult(3);
             dialog.Show();
 
             return tcs.Task;
