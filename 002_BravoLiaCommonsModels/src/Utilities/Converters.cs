@@ -420,8 +420,7 @@ namespace BravoLia.Commons.Models.Utilities
         public static string Pace_ToString(double pace)
         {
             string m = "";
-            // Only the Minutes component is tested, so paces of an hour or more wrap back into the
-            // lower bands.
+            // Minutes and seconds are formatted below; the total minutes decide the ">30" marker.
             TimeSpan ts = new TimeSpan(0, 0, 0, (int)pace);
             if (ts.Minutes < 12)
             {
@@ -433,7 +432,7 @@ namespace BravoLia.Commons.Models.Utilities
                 m = string.Format("{0,1:0}:{1,1:00}", ts.Minutes, ts.Seconds);
             }
 
-            if (ts.Minutes >= 30)
+            if (ts.TotalMinutes >= 30)
             {
                 m = ">30";
             }
