@@ -59,8 +59,8 @@ namespace BravoLia.Runner.Commons.ViewModels
         #region Create
 
         /// <summary>
-        /// Subscribes to the process-wide scheduler and never unsubscribes, so each instance stays
-        /// referenced by the scheduler after the page is gone.
+        /// Subscribes to the process-wide scheduler; the handlers are removed in ViewDestroy when the
+        /// view finishes.
         /// </summary>
         public RunningDashboardViewModel() : base("Running.json")
         {
@@ -70,6 +70,17 @@ namespace BravoLia.Runner.Commons.ViewModels
 
             RunningScheduler.Instance.OnUpdateUIFast += _runningScheduler_Dashboard_UpdateUIFast;
             RunningScheduler.Instance.OnUpdateUISlow += _runningScheduler_Dashboard_UpdateUISlow;
+        }
+
+        public override void ViewDestroy(bool viewFinishing = true)
+        {
+            if (viewFinishing)
+            {
+                RunningScheduler.Instance.OnUpdateUIFast -= _runningScheduler_Dashboard_UpdateUIFast;
+                RunningScheduler.Instance.OnUpdateUISlow -= _runningScheduler_Dashboard_UpdateUISlow;
+            }
+
+            base.ViewDestroy(viewFinishing);
         }
 
         #endregion

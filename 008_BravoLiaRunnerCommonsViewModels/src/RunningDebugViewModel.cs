@@ -21,7 +21,7 @@ namespace BravoLia.Runner.Commons.ViewModels
         #region Create
 
         /// <summary>
-        /// Like the dashboard, it subscribes to the scheduler and never unsubscribes.
+        /// Like the dashboard, it subscribes to the scheduler and unsubscribes in ViewDestroy.
         /// </summary>
         public RunningDebugViewModel() : base("Running.json")
         {
@@ -29,6 +29,17 @@ namespace BravoLia.Runner.Commons.ViewModels
 
             RunningScheduler.Instance.OnUpdateUIFast += _updateUIFast;
             RunningScheduler.Instance.OnUpdateUISlow += _updateUISlow;
+        }
+
+        public override void ViewDestroy(bool viewFinishing = true)
+        {
+            if (viewFinishing)
+            {
+                RunningScheduler.Instance.OnUpdateUIFast -= _updateUIFast;
+                RunningScheduler.Instance.OnUpdateUISlow -= _updateUISlow;
+            }
+
+            base.ViewDestroy(viewFinishing);
         }
 
         #endregion

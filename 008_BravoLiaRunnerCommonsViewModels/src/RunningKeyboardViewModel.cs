@@ -33,10 +33,19 @@ namespace BravoLia.Runner.Commons.ViewModels
         {
             _navigationService = navigationService;
             batteryManager = Mvx.IoCProvider.Resolve<IBatteryManager>();
-            // Subscribes to the scheduler singleton and is never unsubscribed here, so the
-            // singleton keeps this instance reachable and _updateButtons keeps firing after the
-            // screen closes.
+            // Subscribes to the scheduler singleton; the handler is removed in ViewDestroy when
+            // the view finishes.
             RunningScheduler.Instance.OnUpdateUIFast += _updateButtons;
+        }
+
+        public override void ViewDestroy(bool viewFinishing = true)
+        {
+            if (viewFinishing)
+            {
+                RunningScheduler.Instance.OnUpdateUIFast -= _updateButtons;
+            }
+
+            base.ViewDestroy(viewFinishing);
         }
 
         private void _updateButtons()
