@@ -133,8 +133,9 @@ namespace BravoLia.Runner.Tests
             PickBirthday(1985, 3, 3);
             Assert.Equal(new DateTime(1985, 3, 3).ToShortDateString(), View<TextView>(Resource.Id.date_picker_text).Text);
 
+            // The address as a keyboard leaves it, with a space after it: the account is the address itself.
             var email = NewEmail();
-            Type(Resource.Id.signup_email, email);
+            Type(Resource.Id.signup_email, email + " ");
             await Until(() => register.Enabled);
             Tap(register);
 
@@ -201,12 +202,17 @@ namespace BravoLia.Runner.Tests
             await TapText("twitter");
             await Resumed<TwitterShareSettingsActivity>();
             UserManager.Instance.Disconnect();
+            // A run recorded on another device meanwhile comes down with the sync that the sign-in starts.
+            var run = new BravoLia.Commons.Models.FitnessActivity { Id = Guid.NewGuid(), FitnessActivityTypeId = BravoLia.Commons.Models.TypeLists.FitnessActivityType.TYPEID_RUNNING, StartDate = DateTimeOffset.Now, TotalSeconds = 1800, TotalDistance = 5000, CreatedDateTime = DateTime.UtcNow, LastModifiedDateTime = DateTime.UtcNow };
+            lock (TestApp.Cloud.Store.Gate)
+                TestApp.Cloud.Store.FindUser(email).Activities[run.Id] = Newtonsoft.Json.Linq.JObject.FromObject(run);
 
             await Login();
             await TapText("Sign in with Twitter");
 
             await Resumed<UserSettingsActivity>();
             Assert.Equal(email, UserManager.Instance.User.Email);
+            await Until(() => BravoLia.Runner.Commons.Models.Database.DataContext.Instance.GetAllFitnessActivities().Any(a => a.Id == run.Id));
         }
 
         [Fact]

@@ -143,6 +143,9 @@ namespace BravoLia.Runner.Tests
             Assert.Equal("Do you want to delete this activity?", ask.Message);
             ask.PressButton("OK");
             await Until(() => diary.Activities.Count == 0);
+            // The type filter tapped again lists every type: the ride stays gone.
+            diary.TypesSelectionClicked.Execute();
+            Assert.Equal(new[] { FitnessActivityType.TYPEID_RUNNING }, diary.Activities.Select(a => a.Integer1));
             await Synced();
             Assert.Equal(5000, (double)TestApp.Cloud.Store.FindUser(email).Activities.Values.Single()["TotalDistance"]);
         }
