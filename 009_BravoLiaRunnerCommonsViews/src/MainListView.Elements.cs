@@ -6,14 +6,14 @@ namespace BravoLia.Runner.Commons.Views
 {
     public partial class MainListView : ContentPage
     {
-        // Named elements that InitializeComponent (MainListView.2) creates and the handlers use.
+        // Named elements that InitializeComponent (MainListView.Layout) creates and the handlers use.
         private SfExpander expanderAdvanced;
         private SfListView listView;
         private DataTemplate RightSwipeTemplate;
 
         /// <summary>
         /// The template loaders InitializeComponent hands to its DataTemplates: the chips and the swipe panel are
-        /// built by MainListView.3, the list row by the ItemTemplate of MainListView.4, which looks its styles up in
+        /// built by MainListView.Templates, the list row by the ItemTemplate of MainListView.ItemTemplate, which looks its styles up in
         /// this page first.
         /// </summary>
         private object LoadChipsTextYearTemplate()

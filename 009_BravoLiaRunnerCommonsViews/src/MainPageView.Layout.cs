@@ -17,7 +17,7 @@ namespace BravoLia.Runner.Commons.Views {
         /// <summary>
         /// The page is built in code, as MainListView is: the GPS and battery warning above the two start buttons,
         /// which shrink into a bar as the page scrolls, then the summary rows, the calories chart and the weekly
-        /// charts, each from the templates of MainPageView.2 and .3.
+        /// charts, each from the templates of MainPageView.ChartTemplate and .SummaryTemplate.
         /// </summary>
         private void InitializeComponent() {
             Resources = new CommonResources();
