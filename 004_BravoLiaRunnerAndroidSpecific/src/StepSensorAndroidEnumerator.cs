@@ -27,7 +27,7 @@ namespace BravoLia.Runner.Android.Specific
                     {
                         var sensorManager = Application.Context.GetSystemService(global::Android.Content.Context.SensorService) as SensorManager;
                         sensorManager?.UnregisterListener(listener);
-                        ((ISensorEventListener)listener).Dispose();
+                        listener.Dispose();
                     }
                 }
             }
