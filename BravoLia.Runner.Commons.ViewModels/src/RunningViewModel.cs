@@ -343,7 +343,7 @@ namespace BravoLia.Runner.Commons.ViewModels
                 PrinovoTelemetry.SendModelTelemetryInformation();
 
                 // Workout type 0 opens on panel 0. Every other type opens on panel 2.
-                LocalSettings.Instance.Running_ShowPanel = LocalSettings.Instance.NewActivity_WorkoutType == 0 ? 0 : 2;
+                LocalSettings.Instance.Running_ShowPanel = LocalSettings.Instance.NewActivity_WorkoutType == WorkoutTypeList.WORKOUTTYPE_FREE ? 0 : 2;
 
                 Mvx.IoCProvider.Resolve<IWakelockManager>().BeginWakeLock();
 

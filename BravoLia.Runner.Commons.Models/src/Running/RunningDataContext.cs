@@ -662,8 +662,8 @@ namespace BravoLia.Runner.Commons.Models.Running
         {
             // Stepping logic only for stored plans (types 1 and 2). Mode 1 segments are measured
             // in meters, mode 2 in seconds.
-            if ((LocalSettings.Instance.NewActivity_WorkoutType == 1) ||
-                (LocalSettings.Instance.NewActivity_WorkoutType == 2))
+            if ((LocalSettings.Instance.NewActivity_WorkoutType == WorkoutTypeList.WORKOUTTYPE_INTERVAL) ||
+                (LocalSettings.Instance.NewActivity_WorkoutType == WorkoutTypeList.WORKOUTTYPE_PLAN))
             {
                 if (CurrentIntervalTraining == null)
                 {
@@ -737,7 +737,7 @@ namespace BravoLia.Runner.Commons.Models.Running
         /// </summary>
         private async Task<bool> _updateTargetDistanceStatus()
         {
-            if (LocalSettings.Instance.NewActivity_WorkoutType == 3)
+            if (LocalSettings.Instance.NewActivity_WorkoutType == WorkoutTypeList.WORKOUTTYPE_TARGET_DISTANCE)
             {
                 if (CurrentIntervalTraining == null)
                 {
@@ -783,7 +783,7 @@ namespace BravoLia.Runner.Commons.Models.Running
         /// </summary>
         private async Task<bool> _updateTargetTimeStatus()
         {
-            if (LocalSettings.Instance.NewActivity_WorkoutType == 4)
+            if (LocalSettings.Instance.NewActivity_WorkoutType == WorkoutTypeList.WORKOUTTYPE_TARGET_TIME)
             {
                 if (CurrentIntervalTraining == null)
                 {
@@ -830,7 +830,7 @@ namespace BravoLia.Runner.Commons.Models.Running
         /// </summary>
         private async Task<bool> _updateTargetCaloriesStatus()
         {
-            if (LocalSettings.Instance.NewActivity_WorkoutType == 5)
+            if (LocalSettings.Instance.NewActivity_WorkoutType == WorkoutTypeList.WORKOUTTYPE_TARGET_CALORIES)
             {
                 if (CurrentIntervalTraining == null)
                 {
@@ -939,7 +939,7 @@ namespace BravoLia.Runner.Commons.Models.Running
         /// </summary>
         public string GetIntervalTrainingMessage(RunningAudioCueManager.SpeakEvent _event)
         {
-            if ((LocalSettings.Instance.NewActivity_WorkoutType != 1) && (LocalSettings.Instance.NewActivity_WorkoutType != 2))
+            if ((LocalSettings.Instance.NewActivity_WorkoutType != WorkoutTypeList.WORKOUTTYPE_INTERVAL) && (LocalSettings.Instance.NewActivity_WorkoutType != WorkoutTypeList.WORKOUTTYPE_PLAN))
             {
                 return "";
             }
@@ -1073,7 +1073,7 @@ namespace BravoLia.Runner.Commons.Models.Running
             try
             {
                 // CHECKS
-                if ((LocalSettings.Instance.NewActivity_WorkoutType == 3) && (CurrentIntervalTraining != null) )
+                if ((LocalSettings.Instance.NewActivity_WorkoutType == WorkoutTypeList.WORKOUTTYPE_TARGET_DISTANCE) && (CurrentIntervalTraining != null) )
                 {
                     // 15:45 raggiunto un distanza da percorrere di X/Metri/km, Raggiunto obiettivo distanza
                     string converted;
@@ -1117,7 +1117,7 @@ namespace BravoLia.Runner.Commons.Models.Running
             try
             {
                 // CHECKS
-                if ((LocalSettings.Instance.NewActivity_WorkoutType == 4) && (CurrentIntervalTraining != null))
+                if ((LocalSettings.Instance.NewActivity_WorkoutType == WorkoutTypeList.WORKOUTTYPE_TARGET_TIME) && (CurrentIntervalTraining != null))
                 {
                     // traduco il tempo
                     var baloon = new TimeSpan(0, 0, 0, (int)CurrentIntervalTraining.CurrentSegmentData.Lenght, 0);
@@ -1147,7 +1147,7 @@ namespace BravoLia.Runner.Commons.Models.Running
             try
             {
                 // CHECKS
-                if ((LocalSettings.Instance.NewActivity_WorkoutType == 5) && (CurrentIntervalTraining != null))
+                if ((LocalSettings.Instance.NewActivity_WorkoutType == WorkoutTypeList.WORKOUTTYPE_TARGET_CALORIES) && (CurrentIntervalTraining != null))
                 {
                     var calories = CurrentIntervalTraining.CurrentSegmentData.Lenght;
 
@@ -1179,7 +1179,7 @@ namespace BravoLia.Runner.Commons.Models.Running
             try
             {
                 // CHECKS
-                if (LocalSettings.Instance.NewActivity_WorkoutType == 6)
+                if (LocalSettings.Instance.NewActivity_WorkoutType == WorkoutTypeList.WORKOUTTYPE_TARGET_PACE)
                 {
                     double average_pace = Converters.Pace_ToUnits((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, this.AveragePace);
                     // A negative value means faster than the target pace, positive means slower.
@@ -1227,7 +1227,7 @@ namespace BravoLia.Runner.Commons.Models.Running
             try
             {
                 // CHECKS
-                if (LocalSettings.Instance.NewActivity_WorkoutType == 7)
+                if (LocalSettings.Instance.NewActivity_WorkoutType == WorkoutTypeList.WORKOUTTYPE_TARGET_SPEED)
                 {
                     double average_speed = Converters.Speed_ToUnits((UnitType.UnitsTypeEnum)UserManager.Instance.User.Units, this.AverageSpeed);
                     double current_speed = average_speed - LocalSettings.Instance.NewActivity_TargetSpeed_InUnits;

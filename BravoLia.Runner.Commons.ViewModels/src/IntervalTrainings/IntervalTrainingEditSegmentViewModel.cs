@@ -110,9 +110,9 @@ namespace BravoLia.Runner.Commons.ViewModels.IntervalTrainings
             Repeat = RepeatList[2];
 
             _segment2 = new WorkoutSegment();
-            // The second segment of a new sequence starts with type 2 from
+            // The second segment of a new sequence starts with type TYPE_FAST from
             // WorkoutSegment.TypesList.
-            _segment2.Type = 2;
+            _segment2.Type = WorkoutSegment.TYPE_FAST;
 
             Refresh();
         }

@@ -1,4 +1,5 @@
 using BravoLia.Commons.Abstractions;
+using BravoLia.Commons.Models.TypeLists;
 using BravoLia.Runner.Commons.Abstractions;
 using BravoLia.Runner.Commons.Models;
 using BravoLia.Runner.Commons.Models.Proxies;
@@ -55,7 +56,7 @@ namespace BravoLia.Runner.Commons.ViewModels.TrainingPlans
                                                                                "OK",
                                                                                "Cancel"))
             {
-                LocalSettings.Instance.NewActivity_WorkoutType = 0;
+                LocalSettings.Instance.NewActivity_WorkoutType = WorkoutTypeList.WORKOUTTYPE_FREE;
 
                 UserManager.Instance.CurrentTrainingPlan = null;
 
