@@ -171,14 +171,8 @@ namespace Android.App
 
         public virtual void Dismiss() => IsShowing = false;
 
+        /// <summary>Raised on Android by back or a tap outside; no host here cancels a dialog that way.</summary>
         public event EventHandler CancelEvent;
-
-        /// <summary>Back or a tap outside: the dialog closes and tells its cancel listeners, as on Android.</summary>
-        public void Cancel()
-        {
-            Dismiss();
-            CancelEvent?.Invoke(this, EventArgs.Empty);
-        }
     }
 
     public class AlertDialog : Dialog
