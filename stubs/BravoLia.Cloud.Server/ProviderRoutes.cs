@@ -17,15 +17,12 @@ namespace BravoLia.Cloud.Server
             app.MapGet("/profile", (HttpContext context) => WithAccount(store, "Runkeeper", Bearer.Token(context), account =>
                 Json.Result(new { name = account.Name, normal_picture = PictureUrl(context) })));
 
-            // The content type tells the start of a live activity from a finished one; both answer
-            // 201 with the new resource in Location. The client keeps a finished activity's Location
-            // as written and later appends it to its base address, so that one is the path alone;
-            // for a live one it reads the path of an absolute address, so that one is absolute.
+            // The start of a live activity and a finished one both answer 201 with the new resource's
+            // path in Location; the client later appends it to its base address.
             app.MapPost("/fitnessActivities", (HttpContext context) => WithAccount(store, "Runkeeper", Bearer.Token(context), account =>
             {
-                var live = context.Request.ContentType.StartsWith("application/vnd.com.runkeeper.LiveFitnessActivity+json");
                 var activity = store.AddProviderActivity("Runkeeper", account);
-                return Results.Created((live ? AccountRoutes.RootUrl(context) : "/") + "fitnessActivities/" + activity.Id, null);
+                return Results.Created("/fitnessActivities/" + activity.Id, null);
             }));
 
             // A live activity's updates and its completion.

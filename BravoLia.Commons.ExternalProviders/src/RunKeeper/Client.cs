@@ -558,7 +558,7 @@ namespace BravoLia.Commons.ExternalProviders.RunKeeper
 
                     HttpResponseMessage response = await hc.PostAsync(uri, content);
                     if (response.IsSuccessStatusCode == true)
-                        sUri = response.Headers.Location.AbsolutePath.ToString();
+                        sUri = new Uri(uri, response.Headers.Location).AbsolutePath.ToString();
                     else
                         sUri = "";
                 }
