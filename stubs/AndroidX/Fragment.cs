@@ -1,6 +1,7 @@
 // Stand-in for AndroidX.Fragment (Xamarin.AndroidX.Fragment): fragments, the activity that hosts them and the
 // fragment manager, which applies a transaction on Commit and drives each fragment's lifecycle in Android's order:
-// an added fragment is resumed with its activity, at once if the activity is resumed, else when it resumes.
+// an added fragment is resumed with its activity, at once if the activity is resumed, else when it resumes, and is
+// destroyed with it.
 using System;
 using System.Collections.Generic;
 using Android.App;
@@ -64,6 +65,12 @@ namespace AndroidX.Fragment.App
         {
             SupportFragmentManager.DispatchPause();
             base.PerformPause();
+        }
+
+        public override void PerformDestroy()
+        {
+            base.PerformDestroy();
+            SupportFragmentManager.DispatchDestroy();
         }
     }
 
@@ -134,6 +141,12 @@ namespace AndroidX.Fragment.App
         {
             _resumed = false;
             _added.ForEach(f => f.Resumed = false);
+        }
+
+        internal void DispatchDestroy()
+        {
+            foreach (var fragment in _added.ToArray())
+                Detach(fragment);
         }
 
         void Resume(Fragment fragment)

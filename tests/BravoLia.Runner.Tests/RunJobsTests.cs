@@ -138,6 +138,9 @@ namespace BravoLia.Runner.Tests
             Tap(View<Button>(Resource.Id.runningCancelTuning));
             await Until(() => running.IsFinishing && Top is MainActivity);
             Assert.False(RunningDataContext.Instance.IsRunning);
+            // The closed screen's dashboard page leaves the scheduler.
+            var fast = typeof(RunningScheduler).GetField(nameof(RunningScheduler.OnUpdateUIFast), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            await Until(() => !(((Delegate)fast.GetValue(RunningScheduler.Instance))?.GetInvocationList() ?? new Delegate[0]).Any(handler => handler.Target is RunningDashboardViewModel));
         }
 
         /// <summary>The running map page's map, as the map fragment hands it over.</summary>

@@ -103,7 +103,7 @@ namespace Android.App
         public virtual void PerformResume() => OnResume();
         public virtual void PerformPause() => OnPause();
         public void PerformStop() => OnStop();
-        public void PerformDestroy() => OnDestroy();
+        public virtual void PerformDestroy() => OnDestroy();
         public void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
